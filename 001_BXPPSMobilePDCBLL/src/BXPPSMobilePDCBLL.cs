@@ -290,9 +290,9 @@ namespace BXPPSMobilePDCBLL
             BxDBConnectionParams session = this.Sessions[request.AuthenticationContext];
             BxPPSBLLModule pps_bll = this.PPSBusinessLayers[request.AuthenticationContext];
             String AttendanceType = null;
-            // EmployeeGetByPinCode fills AttendanceType through the ref argument, and the
+            // EmployeeGetByPinCode fills AttendanceType through the out argument, and the
             // converter uses it.
-            BxPPSDataSet.EmployeesRow employee = pps_bll.EmployeeGetByPinCode(session, idString, ref AttendanceType);
+            BxPPSDataSet.EmployeesRow employee = pps_bll.EmployeeGetByPinCode(session, idString, out AttendanceType);
             return DataConverter.GetEmployeeData(session, pps_bll, employee, AttendanceType);
         }
 
@@ -850,10 +850,10 @@ namespace BXPPSMobilePDCBLL
 
             string eachPDCBookingWithError = null;
             // The booking tables are written in one call; eachPDCBookingWithError is passed by
-            // reference so the layer below can report failed bookings.
+            // out so the layer below can report failed bookings.
             string result = pps_bll.PDCBookingCreateMany(
                 session, itemsToCreate.PDCBooking, itemsToCreate.PDCSerialBatch, itemsToCreate.PDCMaterialQuantities, itemsToCreate.PDCProductQuantities, itemsToCreate.PDCOperationParameters, itemsToCreate.PDCBinLocation, false,
-                false, ref eachPDCBookingWithError);
+                false, out eachPDCBookingWithError);
             // Updates the IsCompleted flag for each operation, if needed
             if (!BxCoreUtility.IsEmpty(result))
             {

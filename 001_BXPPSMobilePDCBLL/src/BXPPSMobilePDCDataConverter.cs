@@ -1163,7 +1163,7 @@ namespace BXPPSMobilePDCBLL {
             if(workCenterRow == null)
                 return null;
 
-            BxPPSDataSet.BinLocationsRow binLocation = ppsBLL.BinLocationGetByID(session, workCenterRow.BinLocation);
+            BxPPSDataSet.BinLocationsRow binLocation = ppsBLL.BinLocationGetByID(session, workCenterRow.BinLocation, false);
 
             if(binLocation != null)
                 workCenterRow.BinLocationNameTrans = binLocation.BinLocationCodeSBO;
@@ -1313,7 +1313,7 @@ namespace BXPPSMobilePDCBLL {
         protected decimal GetPDCCompletedQuantityForOperation(BxDBConnectionParams session, BxPPSBLLModule ppsBLL, string operationCode)
         {
             var condition = BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.ProductionOrderOperationIDColumn, operationCode);
-            var bookings = ppsBLL.PDCBookingsQuery(session, condition);
+            var bookings = ppsBLL.PDCBookingsQuery(session, condition, null);
             decimal completedQuantity = 0.0m;
 
             foreach(BxPPSDataSet.PDCBookingRow booking in bookings)

@@ -16,8 +16,6 @@ using TxDataSets;
 
 namespace TorveRex {
   public partial class BxPPSBLLModule : BxBLLModule {
-    protected const int DOCTYPE_GoodsIssue = 60;
-
     // carico i dati di base per lo shift generation da db e copio in un dataset limitando i risultati alle sole risorse passate come lista
     public virtual BxPPSDataSet LoadShiftGenerationBaseDataWithResources(BxDBConnectionParams session, List<string> workCenterCodes, List<string> employeeCodes, List<string> toolCodes, List<string> constraintCodes, DateTime fromDate, DateTime toDate) {
       List<int> years = new List<int>();

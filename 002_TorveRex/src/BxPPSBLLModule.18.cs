@@ -18,7 +18,7 @@ namespace TorveRex
     /// codes. Each public method opens its own DAL module and transaction, commits on success, and
     /// rolls back and rethrows on any exception.
     /// </summary>
-    public class BxPPSBLLModule : BxDALInterfaces.BxBLLModule
+    public partial class BxPPSBLLModule : BxDALInterfaces.BxBLLModule
     {
         #region Ресурсы
 

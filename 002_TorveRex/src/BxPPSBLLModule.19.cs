@@ -13,16 +13,6 @@ namespace TorveRex
     public partial class BxPPSBLLModule : BxBLLModule
     {
 
-        #region Constants
-
-        /// <summary>
-        /// Goods issues are matched by this number, while goods receipts use the SBO object type
-        /// oInventoryGenEntry.
-        /// </summary>
-        protected const int DOCTYPE_GoodsIssue = 60;
-
-        #endregion Constants
-
         #region ArticleRO
 
         // BU40: LIVE

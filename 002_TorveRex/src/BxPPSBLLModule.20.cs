@@ -23,12 +23,6 @@ namespace TorveRex
 {
     public partial class BxPPSBLLModule : BxBLLModule
     {
-        /// <summary>
-        /// DocType von SAP_OIGE = Goods Issue
-        /// SAPbobsCOM.BoObjectTypes.oInventoryGenExit = 60
-        /// </summary>
-        protected const int DOCTYPE_GoodsIssue = 60;
-
         #region Goods Issue
         /// <summary>
         /// Builds a goods receipt that reverses the given goods issue line by line, then marks the

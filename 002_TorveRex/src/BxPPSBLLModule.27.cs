@@ -14,7 +14,7 @@ using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 
 namespace TorveRex
 {
-	public class BxPPSBLLModule : BxBLLModule
+	public partial class BxPPSBLLModule : BxBLLModule
 	{
         #region Constraint
 

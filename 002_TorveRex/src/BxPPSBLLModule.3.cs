@@ -38,21 +38,16 @@ namespace TorveRex
 	public partial class BxPPSBLLModule: BxBLLModule
 	{
 		
-		private BxDBConnectionParams myDBConnectionParams;
-
 		public BxDBConnectionParams DBConnectionParams 
 		{
 			get { return myDBConnectionParams; }
 		}
-
-		private BxPPSDALModule myDAL;
 
 		public BxPPSDALModule DAL
 		{
 			get { return myDAL; }
 		}
 
-		private string myTempCode;
 
 
 

@@ -12,7 +12,7 @@ using BxDALforADONET;
 
 namespace TorveRex
 {
-	public class BxPPSBLLModule : BxBLLModule
+	public partial class BxPPSBLLModule : BxBLLModule
 	{
 		// #.# ShiftDayType
 

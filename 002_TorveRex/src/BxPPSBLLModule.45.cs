@@ -48,17 +48,6 @@ namespace TorveRex
     public partial class BxPPSBLLModule : BxBLLModule
     {
         /// <summary>
-        /// Gets the concrete <see cref="BxPPSDALModules.BxPPSDALModule">BxPPSDALModule</see> Data Access Layer class created for the current thread.
-        /// </summary>
-        /// <value>
-        /// The concrete <see cref="BxPPSDALModules.BxPPSDALModule">BxPPSDALModule</see> Data Access Layer class created for the current thread.
-        /// </value>
-        public BxPPSDALModule DAL
-        {
-            get { return this.PPSDALModule; }
-        }
-
-        /// <summary>
         /// Gets a table of the collecting (=PDC) bookings yet to be processed in SAP based on inserting those in the Journal.
         /// </summary>
         /// <param name="session">The <see cref="BxDBConnectionParams">DB connection parameters</see> for the particular

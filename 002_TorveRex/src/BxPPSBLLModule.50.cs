@@ -19,26 +19,6 @@ namespace TorveRex
 {
     public partial class BxPPSBLLModule : BxBLLModule
     {
-        #region Path constants
-
-        public virtual String PICPATH_MaterialIcon
-        {
-            get
-            {
-                return "GRAY_DOT80.BMP";
-            }
-        }
-
-        public virtual String PICPATH_MaterialMakeIcon
-        {
-            get
-            {
-                return "GRAY_DOT81.BMP";
-            }
-        }
-
-        #endregion
-
 
         #region Posting code & IssueOnUse Queries (non-persistent queries)
 

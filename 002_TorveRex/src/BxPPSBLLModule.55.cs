@@ -19,7 +19,7 @@ using static BxPPSDataSets.BxPPSDataSet;
 
 namespace TorveRex
 {
-    public class BxPPSBLLModule : BxBLLModule
+    public partial class BxPPSBLLModule : BxBLLModule
     {
         public virtual ProductionOrdersObjectList ProdOrdersQueryFilterWithLines(BxDBConnectionParams session, ProdOrderParams prodOrderParams)
         {

@@ -13,16 +13,6 @@ namespace TorveRex
 {
     public partial class BxPPSBLLModule : BxDALInterfaces.BxBLLModule
     {
-        #region Members/properties
-
-        /// <summary>
-        /// Separator inside the user query result keys between bin location and serial/batch
-        /// number.
-        /// </summary>
-        private const string BINLOCSERBATSEP = "\u00A7~\u00A7"; // §~§
-
-        #endregion
-
         #region User query execute methods
 
         /// <summary>

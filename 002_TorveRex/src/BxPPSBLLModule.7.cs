@@ -18,11 +18,6 @@ namespace TorveRex
 {
 	public partial class BxPPSBLLModule : BxBLLModule
 	{
-		private string myExtraDbName;
-		private bool myExtraDbChecked;
-		private string myProductionComponentsToConsumeProcedureName;
-		private string myRemoveLocksForProductionOrderLineProcedureName;
-
 		// Receipt from production for main product of production order.
 		public virtual void ReceiptFromProductionMainProduct(
 			BxDBConnectionParams session, ReceiptFromProductionLineRequestDataTable lines,

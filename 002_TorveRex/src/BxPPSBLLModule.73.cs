@@ -13,8 +13,6 @@ namespace TorveRex
 {
     public partial class BxPPSBLLModule : BxBLLModule
     {
-        public BxDBConnectionParams DBConnectionParams { get; }
-
         public class InterfaceForPDCImporter : Attribute { }
 	
 

@@ -13,8 +13,6 @@ namespace TorveRex
     /// </summary>
     public partial class BxPPSBLLModule : BxBLLModule
     {
-        private const string BINLOCSERBATSEP = "§~§";
-
         #region create records, leave transaction open
          
         /// <summary>

@@ -22,12 +22,6 @@ namespace TorveRex
 	public partial class BxPPSBLLModule: BxBLLModule
 	{
 
-		public BxDBConnectionParams DBConnectionParams
-		{
-			// This comes from the module manager and is not stored by this class.
-			get { return _moduleManager.DBConnectionParams; }
-		}
-
 		/*************************************************************************************************************************************/
 
 		void InsertRecommendationsAndDeleteTempTableRowsByIntervalN(BxDBConnectionParams session, BxPPSDataSet.OrderRecommendationDataTable orderRecommendationTable, int n, BxPPSDataSet.OrderRecommendationRow[] recommendations)

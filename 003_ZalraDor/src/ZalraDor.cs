@@ -3,7 +3,7 @@ using BXPPSMobilePDCData;          // for shared DTO type defs; so that malforme
 using BxServiceBrokerWebAPIBase;
 using BxServiceLib.Configuration;
 using BxServiceLib.Diagnostics;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

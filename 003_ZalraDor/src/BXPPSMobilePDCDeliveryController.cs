@@ -5,14 +5,14 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 
 	/// <summary>
 	/// Delivery lookups scoped to an operation and supplier.
 	/// </summary>
-	public class OBNETECMobilePDCDeliveryController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCDeliveryController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCDeliveryController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCDeliveryController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

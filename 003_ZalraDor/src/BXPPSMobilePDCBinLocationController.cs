@@ -5,15 +5,15 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 
 	/// <summary>
 	/// Bin location lookups; each action only adds the request context and forwards its arguments
 	/// unchanged.
 	/// </summary>
-	public class OBNETECMobilePDCBinLocationController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCBinLocationController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCBinLocationController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCBinLocationController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

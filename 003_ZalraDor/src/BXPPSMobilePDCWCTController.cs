@@ -5,14 +5,14 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 
 	/// <summary>
 	/// Reads and saves WCT items and ticket types.
 	/// </summary>
-	public class OBNETECMobilePDCWCTController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCWCTController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCWCTController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCWCTController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

@@ -5,14 +5,14 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 
 	/// <summary>
 	/// Operation lookup, start, break and quality control endpoints.
 	/// </summary>
-	public class OBNETECMobilePDCProductionOrderOperationController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCProductionOrderOperationController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCProductionOrderOperationController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCProductionOrderOperationController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

@@ -5,14 +5,14 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 
 	/// <summary>
 	/// Reads and saves WCJ items and reasons.
 	/// </summary>
-	public class OBNETECMobilePDCWCJController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCWCJController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCWCJController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCWCJController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

@@ -5,14 +5,14 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 
 	/// <summary>
 	/// Item, batch and serial number lookups.
 	/// </summary>
-	public class OBNETECMobilePDCItemController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCItemController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCItemController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCItemController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

@@ -6,14 +6,14 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 
 	/// <summary>
 	/// Production data capture bookings, setup checks, license checks and quantity queries.
 	/// </summary>
-	public class OBNETECMobilePDCPDCController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCPDCController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCPDCController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCPDCController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

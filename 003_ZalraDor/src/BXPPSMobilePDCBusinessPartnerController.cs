@@ -5,15 +5,15 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 
 	/// <summary>
 	/// The class is named for business partners, while its actions cover suppliers for an
 	/// operation.
 	/// </summary>
-	public class OBNETECMobilePDCBusinessPartnerController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCBusinessPartnerController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCBusinessPartnerController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCBusinessPartnerController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

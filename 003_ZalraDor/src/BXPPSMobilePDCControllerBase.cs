@@ -10,12 +10,12 @@ namespace ZalraDor
 	/// Shared base: holds the injected business layer and web API host and builds the per-request
 	/// context.
 	/// </summary>
-	public class OBNETECMobilePDCControllerBase : ApiController
+	public class BXPPSMobilePDCControllerBase : ApiController
 	{
-		private OBNETECMobilePDCBLL.OBNETECMobilePDCBLL myServices;
+		private BXPPSMobilePDCBLL.BXPPSMobilePDCBLL myServices;
 		private ZalraDor myWebAPI;
 
-		protected OBNETECMobilePDCBLL.OBNETECMobilePDCBLL Services
+		protected BXPPSMobilePDCBLL.BXPPSMobilePDCBLL Services
 		{
 			get
 			{
@@ -23,7 +23,7 @@ namespace ZalraDor
 			}
 		}
 
-		public OBNETECMobilePDCControllerBase(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi)
+		public BXPPSMobilePDCControllerBase(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi)
 		{
 			myServices = services;
 			myWebAPI = webApi;

@@ -5,14 +5,14 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 
 	/// <summary>
 	/// Reason code lookups.
 	/// </summary>
-	public class OBNETECMobilePDCReasonController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCReasonController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCReasonController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCReasonController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

@@ -5,14 +5,14 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 
 	/// <summary>
 	/// Material and product lists for an operation, given the posting code and quantities.
 	/// </summary>
-	public class OBNETECMobilePDCProductionOrderController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCProductionOrderController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCProductionOrderController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCProductionOrderController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

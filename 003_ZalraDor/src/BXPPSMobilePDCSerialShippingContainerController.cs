@@ -5,15 +5,15 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 
 	/// <summary>
 	/// Thin pass-through to the business layer for serial shipping container codes; every action
 	/// resolves the database from the request first.
 	/// </summary>
-	public class OBNETECMobilePDCSerialShippingContainerController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCSerialShippingContainerController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCSerialShippingContainerController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCSerialShippingContainerController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

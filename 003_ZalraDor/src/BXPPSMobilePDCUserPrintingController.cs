@@ -9,9 +9,9 @@ namespace ZalraDor
 	/// <summary>
 	/// Label printing.
 	/// </summary>
-	public class OBNETECMobilePDCUserPrintingController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCUserPrintingController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCUserPrintingController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCUserPrintingController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

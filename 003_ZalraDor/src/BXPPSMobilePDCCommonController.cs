@@ -5,15 +5,15 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 	using BxServiceCommon.Data;
 
 	/// <summary>
 	/// Start-up, configuration, time and session-end endpoints.
 	/// </summary>
-	public class OBNETECMobilePDCCommonController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCCommonController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCCommonController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCCommonController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 
@@ -28,7 +28,7 @@ namespace ZalraDor
 		/// apart from other GET actions on this controller.
 		/// </summary>
 		[HttpGet]
-        public OBNETECMobilePDCData.Configuration GetConfiguration(string dummy)
+        public BXPPSMobilePDCData.Configuration GetConfiguration(string dummy)
         {
 			return Services.GetConfiguration(GetRequestContext());
         }

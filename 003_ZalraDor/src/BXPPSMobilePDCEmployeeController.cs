@@ -5,14 +5,14 @@ namespace ZalraDor
 	using System.Web;
 	using System.Web.Http;
 	using BLServicesBaseInterfaces;
-	using OBNETECMobilePDCData;
+	using BXPPSMobilePDCData;
 
 	/// <summary>
 	/// Employee details, time records and login or logout for the terminals.
 	/// </summary>
-	public class OBNETECMobilePDCEmployeeController : OBNETECMobilePDCControllerBase
+	public class BXPPSMobilePDCEmployeeController : BXPPSMobilePDCControllerBase
 	{
-		public OBNETECMobilePDCEmployeeController(OBNETECMobilePDCBLL.OBNETECMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
+		public BXPPSMobilePDCEmployeeController(BXPPSMobilePDCBLL.BXPPSMobilePDCBLL services, ZalraDor webApi) : base(services, webApi)
 		{
 		}
 

@@ -1,0 +1,2 @@
+-- The company database: the SAP Business One tables, the add-on's user tables ("@BXP...") and the PMX tables
+-- that the code reads and writes, in MariaDB (sql_mode MSSQL: double-quoted names), with the rows a job needs to run.
