@@ -5,7 +5,7 @@ using MySqlConnector;
 namespace Tests
 {
     /// <summary>
-    /// A fresh company database for one test class, built from db/schema.sql and stubs/hana-compat.sql on the
+    /// A fresh company database for one test class, built from db/schema.sql and the stand-ins' SQL files on the
     /// MariaDB that db/start runs (settings from db/settings, through the environment), dropped afterwards.
     /// </summary>
     public class CompanyDatabase : IDisposable
@@ -23,6 +23,7 @@ namespace Tests
             Execute(null, "CREATE DATABASE " + Name);
             Execute(Name, File.ReadAllText(Path.Combine(Root, "db", "schema.sql")));
             Execute(Name, File.ReadAllText(Path.Combine(Root, "stubs", "hana-compat.sql")));
+            Execute(Name, File.ReadAllText(Path.Combine(Root, "stubs", "SAPbobsCOM", "sap-tables.sql")));
         }
 
         public string ConnectionString(string database)

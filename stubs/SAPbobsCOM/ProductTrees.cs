@@ -1,0 +1,109 @@
+// Stand-in for the SAP Business One DI API: bills of materials (product trees, OITT) and their lines (ITT1).
+namespace SAPbobsCOM
+{
+    public class ProductTrees
+    {
+        private readonly SapObject myData;
+        private readonly ProductTrees_Lines myItems;
+
+        internal ProductTrees(Company company)
+        {
+            myData = new SapObject(company, "OITT", "Code", false, "ITT1", "Father", "ChildNum", "Code");
+            myItems = new ProductTrees_Lines(myData);
+        }
+
+        public bool GetByKey(string TreeCode)
+        {
+            return myData.GetByKey(TreeCode);
+        }
+
+        public int Add()
+        {
+            return myData.Add();
+        }
+
+        public int Update()
+        {
+            return myData.Update();
+        }
+
+        /// <summary>The components (lines) of the tree.</summary>
+        public ProductTrees_Lines Items
+        {
+            get { return myItems; }
+        }
+
+        public UserFields UserFields
+        {
+            get { return myData.HeaderUserFields(); }
+        }
+
+        public string TreeCode
+        {
+            get { return myData.Header.Str("Code"); }
+            set { myData.Header.Set("Code", value); }
+        }
+
+        public double Quantity
+        {
+            get { return myData.Header.Dbl("Qauntity"); }
+            set { myData.Header.Set("Qauntity", value); }
+        }
+    }
+
+    /// <summary>The components of a product tree, seen through the current line.</summary>
+    public class ProductTrees_Lines
+    {
+        private readonly SapObject myData;
+
+        internal ProductTrees_Lines(SapObject data)
+        {
+            myData = data;
+        }
+
+        public int Count
+        {
+            get { return myData.Lines.Count; }
+        }
+
+        public void Add()
+        {
+            myData.AddLine();
+        }
+
+        /// <summary>Removes the current line; the following line becomes current.</summary>
+        public void Delete()
+        {
+            myData.DeleteLine();
+        }
+
+        public UserFields UserFields
+        {
+            get { return myData.LineUserFields(); }
+        }
+
+        public string ItemCode
+        {
+            get { return myData.Line.Str("Code"); }
+            set { myData.Line.Set("Code", value); }
+        }
+
+        public double Quantity
+        {
+            get { return myData.Line.Dbl("Quantity"); }
+            set { myData.Line.Set("Quantity", value); }
+        }
+
+        public BoIssueMethod IssueMethod
+        {
+            get { return myData.Line.Code<BoIssueMethod>("IssueMthd"); }
+            set { myData.Line.SetCode("IssueMthd", value); }
+        }
+
+        public string Warehouse
+        {
+            get { return myData.Line.Str("Warehouse"); }
+            set { myData.Line.Set("Warehouse", value); }
+        }
+    }
+}

@@ -1,0 +1,223 @@
+// Stand-in for the SAP Business One DI API: production orders (OWOR) and their lines (WOR1).
+namespace SAPbobsCOM
+{
+    public interface IProductionOrders
+    {
+        bool GetByKey(int AbsoluteEntry);
+        ProductionOrders_Lines Lines { get; }
+        int Update();
+    }
+
+    public interface IProductionOrders_Lines
+    {
+        int Count { get; }
+        void SetCurrentLine(int LineNumber);
+        void Add();
+        int LineNumber { get; }
+        string ItemNo { get; set; }
+        double PlannedQuantity { get; set; }
+        BoIssueMethod ProductionOrderIssueType { get; set; }
+        UserFields UserFields { get; }
+    }
+
+    public class ProductionOrders : IProductionOrders
+    {
+        private readonly SapObject myData;
+        private readonly ProductionOrders_Lines myLines;
+
+        /// <summary>A new order is planned; its lines hold items unless told otherwise.</summary>
+        internal ProductionOrders(Company company)
+        {
+            myData = new SapObject(company, "OWOR", "DocEntry", true, "WOR1", "DocEntry", "LineNum", "ItemCode", "ItemType", (int)ProductionItemType.pit_Item);
+            myData.Header.Values["Status"] = "P";
+            myLines = new ProductionOrders_Lines(myData);
+        }
+
+        public bool GetByKey(int AbsoluteEntry)
+        {
+            return myData.GetByKey(AbsoluteEntry);
+        }
+
+        public int Add()
+        {
+            return myData.Add();
+        }
+
+        public int Update()
+        {
+            return myData.Update();
+        }
+
+        public int Cancel()
+        {
+            myData.Header.SetCode("Status", BoProductionOrderStatusEnum.boposCancelled);
+            return myData.Update();
+        }
+
+        public ProductionOrders_Lines Lines
+        {
+            get { return myLines; }
+        }
+
+        public UserFields UserFields
+        {
+            get { return myData.HeaderUserFields(); }
+        }
+
+        public string ItemNo
+        {
+            get { return myData.Header.Str("ItemCode"); }
+            set { myData.Header.Set("ItemCode", value); }
+        }
+
+        public BoProductionOrderStatusEnum ProductionOrderStatus
+        {
+            get { return myData.Header.Code<BoProductionOrderStatusEnum>("Status"); }
+            set { myData.Header.SetCode("Status", value); }
+        }
+
+        public BoProductionOrderTypeEnum ProductionOrderType
+        {
+            get { return myData.Header.Code<BoProductionOrderTypeEnum>("Type"); }
+            set { myData.Header.SetCode("Type", value); }
+        }
+
+        public double PlannedQuantity
+        {
+            get { return myData.Header.Dbl("PlannedQty"); }
+            set { myData.Header.Set("PlannedQty", value); }
+        }
+
+        public string Warehouse
+        {
+            get { return myData.Header.Str("Warehouse"); }
+            set { myData.Header.Set("Warehouse", value); }
+        }
+
+        public int Series
+        {
+            get { return myData.Header.Int("Series"); }
+            set { myData.Header.Set("Series", value); }
+        }
+
+        public System.DateTime DueDate
+        {
+            get { return myData.Header.Date("DueDate"); }
+            set { myData.Header.Set("DueDate", value); }
+        }
+
+        public string CustomerCode
+        {
+            get { return myData.Header.Str("CardCode"); }
+            set { myData.Header.Set("CardCode", value); }
+        }
+
+        public string DistributionRule
+        {
+            get { return myData.Header.Str("OcrCode"); }
+            set { myData.Header.Set("OcrCode", value); }
+        }
+
+        public string Project
+        {
+            get { return myData.Header.Str("Project"); }
+            set { myData.Header.Set("Project", value); }
+        }
+
+        public int ProductionOrderOriginEntry
+        {
+            get { return myData.Header.Int("OriginAbs"); }
+            set { myData.Header.Set("OriginAbs", value); }
+        }
+    }
+
+    /// <summary>The lines of a production order, seen through the current line.</summary>
+    public class ProductionOrders_Lines : IProductionOrders_Lines
+    {
+        private readonly SapObject myData;
+
+        internal ProductionOrders_Lines(SapObject data)
+        {
+            myData = data;
+        }
+
+        public int Count
+        {
+            get { return myData.Lines.Count; }
+        }
+
+        public void SetCurrentLine(int LineNumber)
+        {
+            myData.SetCurrentLine(LineNumber);
+        }
+
+        public void Add()
+        {
+            myData.AddLine();
+        }
+
+        public UserFields UserFields
+        {
+            get { return myData.LineUserFields(); }
+        }
+
+        public int LineNumber
+        {
+            get { return myData.Line.Int("LineNum"); }
+        }
+
+        public ProductionItemType ItemType
+        {
+            get { return (ProductionItemType)myData.Line.Int("ItemType"); }
+            set { myData.Line.Set("ItemType", (int)value); }
+        }
+
+        public string ItemNo
+        {
+            get { return myData.Line.Str("ItemCode"); }
+            set { myData.Line.Set("ItemCode", value); }
+        }
+
+        public double BaseQuantity
+        {
+            get { return myData.Line.Dbl("BaseQty"); }
+            set { myData.Line.Set("BaseQty", value); }
+        }
+
+        public double PlannedQuantity
+        {
+            get { return myData.Line.Dbl("PlannedQty"); }
+            set { myData.Line.Set("PlannedQty", value); }
+        }
+
+        public string Warehouse
+        {
+            get { return myData.Line.Str("wareHouse"); }
+            set { myData.Line.Set("wareHouse", value); }
+        }
+
+        public string DistributionRule
+        {
+            get { return myData.Line.Str("OcrCode"); }
+            set { myData.Line.Set("OcrCode", value); }
+        }
+
+        public string WipAccount
+        {
+            get { return myData.Line.Str("WipActCode"); }
+            set { myData.Line.Set("WipActCode", value); }
+        }
+
+        public BoIssueMethod ProductionOrderIssueType
+        {
+            get { return myData.Line.Code<BoIssueMethod>("IssueType"); }
+            set { myData.Line.SetCode("IssueType", value); }
+        }
+
+        public string LineText
+        {
+            get { return myData.Line.Str("LineText"); }
+            set { myData.Line.Set("LineText", value); }
+        }
+    }
+}
