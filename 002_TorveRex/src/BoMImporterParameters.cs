@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
-using BxLib.Data;
 using BxDALInterfaces;
-using BxLib.DataAccess;
 using BxDALforADONET;
 using BxPPSDataSets;
 using TorveRex;

@@ -4,7 +4,7 @@ using StringDictionary = System.Collections.Specialized.StringDictionary;
 
 using BxDALInterfaces;
 using BxLibCore;
-using ObneTecDataSets;
+using ObneTecDataSet = BxPPSDataSets.BxPPSDataSet;
 using ObneTecLocalization;
 
 namespace TorveRex {

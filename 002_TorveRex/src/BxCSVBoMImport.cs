@@ -42,7 +42,7 @@ namespace TorveRex {
         /// <summary>
         /// Pull is the default whenever the CSV line gives no issue method.
         /// </summary>
-        public ObneTecDataSets.ObneTecDataSet.VVIssueMethodEnum IssueMethod = ObneTecDataSets.ObneTecDataSet.VVIssueMethodEnum.Pull;  // Q  C    // optional 0 = M, 1 = B
+        public BxPPSDataSets.BxPPSDataSet.VVIssueMethodEnum IssueMethod = BxPPSDataSets.BxPPSDataSet.VVIssueMethodEnum.Pull;  // Q  C    // optional 0 = M, 1 = B
         public string Comment = "";                      // Q  C    // optional
         public string Warehouse = "";                    // Q  C    // optional
 

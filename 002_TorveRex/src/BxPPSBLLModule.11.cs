@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BxLocalization;
-using BxLocalization.Interfaces;
 using BxLibCore;
-using BxDBAbstraction;
 using BxPPS_DAL;
 using BxPPSDataSets;
 using BxPPSDataSets.BxPPSDataSetTableAdapters;

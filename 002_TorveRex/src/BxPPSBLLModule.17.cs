@@ -7,8 +7,6 @@ using System.Collections.Generic;
 using BxDALforADONET;
 using System.Data;
 using BxLib;
-using BxLib.DB;
-using BxLib.Localization;
 using TorveRex.BxPPSRESTCommands;
 using BxPPS_BLL;
 using BxPPS_DAL;

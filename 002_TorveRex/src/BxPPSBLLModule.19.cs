@@ -5,6 +5,7 @@ using BxDALInterfaces;
 using BxLibCore;
 using BxPPSDALModules;
 using BxPPSDataSets;
+using DataObjects = BxPPSDataSets.DataObjects;
 using BxPPS_DAL;
 using BxPPS_BLL;
 

@@ -3,13 +3,11 @@ namespace TorveRex {
     using System.Collections.Generic;
     using System.Linq;
     using BxLib;
-    using BxLib.Data;
     using BxLibCore;
     using System.Data;
     using BxDALInterfaces;
     using BxPPSDALModules;
     using BxPPSDataSets;
-    using BxDALModulesLib;
     using System.Data.SqlClient;
     using BxPPS_DAL;
     using BxDALforADONET;
@@ -23,7 +21,7 @@ namespace TorveRex {
         /// <summary>
         /// Calculates the fields for the operation time in UoM
         /// </summary>
-        public virtual void ProdOrderOperationCalculateConvertedTimeFields(BxDBConnectionParams session, BxPPSDataSet.DataObjects.BxPPSDataObjectSet.ProductionOrderOperationObjectRow prodOrderOper) {
+        public virtual void ProdOrderOperationCalculateConvertedTimeFields(BxDBConnectionParams session, BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductionOrderOperationObjectRow prodOrderOper) {
             // Each time below is kept in seconds and converted into the operation's time unit; the
             // results are only written to the transient display fields. For example, a setup time
             // of 5400 seconds shown in hours would read 1.5.

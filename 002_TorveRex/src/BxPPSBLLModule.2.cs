@@ -1,5 +1,4 @@
 using BxDALInterfaces;
-using BxLib.Msgs;
 using BxLibCore;
 using BxPPSDALModules;
 using BxPPSDataSets;

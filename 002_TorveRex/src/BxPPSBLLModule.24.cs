@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using BxLibCore;
 using BxPPSDataSets;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using BxDALInterfaces;
 using BxPPSDALModules;
 using static BxPPSDataSets.BxPPSDataSet;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using BxDALInterfaces;
-using BxDALLib;
 using BxLib;
 using BxLibCore;
 using BxPPSDALModules;
@@ -10,7 +9,7 @@ using BxPPSDataSets;
 using BxPPSDataSets.Config;
 using VVOperationResourceTypeEnum = BxPPSDataSets.BxPPSDataSet.VVOperationResourceTypeEnum;
 using BxPPSLocalization;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 
 namespace TorveRex
 {

@@ -28,7 +28,6 @@ using BxPPS_UDO;
 using TorveRex.Extensions;
 using BxPPS_DI.SAPbobsExtensions;
 
-using BxLibCore.BxSBOExtensions;
 using BxPPSLocalization;
 
 

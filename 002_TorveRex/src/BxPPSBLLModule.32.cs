@@ -610,7 +610,7 @@ namespace TorveRex
         /// <param name="bomLines"></param>
         /// <param name="prodOrderMainItemCode"></param>
         public void BoMLinesLoadOperationsConsiderPhantom(BxDBConnectionParams session,
-            BxPPSDataSet.DataObjects.BxPPSDataObjectSet.ProductTrees_LinesObjectList bomLines
+            BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductTrees_LinesObjectList bomLines
             , string prodOrderMainItemCode)
         {
             BxUnitConversionModule bxUnitConvmodule = BxPPS_BLL.BxPPS_BLLModulesManager
@@ -623,7 +623,7 @@ namespace TorveRex
                     // This method has no try/rollback and never commits; the read-only transaction
                     // is only disposed when it ends. Any failure leaves the line list partly
                     // updated.
-                    foreach (BxPPSDataSet.DataObjects.BxPPSDataObjectSet.ProductTrees_LinesObjectRow Row in bomLines)
+                    foreach (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductTrees_LinesObjectRow Row in bomLines)
                     {
                         // Rows with no operation keep a null Operation and are only re-parented
                         // below.

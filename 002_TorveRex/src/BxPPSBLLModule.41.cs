@@ -7,7 +7,6 @@ namespace TorveRex
     using BxDALforADONET;
     using BxDALforSBODIAPI;
     using BxDALInterfaces;
-    using BxLib.DataAccess;
     using BxLibCore;
     using BxPPS_BLL;
     using BxPPS_DAL;

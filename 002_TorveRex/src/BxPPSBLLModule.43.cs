@@ -8,7 +8,6 @@ using BxPPSDALModules;
 using BxPPSDataSets;
 using BxPPSDataSets.DataObjects;
 using BxPPSLocalization;
-using BxLIBSBODIAPI;
 using BxDALforSBODIAPI;
 using BxTXTSAPBOBjects.SAPbobsCOM;
 
@@ -79,7 +78,7 @@ namespace TorveRex
         /// handover and break as teardown. Posting codes not listed leave the operation unchanged.
         /// </summary>
         private static void SetOperationRowPropertiesByPostingCode(BxPPSDataSet.PDCBookingRow booking,
-            BxPPSDataSet.DataObjects.BxPPSDataObjectSet.ProductionOrderOperationObjectRow operationRow)
+            BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductionOrderOperationObjectRow operationRow)
         {
             //Get operation Update variables by PostingCode
             switch (booking.PostingCode)
@@ -307,7 +306,7 @@ namespace TorveRex
             BxDBConnectionParams session,
             BxPPSDALModule dal,
             BxIADONETTransaction atx,
-            BxDictionary<string, BxPPSDataSet.DataObjects.BxPPSDataObjectSet.ProductionOrders_LinesObjectRow> previousByUfProductsLines,
+            BxDictionary<string, BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductionOrders_LinesObjectRow> previousByUfProductsLines,
             BxPPSDataSet.PDCProductQuantitiesDataTable pdcProductsThisBooking,
             BxPPSDataSet.PDCSerialBatchDataTable pdcSerialBatchesThisBooking,
             BxPPSDataSet.PDCBinLocationDataTable pdcBinLocationsThisBooking,
@@ -486,7 +485,7 @@ namespace TorveRex
                 ////PDC Main product update --> previous resource warehouse By ufProd ItemStock update
                 foreach (var prevUfProduct in previousByUfProductsLines.Keys)
                 {
-                    BxPPSDataSet.DataObjects.BxPPSDataObjectSet.ProductionOrders_LinesObjectRow prevOrderLine = previousByUfProductsLines[prevUfProduct];
+                    BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductionOrders_LinesObjectRow prevOrderLine = previousByUfProductsLines[prevUfProduct];
                     BxPPSDataSet.GoodsIssueLineRequestRow issueForAdjustLine = goodsIssueAdjustmentLines.NewGoodsIssueLineRequestRow();
                     issueForAdjustLine.ItemCodeTrans = prevOrderLine.ItemNoSBO;
                     // The adjustment quantity is the booked main-product total (completed plus
@@ -537,7 +536,7 @@ namespace TorveRex
             {
                 if (pdcMaterialRow.UsedQuantity > 0)
                 {
-                    BxPPSDataSet.DataObjects.BxPPSDataObjectSet.ProductionOrders_LinesObjectRow prodOrderLine;
+                    BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductionOrders_LinesObjectRow prodOrderLine;
                     prodOrderLine = dal.ProdOrderLineQuery(atx,
                                         BxModuleBase.ClauseEQ(BxPPSDataSet.Me.ProductionOrders_Lines.BxIDColumn, pdcMaterialRow.ProductionOrderMaterialLineID));
                     var newRow = issueForProdLines.NewIssueForProductionLineRequestRow();

@@ -8,16 +8,12 @@ using BxDALforSBODIAPI;
 using BxDALforSBODIAPI.DTO;
 using BxDALInterfaces;
 using BxLibCore;
-using BxLibCore.Collections;
-using BxLibCore.ConfigurationFile;
-using BxLibCore.DataObjectModel;
-using BxLibCore.SysEnvironment;
 using BxPPS_DAL;
 using BxPPSDALModules;
 using BxPPSDataSets;
 using static BxPPSDataSets.BxPPSDataSet;
 using static BxLibCore.BxCoreUtility;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using SAPbobsCOM;
 using TxDataSets;
 

@@ -11,7 +11,7 @@ using BxDALforSBODIAPI;
 using BxPPSLocalization;
 using BxPPSDALModules;
 using BxPPSDataSets;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 
 namespace TorveRex
 {

@@ -12,9 +12,6 @@ using BxDALforADONET;
 using SAPbobsCOM;
 using BxDALforSBODIAPI;
 
-using BxLibCore.DataBaseAccess.QueryDB;
-using BxLibCore.DataBaseAccess.CreateObjects.ObjectProperty;
-using BxLibCore.DataBaseAccess.CreateObjects;
 
 using BxPPSDALModules;
 

@@ -8,7 +8,7 @@ using BxDALInterfaces;
 using BxDALforADONET;
 using BxPPS_DAL;
 using BxPPSLocalization;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using BxPPSDataSets;
 using System.IO;
 using BxPPSDALModules;

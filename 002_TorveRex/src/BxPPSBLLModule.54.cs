@@ -5,17 +5,13 @@ using BxDALforSBODIAPI;
 using BxDALforADONET;
 using BxDALInterfaces;
 using BxLib;
-using BxLib.Connection;
-using BxLib.Language;
-using BxLib.Securities;
 using BxLibCore;
 using BxPPSDALModules;
 using BxPPSDataSets;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using BxPPSLocalization;
 using SAPbobsCOM;
 using TxDataSets;
-using BxLib.SBOCOM;
 
 namespace TorveRex
 {

@@ -11,7 +11,7 @@ using BxLibCore;
 using BxPPSDALModules;
 using TorveRex.QueryParamClasses;
 using BxPPSDataSets;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using TorveRex.QueryParamClasses.Datatransfer;
 using BxPPSDataSets.DataObjects.BxPPS_QueryParamClasses;
 using BxPPS_DAL;

@@ -6,7 +6,7 @@ using BxPPSDALModules;
 using BxDALInterfaces;
 using BxDALforADONET;
 using BxPPSDataSets;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 
 namespace TorveRex
 {

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using BxPPSResources = BxPPSLocalization.BxPPSResources;
 
-using BxCoreResources = BxLocalization.BxCoreResources;
 
 using BxDALInterfaces;
-using BxBLLInterfaces;
 
 using SAPbobsCOM;
 
@@ -16,9 +13,6 @@ using BxPPSDALModules;
 
 using BxLib;
 using BxLibCore;
-using BxLibConfig;
-using BxLibDataAccess;
-using BxLibDataAccessDB;
 
 using BxPPSDataSets;
 

@@ -527,7 +527,7 @@ namespace TorveRex
         /// Creates and saves one extension row for the PO line that matches the operation's item
         /// code, with received quantities set to zero.
         /// </summary>
-        public virtual void PurchaseOrderLineExtensionCreate(BxDBConnectionParams session, BxPPSDataSet.PurchaseOrdersRow puOrder, BxPPSDataSet.DataObjects.BxPPSDataObjectSet.ProductionOrderOperationObjectRow operation,
+        public virtual void PurchaseOrderLineExtensionCreate(BxDBConnectionParams session, BxPPSDataSet.PurchaseOrdersRow puOrder, BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductionOrderOperationObjectRow operation,
             string supplierCode, decimal inventoryQuantity)
         {
             // A PO Line Extension is created for:
@@ -599,7 +599,7 @@ namespace TorveRex
         /// Creates and saves one extension row for the quotation line that matches the operation's
         /// item code.
         /// </summary>
-        public virtual void PurchaseQuotationLineExtensionCreate(BxDBConnectionParams session, BxPPSDataSet.PurchaseQuotationsRow puQuotation, BxPPSDataSet.DataObjects.BxPPSDataObjectSet.ProductionOrderOperationObjectRow operation,
+        public virtual void PurchaseQuotationLineExtensionCreate(BxDBConnectionParams session, BxPPSDataSet.PurchaseQuotationsRow puQuotation, BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductionOrderOperationObjectRow operation,
             string supplierCode, decimal inventoryQuantity)
         {
             // A Purchase Quotation Line Extension is created for:

@@ -12,7 +12,7 @@ using BxPPSDataSets.Exceptions;
 using BxPPS_DALExceptions;
 using BxDALExceptions;
 using BxPPSCalculus;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using BxPPSDALModules;
 
 namespace TorveRex {

@@ -11,19 +11,11 @@ using BxDALInterfaces;
 using BxPPSDALModules;
 using TorveRex.BxPPS_DAL;
 using TorveRex.BxPPS_BLL;
-using BxRouting.Routing;
-using BxScheduling;
-using BxPPSAppServices.UnitConversion;
-using BxPPSDataSets.BxPPSDataSet;
+using static BxPPSDataSets.BxPPSDataSet;
 using BxPPSDataSets.SAPbobCompanyHelpers.Descriptors;
-using BxSchedulings.Assignment;
-using BxSchedulings.Scheduling;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using BxPPSLocalization;
-using BxSchedulings.Planning;
 using BxPPSDataSets.SpecialDataObjectInterfaceParameters;
-using BxSchedulings;
-using BxSchedulings.Simulation;
 
 
 

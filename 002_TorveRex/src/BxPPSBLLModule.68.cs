@@ -1,12 +1,10 @@
 namespace TorveRex {
     using System;
     using BxLib;
-    using BxLib.Data;
     using BxLibCore;
     using BxDALInterfaces;
     using BxPPSDALModules;
     using BxPPSDataSets;
-    using BxDALModulesLib;
     using System.Data.SqlClient;
     using BxPPS_DAL;
     using BxDALforADONET;

@@ -4,8 +4,6 @@ using System.Data.OleDb;
 using BxDALforADONET;
 using BxDALInterfaces;
 using BxLibCore;
-using BxLib.Data;
-using BxLib.Data.SqlClient;
 using SAPbobsCOM;
 using BxPPS_DAL;
 using TorveRex;

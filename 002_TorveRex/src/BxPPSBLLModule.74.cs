@@ -4,8 +4,8 @@ using System.Linq;
 using SAPbobsCOM;
 using BxLibCore;
 using BxDALInterfaces;
-using ObneTecDataSets;
-using ObneTecDataSets.DataObjects;
+using ObneTecDataSet = BxPPSDataSets.BxPPSDataSet;
+using ObneTecDataObjectSet = BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using BxPPSDALModules;
 using ObneTecLocalization;
 

@@ -6,7 +6,6 @@ using BxPPS_DAL;
 using BxPPSDataSets.DataObjects;
 
 using BxXmlDataSets;
-using BxLib.Containers;
 using BxPPS_BLL;
 
 namespace TorveRex

@@ -9,7 +9,7 @@ using BxLibCore;
 using BxPPSDataSets;
 using BxPPSDataSets.DataObjects;
 using static BxPPSDataSets.BxPPSDataSet;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 
 using BxPPSDALModules;
 

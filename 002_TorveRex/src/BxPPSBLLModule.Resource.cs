@@ -5,9 +5,6 @@ using System.Data;
 using BxLibCore;
 using BxPPS_DAL;
 using BxPPSDALModules;
-using BxLibCore.WinFormsUtility;
-using BxLibCore.Components;
-using BxLocalization.Components;
 using BxPPSDataSets.DataObjects;
 using BxPPSLocalization;
 

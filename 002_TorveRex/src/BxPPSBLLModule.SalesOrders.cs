@@ -4,7 +4,7 @@ using BxDALInterfaces;
 using BxPPSDataSets;
 using BxPPSDALModules;
 using BxPPS_DAL;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using BxLibCore;
 
 namespace TorveRex

@@ -5,12 +5,8 @@ using BxDALInterfaces;
 using BxPPSDataSets;
 using BxPPSLocalization;
 using BxLibCore;
-using BxLibCore.WinFormsUtility;
-using BxLocalization.Components;
-using BxLibCore.Components;
 using BxPPS_DAL;
 using BxPPS_BLL;
-using BxLib.IO;
 using BxXmlDataSets;
 
 

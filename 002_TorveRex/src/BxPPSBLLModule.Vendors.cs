@@ -5,7 +5,7 @@ using BxPPSDataSets;
 using BxPPSDALModules;
 using BxPPS_DAL;
 using BxLibCore;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 
 namespace TorveRex
 {

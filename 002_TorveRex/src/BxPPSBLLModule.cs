@@ -2,13 +2,10 @@ using System.Xml.Serialization;
 using System.Runtime.Remoting;
 using System.Resources;
 
-using BxLib.Data;
-using BxLib.Messages;
 using BxPPSDALModules;
 using BxDALInterfaces;
 using BxDALforADONET;
 using BxPPSDataSets;
-using BxLib.DesignPatterns;
 
 using SAPbobsCOM;
 using BxDALforSBODIAPI;

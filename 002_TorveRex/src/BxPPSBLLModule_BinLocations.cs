@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BxPPSDataSets;
 using BxLibCore;
-using BxLibCore.BxLog;
 using BxDALInterfaces;
 using BxPPSLocalization;
 

@@ -8,6 +8,7 @@ using BxDALforADONET;
 using BxDALforSBODIAPI;
 using BxLibCore;
 using BxPPSDataSets;
+using static BxPPSDataSets.BxPPSDataSet;
 using System;
 using System.Data;
 using BxLib.Security;

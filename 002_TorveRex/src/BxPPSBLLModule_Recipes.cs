@@ -451,7 +451,7 @@ namespace TorveRex
                     if (linesDT.Count > 0)
                     {
                         if (linesDT.Count > 1) throw new Exception(L.MoreThanOneProductTreesLineFoundByFilterFormat(where));
-                        BxPPSDataSet.DataObjects.BxPPSDataObjectSet.ProductTreeOperationObjectRow operation = ProductTreeOperationGetByCodeInner(linesDT[0].BxID, false, false, DAL, tx);
+                        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductTreeOperationObjectRow operation = ProductTreeOperationGetByCodeInner(linesDT[0].BxID, false, false, DAL, tx);
                         operation.AfterTimeInSeconds = uqResult.PackageOperationAfterTime;
                         ProductTreeOperation_Update_InTX(tx, operation);
                     } else throw new Exception(L.NoBoMLineFoundForOperationCodeProductCodeFormat(uqResult.PackageOperationItemCode, itemCode));
@@ -459,7 +459,7 @@ namespace TorveRex
             }
         }
 
-        public void ProductTreeOperation_Update_InTX(BxSBODITransaction tx, BxPPSDataSet.DataObjects.BxPPSDataObjectSet.ProductTreeOperationObjectRow bomOper)
+        public void ProductTreeOperation_Update_InTX(BxSBODITransaction tx, BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductTreeOperationObjectRow bomOper)
         {
             // The row is detached, filled from the object, and written with UpdateDataRow. Empty
             // strings are turned into nulls before the write.

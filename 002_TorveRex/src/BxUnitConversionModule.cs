@@ -3,9 +3,7 @@ using System.Linq;
 using BxDALInterfaces;
 using BxLibCore;
 
-using ObneTecDataSets;
-using ObneTecDataSets.ObneTecDataSetTableAdapters;
-using ObneTecDataSets.ConversionHelper;
+using ObneTecDataSet = BxPPSDataSets.BxPPSDataSet;
 using ObneTecLocalization;
 
 namespace TorveRex {

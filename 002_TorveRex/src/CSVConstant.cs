@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using BxDALInterfaces;
-using BxLib.DataAccess;
 using BxPPSDataSets;
 
 namespace TorveRex

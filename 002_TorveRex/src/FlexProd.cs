@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using ObneTecDataSets;
-using ObneTecDataSets.DataObjects;
+using BxPPSDataSets;
+using ObneTecDataSet = BxPPSDataSets.BxPPSDataSet;
+using ObneTecDataObjectSet = BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using BxLibCore;
 using BxPPSDALModules;
 using BxDALInterfaces;

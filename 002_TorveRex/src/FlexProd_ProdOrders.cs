@@ -9,7 +9,7 @@ using BxDALforSBODIAPI;
 using BxPPSDALModules;
 using BxPPSDataSets;
 using BxPPSDataSets.DataObjects;
-using BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
+using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 
 namespace TorveRex
 {

@@ -4,9 +4,6 @@ using System.Web.Http;
 using System.Web.Http.Description;
 
 using BxServiceCommon.Data;
-using BxServiceLib;
-using BxServiceLib.EmployeeService.v1;
-using BxServiceLib.EmployeeService.v2;
 using BXPPSMobilePDCData;
 using BXPPSMobilePDCBLL;
 

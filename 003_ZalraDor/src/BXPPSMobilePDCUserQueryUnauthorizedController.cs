@@ -6,13 +6,10 @@ using System.Web.Http;
 using System.Web.Http.Description;
 
 using BxServiceCommon.Data;
-using BxServiceLib;
 
 using BXPPSMobilePDCData;
 using BXPPSMobilePDCBLL;
 
-using BxServiceLib.EmployeeService.v1;
-using BxServiceLib.EmployeeService.v2;
 using System.Data.SqlClient;
 
 namespace ZalraDor

@@ -2,7 +2,6 @@ using BXPPSMobilePDCBLL;
 using BXPPSMobilePDCData;          // for shared DTO type defs; so that malformed request deserialization errors occur in this layer
 using BxServiceBrokerWebAPIBase;
 using BxServiceLib.Configuration;
-using BxServiceLib.Diagnostics;
 using Unity;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using BxDALInterfaces;
 using BxPPS_DAL;
 using TorveRex;
 using BxLibCore;
-using BxLibCore.StringUtils;
 
 namespace BxPPS_BLL
 {
