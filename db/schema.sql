@@ -16,3 +16,1472 @@ CREATE TABLE "BX_AUDIT" (
   "LogDate" DATETIME NOT NULL,
   PRIMARY KEY ("Id")
 );
+
+-- BEGIN typed tables
+-- The tables behind the typed tables of BxPPSDataSet: each TableName and ColumnName is the name below.
+CREATE TABLE "@BXPABSENCEREASONS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPReason" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPATTENDANCELOG" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPAction" NVARCHAR(1),
+  "U_BXPAddedByAdministrator" NVARCHAR(1),
+  "U_BXPAdminDate" DATETIME,
+  "U_BXPAdminTime" INT,
+  "U_BXPAdministratorUser" NVARCHAR(100),
+  "U_BXPCanceled" NVARCHAR(1),
+  "U_BXPEmployeeCardCode" NVARCHAR(100),
+  "U_BXPEmployeeID" INT,
+  "U_BXPErrorCode" NVARCHAR(254),
+  "U_BXPErrorKind" NVARCHAR(254),
+  "U_BXPErrorText" NVARCHAR(254),
+  "U_BXPIntegritySignature" NVARCHAR(254),
+  "Name" NVARCHAR(100),
+  "U_BXPReasonCode" NVARCHAR(100),
+  "U_BXPTimeStamp" NVARCHAR(100),
+  "U_BXPTimeStampOriginal" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPCALCRESLINES" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPCalculationID" NVARCHAR(100),
+  "U_BXPCurrency" NVARCHAR(100),
+  "U_BXPDescription" NVARCHAR(254),
+  "U_BXPError" NVARCHAR(254),
+  "U_BXPIntermediateCost" NVARCHAR(100),
+  "U_BXPLineID" NVARCHAR(100),
+  "U_BXPLineNo" INT,
+  "U_BXPLocalCurrency" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  "U_BXPNewPrice" DECIMAL(19,6),
+  "U_BXPOldPrice" DECIMAL(19,6),
+  "U_BXPPriceList" NVARCHAR(100),
+  "U_BXPResult" DECIMAL(19,6),
+  "U_BXPResultPerUnit" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPCALCRESSTRUCTCOSTSCHEMA" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPCalculatonID" NVARCHAR(100),
+  "U_BXPDescription" NVARCHAR(254),
+  "U_BXPError" NVARCHAR(254),
+  "U_BXPIntermadiateCost" NVARCHAR(100),
+  "U_BXPLineID" NVARCHAR(100),
+  "U_BXPLineNo" INT,
+  "Name" NVARCHAR(100),
+  "U_BXPResult" DECIMAL(19,6),
+  "U_BXPStructureID" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPCALCRESSTRUCTCOSTTYPE" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPCalculationID" NVARCHAR(100),
+  "U_BXPCostName" NVARCHAR(100),
+  "U_BXPCostType" NVARCHAR(100),
+  "U_BXPCycleAmount" DECIMAL(19,6),
+  "U_BXPCycleCost" DECIMAL(19,6),
+  "U_BXPFixAmount" DECIMAL(19,6),
+  "U_BXPFixCost" DECIMAL(19,6),
+  "U_BXPJobAmount" DECIMAL(19,6),
+  "U_BXPJobCost" DECIMAL(19,6),
+  "U_BXPManufacturingOperation" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  "U_BXPPrice" DECIMAL(19,6),
+  "U_BXPPriceUoM" NVARCHAR(100),
+  "U_BXPProductTree" NVARCHAR(100),
+  "U_BXPProductTreeOperation" NVARCHAR(100),
+  "U_BXPProductionOrder" INT,
+  "U_BXPProductionOrderOperation" NVARCHAR(100),
+  "U_BXPProfitCenter" NVARCHAR(100),
+  "U_BXPQuantityAmount" DECIMAL(19,6),
+  "U_BXPQuantityCost" DECIMAL(19,6),
+  "U_BXPResourceFeature" NVARCHAR(100),
+  "U_BXPSetupAmount" DECIMAL(19,6),
+  "U_BXPSetupCost" DECIMAL(19,6),
+  "U_BXPStructureID" NVARCHAR(100),
+  "U_BXPTeardownAmount" DECIMAL(19,6),
+  "U_BXPTeardownCost" DECIMAL(19,6),
+  "U_BXPWorkCenter" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPCALCRESSTRUCTURE" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPByProductCost" DECIMAL(19,6),
+  "U_BXPByProductPrice" DECIMAL(19,6),
+  "U_BXPByProductQuantity" DECIMAL(19,6),
+  "U_BXPCalculationID" NVARCHAR(100),
+  "U_BXPCostSchema" NVARCHAR(100),
+  "U_BXPCycleCost" DECIMAL(19,6),
+  "U_BXPCycleCount" DECIMAL(19,6),
+  "U_BXPError" NVARCHAR(254),
+  "U_BXPFixCost" DECIMAL(19,6),
+  "U_BXPHierarchy" INT,
+  "U_BXPInhouseCost" DECIMAL(19,6),
+  "U_BXPInhousePrice" DECIMAL(19,6),
+  "U_BXPInhouseQuantity" DECIMAL(19,6),
+  "U_BXPIsHeader" NVARCHAR(1),
+  "U_BXPItemCode" NVARCHAR(100),
+  "U_BXPJobCost" DECIMAL(19,6),
+  "U_BXPJobTime" DECIMAL(19,6),
+  "U_BXPMaterialCost" DECIMAL(19,6),
+  "Name" NVARCHAR(100),
+  "U_BXPOperationCost" DECIMAL(19,6),
+  "U_BXPOutsourcedQuantity" DECIMAL(19,6),
+  "U_BXPOutsourcingCost" DECIMAL(19,6),
+  "U_BXPOutsourcingPrice" DECIMAL(19,6),
+  "U_BXPPurchasedQuantity" DECIMAL(19,6),
+  "U_BXPPurchasingCost" DECIMAL(19,6),
+  "U_BXPPurchasingPrice" DECIMAL(19,6),
+  "U_BXPQuantityCosts" DECIMAL(19,6),
+  "U_BXPQuantityProduced" DECIMAL(19,6),
+  "U_BXPRowType" INT,
+  "U_BXPSetupCost" DECIMAL(19,6),
+  "U_BXPSetupTime" DECIMAL(19,6),
+  "U_BXPTeardownCost" DECIMAL(19,6),
+  "U_BXPTeardownTime" DECIMAL(19,6),
+  "U_BXPTimeUnit" NVARCHAR(100),
+  "U_BXPTotalCost" DECIMAL(19,6),
+  "U_BXPWorkCenterCode" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPCALCRESULTS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPCalculationBaseQuantity" DECIMAL(19,6),
+  "U_BXPCalculationType" INT,
+  "U_BXPCostSchema" NVARCHAR(100),
+  "U_BXPDate" DATETIME,
+  "U_BXPError" NVARCHAR(254),
+  "U_BXPItemCode" NVARCHAR(100),
+  "U_BXPLinkedDocEntry" INT,
+  "U_BXPLinkedDocLine" INT,
+  "U_BXPLinkedDocType" INT,
+  "Name" NVARCHAR(100),
+  "U_BXPPriceSchema" NVARCHAR(100),
+  "U_BXPProductionOrderDocNum" INT,
+  "U_BXPQuantityProduced" DECIMAL(19,6),
+  "U_BXPTime" INT,
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPCONSTRAINT" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPFirstCapacityDate" DATETIME,
+  "U_BXPIsActive" NVARCHAR(100),
+  "U_BXPLastCapacityDate" DATETIME,
+  "Name" NVARCHAR(100),
+  "U_BXPShiftModel" NVARCHAR(100),
+  "U_BXPIsUnlimited" NVARCHAR(1),
+  "U_BXPQuantity" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPCONSTRAINTFEATURES" (
+  "U_BXPConstraint" NVARCHAR(100),
+  "U_BXPFeature" NVARCHAR(100),
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPEMPLOYEEABSENCEINFORMATION" (
+  "U_BXPEmpID" INT,
+  "U_BXPFromDate" DATETIME,
+  "U_BXPFromTime" INT,
+  "U_BXPToDate" DATETIME,
+  "U_BXPToTime" INT,
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPEMPLOYEEFEATURES" (
+  "U_BXPEmployeeResCode" NVARCHAR(100),
+  "U_BXPFeature" NVARCHAR(100),
+  "U_BXPIsActive" NVARCHAR(100),
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPEMPRESOURCE" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPEmployeeID" INT,
+  "U_BXPFirstCapacityDate" DATETIME,
+  "U_BXPIsActive" NVARCHAR(100),
+  "U_BXPLastCapacityDate" DATETIME,
+  "Name" NVARCHAR(100),
+  "U_BXPShiftModel" NVARCHAR(100),
+  "U_BXPIsUnlimited" NVARCHAR(1),
+  "U_BXPQuantity" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPFPDAILYPLANCHANGELOG" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPChangeDate" DATETIME,
+  "U_BXPChangeReasonCode" NVARCHAR(100),
+  "U_BXPChangeTime" INT,
+  "U_BXPComment" NVARCHAR(254),
+  "Name" NVARCHAR(100),
+  "U_BXPUserSign" INT,
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPFPDAILYPLANCHANGEREASONS" (
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPFPDAILYPLANS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPAssemblyWorkCenter" NVARCHAR(100),
+  "U_BXPChangeLogCode" NVARCHAR(100),
+  "U_BXPDay" DATETIME,
+  "U_BXPItemCode" NVARCHAR(100),
+  "U_BXPModified" NVARCHAR(1),
+  "U_BXPModifyDate" DATETIME,
+  "U_BXPModifyTime" INT,
+  "Name" NVARCHAR(100),
+  "U_BXPOrderingSequence" INT,
+  "U_BXPQuantityInInvUoM" DECIMAL(19,6),
+  "U_BXPQuantityInProdUoM" DECIMAL(19,6),
+  "U_BXPReleased" NVARCHAR(1),
+  "U_BXPSetupTime" INT,
+  "U_BXPTeamIdentifier" NVARCHAR(100),
+  "U_BXPVersion" INT,
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPITEMSUBGROUPS" (
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPMACCCOSTSCHEMA" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPMACCCOSTSCHEMALINE" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPCostSchema" NVARCHAR(100),
+  "U_BXPLineNo" INT,
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPMACCCOSTTYPE" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPTimeUnit" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPMACCINTERMEDIATECOST" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPMACCPRICESCHEMA" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPMACCPRICESCHEMALINE" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPLineNo" INT,
+  "U_BXPPriceSchema" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPMANUFACTURINGOPERATION" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPAfterTimeInSeconds" DECIMAL(19,6),
+  "U_BXPAllocationWindow" DECIMAL(19,6),
+  "U_BXPAllocationWindowUoM" NVARCHAR(100),
+  "U_BXPBeforeTimeInSeconds" DECIMAL(19,6),
+  "U_BXPIsParallelOperation" NVARCHAR(1),
+  "U_BXPJobTimeInSeconds" DECIMAL(19,6),
+  "U_BXPMaxParallelOperations" INT,
+  "U_BXPMinJobQuantity" DECIMAL(19,6),
+  "Name" NVARCHAR(100),
+  "U_BXPOperationBreak" INT,
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPOperationTimeUoM" NVARCHAR(100),
+  "U_BXPSafetyTimeInSeconds" DECIMAL(19,6),
+  "U_BXPSetupTimeInSeconds" DECIMAL(19,6),
+  "U_BXPTeardownGap" DECIMAL(19,6),
+  "U_BXPTeardownGapUoM" NVARCHAR(100),
+  "U_BXPTeardownTimeInSeconds" DECIMAL(19,6),
+  "U_BXPTimeBase" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPMANUFACTURINGOPERATIONPARAMETERS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPDefaultValue" DECIMAL(19,6),
+  "U_BXPHasBeenDeleted" NVARCHAR(1),
+  "U_BXPIsDeleted" NVARCHAR(1),
+  "U_BXPMaximumValue" DECIMAL(19,6),
+  "U_BXPMinimumValue" DECIMAL(19,6),
+  "U_BXPNumber" NVARCHAR(100),
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPPDCState" INT,
+  "U_BXPPDCStateMandatory" NVARCHAR(100),
+  "U_BXPParameterName" NVARCHAR(100),
+  "U_BXPQualityAssurance" NVARCHAR(100),
+  "U_BXPQualityAssuranceMandatory" NVARCHAR(100),
+  "U_BXPType" NVARCHAR(100),
+  "U_BXPValidValues" NVARCHAR(254),
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPMISSINGCAPACITYINFO" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPDocEntry" INT,
+  "U_BXPMRPScenarioCode" NVARCHAR(100),
+  "U_BXPMissingCapacityCode" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPMISSINGCAPACITYREPORT" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPMRPScenarioCode" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  "U_BXPProductCode" NVARCHAR(100),
+  "U_BXPProductName" NVARCHAR(100),
+  "U_BXPProductionOrderDocEntry" INT,
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPOPERATIONPARAMETERTYPES" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPUoM" NVARCHAR(100),
+  "U_BXPValueType" INT,
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPOPERATIONRESOURCEREQUIREMENTS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPFeature" NVARCHAR(100),
+  "U_BXPHasBeenDeleted" NVARCHAR(1),
+  "U_BXPIsMandatoryResource" NVARCHAR(1),
+  "U_BXPJobConstraintValue" DECIMAL(19,6),
+  "U_BXPJobTimeInheritType" INT,
+  "U_BXPJobTimeOffset" DECIMAL(19,6),
+  "U_BXPJobTimeSnap" DECIMAL(19,6),
+  "U_BXPJobTimeValue" DECIMAL(19,6),
+  "Name" NVARCHAR(100),
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPPreferredWorkCenter" NVARCHAR(100),
+  "U_BXPResourceType" INT,
+  "U_BXPSetupConstraintValue" DECIMAL(19,6),
+  "U_BXPSetupTimeInheritType" INT,
+  "U_BXPSetupTimeOffset" DECIMAL(19,6),
+  "U_BXPSetupTimeSnap" DECIMAL(19,6),
+  "U_BXPSetupTimeValue" DECIMAL(19,6),
+  "U_BXPTeardownConstraintValue" DECIMAL(19,6),
+  "U_BXPTeardownTimeInheritType" INT,
+  "U_BXPTeardownTimeOffset" DECIMAL(19,6),
+  "U_BXPTeardownTimeSnap" DECIMAL(19,6),
+  "U_BXPTeardownTimeValue" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPORDERRECOMTOPORDERLINESREFERENCE" (
+  "U_BXPMTOScenario" NVARCHAR(100),
+  "U_BXPOrderType" NVARCHAR(100),
+  "U_BXPParentProdOrderDocEntry" INT,
+  "U_BXPProductionOrderDocEntry" INT,
+  "U_BXPPurchaseOrderDocEntry" INT,
+  "U_BXPPurchaseOrderDocLine" INT,
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPOUTSOURCINGDELIVERYNOTEHEADER" (
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPOUTSOURCINGDELIVERYNOTELINE" (
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPPDCBINLOCATION" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPBinLocation" INT,
+  "U_BXPBookingCode" NVARCHAR(100),
+  "U_BXPIsBatchNumber" NVARCHAR(1),
+  "U_BXPIsForMaterial" NVARCHAR(1),
+  "U_BXPIsRejected" NVARCHAR(1),
+  "U_BXPIsSerialNumber" NVARCHAR(1),
+  "U_BXPItemCode" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPProductionOrderProductMaterialLineID" NVARCHAR(100),
+  "U_BXPQuantity" DECIMAL(19,6),
+  "U_BXPSerialBatchNo" NVARCHAR(100),
+  "U_BXPWorkCenter" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPDCBOOKING" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPAllocationCode" NVARCHAR(100),
+  "U_BXPBackgroundProcessDate" DATETIME,
+  "U_BXPBackgroundProcessTime" INT,
+  "U_BXPBinLocation" INT,
+  "U_BXPComment" NVARCHAR(254),
+  "U_BXPCompletedQuantity" DECIMAL(19,6),
+  "U_BXPEmpID" INT,
+  "U_BXPInventoryProcessDate" DATETIME,
+  "U_BXPInventoryProcessError" NVARCHAR(254),
+  "U_BXPInventoryProcessRetryNumber" INT,
+  "U_BXPInventoryProcessState" INT,
+  "U_BXPInventoryProcessTime" INT,
+  "U_BXPIsApproved" NVARCHAR(1),
+  "U_BXPIsJobBooking" NVARCHAR(1),
+  "U_BXPIsOrphan" NVARCHAR(1),
+  "U_BXPIsPmxManagedWarehouse" NVARCHAR(1),
+  "U_BXPIsRejected" NVARCHAR(1),
+  "U_BXPIsSetupBooking" NVARCHAR(1),
+  "U_BXPIsTeardownBooking" NVARCHAR(1),
+  "U_BXPIsUnd" NVARCHAR(1),
+  "U_BXPMachineDuration" DECIMAL(19,6),
+  "Name" NVARCHAR(100),
+  "U_BXPNeedsApproval" NVARCHAR(1),
+  "U_BXPOpCod" NVARCHAR(100),
+  "U_BXPOriginalBooking" NVARCHAR(100),
+  "U_BXPPersonDuration" DECIMAL(19,6),
+  "U_BXPPstCd" INT,
+  "U_BXPPstDt" DATETIME,
+  "U_BXPPstTm" INT,
+  "U_BXPPrODE" INT,
+  "U_BXPProductionOrderDocLine" INT,
+  "U_BXPProductionOrderDocNum" INT,
+  "U_BXPProductionOrderID" NVARCHAR(100),
+  "U_BXPPrOOI" NVARCHAR(100),
+  "U_BXPRejectedQuantity" DECIMAL(19,6),
+  "U_BXPUndoComment" NVARCHAR(254),
+  "U_BXPUndoDate" DATETIME,
+  "U_BXPUndoTime" INT,
+  "U_BXPUndoUser" INT,
+  "U_BXPWCent" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPDCEXTENDEDCONFIGURATION" (
+  "U_BXPBinLocation" INT,
+  "U_BXPBinLocationModification" NVARCHAR(1),
+  "U_BXPBinLocationSelectFromList" NVARCHAR(1),
+  "U_BXPCommentVisible" NVARCHAR(1),
+  "U_BXPFullyAutomatedBatchHandling" NVARCHAR(1),
+  "U_BXPFullyAutomatedMaterialIssuing" NVARCHAR(1),
+  "U_BXPFullyAutomatedProductReception" NVARCHAR(1),
+  "U_BXPManualJobDuration" NVARCHAR(1),
+  "U_BXPOperationSelectFromList" NVARCHAR(1),
+  "U_BXPOutsourcedOperations" NVARCHAR(1),
+  "U_BXPRejectedQuantity" NVARCHAR(1),
+  "U_BXPWorkCenterIgnore" NVARCHAR(1),
+  "U_BXPWorkCenterModification" NVARCHAR(1),
+  "U_BXPZeroByProductQuantity" NVARCHAR(1),
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPPDCMATERIALQUANTITIES" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPBinLocation" INT,
+  "U_BXPBookingCode" NVARCHAR(100),
+  "U_BXPMaterialCode" NVARCHAR(100),
+  "U_BXPMaterialType" INT,
+  "Name" NVARCHAR(100),
+  "U_BXPProdOrderDocEntry" INT,
+  "U_BXPProdOrderDocLine" INT,
+  "U_BXPProdOrderDocNum" INT,
+  "U_BXPProductionOrderMaterialLineID" NVARCHAR(100),
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPUsedQuantity" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPDCOPERATIONPARAMETERS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  "U_BXPPDCBookingCode" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPDCPRODUCTQUANTITIES" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPBinLocation" INT,
+  "U_BXPBookingCode" NVARCHAR(100),
+  "U_BXPCompletedQuantity" DECIMAL(19,6),
+  "U_BXPLogisticUnitID" INT,
+  "Name" NVARCHAR(100),
+  "U_BXPProdOrderDocEntry" INT,
+  "U_BXPProdOrderDocNum" INT,
+  "U_BXPProductCode" NVARCHAR(100),
+  "U_BXPProductType" INT,
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPProductionOrderProductLineID" NVARCHAR(100),
+  "U_BXPRejectedQuantity" DECIMAL(19,6),
+  "U_BXPSerialShippingContainerCode" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPDCSERBATCH" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPBatchNumber2" NVARCHAR(100),
+  "U_BXPBestBeforeDate" DATETIME,
+  "U_BXPBinLocation" INT,
+  "U_BXPBCod" NVARCHAR(100),
+  "U_BXPIsFMt" NVARCHAR(1),
+  "U_BXPIsRejected" NVARCHAR(1),
+  "U_BXPIsSerialNumber" NVARCHAR(1),
+  "U_BXPItmCd" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPProductionOrderProductMaterialLineID" NVARCHAR(100),
+  "U_BXPQuantity" DECIMAL(19,6),
+  "U_BXPSrBNo" NVARCHAR(100),
+  "U_BXPSerialShippingContainerCode" NVARCHAR(100),
+  "U_BXPWorkCenter" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPDCTERMINALCONFIGURATION" (
+  "U_BXPSimpleJobCompletion" NVARCHAR(1),
+  "U_BXPSimpleJobCompletionOnly" NVARCHAR(1),
+  "U_BXPWorkCenter" NVARCHAR(100),
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPPRODTREEOPER" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPAfterTimeInSeconds" DECIMAL(19,6),
+  "U_BXPAllocationWindow" DECIMAL(19,6),
+  "U_BXPAllocationWindowUoM" NVARCHAR(100),
+  "U_BXPBeforeTimeInSeconds" DECIMAL(19,6),
+  "U_BXPInHouseQuantity" DECIMAL(19,6),
+  "U_BXPIsOutsourced" NVARCHAR(1),
+  "U_BXPIsParallelOperation" NVARCHAR(1),
+  "U_BXPJobTimeInSeconds" DECIMAL(19,6),
+  "U_BXPMainProductCode" NVARCHAR(100),
+  "U_BXPMaxParallelOperations" INT,
+  "U_BXPMinJobQuantity" DECIMAL(19,6),
+  "Name" NVARCHAR(100),
+  "U_BXPOperationBreak" INT,
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPOperationName" NVARCHAR(100),
+  "U_BXPOperationQuantity" DECIMAL(19,6),
+  "U_BXPSetupTimeInSeconds" DECIMAL(19,6),
+  "U_BXPTeardownTimeInSeconds" DECIMAL(19,6),
+  "U_BXPTimeBase" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPRODTREEOPERPAR" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPDefaultValue" DECIMAL(19,6),
+  "U_BXPHasBeenDeleted" NVARCHAR(1),
+  "U_BXPIsDeleted" NVARCHAR(1),
+  "U_BXPMaximumValue" DECIMAL(19,6),
+  "U_BXPMinimumValue" DECIMAL(19,6),
+  "Name" NVARCHAR(100),
+  "U_BXPNumber" NVARCHAR(100),
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPPDCState" INT,
+  "U_BXPPDCStateMandatory" NVARCHAR(100),
+  "U_BXPParameterName" NVARCHAR(100),
+  "U_BXPPTOOI" NVARCHAR(100),
+  "U_BXPQualityAssurance" NVARCHAR(100),
+  "U_BXPQualityAssuranceMandatory" NVARCHAR(100),
+  "U_BXPType" NVARCHAR(100),
+  "U_BXPValidValues" NVARCHAR(254),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPRODTREEOPSU" (
+  "U_BXPPlannedQuantity" DECIMAL(19,6),
+  "U_BXPBoMOI" NVARCHAR(100),
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPPRODTREEREQU" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPFeature" NVARCHAR(100),
+  "U_BXPIsMandatoryResource" NVARCHAR(1),
+  "Name" NVARCHAR(100),
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPPreferredWorkCenter" NVARCHAR(100),
+  "U_BXPBoMOI" NVARCHAR(100),
+  "U_BXPResourceType" INT,
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPRODUCTIONORDERCHAINLINES" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPAssemblyWorkCenter" NVARCHAR(100),
+  "U_BXPChainToItemCode" NVARCHAR(100),
+  "U_BXPChainToShift" NVARCHAR(100),
+  "U_BXPCompletedQuantityInConsUoM" DECIMAL(19,6),
+  "U_BXPConsignationSize" DECIMAL(19,6),
+  "U_BXPPlanDay" DATETIME,
+  "U_BXPPlannedQuantityInConsUoM" DECIMAL(19,6),
+  "U_BXPProductionOrderDocEntry" INT,
+  "U_BXPProductionOrderDocNumber" NVARCHAR(100),
+  "U_BXPProductionOrderItemCode" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPRODUCTIONORDEROPERATION" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPCompletedQuantity" DECIMAL(19,6),
+  "U_BXPEndDate" DATETIME,
+  "U_BXPEndTime" INT,
+  "U_BXPInHouseQuantity" DECIMAL(19,6),
+  "U_BXPInHouseRatio" DECIMAL(19,6),
+  "U_BXPIsOutsourced" NVARCHAR(1),
+  "U_BXPMainProductCode" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  "U_BXPPlannedQuantity" DECIMAL(19,6),
+  "U_BXPProductionOrderDocEntry" INT,
+  "U_BXPRejectedQuantity" DECIMAL(19,6),
+  "U_BXPState" INT,
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPRODUCTIONORDEROPERATIONPARAMETERS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPDefaultValue" DECIMAL(19,6),
+  "U_BXPHasBeenDeleted" NVARCHAR(1),
+  "U_BXPIsDeleted" NVARCHAR(1),
+  "U_BXPMaximumValue" DECIMAL(19,6),
+  "U_BXPMinimumValue" DECIMAL(19,6),
+  "Name" NVARCHAR(100),
+  "U_BXPNumber" NVARCHAR(100),
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPPDCState" INT,
+  "U_BXPPDCStateMandatory" NVARCHAR(100),
+  "U_BXPParameterName" NVARCHAR(100),
+  "U_BXPProductTreeOperationParameterCode" NVARCHAR(100),
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPQualityAssurance" NVARCHAR(100),
+  "U_BXPQualityAssuranceMandatory" NVARCHAR(100),
+  "U_BXPType" NVARCHAR(100),
+  "U_BXPValidValues" NVARCHAR(254),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPRODUCTIONORDEROPERATIONRESOURCEREQUIREMENTS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPHasBeenDeleted" NVARCHAR(1),
+  "Name" NVARCHAR(100),
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPResourceType" INT,
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPRODUCTIONORDEROPERATIONSUPPLIERS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  "U_BXPPlannedQuantity" DECIMAL(19,6),
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPSupplierCode" NVARCHAR(100),
+  "U_BXPSupplierRatio" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPSMACCCOSTAMOUNT" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPCostType" NVARCHAR(100),
+  "U_BXPManufacturingOperation" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  "U_BXPProductTree" NVARCHAR(100),
+  "U_BXPPrdTO" NVARCHAR(100),
+  "U_BXPProductionOrder" NVARCHAR(100),
+  "U_BXPProductionOrderOperation" NVARCHAR(100),
+  "U_BXPProfitCenter" NVARCHAR(100),
+  "U_BXPResourceFeature" NVARCHAR(100),
+  "U_BXPWorkCenter" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPURCHASEORDERLINEEXTENSION" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPItemsPerOutsourcingUoM" DECIMAL(19,6),
+  "U_BXPMainProductCode" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPOutsourcingQuantityOnOrder" DECIMAL(19,6),
+  "U_BXPOutsourcingQuantityReceived" INT,
+  "U_BXPOutsourcingUoM" NVARCHAR(100),
+  "U_BXPProductionOrderDocEntry" INT,
+  "U_BXPProductionOrderDocNum" INT,
+  "U_BXPProductionOrderOperationLineID" NVARCHAR(100),
+  "U_BXPPurchaseOrderDocEntry" INT,
+  "U_BXPPurchaseOrderDocNum" INT,
+  "U_BXPPurchaseOrderID" NVARCHAR(100),
+  "U_BXPPurchaseOrderLineNum" INT,
+  "U_BXPQuantityOnOrder" DECIMAL(19,6),
+  "U_BXPQuantityReceived" DECIMAL(19,6),
+  "U_BXPSupplier" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPURCHASEORDERLINEMATERIALS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPMaterialCode" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  "U_BXPProductionOrderMaterialLineID" NVARCHAR(100),
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPPurchaseOrderLineExtensionCode" NVARCHAR(100),
+  "U_BXPQuantityDelivered" DECIMAL(19,6),
+  "U_BXPQuantityPlanned" DECIMAL(19,6),
+  "U_BXPQuantityTransfered" DECIMAL(19,6),
+  "U_BXPRowType" INT,
+  "U_BXPSupplier" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPURCHASEORDERLINEPRODUCTS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  "U_BXPProductCode" NVARCHAR(100),
+  "U_BXPProductType" INT,
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPProductionOrderProductLineID" NVARCHAR(100),
+  "U_BXPPurchaseOrderLineExtensionCode" NVARCHAR(100),
+  "U_BXPQuantityReceived" DECIMAL(19,6),
+  "U_BXPQuantityToReceive" DECIMAL(19,6),
+  "U_BXPSupplier" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPURCHASEQUOTATIONLINEEXTENSION" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPItemsPerOutsourcingUoM" DECIMAL(19,6),
+  "U_BXPMainProductCode" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPOutsourcingQuantityQuoted" DECIMAL(19,6),
+  "U_BXPOutsourcingUoM" NVARCHAR(100),
+  "U_BXPProductionOrderDocEntry" INT,
+  "U_BXPProductionOrderDocNum" INT,
+  "U_BXPProductionOrderOperationLineID" NVARCHAR(100),
+  "U_BXPPurchaseQuotationDocEntry" INT,
+  "U_BXPPurchaseQuotationDocNum" INT,
+  "U_BXPPurchaseQuotationID" NVARCHAR(100),
+  "U_BXPPurchaseQuotationLineNum" INT,
+  "U_BXPQuantityQuoted" DECIMAL(19,6),
+  "U_BXPQuantityReceivedNoOrder" DECIMAL(19,6),
+  "U_BXPSupplier" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPURCHASEQUOTATIONLINEMATERIALS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPMaterialCode" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  "U_BXPProductionOrderMaterialLineID" NVARCHAR(100),
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPPurchaseQuotationLineExtensionCode" NVARCHAR(100),
+  "U_BXPQuantityDelivered" DECIMAL(19,6),
+  "U_BXPQuantityPlanned" DECIMAL(19,6),
+  "U_BXPRowType" INT,
+  "U_BXPSupplier" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPPURCHASEQUOTATIONLINEPRODUCTS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  "U_BXPProductCode" NVARCHAR(100),
+  "U_BXPProductType" INT,
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPProductionOrderProductLineID" NVARCHAR(100),
+  "U_BXPPurchaseQuotationLineExtensionCode" NVARCHAR(100),
+  "U_BXPQuantityReceived" DECIMAL(19,6),
+  "U_BXPQuantityToReceive" DECIMAL(19,6),
+  "U_BXPSupplier" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPQAPARAMSJHEAD" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPAllocationCode" NVARCHAR(100),
+  "U_BXPDate" DATETIME,
+  "U_BXPDeliveryDocEntry" INT,
+  "U_BXPEmployeeID" INT,
+  "U_BXPInQty" DECIMAL(19,6),
+  "U_BXPInspectorID" INT,
+  "Name" NVARCHAR(100),
+  "U_BXPPDCState" INT,
+  "U_BXPPrOOI" NVARCHAR(100),
+  "U_BXPQuaCd" INT,
+  "U_BXPTime" INT,
+  "U_BXPWorkCenterCode" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPQUALITYASSURANCEJOURNAL" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPAllocationCode" NVARCHAR(100),
+  "U_BXPDate" DATETIME,
+  "U_BXPDeliveryDocEntry" INT,
+  "U_BXPEmployeeID" INT,
+  "U_BXPInspectedQuantity" DECIMAL(19,6),
+  "U_BXPInspectorID" INT,
+  "U_BXPJournalRowType" INT,
+  "Name" NVARCHAR(100),
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPPDCState" INT,
+  "U_BXPParameterName" NVARCHAR(100),
+  "U_BXPParameterValue" DECIMAL(19,6),
+  "U_BXPProdOrderOperParameterCode" NVARCHAR(100),
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPQAJournalHeadCode" NVARCHAR(100),
+  "U_BXPQualityCode" INT,
+  "U_BXPTime" INT,
+  "U_BXPWorkCenterCode" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPREASONCODES" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPRECIPE" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPItemCode" NVARCHAR(100),
+  "U_BXPOrderMultipleInProdUoM" DECIMAL(19,6),
+  "U_BXPQuantity" DECIMAL(19,6),
+  "U_BXPRecipeQuantityMode" INT,
+  "U_BXPReleaseDate" DATETIME,
+  "U_BXPReleaseTime" INT,
+  "U_BXPReleased" NVARCHAR(1),
+  "U_BXPTechnologyLoss" DECIMAL(19,6),
+  "U_BXPVersion" INT,
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPRECIPELINES" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPConsignationSize" DECIMAL(19,6),
+  "U_BXPFatherCode" NVARCHAR(100),
+  "U_BXPItemCode" NVARCHAR(100),
+  "U_BXPPackageCode" NVARCHAR(100),
+  "U_BXPQuantity" DECIMAL(19,6),
+  "U_BXPRowType" INT,
+  "U_BXPVisualOrder" INT,
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPRESALLOCATION" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPAlTyp" INT,
+  "U_BXPBookedCompletedQuantity" DECIMAL(19,6),
+  "U_BXPBookedJob" DECIMAL(19,6),
+  "U_BXPBookedRejectedQuantity" DECIMAL(19,6),
+  "U_BXPBookedSetup" DECIMAL(19,6),
+  "U_BXPBookedTeardown" DECIMAL(19,6),
+  "U_BXPConstraintCode" NVARCHAR(100),
+  "U_BXPDateFrom" DATETIME,
+  "U_BXPDateTo" DATETIME,
+  "U_BXPEmployeeResCode" NVARCHAR(100),
+  "U_BXPIsHeader" NVARCHAR(1),
+  "U_BXPIsManual" NVARCHAR(1),
+  "Name" NVARCHAR(100),
+  "U_BXPOperationState" INT,
+  "U_BXPPlannedJob" DECIMAL(19,6),
+  "U_BXPPlannedQuantity" DECIMAL(19,6),
+  "U_BXPPlannedSetup" DECIMAL(19,6),
+  "U_BXPPlannedTeardown" DECIMAL(19,6),
+  "U_BXPPrODE" INT,
+  "U_BXPProductionOrderDocLineID" INT,
+  "U_BXPProductionOrderDocNum" INT,
+  "U_BXPProductionOrderOperationID" NVARCHAR(100),
+  "U_BXPReasonCode" NVARCHAR(100),
+  "U_BXPRequirementCode" NVARCHAR(100),
+  "U_BXPResourceType" INT,
+  "U_BXPTimeFrom" INT,
+  "U_BXPTimeTo" INT,
+  "U_BXPToolCode" NVARCHAR(100),
+  "U_BXPWorkCenterCode" NVARCHAR(100),
+  "U_BXPAmount" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPRESCAPSEG" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPAmount" DECIMAL(19,6),
+  "U_BXPConstraintCode" NVARCHAR(100),
+  "U_BXPDateFrom" DATETIME,
+  "U_BXPDateTo" DATETIME,
+  "U_BXPDuration" DECIMAL(19,6),
+  "U_BXPEmployeeResCode" NVARCHAR(100),
+  "U_BXPIsClosed" NVARCHAR(1),
+  "U_BXPIsFre" NVARCHAR(1),
+  "U_BXPIsOvertime" NVARCHAR(1),
+  "U_BXPIsProductive" NVARCHAR(1),
+  "U_BXPIsUnlimited" NVARCHAR(1),
+  "U_BXPMaxAmount" DECIMAL(19,6),
+  "Name" NVARCHAR(100),
+  "U_BXPNextCode" NVARCHAR(100),
+  "U_BXPNextSegmentDate" DATETIME,
+  "U_BXPPrevCode" NVARCHAR(100),
+  "U_BXPPrevSegmentDate" DATETIME,
+  "U_BXPProductiveRatio" DECIMAL(19,6),
+  "U_BXPResAC" NVARCHAR(100),
+  "U_BXPResourceType" INT,
+  "U_BXPShift" NVARCHAR(100),
+  "U_BXPShiftCode" NVARCHAR(100),
+  "U_BXPShiftDay" NVARCHAR(100),
+  "U_BXPTimeFrom" INT,
+  "U_BXPTimeTo" INT,
+  "U_BXPToolCode" NVARCHAR(100),
+  "U_BXPWorkCenterCode" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPRESOURCECAPACITY" (
+  "U_BXPDtFr" DATETIME,
+  "U_BXPDateTo" DATETIME,
+  "U_BXPTimeFrom" INT,
+  "U_BXPTimeTo" INT,
+  "U_BXPWorkCenterCode" NVARCHAR(100),
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPRESOURCEFEATURE" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPSHIFT" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPFromTime" INT,
+  "U_BXPShift" NVARCHAR(100),
+  "U_BXPShiftDayType" NVARCHAR(100),
+  "U_BXPToTime" INT,
+  "U_BXPDescription" NVARCHAR(254),
+  "U_BXPIsOvertime" NVARCHAR(1),
+  "U_BXPIsProductive" NVARCHAR(1),
+  "U_BXPProductiveRatio" DECIMAL(19,6),
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPSHIFTDAYTYPE" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  "U_BXPTotalProductiveTime" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPSHIFTPLAN" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPSHIFTPLANDAY" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPDate" DATETIME,
+  "Name" NVARCHAR(100),
+  "U_BXPShiftDayType" NVARCHAR(100),
+  "U_BXPShiftPlan" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPTIMEUNITS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  "U_BXPTimeInSeconds" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPTOOL" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPFirstCapacityDate" DATETIME,
+  "U_BXPIsActive" NVARCHAR(100),
+  "U_BXPLastCapacityDate" DATETIME,
+  "Name" NVARCHAR(100),
+  "U_BXPShiftModel" NVARCHAR(100),
+  "U_BXPIsUnlimited" NVARCHAR(1),
+  "U_BXPQuantity" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPTOOLFEATURES" (
+  "U_BXPFeature" NVARCHAR(100),
+  "U_BXPTool" NVARCHAR(100),
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPUDFCOPYFROMBOMTOPRODORDER" (
+  "U_BXPColumnName" NVARCHAR(100),
+  "U_BXPIsActive" NVARCHAR(1),
+  "Name" NVARCHAR(100)
+);
+CREATE TABLE "@BXPWCJRNL" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPComment" NVARCHAR(254),
+  "U_BXPDate" DATETIME,
+  "U_BXPEmployeeID" INT,
+  "U_BXPEntryType" NVARCHAR(8),
+  "Name" NVARCHAR(100),
+  "U_BXPRsn" NVARCHAR(100),
+  "U_BXPState" NVARCHAR(8),
+  "U_BXPTime" INT,
+  "U_BXPWorkCenterCode" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPWCTCKTS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPComment" NVARCHAR(254),
+  "U_BXPDate" DATETIME,
+  "U_BXPEmployeeID" INT,
+  "U_BXPEntryType" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  "U_BXPState" NVARCHAR(8),
+  "U_BXPTime" INT,
+  "U_BXPWorkCenterCode" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPWORKCENTER" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPBinLocation" INT,
+  "U_BXPFCpDt" DATETIME,
+  "U_BXPIsActive" NVARCHAR(100),
+  "U_BXPLstCp" DATETIME,
+  "Name" NVARCHAR(100),
+  "U_BXPProfitCenterCode" NVARCHAR(100),
+  "U_BXPShiftModel" NVARCHAR(100),
+  "U_BXPIsUnl" NVARCHAR(1),
+  "U_BXPQuantity" DECIMAL(19,6),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPWORKCENTERFEATURES" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPFeature" NVARCHAR(100),
+  "U_BXPWorkCenter" NVARCHAR(100),
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "@BXPWORKCENTERTICKETTYPES" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "HLD1" (
+  "HldCode" NVARCHAR(100)
+);
+CREATE TABLE "IGE1" (
+  "AccountCode" NVARCHAR(100),
+  "BaseDocumentKey" INT,
+  "BaseDocumentType" INT,
+  "BaseRow" INT,
+  "DistributionRule" NVARCHAR(100),
+  "DocEntry" INT,
+  "ItemCode" NVARCHAR(100),
+  "Quantity" DECIMAL(19,6),
+  "StockPrice" DECIMAL(19,6),
+  "WarehouseCode" NVARCHAR(100)
+);
+CREATE TABLE "IGN1" (
+  "AccountCode" NVARCHAR(100),
+  "BaseDocumentKey" INT,
+  "BaseDocumentType" INT,
+  "BaseRow" INT,
+  "DocEntry" INT,
+  "ItemCode" NVARCHAR(100),
+  "LineNum" INT,
+  "Price" DECIMAL(19,6),
+  "Quantity" DECIMAL(19,6),
+  "TransactionType" INT,
+  "WarehouseCode" NVARCHAR(100)
+);
+CREATE TABLE "ITT1" (
+  "Father" NVARCHAR(100) NOT NULL,
+  "LineNum" INT NOT NULL,
+  "U_BXPBxID" NVARCHAR(100),
+  "Code" NVARCHAR(50),
+  "U_BXPConsignationSize" DECIMAL(19,6),
+  "U_BXPDrawingPosNumber" NVARCHAR(100),
+  "InventoryUOM" NVARCHAR(100),
+  "IssueMethod" NVARCHAR(8),
+  "U_BXPMilestoneType" INT,
+  "Price" DECIMAL(19,6),
+  "U_BXPProfitCenter" NVARCHAR(100),
+  "Quantity" DECIMAL(19,6),
+  "U_BXPRejectedWarehouse" NVARCHAR(100),
+  "U_BXPRowImage" NVARCHAR(100),
+  "U_BXPRowType" INT,
+  "Type" NVARCHAR(100),
+  PRIMARY KEY ("Father", "LineNum")
+);
+CREATE TABLE "JDT1" (
+  "AccountCode" NVARCHAR(100),
+  "CreditAmount" DECIMAL(19,6),
+  "DebitAmount" DECIMAL(19,6),
+  "Reference2" NVARCHAR(100),
+  "TransactionKey" NVARCHAR(100),
+  "Ref2" NVARCHAR(100),
+  "RowNumber" NVARCHAR(100),
+  "TransType" NVARCHAR(100)
+);
+CREATE TABLE "MSN1" (
+  "AbsEntry" INT NOT NULL,
+  "WhsCode" INT NOT NULL,
+  PRIMARY KEY ("AbsEntry", "WhsCode")
+);
+CREATE TABLE "OADM" (
+  "AmountsAccuracy" INT,
+  "CompnyName" NVARCHAR(100),
+  "DateSeparator" NVARCHAR(100),
+  "DateTemplate" NVARCHAR(100),
+  "DecimalSeparator" NVARCHAR(100),
+  "DisplayCurrencyOnTheRight" NVARCHAR(100),
+  "PercentAccuracy" INT,
+  "PricesAccuracy" INT,
+  "QuantitiesAccuracy" INT,
+  "RatesAccuracy" INT,
+  "SystemCurrency" NVARCHAR(100),
+  "ThousandthsSeparator" NVARCHAR(100),
+  "TimeTemplate" NVARCHAR(100),
+  "UnitsAccuracy" INT
+);
+CREATE TABLE "OBIN" (
+  "AbsEntry" INT NOT NULL,
+  "AlternativeSortCode" NVARCHAR(100),
+  "BarCode" NVARCHAR(100),
+  "BinLocationCode" NVARCHAR(100),
+  "Deleted" NVARCHAR(100),
+  "Description" NVARCHAR(254),
+  "InternalNumber" INT,
+  "IsInactive" NVARCHAR(1),
+  "IsSystemBin" NVARCHAR(1),
+  "WarehouseCode" NVARCHAR(100),
+  PRIMARY KEY ("AbsEntry")
+);
+CREATE TABLE "OCRD" (
+  "CardCode" NVARCHAR(100) NOT NULL,
+  "CardName" NVARCHAR(100),
+  PRIMARY KEY ("CardCode")
+);
+CREATE TABLE "OCYC" (
+  "Code" NVARCHAR(50) NOT NULL,
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "OHEM" (
+  "empID" INT NOT NULL,
+  "Department" INT,
+  "FirstName" NVARCHAR(100),
+  "Active" NVARCHAR(100),
+  "LastName" NVARCHAR(100),
+  "U_BXPMaximumParallelOperations" INT,
+  "MiddleName" NVARCHAR(100),
+  "U_BXPRoles" INT,
+  "U_BXPShiftPlan" NVARCHAR(100),
+  PRIMARY KEY ("empID")
+);
+CREATE TABLE "OHLD" (
+  "HldCode" NVARCHAR(100)
+);
+CREATE TABLE "OIBT" (
+  "ItemCode" NVARCHAR(100) NOT NULL,
+  "BatchNumber" NVARCHAR(100) NOT NULL,
+  "Warehouse" NVARCHAR(100) NOT NULL,
+  "Quantity" DECIMAL(19,6),
+  PRIMARY KEY ("ItemCode", "BatchNumber", "Warehouse")
+);
+CREATE TABLE "OIGE" (
+  "DocEntry" INT NOT NULL,
+  "DocumentNumber" INT,
+  "U_BXPHasBeenUndone" NVARCHAR(1),
+  "U_BXPOutsourcingPuODocNumber" INT,
+  "Ref2" NVARCHAR(100),
+  PRIMARY KEY ("DocEntry")
+);
+CREATE TABLE "OIGN" (
+  "DocEntry" INT NOT NULL,
+  "DocNum" INT,
+  "U_BXPHasBeenUndone" NVARCHAR(1),
+  "Ref2" NVARCHAR(100),
+  PRIMARY KEY ("DocEntry")
+);
+CREATE TABLE "OINM" (
+  "AppliedObjectAbsEntry" INT,
+  "AppliedObjectLineNum" INT,
+  "AppliedObject" INT,
+  "AppliedObjectType" NVARCHAR(100),
+  "CreatedBy" INT,
+  "DocDate" DATETIME,
+  "DocLineNum" INT,
+  "DocTime" INT,
+  "InQty" DECIMAL(19,6),
+  "ItemCode" NVARCHAR(100),
+  "OutQty" DECIMAL(19,6),
+  "Price" DECIMAL(19,6),
+  "TransNum" NVARCHAR(100),
+  "TransType" INT,
+  "Warehouse" NVARCHAR(100),
+  "Ref2" NVARCHAR(100)
+);
+CREATE TABLE "OITB" (
+  "U_BXPCostSchema" NVARCHAR(100),
+  "GroupName" NVARCHAR(100),
+  "Number" INT,
+  "U_BXPPriceSchema" NVARCHAR(100)
+);
+CREATE TABLE "OITM" (
+  "ItemCode" NVARCHAR(100) NOT NULL,
+  "AvgStdPrice" DECIMAL(19,6),
+  "U_BXPCostSchema" NVARCHAR(100),
+  "DefaultWarehouse" NVARCHAR(100),
+  "InventoryItem" NVARCHAR(1),
+  "InvntryUom" NVARCHAR(100),
+  "Phantom" NVARCHAR(1),
+  "U_BXPIsUnfinishedProduct" NVARCHAR(1),
+  "ItemName" NVARCHAR(100),
+  "U_BXPItemRole" INT,
+  "U_BXPItemSubGroup" NVARCHAR(100),
+  "ItemsGroupCode" INT,
+  "U_BXPItemsPerProductionUnit" DECIMAL(19,6),
+  "U_BXPMTOPlanning" NVARCHAR(100),
+  "Mainsupplier" NVARCHAR(100),
+  "ManageBatchNumbers" NVARCHAR(1),
+  "ManageSerialNumbers" NVARCHAR(1),
+  "U_BXPNeedsPDCApproval" NVARCHAR(1),
+  "OrderMultiple" NVARCHAR(100),
+  "Picture" NVARCHAR(100),
+  "PlanningSystem" NVARCHAR(8),
+  "U_BXPPriceSchema" NVARCHAR(100),
+  "ProcurementMethod" NVARCHAR(8),
+  "U_BXPProductionMultiple" DECIMAL(19,6),
+  "U_BXPProductionUoM" NVARCHAR(100),
+  "PurchaseItemsPerUnit" DECIMAL(19,6),
+  "BuyUnitMsr" NVARCHAR(100),
+  "QuantityOnStock" NVARCHAR(100),
+  "QuantityOrderedByCustomers" NVARCHAR(100),
+  "QuantityOrderedFromVendors" NVARCHAR(100),
+  "SalesItemsPerUnit" DECIMAL(19,6),
+  "User_Text" NVARCHAR(254),
+  "PUoMEntry" INT,
+  "UgpEntry" INT,
+  "U_HlfGr" NVARCHAR(100),
+  PRIMARY KEY ("ItemCode")
+);
+CREATE TABLE "OITT" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "U_BXPCalculationBaseQuantity" DECIMAL(19,6),
+  "U_BXPCustomCode" NVARCHAR(100),
+  "U_BXPIsAutoRoll" NVARCHAR(1),
+  "U_BXPMilestoneType" NVARCHAR(100),
+  "U_BXPOperationGranularity" NVARCHAR(100),
+  "Quantity" DECIMAL(19,6),
+  "U_BXPRecipeVersion" INT,
+  "U_BXPRejectedWarehouse" NVARCHAR(100),
+  "U_BXPTimestamp" NVARCHAR(100),
+  "TreeType" NVARCHAR(8),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "OITW" (
+  "ItemCode" NVARCHAR(100) NOT NULL,
+  "WhsCode" NVARCHAR(100) NOT NULL,
+  "AveragePrice" DECIMAL(19,6),
+  "Committed" NVARCHAR(100),
+  "InStock" DECIMAL(19,6),
+  "Ordered" NVARCHAR(100),
+  PRIMARY KEY ("ItemCode", "WhsCode")
+);
+CREATE TABLE "OJDT" (
+  "Original" INT,
+  "TransactionNumber" NVARCHAR(100),
+  "TransactionType" INT
+);
+CREATE TABLE "OMSN" (
+  "MsnCode" NVARCHAR(100) NOT NULL,
+  "AbsoluteEntry" NVARCHAR(100),
+  "U_BXPBXMRP" NVARCHAR(1),
+  PRIMARY KEY ("MsnCode")
+);
+CREATE TABLE "OPDN" (
+  "DocEntry" INT NOT NULL,
+  "CardCode" NVARCHAR(100),
+  "DocDate" DATETIME,
+  "DocDueDate" DATETIME,
+  "DocNum" INT,
+  PRIMARY KEY ("DocEntry")
+);
+CREATE TABLE "OPLN" (
+  "PriceListNo" INT NOT NULL,
+  "BasePriceList" INT,
+  "Factor" DECIMAL(19,6),
+  "PriceListName" NVARCHAR(100),
+  "U_BXPPrimaryCurrency" NVARCHAR(100),
+  "U_BXPRoundFormat" DECIMAL(19,6),
+  "RoundingMethod" INT,
+  "U_BXPRoundingRule" NVARCHAR(8),
+  PRIMARY KEY ("PriceListNo")
+);
+CREATE TABLE "OPOR" (
+  "DocEntry" INT NOT NULL,
+  "U_BXPBxID" NVARCHAR(100),
+  "Cancelled" NVARCHAR(1),
+  "CardCode" NVARCHAR(100),
+  "CardName" NVARCHAR(100),
+  "DocNum" INT,
+  "DocStatus" NVARCHAR(100),
+  "Series" INT,
+  PRIMARY KEY ("DocEntry")
+);
+CREATE TABLE "OPQT" (
+  "DocEntry" INT NOT NULL,
+  "U_BXPBxID" NVARCHAR(100),
+  "DocNum" INT,
+  PRIMARY KEY ("DocEntry")
+);
+CREATE TABLE "OPRC" (
+  "PrcCode" NVARCHAR(100) NOT NULL,
+  PRIMARY KEY ("PrcCode")
+);
+CREATE TABLE "OPRQ" (
+  "DocEntry" INT NOT NULL,
+  PRIMARY KEY ("DocEntry")
+);
+CREATE TABLE "OQUT" (
+  "DocEntry" INT NOT NULL,
+  PRIMARY KEY ("DocEntry")
+);
+CREATE TABLE "ORCM" (
+  "DocEntry" INT,
+  "DueDate" DATETIME,
+  "U_BXPFirstRequestDate" DATETIME,
+  "ObjAbs" INT,
+  "Status" NVARCHAR(100)
+);
+CREATE TABLE "ORDR" (
+  "DocEntry" INT NOT NULL,
+  "DocNum" INT,
+  "Series" INT,
+  PRIMARY KEY ("DocEntry")
+);
+CREATE TABLE "OSRI" (
+  "InternalSerialNumber" NVARCHAR(100),
+  "ItemCode" NVARCHAR(100),
+  "Status" INT,
+  "WarehouseCode" NVARCHAR(100)
+);
+CREATE TABLE "OUDP" (
+  "Code" INT NOT NULL,
+  "Name" NVARCHAR(100),
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE "OWHS" (
+  "WhsCode" INT NOT NULL,
+  "U_BXPOutsourcingPartnerCode" NVARCHAR(100),
+  "WarehouseCode" NVARCHAR(100),
+  PRIMARY KEY ("WhsCode")
+);
+CREATE TABLE "OWOR" (
+  "DocEntry" INT NOT NULL,
+  "U_BXPAllocateBeginDT" DATETIME,
+  "U_BXPAllocateEndDT" DATETIME,
+  "U_BXPAlSta" INT,
+  "U_BXPAllocationStrategy" INT,
+  "U_BXPBaseQuantity" DECIMAL(19,6),
+  "U_BXPBeginDate" DATETIME,
+  "U_BXPBxID" NVARCHAR(100),
+  "U_BXPCompletedOutsourcedQuantity" DECIMAL(19,6),
+  "CompletedQuantity" DECIMAL(19,6),
+  "U_BXPCustomCode" NVARCHAR(100),
+  "DocNum" INT,
+  "DueDate" DATETIME,
+  "U_BXPDueTm" INT,
+  "U_BXPEarliestBeginDate" DATETIME,
+  "U_BXPEarliestEndDate" DATETIME,
+  "U_BXPEndDate" DATETIME,
+  "U_BXPForceReallocation" NVARCHAR(100),
+  "U_BXPIsAutoRoll" NVARCHAR(1),
+  "U_BXPIsDueAndBeginDatesInvalidated" NVARCHAR(100),
+  "ItemCode" NVARCHAR(100),
+  "U_BXPLatestBeginDate" DATETIME,
+  "U_BXPMTOScenario" NVARCHAR(100),
+  "U_BXPMilestoneType" NVARCHAR(100),
+  "U_BXPOperationGranularity" NVARCHAR(100),
+  "OrderDate" DATETIME,
+  "U_BXPOrderingSequence" INT,
+  "U_BXPOrderingTeamID" NVARCHAR(100),
+  "OriginNumber" INT,
+  "U_BXPPreferredBeginDate" DATETIME,
+  "U_BXPPreferredEndDate" DATETIME,
+  "RejectedQuantity" DECIMAL(19,6),
+  "U_BXPRejectedWarehouse" NVARCHAR(100),
+  "Series" INT,
+  "StartDate" DATETIME,
+  "Status" NVARCHAR(100),
+  "Warehouse" NVARCHAR(100),
+  PRIMARY KEY ("DocEntry")
+);
+CREATE TABLE "OWTR" (
+  "DocEntry" INT NOT NULL,
+  "DocumentNumber" NVARCHAR(100),
+  "U_BXPOutsourcingPuODocNumber" INT,
+  PRIMARY KEY ("DocEntry")
+);
+CREATE TABLE "PDN1" (
+  "BaseDocumentType" INT,
+  "BaseEntry" INT,
+  "BaseLine" INT,
+  "DocEntry" INT,
+  "ItemCode" NVARCHAR(100),
+  "LineNum" INT,
+  "Price" DECIMAL(19,6),
+  "Quantity" DECIMAL(19,6)
+);
+CREATE TABLE "POR1" (
+  "BaseDocumentEntry" INT,
+  "BaseDocumentType" INT,
+  "U_BXPDeliveryTime" INT,
+  "DocEntry" INT,
+  "ItemCode" NVARCHAR(100),
+  "LineNum" INT,
+  "U_BXPMTOScenario" NVARCHAR(100),
+  "OpenQuantity" DECIMAL(19,6),
+  "Quantity" DECIMAL(19,6),
+  "RowDeliveryDate" DATETIME,
+  "U_BXPTopOrderDocEntry" INT,
+  "U_BXPTopOrderDocLine" INT,
+  "U_BXPTopOrderDocNumber" NVARCHAR(100),
+  "U_BXPTopOrderType" NVARCHAR(100),
+  "UnitPrice" DECIMAL(19,6),
+  "VisualOrder" INT
+);
+CREATE TABLE "POR10" (
+  "AftLineNum" INT,
+  "DocEntry" INT,
+  "LineSeq" INT,
+  "LineText" NVARCHAR(254),
+  "LineType" NVARCHAR(100),
+  "LogInstanc" INT,
+  "ObjType" INT,
+  "OrderNum" INT
+);
+CREATE TABLE "PQT1" (
+  "DocEntry" INT,
+  "ItemCode" NVARCHAR(100),
+  "LineNum" INT,
+  "Quantity" DECIMAL(19,6)
+);
+CREATE TABLE "PQT10" (
+  "AftLineNum" INT,
+  "DocEntry" INT,
+  "LineSeq" INT,
+  "LineText" NVARCHAR(254),
+  "LineType" NVARCHAR(100),
+  "LogInstanc" INT,
+  "ObjType" INT,
+  "OrderNum" INT
+);
+CREATE TABLE "QUT1" (
+  "U_BXPCustomerRefNo" NVARCHAR(100),
+  "DocEntry" INT,
+  "LineNum" INT,
+  "U_BXPMTOScenario" NVARCHAR(100)
+);
+CREATE TABLE "RDR1" (
+  "U_BXPCustomerRefNo" NVARCHAR(100),
+  "DocEntry" INT,
+  "ItemCode" NVARCHAR(100),
+  "LineNum" INT,
+  "U_BXPProductionOrderDocEntry" INT,
+  "U_BXPProductionOrderDocNumber" NVARCHAR(100),
+  "VisualOrder" INT
+);
+CREATE TABLE "RPD1" (
+  "BaseDocumentKey" INT,
+  "BaseDocumentType" INT,
+  "BaseRow" INT,
+  "DocEntry" INT,
+  "Quantity" DECIMAL(19,6)
+);
+CREATE TABLE "WOR1" (
+  "DocEntry" INT NOT NULL,
+  "LineNum" INT NOT NULL,
+  "BaseQuantity" DECIMAL(19,6),
+  "U_BXPBxID" NVARCHAR(100),
+  "U_BXPComment" NVARCHAR(254),
+  "U_BXPCompletedOutsourcedQuantity" DECIMAL(19,6),
+  "U_BXPCompletedQuantity" DECIMAL(19,6),
+  "U_BXPConsignationSize" DECIMAL(19,6),
+  "DistributionRule" NVARCHAR(100),
+  "U_BXPDrawingPosNumber" NVARCHAR(100),
+  "DueDate" DATETIME,
+  "U_BXPDueTime" INT,
+  "IssuedQty" DECIMAL(19,6),
+  "ItemCode" NVARCHAR(100),
+  "ItemType" NVARCHAR(100),
+  "U_BXPManualPlanning" NVARCHAR(1),
+  "U_BXPMilestoneGroup" NVARCHAR(100),
+  "U_BXPMilestoneType" INT,
+  "U_BXPOperationReference" NVARCHAR(100),
+  "ProductionOrderIssueType" NVARCHAR(8),
+  "U_BXPProfitCenter" NVARCHAR(100),
+  "U_BXPRejectedQuantity" DECIMAL(19,6),
+  "U_BXPRejectedWarehouse" NVARCHAR(100),
+  "U_BXPRowImage" NVARCHAR(100),
+  "U_BXPRowTy" INT,
+  "VisOrder" INT,
+  "Warehouse" NVARCHAR(100),
+  "PlannedQty" DECIMAL(19,6),
+  PRIMARY KEY ("DocEntry", "LineNum")
+);
+CREATE TABLE "WTR1" (
+  "DocEntry" INT
+);
+-- END typed tables

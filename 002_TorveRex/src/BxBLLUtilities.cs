@@ -5,7 +5,7 @@ using StringDictionary = System.Collections.Specialized.StringDictionary;
 using BxDALInterfaces;
 using BxLibCore;
 using ObneTecDataSet = BxPPSDataSets.BxPPSDataSet;
-using ObneTecLocalization;
+using BxPPSLocalization;
 
 namespace TorveRex {
     public static class BxBLLUtilities {

@@ -616,6 +616,11 @@ namespace TorveRex
 		{
 			return BxSBODITransactionCache.Me.StartTransaction(dbConnectionParam, readOnly);
 		}
+		/// <summary>A DI API transaction that writes.</summary>
+		public virtual BxSBODITransaction StartSBODITransaction(BxPPSDALModule dal, BxDBConnectionParams dbConnectionParam)
+		{
+			return StartSBODITransaction(dal, dbConnectionParam, false);
+		}
 
 
 

@@ -13,7 +13,6 @@ using TorveRex.QueryParamClasses;
 using BxPPSDataSets;
 using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using TorveRex.QueryParamClasses.Datatransfer;
-using BxPPSDataSets.DataObjects.BxPPS_QueryParamClasses;
 using BxPPS_DAL;
 using static BxPPSDataSets.BxPPSDataSet;
 

@@ -12,7 +12,6 @@ namespace TorveRex {
     using BxPPSDataSets.DataObjects;
     using BxPPSBLL;
     using TxDataSets;
-    using TxDataSets.ForSBODIAPI;
 
     partial class BxPPSBLLModule {
         /// <summary>

@@ -12,7 +12,6 @@ using BxPPSDataSets.DataObjects;
 using BxPPSDataSets.Reports;
 using BxPPSLocalization;
 using TxSBODI_V090;
-using BxPPSDataSets.DataObjects.CachedDataObjects;
 
 namespace TorveRex
 {

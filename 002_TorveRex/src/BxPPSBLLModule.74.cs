@@ -7,7 +7,6 @@ using BxDALInterfaces;
 using ObneTecDataSet = BxPPSDataSets.BxPPSDataSet;
 using ObneTecDataObjectSet = BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using BxPPSDALModules;
-using ObneTecLocalization;
 
 namespace TorveRex {
     public partial class BxPPSBLLModule : BxBLLModule {

@@ -4,7 +4,7 @@ using BxDALInterfaces;
 using BxLibCore;
 
 using ObneTecDataSet = BxPPSDataSets.BxPPSDataSet;
-using ObneTecLocalization;
+using BxPPSLocalization;
 
 namespace TorveRex {
     /// <summary>

@@ -9,7 +9,7 @@ using BxPPSDALModules;
 using BxDALInterfaces;
 using BxDALforADONET;
 using BxDALforSBODIAPI;
-using ObneTec_DAL;
+using ObneTec_DALModulesManager = BxPPS_DAL.BxPPS_DALModulesManager;
 
 namespace TorveRex
 {

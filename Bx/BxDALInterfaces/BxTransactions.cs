@@ -54,6 +54,8 @@ namespace BxDALInterfaces
 	/// <summary>A transaction through the SAP Business One DI API; user tables are written inside it.</summary>
 	public interface BxISBODITransaction : BxIDALTransaction
 	{
+		/// <summary>The connected SAP company whose business objects post in this transaction.</summary>
+		SAPbobsCOM.Company Company { get; }
 		TxISQLRecordset GetRecordset();
 	}
 }

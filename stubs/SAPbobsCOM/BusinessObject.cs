@@ -241,6 +241,19 @@ namespace SAPbobsCOM
             });
         }
 
+        /// <summary>Deletes the object read with GetByKey, header and lines; 0 or an error code.</summary>
+        public int Remove()
+        {
+            if (!myLoaded) return Company.SetLastError(Company.ErrNotFound, Table + ": no record read to remove");
+            int result = Company.Write(() =>
+            {
+                if (LineTable != null) Company.Execute("DELETE FROM \"" + LineTable + "\" WHERE \"" + LineParent + "\" = @p0", Header.Get(Key));
+                Company.Execute("DELETE FROM \"" + Table + "\" WHERE \"" + Key + "\" = @p0", Header.Get(Key));
+            });
+            if (result == 0) myLoaded = false;
+            return result;
+        }
+
         /// <summary>A line that was filled in needs its item, unless it is a text line.</summary>
         private string CheckLines()
         {

@@ -1,7 +1,11 @@
 // Stand-in for the SAP Business One DI API: the company connection, working on the company database in MariaDB.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using MySqlConnector;
+
+// the DI transaction of the data-access layer runs the company in its database transaction (JoinTransaction)
+[assembly: InternalsVisibleTo("Bx")]
 
 namespace SAPbobsCOM
 {
@@ -38,6 +42,7 @@ namespace SAPbobsCOM
 
         private MySqlConnection myConnection;
         private MySqlTransaction myTransaction;
+        private MySqlTransaction myJoinedTransaction;
         private int myLastErrorCode;
         private string myLastErrorDescription = "";
         private string myNewObjectKey = "";
@@ -58,7 +63,7 @@ namespace SAPbobsCOM
 
         public bool InTransaction
         {
-            get { return myTransaction != null; }
+            get { return myTransaction != null || myJoinedTransaction != null; }
         }
 
         /// <summary>Opens the company database; 0 or an error code (GetLastError tells why).</summary>
@@ -97,7 +102,7 @@ namespace SAPbobsCOM
 
         public void StartTransaction()
         {
-            if (myTransaction != null) throw new InvalidOperationException("The company is already in a transaction.");
+            if (InTransaction) throw new InvalidOperationException("The company is already in a transaction.");
             myTransaction = Connection.BeginTransaction();
         }
 
@@ -126,6 +131,8 @@ namespace SAPbobsCOM
                 case BoObjectTypes.oItemGroups: return new ItemGroups(this);
                 case BoObjectTypes.oInventoryGenEntry: return new Documents(this, "OIGN", "IGN1");
                 case BoObjectTypes.oInventoryGenExit: return new Documents(this, "OIGE", "IGE1");
+                case BoObjectTypes.oPurchaseOrders: return new Documents(this, "OPOR", "POR1");
+                case BoObjectTypes.oPurchaseQuotations: return new Documents(this, "OPQT", "PQT1");
                 case BoObjectTypes.BoBridge: return new SBObob(this);
                 case BoObjectTypes.BoRecordset: return new Recordset(this);
             }
@@ -172,10 +179,22 @@ namespace SAPbobsCOM
             myNewObjectKey = Convert.ToString(key);
         }
 
+        /// <summary>
+        /// Runs the company in a transaction that the caller opened on its own connection to the company database, so
+        /// that business objects and the caller's SQL commit or roll back together; null ends that. The caller ends
+        /// the transaction itself.
+        /// </summary>
+        internal void JoinTransaction(MySqlTransaction transaction)
+        {
+            if (transaction != null && InTransaction) throw new InvalidOperationException("The company is already in a transaction.");
+            myJoinedTransaction = transaction;
+        }
+
         private MySqlConnection Connection
         {
             get
             {
+                if (myJoinedTransaction != null) return myJoinedTransaction.Connection;
                 if (myConnection == null) throw new InvalidOperationException("The company is not connected.");
                 return myConnection;
             }
@@ -184,7 +203,7 @@ namespace SAPbobsCOM
         /// <summary>A command on the company connection and transaction; the arguments are @p0, @p1, ...</summary>
         internal MySqlCommand Command(string sql, params object[] args)
         {
-            var command = new MySqlCommand(sql, Connection, myTransaction);
+            var command = new MySqlCommand(sql, Connection, myJoinedTransaction ?? myTransaction);
             for (int i = 0; i < args.Length; i++)
                 command.Parameters.AddWithValue("@p" + i, args[i] ?? DBNull.Value);
             return command;
@@ -211,7 +230,7 @@ namespace SAPbobsCOM
         /// </summary>
         internal int Write(Action writes)
         {
-            bool own = myTransaction == null;
+            bool own = !InTransaction;
             if (own) myTransaction = Connection.BeginTransaction();
             else Execute("SAVEPOINT sapobj");
             try

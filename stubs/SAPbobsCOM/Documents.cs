@@ -1,6 +1,7 @@
 // Stand-in for the SAP Business One DI API: documents (a header table and its line table, e.g. goods issue OIGE/IGE1,
-// goods receipt OIGN/IGN1) and their lines.
+// goods receipt OIGN/IGN1, purchase order OPOR/POR1, purchase quotation OPQT/PQT1) and their lines.
 using System;
+using System.Linq;
 
 namespace SAPbobsCOM
 {
@@ -20,9 +21,26 @@ namespace SAPbobsCOM
             return myData.GetByKey(DocEntry);
         }
 
-        /// <summary>Adds the document with its filled lines and gives it the next DocEntry and DocNum.</summary>
+        /// <summary>
+        /// Adds the document with its filled lines and gives it the next DocEntry and DocNum. A line based on a
+        /// production order line takes its item (and warehouse) from that line; every item must exist.
+        /// </summary>
         public int Add()
         {
+            Company company = myData.Company;
+            foreach (SapRow line in myData.Lines.Where(l => l.Touched))
+            {
+                if (line.Int("BaseType") == (int)BoObjectTypes.oProductionOrders && string.IsNullOrEmpty(line.Str("ItemCode")))
+                {
+                    const string baseLine = " FROM \"WOR1\" WHERE \"DocEntry\" = @p0 AND \"LineNum\" = @p1";
+                    line.Values["ItemCode"] = company.Scalar("SELECT \"ItemCode\"" + baseLine, line.Get("BaseEntry"), line.Get("BaseLine"));
+                    if (string.IsNullOrEmpty(line.Str("WhsCode")))
+                        line.Values["WhsCode"] = company.Scalar("SELECT \"wareHouse\"" + baseLine, line.Get("BaseEntry"), line.Get("BaseLine"));
+                }
+                string item = line.Str("ItemCode");
+                if (item.Length > 0 && company.Scalar("SELECT 1 FROM \"OITM\" WHERE \"ItemCode\" = @p0", item) == null)
+                    return company.SetLastError(Company.ErrInvalid, myData.LineTable + " line " + line.Int("LineNum") + ": item " + item + " does not exist");
+            }
             return myData.Add();
         }
 
@@ -55,6 +73,38 @@ namespace SAPbobsCOM
         {
             get { return myData.Header.Int("Series"); }
             set { myData.Header.Set("Series", value); }
+        }
+
+        public string CardCode
+        {
+            get { return myData.Header.Str("CardCode"); }
+            set { myData.Header.Set("CardCode", value); }
+        }
+
+        /// <summary>tYES: the document number is given by hand, not taken from the series.</summary>
+        public BoYesNoEnum HandWritten
+        {
+            get { return myData.Header.Code<BoYesNoEnum>("Handwrtten"); }
+            set { myData.Header.SetCode("Handwrtten", value); }
+        }
+
+        public DateTime DocDueDate
+        {
+            get { return myData.Header.Date("DocDueDate"); }
+            set { myData.Header.Set("DocDueDate", value); }
+        }
+
+        /// <summary>Required date (the DI API's spelling).</summary>
+        public DateTime RequriedDate
+        {
+            get { return myData.Header.Date("ReqDate"); }
+            set { myData.Header.Set("ReqDate", value); }
+        }
+
+        public string Project
+        {
+            get { return myData.Header.Str("Project"); }
+            set { myData.Header.Set("Project", value); }
         }
 
         public DateTime DocDate
@@ -145,6 +195,50 @@ namespace SAPbobsCOM
         {
             get { return myData.Line.Dbl("Price"); }
             set { myData.Line.Set("Price", value); }
+        }
+
+        /// <summary>Distribution rule (cost centre) of the line.</summary>
+        public string CostingCode
+        {
+            get { return myData.Line.Str("OcrCode"); }
+            set { myData.Line.Set("OcrCode", value); }
+        }
+
+        public string ProjectCode
+        {
+            get { return myData.Line.Str("Project"); }
+            set { myData.Line.Set("Project", value); }
+        }
+
+        /// <summary>Quantity in the inventory unit of the item.</summary>
+        public double InventoryQuantity
+        {
+            get { return myData.Line.Dbl("InvQty"); }
+            set { myData.Line.Set("InvQty", value); }
+        }
+
+        /// <summary>The quantity as a product of factors: setting one makes Quantity Factor1 * Factor2 (unset: 1).</summary>
+        public double Factor1
+        {
+            get { return Factor("Factor1"); }
+            set { SetFactor("Factor1", value); }
+        }
+
+        public double Factor2
+        {
+            get { return Factor("Factor2"); }
+            set { SetFactor("Factor2", value); }
+        }
+
+        private double Factor(string column)
+        {
+            return myData.Line.Get(column) == null ? 1 : myData.Line.Dbl(column);
+        }
+
+        private void SetFactor(string column, double value)
+        {
+            myData.Line.Set(column, value);
+            myData.Line.Set("Quantity", Factor("Factor1") * Factor("Factor2"));
         }
 
         /// <summary>Object type, key and line of the document the line is based on (e.g. 202, a production order).</summary>

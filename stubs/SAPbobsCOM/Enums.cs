@@ -28,6 +28,11 @@ namespace SAPbobsCOM
         tYES = 'Y'
     }
 
+    public enum BoItemTreeTypes
+    {
+        iProductionTree = 'P'
+    }
+
     public enum BoIssueMethod
     {
         im_Backflush = 'B',

@@ -17,6 +17,12 @@ namespace SAPbobsCOM
             return myData.GetByKey(TreeCode);
         }
 
+        /// <summary>Deletes the tree read with GetByKey and its lines.</summary>
+        public int Remove()
+        {
+            return myData.Remove();
+        }
+
         public int Add()
         {
             return myData.Add();
@@ -48,6 +54,43 @@ namespace SAPbobsCOM
         {
             get { return myData.Header.Dbl("Qauntity"); }
             set { myData.Header.Set("Qauntity", value); }
+        }
+
+        public BoItemTreeTypes TreeType
+        {
+            get { return myData.Header.Code<BoItemTreeTypes>("TreeType"); }
+            set { myData.Header.SetCode("TreeType", value); }
+        }
+
+        /// <summary>Planned average production size.</summary>
+        public double PlanAvgProdSize
+        {
+            get { return myData.Header.Dbl("PlAvgSize"); }
+            set { myData.Header.Set("PlAvgSize", value); }
+        }
+
+        public string Warehouse
+        {
+            get { return myData.Header.Str("ToWH"); }
+            set { myData.Header.Set("ToWH", value); }
+        }
+
+        public int PriceList
+        {
+            get { return myData.Header.Int("PriceList"); }
+            set { myData.Header.Set("PriceList", value); }
+        }
+
+        public string DistributionRule
+        {
+            get { return myData.Header.Str("OcrCode"); }
+            set { myData.Header.Set("OcrCode", value); }
+        }
+
+        public string Project
+        {
+            get { return myData.Header.Str("Project"); }
+            set { myData.Header.Set("Project", value); }
         }
     }
 
@@ -104,6 +147,50 @@ namespace SAPbobsCOM
         {
             get { return myData.Line.Str("Warehouse"); }
             set { myData.Line.Set("Warehouse", value); }
+        }
+
+        /// <summary>Item, resource or text line.</summary>
+        public ProductionItemType ItemType
+        {
+            get { return (ProductionItemType)myData.Line.Int("Type"); }
+            set { myData.Line.Set("Type", (int)value); }
+        }
+
+        public int PriceList
+        {
+            get { return myData.Line.Int("PriceList"); }
+            set { myData.Line.Set("PriceList", value); }
+        }
+
+        public double Price
+        {
+            get { return myData.Line.Dbl("Price"); }
+            set { myData.Line.Set("Price", value); }
+        }
+
+        public string Comment
+        {
+            get { return myData.Line.Str("Comment"); }
+            set { myData.Line.Set("Comment", value); }
+        }
+
+        public string DistributionRule
+        {
+            get { return myData.Line.Str("OcrCode"); }
+            set { myData.Line.Set("OcrCode", value); }
+        }
+
+        public string WipAccount
+        {
+            get { return myData.Line.Str("WipActCode"); }
+            set { myData.Line.Set("WipActCode", value); }
+        }
+
+        /// <summary>The text of a text line.</summary>
+        public string LineText
+        {
+            get { return myData.Line.Str("LineText"); }
+            set { myData.Line.Set("LineText", value); }
         }
     }
 }
