@@ -251,13 +251,39 @@ CREATE TABLE "@BXPMACCCOSTSCHEMALINE" (
   "Code" NVARCHAR(50) NOT NULL,
   "U_BXPCostSchema" NVARCHAR(100),
   "U_BXPLineNo" INT,
+  "U_BXPCostType0" NVARCHAR(100),
+  "U_BXPCostType1" NVARCHAR(100),
+  "U_BXPCostType2" NVARCHAR(100),
+  "U_BXPCostType3" NVARCHAR(100),
+  "U_BXPCostType4" NVARCHAR(100),
+  "U_BXPCostType5" NVARCHAR(100),
+  "U_BXPCostType6" NVARCHAR(100),
+  "U_BXPCostType7" NVARCHAR(100),
+  "U_BXPCostType8" NVARCHAR(100),
+  "U_BXPCostType9" NVARCHAR(100),
+  "U_BXPDescription" NVARCHAR(254),
+  "U_BXPFormula" NVARCHAR(254),
+  "U_BXPIntermediateCost" NVARCHAR(100),
+  "U_BXPLineID" NVARCHAR(100),
   "Name" NVARCHAR(100),
+  "U_BXPSourceField0" INT,
+  "U_BXPSourceField1" INT,
+  "U_BXPSourceField2" INT,
+  "U_BXPSourceField3" INT,
+  "U_BXPSourceField4" INT,
+  "U_BXPSourceField5" INT,
+  "U_BXPSourceField6" INT,
+  "U_BXPSourceField7" INT,
+  "U_BXPSourceField8" INT,
+  "U_BXPSourceField9" INT,
+  "U_BXPValue" DECIMAL(19,6),
   PRIMARY KEY ("Code")
 );
 CREATE TABLE "@BXPMACCCOSTTYPE" (
   "Code" NVARCHAR(50) NOT NULL,
   "U_BXPTimeUnit" NVARCHAR(100),
   "Name" NVARCHAR(100),
+  "U_BXPPrice" DECIMAL(19,6),
   PRIMARY KEY ("Code")
 );
 CREATE TABLE "@BXPMACCINTERMEDIATECOST" (
@@ -274,7 +300,13 @@ CREATE TABLE "@BXPMACCPRICESCHEMALINE" (
   "Code" NVARCHAR(50) NOT NULL,
   "U_BXPLineNo" INT,
   "U_BXPPriceSchema" NVARCHAR(100),
+  "U_BXPDescription" NVARCHAR(254),
+  "U_BXPFormula" NVARCHAR(254),
+  "U_BXPIntermediateCost" NVARCHAR(100),
+  "U_BXPLineID" NVARCHAR(100),
   "Name" NVARCHAR(100),
+  "U_BXPPriceList" INT,
+  "U_BXPValue" DECIMAL(19,6),
   PRIMARY KEY ("Code")
 );
 CREATE TABLE "@BXPMANUFACTURINGOPERATION" (
@@ -545,6 +577,18 @@ CREATE TABLE "@BXPPRODTREEOPER" (
   "U_BXPSetupTimeInSeconds" DECIMAL(19,6),
   "U_BXPTeardownTimeInSeconds" DECIMAL(19,6),
   "U_BXPTimeBase" DECIMAL(19,6),
+  "U_BXPIsOverlappingOperation" NVARCHAR(1),
+  "U_BXPItemsPerOutsourcingUnit" DECIMAL(19,6),
+  "U_BXPOperationDescription" NVARCHAR(254),
+  "U_BXPOperationTimeUoM" NVARCHAR(100),
+  "U_BXPOutsourcingLeadTime" INT,
+  "U_BXPOutsourcingUoM" NVARCHAR(100),
+  "U_BXPOverlappingQuantity" DECIMAL(19,6),
+  "U_BXPOverlappingTime" INT,
+  "U_BXPPictureName" NVARCHAR(100),
+  "U_BXPSafetyTimeInSeconds" DECIMAL(19,6),
+  "U_BXPTeardownGap" DECIMAL(19,6),
+  "U_BXPTeardownGapUoM" NVARCHAR(100),
   PRIMARY KEY ("Code")
 );
 CREATE TABLE "@BXPPRODTREEOPERPAR" (
@@ -568,9 +612,13 @@ CREATE TABLE "@BXPPRODTREEOPERPAR" (
   PRIMARY KEY ("Code")
 );
 CREATE TABLE "@BXPPRODTREEOPSU" (
+  "Code" NVARCHAR(50) NOT NULL,
   "U_BXPPlannedQuantity" DECIMAL(19,6),
   "U_BXPBoMOI" NVARCHAR(100),
-  "Name" NVARCHAR(100)
+  "Name" NVARCHAR(100),
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPSupplierCode" NVARCHAR(100),
+  PRIMARY KEY ("Code")
 );
 CREATE TABLE "@BXPPRODTREEREQU" (
   "Code" NVARCHAR(50) NOT NULL,
@@ -581,6 +629,26 @@ CREATE TABLE "@BXPPRODTREEREQU" (
   "U_BXPPreferredWorkCenter" NVARCHAR(100),
   "U_BXPBoMOI" NVARCHAR(100),
   "U_BXPResourceType" INT,
+  "U_BXPAmount" DECIMAL(19,6),
+  "U_BXPHasBeenDeleted" NVARCHAR(1),
+  "U_BXPIsNeededForJob" NVARCHAR(1),
+  "U_BXPIsNeededForSetup" NVARCHAR(1),
+  "U_BXPIsNeededForTeardown" NVARCHAR(1),
+  "U_BXPJobConstraintValue" DECIMAL(19,6),
+  "U_BXPJobTimeInheritType" INT,
+  "U_BXPJobTimeOffset" DECIMAL(19,6),
+  "U_BXPJobTimeSnap" DECIMAL(19,6),
+  "U_BXPJobTimeValue" DECIMAL(19,6),
+  "U_BXPSetupConstraintValue" DECIMAL(19,6),
+  "U_BXPSetupTimeInheritType" INT,
+  "U_BXPSetupTimeOffset" DECIMAL(19,6),
+  "U_BXPSetupTimeSnap" DECIMAL(19,6),
+  "U_BXPSetupTimeValue" DECIMAL(19,6),
+  "U_BXPTeardownConstraintValue" DECIMAL(19,6),
+  "U_BXPTeardownTimeInheritType" INT,
+  "U_BXPTeardownTimeOffset" DECIMAL(19,6),
+  "U_BXPTeardownTimeSnap" DECIMAL(19,6),
+  "U_BXPTeardownTimeValue" DECIMAL(19,6),
   PRIMARY KEY ("Code")
 );
 CREATE TABLE "@BXPPRODUCTIONORDERCHAINLINES" (
@@ -612,6 +680,46 @@ CREATE TABLE "@BXPPRODUCTIONORDEROPERATION" (
   "U_BXPProductionOrderDocEntry" INT,
   "U_BXPRejectedQuantity" DECIMAL(19,6),
   "U_BXPState" INT,
+  "U_BXPAfterTimeInSeconds" DECIMAL(19,6),
+  "U_BXPAllocationWindow" DECIMAL(19,6),
+  "U_BXPAllocationWindowUoM" NVARCHAR(100),
+  "U_BXPBeforeTimeInSeconds" DECIMAL(19,6),
+  "U_BXPBeginDate" DATETIME,
+  "U_BXPBeginTime" INT,
+  "U_BXPBookedCompletedQuantity" DECIMAL(19,6),
+  "U_BXPBookedJob" DECIMAL(19,6),
+  "U_BXPBookedRejectedQuantity" DECIMAL(19,6),
+  "U_BXPBookedSetup" DECIMAL(19,6),
+  "U_BXPBookedTeardown" DECIMAL(19,6),
+  "U_BXPIsCompleted" NVARCHAR(1),
+  "U_BXPIsOverlappingOperation" NVARCHAR(1),
+  "U_BXPIsParallelOperation" NVARCHAR(1),
+  "U_BXPIsPinned" NVARCHAR(1),
+  "U_BXPItemsPerOutsourcingUnit" DECIMAL(19,6),
+  "U_BXPJobTimeInSeconds" DECIMAL(19,6),
+  "U_BXPMaxParallelOperations" INT,
+  "U_BXPMinJobQuantity" DECIMAL(19,6),
+  "U_BXPOperationBreak" INT,
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPOperationDescription" NVARCHAR(254),
+  "U_BXPOperationName" NVARCHAR(100),
+  "U_BXPOperationTimeUoM" NVARCHAR(100),
+  "U_BXPOutsourcingLeadTime" INT,
+  "U_BXPOutsourcingUoM" NVARCHAR(100),
+  "U_BXPOverlappingQuantity" DECIMAL(19,6),
+  "U_BXPOverlappingTime" INT,
+  "U_BXPPictureName" NVARCHAR(100),
+  "U_BXPPinnedStartDate" DATETIME,
+  "U_BXPPinnedStartTime" INT,
+  "U_BXPProductionOrderDocNum" INT,
+  "U_BXPReleaseDueDate" DATETIME,
+  "U_BXPReleaseDueTime" INT,
+  "U_BXPSafetyTimeInSeconds" DECIMAL(19,6),
+  "U_BXPSetupTimeInSeconds" DECIMAL(19,6),
+  "U_BXPTeardownGap" DECIMAL(19,6),
+  "U_BXPTeardownGapUoM" NVARCHAR(100),
+  "U_BXPTeardownTimeInSeconds" DECIMAL(19,6),
+  "U_BXPTimeBase" DECIMAL(19,6),
   PRIMARY KEY ("Code")
 );
 CREATE TABLE "@BXPPRODUCTIONORDEROPERATIONPARAMETERS" (
@@ -642,6 +750,31 @@ CREATE TABLE "@BXPPRODUCTIONORDEROPERATIONRESOURCEREQUIREMENTS" (
   "U_BXPOperationCode" NVARCHAR(100),
   "U_BXPProductionOrderOperationID" NVARCHAR(100),
   "U_BXPResourceType" INT,
+  "U_BXPAmount" DECIMAL(19,6),
+  "U_BXPFeature" NVARCHAR(100),
+  "U_BXPIsMandatoryResource" NVARCHAR(1),
+  "U_BXPIsNeededForJob" NVARCHAR(1),
+  "U_BXPIsNeededForSetup" NVARCHAR(1),
+  "U_BXPIsNeededForTeardown" NVARCHAR(1),
+  "U_BXPJobConstraintValue" DECIMAL(19,6),
+  "U_BXPJobTimeInheritType" INT,
+  "U_BXPJobTimeOffset" DECIMAL(19,6),
+  "U_BXPJobTimeSnap" DECIMAL(19,6),
+  "U_BXPJobTimeValue" DECIMAL(19,6),
+  "U_BXPPreferredWorkCenter" NVARCHAR(100),
+  "U_BXPProductionOrderDocEntry" INT,
+  "U_BXPProductionOrderDocLine" INT,
+  "U_BXPProductionOrderDocNum" INT,
+  "U_BXPSetupConstraintValue" DECIMAL(19,6),
+  "U_BXPSetupTimeInheritType" INT,
+  "U_BXPSetupTimeOffset" DECIMAL(19,6),
+  "U_BXPSetupTimeSnap" DECIMAL(19,6),
+  "U_BXPSetupTimeValue" DECIMAL(19,6),
+  "U_BXPTeardownConstraintValue" DECIMAL(19,6),
+  "U_BXPTeardownTimeInheritType" INT,
+  "U_BXPTeardownTimeOffset" DECIMAL(19,6),
+  "U_BXPTeardownTimeSnap" DECIMAL(19,6),
+  "U_BXPTeardownTimeValue" DECIMAL(19,6),
   PRIMARY KEY ("Code")
 );
 CREATE TABLE "@BXPPRODUCTIONORDEROPERATIONSUPPLIERS" (
@@ -651,6 +784,9 @@ CREATE TABLE "@BXPPRODUCTIONORDEROPERATIONSUPPLIERS" (
   "U_BXPProductionOrderOperationID" NVARCHAR(100),
   "U_BXPSupplierCode" NVARCHAR(100),
   "U_BXPSupplierRatio" DECIMAL(19,6),
+  "U_BXPOperationCode" NVARCHAR(100),
+  "U_BXPProductionOrderDocEntry" INT,
+  "U_BXPProductionOrderDocNum" INT,
   PRIMARY KEY ("Code")
 );
 CREATE TABLE "@BXPPSMACCCOSTAMOUNT" (
@@ -660,11 +796,17 @@ CREATE TABLE "@BXPPSMACCCOSTAMOUNT" (
   "Name" NVARCHAR(100),
   "U_BXPProductTree" NVARCHAR(100),
   "U_BXPPrdTO" NVARCHAR(100),
-  "U_BXPProductionOrder" NVARCHAR(100),
+  "U_BXPProductionOrder" INT,
   "U_BXPProductionOrderOperation" NVARCHAR(100),
   "U_BXPProfitCenter" NVARCHAR(100),
   "U_BXPResourceFeature" NVARCHAR(100),
   "U_BXPWorkCenter" NVARCHAR(100),
+  "U_BXPCycleAmount" DECIMAL(19,6),
+  "U_BXPFixAmount" DECIMAL(19,6),
+  "U_BXPJobAmount" DECIMAL(19,6),
+  "U_BXPQuantityAmount" DECIMAL(19,6),
+  "U_BXPSetupAmount" DECIMAL(19,6),
+  "U_BXPTeardownAmount" DECIMAL(19,6),
   PRIMARY KEY ("Code")
 );
 CREATE TABLE "@BXPPURCHASEORDERLINEEXTENSION" (
@@ -1062,6 +1204,9 @@ CREATE TABLE "ITT1" (
   "U_BXPRowImage" NVARCHAR(100),
   "U_BXPRowType" INT,
   "Type" NVARCHAR(100),
+  "Comment" NVARCHAR(254),
+  "PriceList" INT,
+  "Warehouse" NVARCHAR(100),
   PRIMARY KEY ("Father", "LineNum")
 );
 CREATE TABLE "JDT1" (
@@ -1206,9 +1351,9 @@ CREATE TABLE "OITM" (
   "U_BXPProductionUoM" NVARCHAR(100),
   "PurchaseItemsPerUnit" DECIMAL(19,6),
   "BuyUnitMsr" NVARCHAR(100),
-  "QuantityOnStock" NVARCHAR(100),
-  "QuantityOrderedByCustomers" NVARCHAR(100),
-  "QuantityOrderedFromVendors" NVARCHAR(100),
+  "QuantityOnStock" DECIMAL(19,6),
+  "QuantityOrderedByCustomers" DECIMAL(19,6),
+  "QuantityOrderedFromVendors" DECIMAL(19,6),
   "SalesItemsPerUnit" DECIMAL(19,6),
   "User_Text" NVARCHAR(254),
   "PUoMEntry" INT,
@@ -1222,12 +1367,14 @@ CREATE TABLE "OITT" (
   "U_BXPCustomCode" NVARCHAR(100),
   "U_BXPIsAutoRoll" NVARCHAR(1),
   "U_BXPMilestoneType" NVARCHAR(100),
-  "U_BXPOperationGranularity" NVARCHAR(100),
+  "U_BXPOperationGranularity" DECIMAL(19,6),
   "Quantity" DECIMAL(19,6),
   "U_BXPRecipeVersion" INT,
   "U_BXPRejectedWarehouse" NVARCHAR(100),
   "U_BXPTimestamp" NVARCHAR(100),
   "TreeType" NVARCHAR(8),
+  "PriceList" INT,
+  "ToWH" NVARCHAR(100),
   PRIMARY KEY ("Code")
 );
 CREATE TABLE "OITW" (
@@ -1353,7 +1500,7 @@ CREATE TABLE "OWOR" (
   "U_BXPLatestBeginDate" DATETIME,
   "U_BXPMTOScenario" NVARCHAR(100),
   "U_BXPMilestoneType" NVARCHAR(100),
-  "U_BXPOperationGranularity" NVARCHAR(100),
+  "U_BXPOperationGranularity" DECIMAL(19,6),
   "OrderDate" DATETIME,
   "U_BXPOrderingSequence" INT,
   "U_BXPOrderingTeamID" NVARCHAR(100),
@@ -1366,6 +1513,14 @@ CREATE TABLE "OWOR" (
   "StartDate" DATETIME,
   "Status" NVARCHAR(100),
   "Warehouse" NVARCHAR(100),
+  "U_BXPMilestoneGroup" NVARCHAR(100),
+  "PlannedQty" DECIMAL(19,6),
+  "Type" NVARCHAR(8),
+  "U_BXPRejectedOutsourcedQuantity" DECIMAL(19,6),
+  "U_BXPTopOrderDocEntry" INT,
+  "U_BXPTopOrderDocLine" INT,
+  "U_BXPTopOrderDocNumber" NVARCHAR(100),
+  "U_BXPTopOrderType" NVARCHAR(8),
   PRIMARY KEY ("DocEntry")
 );
 CREATE TABLE "OWTR" (
@@ -1478,7 +1633,10 @@ CREATE TABLE "WOR1" (
   "U_BXPRowTy" INT,
   "VisOrder" INT,
   "Warehouse" NVARCHAR(100),
+  "U_BXPIsProduct" NVARCHAR(1),
+  "U_BXPPlannedOutsourcedQuantity" DECIMAL(19,6),
   "PlannedQty" DECIMAL(19,6),
+  "U_BXPRejectedOutsourcedQuantity" DECIMAL(19,6),
   PRIMARY KEY ("DocEntry", "LineNum")
 );
 CREATE TABLE "WTR1" (

@@ -51,6 +51,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ProductionOrderTypeIsTheSAPLetter()
+        {
+            var table = new ProductionOrdersDataTable();
+            var row = table.NewProductionOrdersRow();
+            row[table.ProductionOrderTypeSBOColumn] = "P";
+            var order = new ProductionOrdersObjectRow();
+            order.LoadFromDataRowWithAllProperties(row);
+            Assert.Equal(VVProductionOrderTypeEnum.Special, order.ProductionOrderTypeSBO);
+
+            order.ProductionOrderTypeSBO = VVProductionOrderTypeEnum.ProductionOrderFromProductTree;
+            order.SaveToDataRowWithAllProperties(row);
+            Assert.Equal("S", row[table.ProductionOrderTypeSBOColumn]);
+        }
+
+        [Fact]
         public void SaveToTableGivesEachRowTheStateOfItsObject()
         {
             var list = new ProductionOrdersObjectList

@@ -32,7 +32,7 @@ namespace BxPPSDataSets
         public enum VVProductionOrderAllocationStateEnum { NonAllocato = 0, OrderError = 1 }
         public enum VVProductionOrderCalculationTypeEnum { Actual = 0, GeneralCalculation = 1, Planned = 2, Projected = 3 }
         public enum VVProductionOrderStatusEnum { Cancelado = 0, Cancelled = 1, Cerrado = 2, Closed = 3, Planned = 4, Released = 5, boposReleased = 6, bpposReleased = 7, vvReleased = 8 }
-        public enum VVProductionOrderTypeEnum { ProductionOrderFromProductTree = 0 }
+        public enum VVProductionOrderTypeEnum { ProductionOrderFromProductTree = 0, Special = 1, Disassembly = 2 }
         public enum VVPurchaseOrderStatusEnum { OPEN = 0 }
         public enum VVQAJournalRowTypeEnum { DataEntry = 0 }
         public enum VVQualityCodeEnum { Future = 0, NotOk = 1, Ok = 2 }
@@ -180,6 +180,24 @@ namespace BxPPSDataSets
                     case "L": return VVProductionOrderStatusEnum.Closed;
                     case "C": return VVProductionOrderStatusEnum.Cancelled;
                     default: throw new ArgumentException("Unknown VVProductionOrderStatus code: " + code);
+                }
+            }
+        }
+        public static class VVProductionOrderType
+        {
+            private static readonly Dictionary<VVProductionOrderTypeEnum, string> myCodes = new Dictionary<VVProductionOrderTypeEnum, string>
+            {
+                { VVProductionOrderTypeEnum.ProductionOrderFromProductTree, "S" }, { VVProductionOrderTypeEnum.Special, "P" }, { VVProductionOrderTypeEnum.Disassembly, "D" }
+            };
+            public static string ToString(VVProductionOrderTypeEnum value) { return myCodes[value]; }
+            public static VVProductionOrderTypeEnum ToEnum(string code)
+            {
+                switch (code)
+                {
+                    case "S": return VVProductionOrderTypeEnum.ProductionOrderFromProductTree;
+                    case "P": return VVProductionOrderTypeEnum.Special;
+                    case "D": return VVProductionOrderTypeEnum.Disassembly;
+                    default: throw new ArgumentException("Unknown VVProductionOrderType code: " + code);
                 }
             }
         }

@@ -1570,9 +1570,9 @@ namespace BxPPSDataSets
                 AddColumn("U_BXPProductionUoM", typeof(string));
                 AddColumn("PurchaseItemsPerUnit", typeof(decimal));
                 AddColumn("BuyUnitMsr", typeof(string));
-                AddColumn("QuantityOnStock", typeof(string));
-                AddColumn("QuantityOrderedByCustomers", typeof(string));
-                AddColumn("QuantityOrderedFromVendors", typeof(string));
+                AddColumn("QuantityOnStock", typeof(decimal));
+                AddColumn("QuantityOrderedByCustomers", typeof(decimal));
+                AddColumn("QuantityOrderedFromVendors", typeof(decimal));
                 AddColumn("SalesItemsPerUnit", typeof(decimal));
                 AddColumn("Uom2DecimalsTrans", typeof(int));
                 AddColumn("UomDecimalsTrans", typeof(int));
@@ -1765,9 +1765,109 @@ namespace BxPPSDataSets
             {
                 AddColumn("Code", typeof(string));
                 AddColumn("Name", typeof(string));
+                AddColumn("ByProductCostTrans", typeof(decimal));
+                AddColumn("ByProductPriceTrans", typeof(decimal));
+                AddColumn("ByProductQuantityTrans", typeof(decimal));
+                AddColumn("CalculationBaseQuantityTrans", typeof(decimal));
+                AddColumn("CostSchemaTrans", typeof(string));
+                AddColumn("CycleCostTrans", typeof(decimal));
+                AddColumn("CycleCountTrans", typeof(decimal));
+                AddColumn("ErrorTrans", typeof(string));
+                AddColumn("FixCostTrans", typeof(decimal));
+                AddColumn("HasSubTreeTrans", typeof(string));
+                AddColumn("HierarchyTrans", typeof(int));
+                AddColumn("InHouseCostTrans", typeof(decimal));
+                AddColumn("InHousePriceTrans", typeof(decimal));
+                AddColumn("InHouseQuantityTrans", typeof(decimal));
+                AddColumn("InHouseRatioTrans", typeof(decimal));
+                AddColumn("IsHeaderTrans", typeof(string));
+                AddColumn("ItemCodeTrans", typeof(string));
+                AddColumn("ItemsPerOutsourcingUnitTrans", typeof(decimal));
+                AddColumn("JobCostTrans", typeof(decimal));
+                AddColumn("JobTimeTrans", typeof(decimal));
+                AddColumn("ManufacturingOperationTrans", typeof(string));
+                AddColumn("MaterialCostTrans", typeof(decimal));
+                AddColumn("OperationCostTrans", typeof(decimal));
+                AddColumn("OutsourcedQuantityTrans", typeof(decimal));
+                AddColumn("OutsourcingCostTrans", typeof(decimal));
+                AddColumn("OutsourcingPriceTrans", typeof(decimal));
+                AddColumn("PriceListTrans", typeof(int));
+                AddColumn("PriceTrans", typeof(decimal));
+                AddColumn("ProcurementMethodTrans", typeof(string));
+                AddColumn("ProductTreeOperationTrans", typeof(string));
+                AddColumn("ProductTreeTrans", typeof(string));
+                AddColumn("ProductionOrderOperationTrans", typeof(string));
+                AddColumn("ProductionOrderTrans", typeof(int));
+                AddColumn("ProfitCenterTrans", typeof(string));
+                AddColumn("PurchasedQuantityTrans", typeof(decimal));
+                AddColumn("PurchasingCostTrans", typeof(decimal));
+                AddColumn("PurchasingPriceTrans", typeof(decimal));
+                AddColumn("QuantityCostTrans", typeof(decimal));
+                AddColumn("QuantityProducedTrans", typeof(decimal));
+                AddColumn("QuantityTrans", typeof(decimal));
+                AddColumn("ResourceFeatureTrans", typeof(string));
+                AddColumn("RowTypeTrans", typeof(int));
+                AddColumn("SetupCostTrans", typeof(decimal));
+                AddColumn("SetupTimeTrans", typeof(decimal));
+                AddColumn("TeardownCostTrans", typeof(decimal));
+                AddColumn("TeardownTimeTrans", typeof(decimal));
+                AddColumn("TimeBaseTrans", typeof(decimal));
+                AddColumn("TimeUnitTrans", typeof(string));
+                AddColumn("TotalCostTrans", typeof(decimal));
+                AddColumn("WorkCenterTrans", typeof(string));
             }
             public DataColumn CodeColumn { get { return Columns[0]; } }
             public DataColumn NameColumn { get { return Columns[1]; } }
+            public DataColumn ByProductCostTransColumn { get { return Columns[2]; } }
+            public DataColumn ByProductPriceTransColumn { get { return Columns[3]; } }
+            public DataColumn ByProductQuantityTransColumn { get { return Columns[4]; } }
+            public DataColumn CalculationBaseQuantityTransColumn { get { return Columns[5]; } }
+            public DataColumn CostSchemaTransColumn { get { return Columns[6]; } }
+            public DataColumn CycleCostTransColumn { get { return Columns[7]; } }
+            public DataColumn CycleCountTransColumn { get { return Columns[8]; } }
+            public DataColumn ErrorTransColumn { get { return Columns[9]; } }
+            public DataColumn FixCostTransColumn { get { return Columns[10]; } }
+            public DataColumn HasSubTreeTransColumn { get { return Columns[11]; } }
+            public DataColumn HierarchyTransColumn { get { return Columns[12]; } }
+            public DataColumn InHouseCostTransColumn { get { return Columns[13]; } }
+            public DataColumn InHousePriceTransColumn { get { return Columns[14]; } }
+            public DataColumn InHouseQuantityTransColumn { get { return Columns[15]; } }
+            public DataColumn InHouseRatioTransColumn { get { return Columns[16]; } }
+            public DataColumn IsHeaderTransColumn { get { return Columns[17]; } }
+            public DataColumn ItemCodeTransColumn { get { return Columns[18]; } }
+            public DataColumn ItemsPerOutsourcingUnitTransColumn { get { return Columns[19]; } }
+            public DataColumn JobCostTransColumn { get { return Columns[20]; } }
+            public DataColumn JobTimeTransColumn { get { return Columns[21]; } }
+            public DataColumn ManufacturingOperationTransColumn { get { return Columns[22]; } }
+            public DataColumn MaterialCostTransColumn { get { return Columns[23]; } }
+            public DataColumn OperationCostTransColumn { get { return Columns[24]; } }
+            public DataColumn OutsourcedQuantityTransColumn { get { return Columns[25]; } }
+            public DataColumn OutsourcingCostTransColumn { get { return Columns[26]; } }
+            public DataColumn OutsourcingPriceTransColumn { get { return Columns[27]; } }
+            public DataColumn PriceListTransColumn { get { return Columns[28]; } }
+            public DataColumn PriceTransColumn { get { return Columns[29]; } }
+            public DataColumn ProcurementMethodTransColumn { get { return Columns[30]; } }
+            public DataColumn ProductTreeOperationTransColumn { get { return Columns[31]; } }
+            public DataColumn ProductTreeTransColumn { get { return Columns[32]; } }
+            public DataColumn ProductionOrderOperationTransColumn { get { return Columns[33]; } }
+            public DataColumn ProductionOrderTransColumn { get { return Columns[34]; } }
+            public DataColumn ProfitCenterTransColumn { get { return Columns[35]; } }
+            public DataColumn PurchasedQuantityTransColumn { get { return Columns[36]; } }
+            public DataColumn PurchasingCostTransColumn { get { return Columns[37]; } }
+            public DataColumn PurchasingPriceTransColumn { get { return Columns[38]; } }
+            public DataColumn QuantityCostTransColumn { get { return Columns[39]; } }
+            public DataColumn QuantityProducedTransColumn { get { return Columns[40]; } }
+            public DataColumn QuantityTransColumn { get { return Columns[41]; } }
+            public DataColumn ResourceFeatureTransColumn { get { return Columns[42]; } }
+            public DataColumn RowTypeTransColumn { get { return Columns[43]; } }
+            public DataColumn SetupCostTransColumn { get { return Columns[44]; } }
+            public DataColumn SetupTimeTransColumn { get { return Columns[45]; } }
+            public DataColumn TeardownCostTransColumn { get { return Columns[46]; } }
+            public DataColumn TeardownTimeTransColumn { get { return Columns[47]; } }
+            public DataColumn TimeBaseTransColumn { get { return Columns[48]; } }
+            public DataColumn TimeUnitTransColumn { get { return Columns[49]; } }
+            public DataColumn TotalCostTransColumn { get { return Columns[50]; } }
+            public DataColumn WorkCenterTransColumn { get { return Columns[51]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new MaCCCalculatedObjectLineRow(builder); }
             public MaCCCalculatedObjectLineRow NewMaCCCalculatedObjectLineRow() { return (MaCCCalculatedObjectLineRow)NewRow(); }
         }
@@ -1790,9 +1890,19 @@ namespace BxPPSDataSets
                 AddColumn("CurrencyTrans", typeof(string));
                 AddColumn("ItemCodeTrans", typeof(string));
                 AddColumn("NewPriceTrans", typeof(decimal));
-                AddColumn("PriceListTrans", typeof(string));
+                AddColumn("PriceListTrans", typeof(int));
                 AddColumn("UpdateItTrans", typeof(string));
+                AddColumn("Code", typeof(string));
+                AddColumn("DifferenceTrans", typeof(decimal));
+                AddColumn("IsManualTrans", typeof(string));
+                AddColumn("Name", typeof(string));
+                AddColumn("OldPriceTrans", typeof(decimal));
             }
+            public DataColumn CodeColumn { get { return Columns[5]; } }
+            public DataColumn DifferenceTransColumn { get { return Columns[6]; } }
+            public DataColumn IsManualTransColumn { get { return Columns[7]; } }
+            public DataColumn NameColumn { get { return Columns[8]; } }
+            public DataColumn OldPriceTransColumn { get { return Columns[9]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new MaCCCalculatedPriceRow(builder); }
         }
 
@@ -1802,7 +1912,7 @@ namespace BxPPSDataSets
             public string CurrencyTrans { get { return GetString(0); } set { SetValue(0, value); } }
             public string ItemCodeTrans { get { return GetString(1); } set { SetValue(1, value); } }
             public decimal NewPriceTrans { get { return Get<decimal>(2); } set { SetValue(2, value); } }
-            public string PriceListTrans { get { return GetString(3); } set { SetValue(3, value); } }
+            public int PriceListTrans { get { return Get<int>(3); } set { SetValue(3, value); } }
             public bool UpdateItTrans { get { return GetBool(4); } set { SetBool(4, value); } }
         }
 
@@ -1820,11 +1930,17 @@ namespace BxPPSDataSets
                 AddColumn("Name", typeof(string));
                 AddColumn("U_BXPProductTree", typeof(string));
                 AddColumn("U_BXPPrdTO", typeof(string));
-                AddColumn("U_BXPProductionOrder", typeof(string));
+                AddColumn("U_BXPProductionOrder", typeof(int));
                 AddColumn("U_BXPProductionOrderOperation", typeof(string));
                 AddColumn("U_BXPProfitCenter", typeof(string));
                 AddColumn("U_BXPResourceFeature", typeof(string));
                 AddColumn("U_BXPWorkCenter", typeof(string));
+                AddColumn("U_BXPCycleAmount", typeof(decimal));
+                AddColumn("U_BXPFixAmount", typeof(decimal));
+                AddColumn("U_BXPJobAmount", typeof(decimal));
+                AddColumn("U_BXPQuantityAmount", typeof(decimal));
+                AddColumn("U_BXPSetupAmount", typeof(decimal));
+                AddColumn("U_BXPTeardownAmount", typeof(decimal));
             }
             public DataColumn CostTypeColumn { get { return Columns[1]; } }
             public DataColumn ManufacturingOperationColumn { get { return Columns[2]; } }
@@ -1835,6 +1951,12 @@ namespace BxPPSDataSets
             public DataColumn ProfitCenterColumn { get { return Columns[8]; } }
             public DataColumn ResourceFeatureColumn { get { return Columns[9]; } }
             public DataColumn WorkCenterColumn { get { return Columns[10]; } }
+            public DataColumn CycleAmountColumn { get { return Columns[11]; } }
+            public DataColumn FixAmountColumn { get { return Columns[12]; } }
+            public DataColumn JobAmountColumn { get { return Columns[13]; } }
+            public DataColumn QuantityAmountColumn { get { return Columns[14]; } }
+            public DataColumn SetupAmountColumn { get { return Columns[15]; } }
+            public DataColumn TeardownAmountColumn { get { return Columns[16]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new MaCCCostAmountRow(builder); }
             public MaCCCostAmountRow NewMaCCCostAmountRow() { return (MaCCCostAmountRow)NewRow(); }
             public void AddMaCCCostAmountRow(MaCCCostAmountRow row) { Rows.Add(row); }
@@ -1882,10 +2004,62 @@ namespace BxPPSDataSets
                 AddColumn("Code", typeof(string));
                 AddColumn("U_BXPCostSchema", typeof(string));
                 AddColumn("U_BXPLineNo", typeof(int));
+                AddColumn("U_BXPCostType0", typeof(string));
+                AddColumn("U_BXPCostType1", typeof(string));
+                AddColumn("U_BXPCostType2", typeof(string));
+                AddColumn("U_BXPCostType3", typeof(string));
+                AddColumn("U_BXPCostType4", typeof(string));
+                AddColumn("U_BXPCostType5", typeof(string));
+                AddColumn("U_BXPCostType6", typeof(string));
+                AddColumn("U_BXPCostType7", typeof(string));
+                AddColumn("U_BXPCostType8", typeof(string));
+                AddColumn("U_BXPCostType9", typeof(string));
+                AddColumn("U_BXPDescription", typeof(string));
+                AddColumn("U_BXPFormula", typeof(string));
+                AddColumn("U_BXPIntermediateCost", typeof(string));
+                AddColumn("U_BXPLineID", typeof(string));
+                AddColumn("Name", typeof(string));
+                AddColumn("U_BXPSourceField0", typeof(int));
+                AddColumn("U_BXPSourceField1", typeof(int));
+                AddColumn("U_BXPSourceField2", typeof(int));
+                AddColumn("U_BXPSourceField3", typeof(int));
+                AddColumn("U_BXPSourceField4", typeof(int));
+                AddColumn("U_BXPSourceField5", typeof(int));
+                AddColumn("U_BXPSourceField6", typeof(int));
+                AddColumn("U_BXPSourceField7", typeof(int));
+                AddColumn("U_BXPSourceField8", typeof(int));
+                AddColumn("U_BXPSourceField9", typeof(int));
+                AddColumn("U_BXPValue", typeof(decimal));
             }
             public DataColumn CodeColumn { get { return Columns[0]; } }
             public DataColumn CostSchemaColumn { get { return Columns[1]; } }
             public DataColumn LineNoColumn { get { return Columns[2]; } }
+            public DataColumn CostType0Column { get { return Columns[3]; } }
+            public DataColumn CostType1Column { get { return Columns[4]; } }
+            public DataColumn CostType2Column { get { return Columns[5]; } }
+            public DataColumn CostType3Column { get { return Columns[6]; } }
+            public DataColumn CostType4Column { get { return Columns[7]; } }
+            public DataColumn CostType5Column { get { return Columns[8]; } }
+            public DataColumn CostType6Column { get { return Columns[9]; } }
+            public DataColumn CostType7Column { get { return Columns[10]; } }
+            public DataColumn CostType8Column { get { return Columns[11]; } }
+            public DataColumn CostType9Column { get { return Columns[12]; } }
+            public DataColumn DescriptionColumn { get { return Columns[13]; } }
+            public DataColumn FormulaColumn { get { return Columns[14]; } }
+            public DataColumn IntermediateCostColumn { get { return Columns[15]; } }
+            public DataColumn LineIDColumn { get { return Columns[16]; } }
+            public DataColumn NameColumn { get { return Columns[17]; } }
+            public DataColumn SourceField0Column { get { return Columns[18]; } }
+            public DataColumn SourceField1Column { get { return Columns[19]; } }
+            public DataColumn SourceField2Column { get { return Columns[20]; } }
+            public DataColumn SourceField3Column { get { return Columns[21]; } }
+            public DataColumn SourceField4Column { get { return Columns[22]; } }
+            public DataColumn SourceField5Column { get { return Columns[23]; } }
+            public DataColumn SourceField6Column { get { return Columns[24]; } }
+            public DataColumn SourceField7Column { get { return Columns[25]; } }
+            public DataColumn SourceField8Column { get { return Columns[26]; } }
+            public DataColumn SourceField9Column { get { return Columns[27]; } }
+            public DataColumn ValueColumn { get { return Columns[28]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new MaCCCostSchemaLineRow(builder); }
         }
 
@@ -1904,8 +2078,12 @@ namespace BxPPSDataSets
             {
                 AddColumn("Code", typeof(string));
                 AddColumn("U_BXPTimeUnit", typeof(string));
+                AddColumn("Name", typeof(string));
+                AddColumn("U_BXPPrice", typeof(decimal));
             }
             public DataColumn CodeColumn { get { return Columns[0]; } }
+            public DataColumn NameColumn { get { return Columns[2]; } }
+            public DataColumn PriceColumn { get { return Columns[3]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new MaCCCostTypeRow(builder); }
         }
 
@@ -1972,10 +2150,24 @@ namespace BxPPSDataSets
                 AddColumn("Code", typeof(string));
                 AddColumn("U_BXPLineNo", typeof(int));
                 AddColumn("U_BXPPriceSchema", typeof(string));
+                AddColumn("U_BXPDescription", typeof(string));
+                AddColumn("U_BXPFormula", typeof(string));
+                AddColumn("U_BXPIntermediateCost", typeof(string));
+                AddColumn("U_BXPLineID", typeof(string));
+                AddColumn("Name", typeof(string));
+                AddColumn("U_BXPPriceList", typeof(int));
+                AddColumn("U_BXPValue", typeof(decimal));
             }
             public DataColumn CodeColumn { get { return Columns[0]; } }
             public DataColumn LineNoColumn { get { return Columns[1]; } }
             public DataColumn PriceSchemaColumn { get { return Columns[2]; } }
+            public DataColumn DescriptionColumn { get { return Columns[3]; } }
+            public DataColumn FormulaColumn { get { return Columns[4]; } }
+            public DataColumn IntermediateCostColumn { get { return Columns[5]; } }
+            public DataColumn LineIDColumn { get { return Columns[6]; } }
+            public DataColumn NameColumn { get { return Columns[7]; } }
+            public DataColumn PriceListColumn { get { return Columns[8]; } }
+            public DataColumn ValueColumn { get { return Columns[9]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new MaCCPriceSchemaLineRow(builder); }
         }
 
@@ -2287,10 +2479,10 @@ namespace BxPPSDataSets
             public string MainProductNameTrans { get { return GetString(24); } set { SetValue(24, value); } }
             public string Name { get { return GetString(25); } set { SetValue(25, value); } }
             public DateTime OperationBeginDateTrans { get { return GetDate(26); } set { SetDate(26, value); } }
-            public int OperationBeginTimeTrans { get { return Get<int>(27); } set { SetValue(27, value); } }
+            public BxTime OperationBeginTimeTrans { get { return GetTime(27); } set { SetTime(27, value); } }
             public string OperationCodeTrans { get { return GetString(28); } set { SetValue(28, value); } }
             public DateTime OperationDueDateTrans { get { return GetDate(29); } set { SetDate(29, value); } }
-            public int OperationDueTimeTrans { get { return Get<int>(30); } set { SetValue(30, value); } }
+            public BxTime OperationDueTimeTrans { get { return GetTime(30); } set { SetTime(30, value); } }
             public string OperationNameTrans { get { return GetString(31); } set { SetValue(31, value); } }
             public DateTime PinnedStartDateTrans { get { return GetDate(32); } set { SetDate(32, value); } }
             public int PinnedStartTimeTrans { get { return Get<int>(33); } set { SetValue(33, value); } }
@@ -3161,12 +3353,44 @@ namespace BxPPSDataSets
                 AddColumn("U_BXPSetupTimeInSeconds", typeof(decimal));
                 AddColumn("U_BXPTeardownTimeInSeconds", typeof(decimal));
                 AddColumn("U_BXPTimeBase", typeof(decimal));
+                AddColumn("FeatureTrans", typeof(string));
+                AddColumn("U_BXPIsOverlappingOperation", typeof(string));
+                AddColumn("U_BXPItemsPerOutsourcingUnit", typeof(decimal));
+                AddColumn("MainProductNameTrans", typeof(string));
+                AddColumn("U_BXPOperationDescription", typeof(string));
+                AddColumn("U_BXPOperationTimeUoM", typeof(string));
+                AddColumn("U_BXPOutsourcingLeadTime", typeof(int));
+                AddColumn("U_BXPOutsourcingUoM", typeof(string));
+                AddColumn("U_BXPOverlappingQuantity", typeof(decimal));
+                AddColumn("U_BXPOverlappingTime", typeof(int));
+                AddColumn("U_BXPPictureName", typeof(string));
+                AddColumn("PreferredWorkCenterTrans", typeof(string));
+                AddColumn("U_BXPSafetyTimeInSeconds", typeof(decimal));
+                AddColumn("U_BXPTeardownGap", typeof(decimal));
+                AddColumn("U_BXPTeardownGapUoM", typeof(string));
+                AddColumn("TimeUoMTrans", typeof(string));
             }
             public DataColumn CodeColumn { get { return Columns[4]; } }
             public DataColumn InHouseQuantityColumn { get { return Columns[5]; } }
             public DataColumn IsOutsourcedColumn { get { return Columns[6]; } }
             public DataColumn MainProductCodeColumn { get { return Columns[9]; } }
             public DataColumn OperationQuantityColumn { get { return Columns[16]; } }
+            public DataColumn FeatureTransColumn { get { return Columns[20]; } }
+            public DataColumn IsOverlappingOperationColumn { get { return Columns[21]; } }
+            public DataColumn ItemsPerOutsourcingUnitColumn { get { return Columns[22]; } }
+            public DataColumn MainProductNameTransColumn { get { return Columns[23]; } }
+            public DataColumn OperationDescriptionColumn { get { return Columns[24]; } }
+            public DataColumn OperationTimeUoMColumn { get { return Columns[25]; } }
+            public DataColumn OutsourcingLeadTimeColumn { get { return Columns[26]; } }
+            public DataColumn OutsourcingUoMColumn { get { return Columns[27]; } }
+            public DataColumn OverlappingQuantityColumn { get { return Columns[28]; } }
+            public DataColumn OverlappingTimeColumn { get { return Columns[29]; } }
+            public DataColumn PictureNameColumn { get { return Columns[30]; } }
+            public DataColumn PreferredWorkCenterTransColumn { get { return Columns[31]; } }
+            public DataColumn SafetyTimeInSecondsColumn { get { return Columns[32]; } }
+            public DataColumn TeardownGapColumn { get { return Columns[33]; } }
+            public DataColumn TeardownGapUoMColumn { get { return Columns[34]; } }
+            public DataColumn TimeUoMTransColumn { get { return Columns[35]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ProductTreeOperationRow(builder); }
             public ProductTreeOperationRow NewProductTreeOperationRow() { return (ProductTreeOperationRow)NewRow(); }
             public void AddProductTreeOperationRow(ProductTreeOperationRow row) { Rows.Add(row); }
@@ -3268,10 +3492,58 @@ namespace BxPPSDataSets
                 AddColumn("U_BXPPreferredWorkCenter", typeof(string));
                 AddColumn("U_BXPBoMOI", typeof(string));
                 AddColumn("U_BXPResourceType", typeof(int));
+                AddColumn("U_BXPAmount", typeof(decimal));
+                AddColumn("ConstraintUoMTrans", typeof(string));
+                AddColumn("FeatureNameTrans", typeof(string));
+                AddColumn("U_BXPHasBeenDeleted", typeof(string));
+                AddColumn("U_BXPIsNeededForJob", typeof(string));
+                AddColumn("U_BXPIsNeededForSetup", typeof(string));
+                AddColumn("U_BXPIsNeededForTeardown", typeof(string));
+                AddColumn("U_BXPJobConstraintValue", typeof(decimal));
+                AddColumn("U_BXPJobTimeInheritType", typeof(int));
+                AddColumn("U_BXPJobTimeOffset", typeof(decimal));
+                AddColumn("U_BXPJobTimeSnap", typeof(decimal));
+                AddColumn("U_BXPJobTimeValue", typeof(decimal));
+                AddColumn("PreferredResourceNameTrans", typeof(string));
+                AddColumn("U_BXPSetupConstraintValue", typeof(decimal));
+                AddColumn("U_BXPSetupTimeInheritType", typeof(int));
+                AddColumn("U_BXPSetupTimeOffset", typeof(decimal));
+                AddColumn("U_BXPSetupTimeSnap", typeof(decimal));
+                AddColumn("U_BXPSetupTimeValue", typeof(decimal));
+                AddColumn("U_BXPTeardownConstraintValue", typeof(decimal));
+                AddColumn("U_BXPTeardownTimeInheritType", typeof(int));
+                AddColumn("U_BXPTeardownTimeOffset", typeof(decimal));
+                AddColumn("U_BXPTeardownTimeSnap", typeof(decimal));
+                AddColumn("U_BXPTeardownTimeValue", typeof(decimal));
+                AddColumn("TimeUoMTrans", typeof(string));
             }
             public DataColumn CodeColumn { get { return Columns[0]; } }
             public DataColumn ProductTreeOperationIDColumn { get { return Columns[6]; } }
             public DataColumn ResourceTypeColumn { get { return Columns[7]; } }
+            public DataColumn AmountColumn { get { return Columns[8]; } }
+            public DataColumn ConstraintUoMTransColumn { get { return Columns[9]; } }
+            public DataColumn FeatureNameTransColumn { get { return Columns[10]; } }
+            public DataColumn HasBeenDeletedColumn { get { return Columns[11]; } }
+            public DataColumn IsNeededForJobColumn { get { return Columns[12]; } }
+            public DataColumn IsNeededForSetupColumn { get { return Columns[13]; } }
+            public DataColumn IsNeededForTeardownColumn { get { return Columns[14]; } }
+            public DataColumn JobConstraintValueColumn { get { return Columns[15]; } }
+            public DataColumn JobTimeInheritTypeColumn { get { return Columns[16]; } }
+            public DataColumn JobTimeOffsetColumn { get { return Columns[17]; } }
+            public DataColumn JobTimeSnapColumn { get { return Columns[18]; } }
+            public DataColumn JobTimeValueColumn { get { return Columns[19]; } }
+            public DataColumn PreferredResourceNameTransColumn { get { return Columns[20]; } }
+            public DataColumn SetupConstraintValueColumn { get { return Columns[21]; } }
+            public DataColumn SetupTimeInheritTypeColumn { get { return Columns[22]; } }
+            public DataColumn SetupTimeOffsetColumn { get { return Columns[23]; } }
+            public DataColumn SetupTimeSnapColumn { get { return Columns[24]; } }
+            public DataColumn SetupTimeValueColumn { get { return Columns[25]; } }
+            public DataColumn TeardownConstraintValueColumn { get { return Columns[26]; } }
+            public DataColumn TeardownTimeInheritTypeColumn { get { return Columns[27]; } }
+            public DataColumn TeardownTimeOffsetColumn { get { return Columns[28]; } }
+            public DataColumn TeardownTimeSnapColumn { get { return Columns[29]; } }
+            public DataColumn TeardownTimeValueColumn { get { return Columns[30]; } }
+            public DataColumn TimeUoMTransColumn { get { return Columns[31]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ProductTreeOperationResourceRequirementsRow(builder); }
             public ProductTreeOperationResourceRequirementsRow NewProductTreeOperationResourceRequirementsRow() { return (ProductTreeOperationResourceRequirementsRow)NewRow(); }
             public void AddProductTreeOperationResourceRequirementsRow(ProductTreeOperationResourceRequirementsRow row) { Rows.Add(row); }
@@ -3300,9 +3572,19 @@ namespace BxPPSDataSets
             {
                 AddColumn("U_BXPPlannedQuantity", typeof(decimal));
                 AddColumn("U_BXPBoMOI", typeof(string));
+                AddColumn("Code", typeof(string));
+                AddColumn("Name", typeof(string));
+                AddColumn("U_BXPOperationCode", typeof(string));
+                AddColumn("U_BXPSupplierCode", typeof(string));
+                AddColumn("SupplierNameTrans", typeof(string));
             }
             public DataColumn PlannedQuantityColumn { get { return Columns[0]; } }
             public DataColumn ProductTreeOperationIDColumn { get { return Columns[1]; } }
+            public DataColumn CodeColumn { get { return Columns[2]; } }
+            public DataColumn NameColumn { get { return Columns[3]; } }
+            public DataColumn OperationCodeColumn { get { return Columns[4]; } }
+            public DataColumn SupplierCodeColumn { get { return Columns[5]; } }
+            public DataColumn SupplierNameTransColumn { get { return Columns[6]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ProductTreeOperationSuppliersRow(builder); }
             public ProductTreeOperationSuppliersRow NewProductTreeOperationSuppliersRow() { return (ProductTreeOperationSuppliersRow)NewRow(); }
         }
@@ -3325,12 +3607,14 @@ namespace BxPPSDataSets
                 AddColumn("U_BXPCustomCode", typeof(string));
                 AddColumn("U_BXPIsAutoRoll", typeof(string));
                 AddColumn("U_BXPMilestoneType", typeof(string));
-                AddColumn("U_BXPOperationGranularity", typeof(string));
+                AddColumn("U_BXPOperationGranularity", typeof(decimal));
                 AddColumn("Quantity", typeof(decimal));
                 AddColumn("U_BXPRecipeVersion", typeof(int));
                 AddColumn("U_BXPRejectedWarehouse", typeof(string));
                 AddColumn("U_BXPTimestamp", typeof(string));
                 AddColumn("TreeType", typeof(string));
+                AddColumn("PriceList", typeof(int));
+                AddColumn("ToWH", typeof(string));
             }
             public DataColumn CalculationBaseQuantityColumn { get { return Columns[0]; } }
             public DataColumn CodeColumn { get { return Columns[1]; } }
@@ -3342,6 +3626,8 @@ namespace BxPPSDataSets
             public DataColumn RejectedWarehouseColumn { get { return Columns[8]; } }
             public DataColumn TimestampColumn { get { return Columns[9]; } }
             public DataColumn TreeCodeSBOColumn { get { return Columns[1]; } }
+            public DataColumn PriceListSBOColumn { get { return Columns[11]; } }
+            public DataColumn ToWarehouseSBOColumn { get { return Columns[12]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ProductTreesRow(builder); }
             public ProductTreesRow NewProductTreesRow() { return (ProductTreesRow)NewRow(); }
             public void AddProductTreesRow(ProductTreesRow row) { Rows.Add(row); }
@@ -3379,6 +3665,9 @@ namespace BxPPSDataSets
                 AddColumn("U_BXPRowImage", typeof(string));
                 AddColumn("U_BXPRowType", typeof(int));
                 AddColumn("Type", typeof(string));
+                AddColumn("Comment", typeof(string));
+                AddColumn("PriceList", typeof(int));
+                AddColumn("Warehouse", typeof(string));
             }
             public DataColumn BxIDColumn { get { return Columns[0]; } }
             public DataColumn CodeColumn { get { return Columns[1]; } }
@@ -3396,6 +3685,9 @@ namespace BxPPSDataSets
             public DataColumn RowImageColumn { get { return Columns[13]; } }
             public DataColumn RowTypeColumn { get { return Columns[14]; } }
             public DataColumn TypeSBOColumn { get { return Columns[15]; } }
+            public DataColumn CommentSBOColumn { get { return Columns[16]; } }
+            public DataColumn PriceListSBOColumn { get { return Columns[17]; } }
+            public DataColumn WarehouseSBOColumn { get { return Columns[18]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ProductTrees_LinesRow(builder); }
             public ProductTrees_LinesRow NewProductTrees_LinesRow() { return (ProductTrees_LinesRow)NewRow(); }
             public void AddProductTrees_LinesRow(ProductTrees_LinesRow row) { Rows.Add(row); }
@@ -3485,6 +3777,56 @@ namespace BxPPSDataSets
                 AddColumn("U_BXPProductionOrderDocEntry", typeof(int));
                 AddColumn("U_BXPRejectedQuantity", typeof(decimal));
                 AddColumn("U_BXPState", typeof(int));
+                AddColumn("AfterTimeConvertedTrans", typeof(decimal));
+                AddColumn("U_BXPAfterTimeInSeconds", typeof(decimal));
+                AddColumn("U_BXPAllocationWindow", typeof(decimal));
+                AddColumn("U_BXPAllocationWindowUoM", typeof(string));
+                AddColumn("BeforeTimeConvertedTrans", typeof(decimal));
+                AddColumn("U_BXPBeforeTimeInSeconds", typeof(decimal));
+                AddColumn("U_BXPBeginDate", typeof(DateTime));
+                AddColumn("U_BXPBeginTime", typeof(int));
+                AddColumn("U_BXPBookedCompletedQuantity", typeof(decimal));
+                AddColumn("U_BXPBookedJob", typeof(decimal));
+                AddColumn("U_BXPBookedRejectedQuantity", typeof(decimal));
+                AddColumn("U_BXPBookedSetup", typeof(decimal));
+                AddColumn("U_BXPBookedTeardown", typeof(decimal));
+                AddColumn("FeatureTrans", typeof(string));
+                AddColumn("U_BXPIsCompleted", typeof(string));
+                AddColumn("U_BXPIsOverlappingOperation", typeof(string));
+                AddColumn("U_BXPIsParallelOperation", typeof(string));
+                AddColumn("U_BXPIsPinned", typeof(string));
+                AddColumn("U_BXPItemsPerOutsourcingUnit", typeof(decimal));
+                AddColumn("JobTimeConvertedTrans", typeof(decimal));
+                AddColumn("U_BXPJobTimeInSeconds", typeof(decimal));
+                AddColumn("U_BXPMaxParallelOperations", typeof(int));
+                AddColumn("U_BXPMinJobQuantity", typeof(decimal));
+                AddColumn("U_BXPOperationBreak", typeof(int));
+                AddColumn("U_BXPOperationCode", typeof(string));
+                AddColumn("U_BXPOperationDescription", typeof(string));
+                AddColumn("U_BXPOperationName", typeof(string));
+                AddColumn("U_BXPOperationTimeUoM", typeof(string));
+                AddColumn("U_BXPOutsourcingLeadTime", typeof(int));
+                AddColumn("U_BXPOutsourcingUoM", typeof(string));
+                AddColumn("U_BXPOverlappingQuantity", typeof(decimal));
+                AddColumn("U_BXPOverlappingTime", typeof(int));
+                AddColumn("U_BXPPictureName", typeof(string));
+                AddColumn("U_BXPPinnedStartDate", typeof(DateTime));
+                AddColumn("U_BXPPinnedStartTime", typeof(int));
+                AddColumn("PreferredWorkCenterTrans", typeof(string));
+                AddColumn("ProductionOrderDocLineTrans", typeof(int));
+                AddColumn("U_BXPProductionOrderDocNum", typeof(int));
+                AddColumn("U_BXPReleaseDueDate", typeof(DateTime));
+                AddColumn("U_BXPReleaseDueTime", typeof(int));
+                AddColumn("SafetyTimeConvertedTrans", typeof(decimal));
+                AddColumn("U_BXPSafetyTimeInSeconds", typeof(decimal));
+                AddColumn("SetupTimeConvertedTrans", typeof(decimal));
+                AddColumn("U_BXPSetupTimeInSeconds", typeof(decimal));
+                AddColumn("U_BXPTeardownGap", typeof(decimal));
+                AddColumn("U_BXPTeardownGapUoM", typeof(string));
+                AddColumn("TeardownTimeConvertedTrans", typeof(decimal));
+                AddColumn("U_BXPTeardownTimeInSeconds", typeof(decimal));
+                AddColumn("U_BXPTimeBase", typeof(decimal));
+                AddColumn("TimeUoMTrans", typeof(string));
             }
             public DataColumn CodeColumn { get { return Columns[0]; } }
             public DataColumn CompletedQuantityColumn { get { return Columns[1]; } }
@@ -3498,6 +3840,56 @@ namespace BxPPSDataSets
             public DataColumn PlannedQuantityColumn { get { return Columns[10]; } }
             public DataColumn ProductionOrderDocEntryColumn { get { return Columns[11]; } }
             public DataColumn RejectedQuantityColumn { get { return Columns[12]; } }
+            public DataColumn AfterTimeConvertedTransColumn { get { return Columns[14]; } }
+            public DataColumn AfterTimeInSecondsColumn { get { return Columns[15]; } }
+            public DataColumn AllocationWindowColumn { get { return Columns[16]; } }
+            public DataColumn AllocationWindowUoMColumn { get { return Columns[17]; } }
+            public DataColumn BeforeTimeConvertedTransColumn { get { return Columns[18]; } }
+            public DataColumn BeforeTimeInSecondsColumn { get { return Columns[19]; } }
+            public DataColumn BeginDateColumn { get { return Columns[20]; } }
+            public DataColumn BeginTimeColumn { get { return Columns[21]; } }
+            public DataColumn BookedCompletedQuantityColumn { get { return Columns[22]; } }
+            public DataColumn BookedJobColumn { get { return Columns[23]; } }
+            public DataColumn BookedRejectedQuantityColumn { get { return Columns[24]; } }
+            public DataColumn BookedSetupColumn { get { return Columns[25]; } }
+            public DataColumn BookedTeardownColumn { get { return Columns[26]; } }
+            public DataColumn FeatureTransColumn { get { return Columns[27]; } }
+            public DataColumn IsCompletedColumn { get { return Columns[28]; } }
+            public DataColumn IsOverlappingOperationColumn { get { return Columns[29]; } }
+            public DataColumn IsParallelOperationColumn { get { return Columns[30]; } }
+            public DataColumn IsPinnedColumn { get { return Columns[31]; } }
+            public DataColumn ItemsPerOutsourcingUnitColumn { get { return Columns[32]; } }
+            public DataColumn JobTimeConvertedTransColumn { get { return Columns[33]; } }
+            public DataColumn JobTimeInSecondsColumn { get { return Columns[34]; } }
+            public DataColumn MaxParallelOperationsColumn { get { return Columns[35]; } }
+            public DataColumn MinJobQuantityColumn { get { return Columns[36]; } }
+            public DataColumn OperationBreakColumn { get { return Columns[37]; } }
+            public DataColumn OperationCodeColumn { get { return Columns[38]; } }
+            public DataColumn OperationDescriptionColumn { get { return Columns[39]; } }
+            public DataColumn OperationNameColumn { get { return Columns[40]; } }
+            public DataColumn OperationTimeUoMColumn { get { return Columns[41]; } }
+            public DataColumn OutsourcingLeadTimeColumn { get { return Columns[42]; } }
+            public DataColumn OutsourcingUoMColumn { get { return Columns[43]; } }
+            public DataColumn OverlappingQuantityColumn { get { return Columns[44]; } }
+            public DataColumn OverlappingTimeColumn { get { return Columns[45]; } }
+            public DataColumn PictureNameColumn { get { return Columns[46]; } }
+            public DataColumn PinnedStartDateColumn { get { return Columns[47]; } }
+            public DataColumn PinnedStartTimeColumn { get { return Columns[48]; } }
+            public DataColumn PreferredWorkCenterTransColumn { get { return Columns[49]; } }
+            public DataColumn ProductionOrderDocLineTransColumn { get { return Columns[50]; } }
+            public DataColumn ProductionOrderDocNumColumn { get { return Columns[51]; } }
+            public DataColumn ReleaseDueDateColumn { get { return Columns[52]; } }
+            public DataColumn ReleaseDueTimeColumn { get { return Columns[53]; } }
+            public DataColumn SafetyTimeConvertedTransColumn { get { return Columns[54]; } }
+            public DataColumn SafetyTimeInSecondsColumn { get { return Columns[55]; } }
+            public DataColumn SetupTimeConvertedTransColumn { get { return Columns[56]; } }
+            public DataColumn SetupTimeInSecondsColumn { get { return Columns[57]; } }
+            public DataColumn TeardownGapColumn { get { return Columns[58]; } }
+            public DataColumn TeardownGapUoMColumn { get { return Columns[59]; } }
+            public DataColumn TeardownTimeConvertedTransColumn { get { return Columns[60]; } }
+            public DataColumn TeardownTimeInSecondsColumn { get { return Columns[61]; } }
+            public DataColumn TimeBaseColumn { get { return Columns[62]; } }
+            public DataColumn TimeUoMTransColumn { get { return Columns[63]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ProductionOrderOperationRow(builder); }
             public ProductionOrderOperationRow NewProductionOrderOperationRow() { return (ProductionOrderOperationRow)NewRow(); }
             public void AddProductionOrderOperationRow(ProductionOrderOperationRow row) { Rows.Add(row); }
@@ -3593,11 +3985,69 @@ namespace BxPPSDataSets
                 AddColumn("U_BXPOperationCode", typeof(string));
                 AddColumn("U_BXPProductionOrderOperationID", typeof(string));
                 AddColumn("U_BXPResourceType", typeof(int));
+                AddColumn("U_BXPAmount", typeof(decimal));
+                AddColumn("ConstraintUoMTrans", typeof(string));
+                AddColumn("U_BXPFeature", typeof(string));
+                AddColumn("FeatureNameTrans", typeof(string));
+                AddColumn("U_BXPIsMandatoryResource", typeof(string));
+                AddColumn("U_BXPIsNeededForJob", typeof(string));
+                AddColumn("U_BXPIsNeededForSetup", typeof(string));
+                AddColumn("U_BXPIsNeededForTeardown", typeof(string));
+                AddColumn("U_BXPJobConstraintValue", typeof(decimal));
+                AddColumn("U_BXPJobTimeInheritType", typeof(int));
+                AddColumn("U_BXPJobTimeOffset", typeof(decimal));
+                AddColumn("U_BXPJobTimeSnap", typeof(decimal));
+                AddColumn("U_BXPJobTimeValue", typeof(decimal));
+                AddColumn("PreferredResourceNameTrans", typeof(string));
+                AddColumn("U_BXPPreferredWorkCenter", typeof(string));
+                AddColumn("U_BXPProductionOrderDocEntry", typeof(int));
+                AddColumn("U_BXPProductionOrderDocLine", typeof(int));
+                AddColumn("U_BXPProductionOrderDocNum", typeof(int));
+                AddColumn("U_BXPSetupConstraintValue", typeof(decimal));
+                AddColumn("U_BXPSetupTimeInheritType", typeof(int));
+                AddColumn("U_BXPSetupTimeOffset", typeof(decimal));
+                AddColumn("U_BXPSetupTimeSnap", typeof(decimal));
+                AddColumn("U_BXPSetupTimeValue", typeof(decimal));
+                AddColumn("U_BXPTeardownConstraintValue", typeof(decimal));
+                AddColumn("U_BXPTeardownTimeInheritType", typeof(int));
+                AddColumn("U_BXPTeardownTimeOffset", typeof(decimal));
+                AddColumn("U_BXPTeardownTimeSnap", typeof(decimal));
+                AddColumn("U_BXPTeardownTimeValue", typeof(decimal));
+                AddColumn("TimeUoMTrans", typeof(string));
             }
             public DataColumn CodeColumn { get { return Columns[0]; } }
             public DataColumn OperationCodeColumn { get { return Columns[3]; } }
             public DataColumn ProductionOrderOperationIDColumn { get { return Columns[4]; } }
             public DataColumn ResourceTypeColumn { get { return Columns[5]; } }
+            public DataColumn AmountColumn { get { return Columns[6]; } }
+            public DataColumn ConstraintUoMTransColumn { get { return Columns[7]; } }
+            public DataColumn FeatureColumn { get { return Columns[8]; } }
+            public DataColumn FeatureNameTransColumn { get { return Columns[9]; } }
+            public DataColumn IsMandatoryResourceColumn { get { return Columns[10]; } }
+            public DataColumn IsNeededForJobColumn { get { return Columns[11]; } }
+            public DataColumn IsNeededForSetupColumn { get { return Columns[12]; } }
+            public DataColumn IsNeededForTeardownColumn { get { return Columns[13]; } }
+            public DataColumn JobConstraintValueColumn { get { return Columns[14]; } }
+            public DataColumn JobTimeInheritTypeColumn { get { return Columns[15]; } }
+            public DataColumn JobTimeOffsetColumn { get { return Columns[16]; } }
+            public DataColumn JobTimeSnapColumn { get { return Columns[17]; } }
+            public DataColumn JobTimeValueColumn { get { return Columns[18]; } }
+            public DataColumn PreferredResourceNameTransColumn { get { return Columns[19]; } }
+            public DataColumn PreferredWorkCenterColumn { get { return Columns[20]; } }
+            public DataColumn ProductionOrderDocEntryColumn { get { return Columns[21]; } }
+            public DataColumn ProductionOrderDocLineColumn { get { return Columns[22]; } }
+            public DataColumn ProductionOrderDocNumColumn { get { return Columns[23]; } }
+            public DataColumn SetupConstraintValueColumn { get { return Columns[24]; } }
+            public DataColumn SetupTimeInheritTypeColumn { get { return Columns[25]; } }
+            public DataColumn SetupTimeOffsetColumn { get { return Columns[26]; } }
+            public DataColumn SetupTimeSnapColumn { get { return Columns[27]; } }
+            public DataColumn SetupTimeValueColumn { get { return Columns[28]; } }
+            public DataColumn TeardownConstraintValueColumn { get { return Columns[29]; } }
+            public DataColumn TeardownTimeInheritTypeColumn { get { return Columns[30]; } }
+            public DataColumn TeardownTimeOffsetColumn { get { return Columns[31]; } }
+            public DataColumn TeardownTimeSnapColumn { get { return Columns[32]; } }
+            public DataColumn TeardownTimeValueColumn { get { return Columns[33]; } }
+            public DataColumn TimeUoMTransColumn { get { return Columns[34]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ProductionOrderOperationResourceRequirementsRow(builder); }
         }
 
@@ -3625,11 +4075,19 @@ namespace BxPPSDataSets
                 AddColumn("U_BXPProductionOrderOperationID", typeof(string));
                 AddColumn("U_BXPSupplierCode", typeof(string));
                 AddColumn("U_BXPSupplierRatio", typeof(decimal));
+                AddColumn("U_BXPOperationCode", typeof(string));
+                AddColumn("U_BXPProductionOrderDocEntry", typeof(int));
+                AddColumn("U_BXPProductionOrderDocNum", typeof(int));
+                AddColumn("SupplierNameTrans", typeof(string));
             }
             public DataColumn PlannedQuantityColumn { get { return Columns[2]; } }
             public DataColumn ProductionOrderOperationIDColumn { get { return Columns[3]; } }
             public DataColumn SupplierCodeColumn { get { return Columns[4]; } }
             public DataColumn SupplierRatioColumn { get { return Columns[5]; } }
+            public DataColumn OperationCodeColumn { get { return Columns[6]; } }
+            public DataColumn ProductionOrderDocEntryColumn { get { return Columns[7]; } }
+            public DataColumn ProductionOrderDocNumColumn { get { return Columns[8]; } }
+            public DataColumn SupplierNameTransColumn { get { return Columns[9]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ProductionOrderOperationSuppliersRow(builder); }
         }
 
@@ -3676,7 +4134,7 @@ namespace BxPPSDataSets
                 AddColumn("U_BXPLatestBeginDate", typeof(DateTime));
                 AddColumn("U_BXPMTOScenario", typeof(string));
                 AddColumn("U_BXPMilestoneType", typeof(string));
-                AddColumn("U_BXPOperationGranularity", typeof(string));
+                AddColumn("U_BXPOperationGranularity", typeof(decimal));
                 AddColumn("OrderDate", typeof(DateTime));
                 AddColumn("U_BXPOrderingSequence", typeof(int));
                 AddColumn("U_BXPOrderingTeamID", typeof(string));
@@ -3689,6 +4147,16 @@ namespace BxPPSDataSets
                 AddColumn("StartDate", typeof(DateTime));
                 AddColumn("Status", typeof(string));
                 AddColumn("Warehouse", typeof(string));
+                AddColumn("U_BXPMilestoneGroup", typeof(string));
+                AddColumn("PlannedQty", typeof(decimal));
+                AddColumn("PmxProductionLineTrans", typeof(string));
+                AddColumn("PmxStatusTrans", typeof(string));
+                AddColumn("Type", typeof(string));
+                AddColumn("U_BXPRejectedOutsourcedQuantity", typeof(decimal));
+                AddColumn("U_BXPTopOrderDocEntry", typeof(int));
+                AddColumn("U_BXPTopOrderDocLine", typeof(int));
+                AddColumn("U_BXPTopOrderDocNumber", typeof(string));
+                AddColumn("U_BXPTopOrderType", typeof(string));
             }
             public DataColumn AbsoluteEntrySBOColumn { get { return Columns[10]; } }
             public DataColumn AllocationStateColumn { get { return Columns[2]; } }
@@ -3730,6 +4198,16 @@ namespace BxPPSDataSets
             public DataColumn SeriesSBOColumn { get { return Columns[34]; } }
             public DataColumn StartDateColumn { get { return Columns[35]; } }
             public DataColumn StatusColumn { get { return Columns[36]; } }
+            public DataColumn MilestoneGroupColumn { get { return Columns[38]; } }
+            public DataColumn PlannedQuantitySBOColumn { get { return Columns[39]; } }
+            public DataColumn PmxProductionLineTransColumn { get { return Columns[40]; } }
+            public DataColumn PmxStatusTransColumn { get { return Columns[41]; } }
+            public DataColumn ProductionOrderTypeSBOColumn { get { return Columns[42]; } }
+            public DataColumn RejectedOutsourcedQuantityColumn { get { return Columns[43]; } }
+            public DataColumn TopOrderDocEntryColumn { get { return Columns[44]; } }
+            public DataColumn TopOrderDocLineColumn { get { return Columns[45]; } }
+            public DataColumn TopOrderDocNumberColumn { get { return Columns[46]; } }
+            public DataColumn TopOrderTypeColumn { get { return Columns[47]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ProductionOrdersRow(builder); }
             public ProductionOrdersRow NewProductionOrdersRow() { return (ProductionOrdersRow)NewRow(); }
             public void AddProductionOrdersRow(ProductionOrdersRow row) { Rows.Add(row); }
@@ -3784,6 +4262,12 @@ namespace BxPPSDataSets
                 AddColumn("U_BXPRowTy", typeof(int));
                 AddColumn("VisOrder", typeof(int));
                 AddColumn("Warehouse", typeof(string));
+                AddColumn("U_BXPIsProduct", typeof(string));
+                AddColumn("PlannedInhouseQuantityTrans", typeof(decimal));
+                AddColumn("U_BXPPlannedOutsourcedQuantity", typeof(decimal));
+                AddColumn("PlannedQty", typeof(decimal));
+                AddColumn("ProductTypeTrans", typeof(int));
+                AddColumn("U_BXPRejectedOutsourcedQuantity", typeof(decimal));
             }
             public DataColumn BxIDColumn { get { return Columns[1]; } }
             public DataColumn CommentColumn { get { return Columns[2]; } }
@@ -3810,6 +4294,12 @@ namespace BxPPSDataSets
             public DataColumn RowTypeColumn { get { return Columns[26]; } }
             public DataColumn VisOrderColumn { get { return Columns[27]; } }
             public DataColumn VisualOrderSBOColumn { get { return Columns[27]; } }
+            public DataColumn IsProductColumn { get { return Columns[29]; } }
+            public DataColumn PlannedInhouseQuantityTransColumn { get { return Columns[30]; } }
+            public DataColumn PlannedOutsourcedQuantityColumn { get { return Columns[31]; } }
+            public DataColumn PlannedQuantitySBOColumn { get { return Columns[32]; } }
+            public DataColumn ProductTypeTransColumn { get { return Columns[33]; } }
+            public DataColumn RejectedOutsourcedQuantityColumn { get { return Columns[34]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ProductionOrders_LinesRow(builder); }
             public ProductionOrders_LinesRow NewProductionOrders_LinesRow() { return (ProductionOrders_LinesRow)NewRow(); }
             public void AddProductionOrders_LinesRow(ProductionOrders_LinesRow row) { Rows.Add(row); }

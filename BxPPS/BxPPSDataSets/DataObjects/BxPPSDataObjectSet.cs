@@ -447,7 +447,7 @@ namespace BxPPSDataSets.DataObjects
             public decimal BeforeTimeConvertedTrans { get; set; }
             public decimal BeforeTimeInSeconds { get; set; }
             public DateTime BeginDate { get; set; }
-            public int BeginTime { get; set; }
+            public BxTime BeginTime { get; set; }
             public decimal BookedCompletedQuantity { get; set; }
             public decimal BookedJob { get; set; }
             public decimal BookedRejectedQuantity { get; set; }
@@ -457,7 +457,7 @@ namespace BxPPSDataSets.DataObjects
             public decimal CompletedQuantity { get; set; }
             public MaCCCostAmountObjectList CostAmounts { get; set; }
             public DateTime EndDate { get; set; }
-            public int EndTime { get; set; }
+            public BxTime EndTime { get; set; }
             public string FeatureTrans { get; set; }
             public decimal InHouseQuantity { get; set; }
             public decimal InHouseRatio { get; set; }
@@ -466,7 +466,7 @@ namespace BxPPSDataSets.DataObjects
             public bool IsOverlappingOperation { get; set; }
             public bool IsParallelOperation { get; set; }
             public bool IsPinned { get; set; }
-            public int ItemsPerOutsourcingUnit { get; set; }
+            public decimal ItemsPerOutsourcingUnit { get; set; }
             public decimal JobTimeConvertedTrans { get; set; }
             public decimal JobTimeInSeconds { get; set; }
             public string MainProductCode { get; set; }
@@ -615,7 +615,7 @@ namespace BxPPSDataSets.DataObjects
             public int DocumentAbsoluteEntrySBO { get; set; }
             public string DrawingPosNumber { get; set; }
             public DateTime DueDate { get; set; }
-            public int DueTime { get; set; }
+            public BxTime DueTime { get; set; }
             public bool IsProduct { get; set; }
             public decimal IssuedQuantitySBO { get; set; }
             public string ItemNameTrans { get; set; }
