@@ -1643,3 +1643,24 @@ CREATE TABLE "WTR1" (
   "DocEntry" INT
 );
 -- END typed tables
+
+-- BEGIN Tx
+-- The framework's business objects (Bx/TxBOImplementations, TxDataSet): SAP's user queries (OUQR) and their categories
+-- (OQCN), SAP's report layouts (RDOC, resolved by name for printing), the configuration values and the customization
+-- of the mobile programs' screens (fields and sorting methods per module).
+CREATE TABLE IF NOT EXISTS "OQCN" ("CategoryId" INT NOT NULL, "CatName" NVARCHAR(30), PRIMARY KEY ("CategoryId"));
+CREATE TABLE IF NOT EXISTS "OUQR" ("IntrnalKey" INT NOT NULL, "QCategory" INT, "QName" NVARCHAR(100), "QString" LONGTEXT,
+  "QType" NVARCHAR(1), PRIMARY KEY ("IntrnalKey"));
+CREATE TABLE IF NOT EXISTS "RDOC" ("DocCode" NVARCHAR(8) NOT NULL, "DocName" NVARCHAR(100), PRIMARY KEY ("DocCode"));
+CREATE TABLE IF NOT EXISTS "@BXPCONFIGURATION" ("Code" NVARCHAR(50) NOT NULL, "Name" NVARCHAR(100), "U_BXPValue" NVARCHAR(254),
+  PRIMARY KEY ("Code"));
+CREATE TABLE IF NOT EXISTS "@BXPCUSTOMIZATIONFIELDS" ("Code" NVARCHAR(50) NOT NULL, "Name" NVARCHAR(100),
+  "U_BXPModule" NVARCHAR(50), "U_BXPScreen" NVARCHAR(100), "U_BXPLabel" NVARCHAR(254), "U_BXPFieldName" NVARCHAR(100),
+  "U_BXPFieldType" NVARCHAR(30), "U_BXPFieldDisplayType" NVARCHAR(30), "U_BXPFolderName" NVARCHAR(100),
+  "U_BXPOnExternalForm" NVARCHAR(1), "U_BXPVisible" NVARCHAR(1), "U_BXPReadOnly" NVARCHAR(1), "U_BXPDataRepeater" NVARCHAR(1),
+  "U_BXPProtected" NVARCHAR(1), PRIMARY KEY ("Code"));
+CREATE TABLE IF NOT EXISTS "@BXPCUSTSORTINGMETHODDEFINITIONS" ("Code" NVARCHAR(50) NOT NULL, "Name" NVARCHAR(100),
+  "U_BXPModule" NVARCHAR(50), "U_BXPScreen" NVARCHAR(100), "U_BXPDataRepeater" NVARCHAR(100), "U_BXPIndex" INT,
+  "U_BXPDescription" NVARCHAR(254), "U_BXPField1" NVARCHAR(100), "U_BXPField2" NVARCHAR(100), "U_BXPField3" NVARCHAR(100),
+  "U_BXPField4" NVARCHAR(100), "U_BXPMode" INT, PRIMARY KEY ("Code"));
+-- END Tx

@@ -11,6 +11,7 @@ namespace TxDataSets
 
         public ConfigurationDataTable Configuration { get; } = new ConfigurationDataTable();
         public CustomizationFieldsDataTable CustomizationFields { get; } = new CustomizationFieldsDataTable();
+        public CustSortingMethodDefinitionsDataTable CustSortingMethodDefinitions { get; } = new CustSortingMethodDefinitionsDataTable();
 
         public enum VVCustomSortingModesEnum { Ascending = 0 }
 
@@ -48,6 +49,10 @@ namespace TxDataSets
                 AddColumn("U_BXPField4", typeof(string));
                 AddColumn("U_BXPMode", typeof(int));
             }
+            public DataColumn ModuleColumn { get { return Columns[0]; } }
+            public DataColumn ScreenColumn { get { return Columns[1]; } }
+            public DataColumn DataRepeaterColumn { get { return Columns[2]; } }
+            public DataColumn IndexColumn { get { return Columns[3]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new CustSortingMethodDefinitionsRow(builder); }
         }
 
@@ -83,8 +88,11 @@ namespace TxDataSets
                 AddColumn("U_BXPReadOnly", typeof(string));
                 AddColumn("U_BXPDataRepeater", typeof(string));
                 AddColumn("U_BXPProtected", typeof(string));
+                AddColumn("Code", typeof(string));
             }
             public DataColumn ModuleColumn { get { return Columns[0]; } }
+            public DataColumn ScreenColumn { get { return Columns[1]; } }
+            public DataColumn CodeColumn { get { return Columns[12]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new CustomizationFieldsRow(builder); }
         }
 
