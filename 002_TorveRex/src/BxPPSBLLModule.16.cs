@@ -11,7 +11,6 @@ using BxPPSDataSets;
 using static BxPPSDataSets.BxPPSDataSet;
 using BxPPSLocalization;
 using BxPPSDataSets.DataObjects;
-using TorveRex.BusinessLogicObjects;
 
 using BxPPS_DAL;
 

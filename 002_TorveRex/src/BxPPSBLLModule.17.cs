@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using BxDALforADONET;
 using System.Data;
 using BxLib;
-using TorveRex.BxPPSRESTCommands;
 using BxPPS_BLL;
 using BxPPS_DAL;
 

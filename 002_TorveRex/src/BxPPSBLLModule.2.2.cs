@@ -13,7 +13,6 @@ namespace TorveRex {
     using BxDALforADONET;
     using BxDALforSBODIAPI;
     using BxPPSDataSets.DataObjects;
-    using BxPPSBLL;
     using TxDataSets;
 
     partial class BxPPSBLLModule {

@@ -2,7 +2,6 @@ using BxDALInterfaces;
 using BxLibCore;
 using BxPPSDALModules;
 using BxPPSDataSets;
-using BxPPSDataSets.BxPPSDBDataSetTableAdapters;
 
 namespace TorveRex {
  public partial class BxPPSBLLModule: BxBLLModule {

@@ -7,7 +7,6 @@ using BxPPSDataSets;
 using System.Data;
 using BxLib;
 using BxPPSDataObjectSet = BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
-using BxDALInterfaces.Shared;
 
 namespace TorveRex
 {

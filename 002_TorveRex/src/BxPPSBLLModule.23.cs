@@ -5,7 +5,6 @@ using System.Data;
 using System.IO;
 
 using BxPPS_BLL;
-using BxPPS_Common;
 using BxPPS_DAL;
 
 using BxDALInterfaces;

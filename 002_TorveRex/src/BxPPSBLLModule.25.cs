@@ -5,9 +5,7 @@ using BxLibCore;
 using BxPPSDataSets;
 using BxPPSDALModules;
 using BxPPSDataSets.DataObjects;
-using BxDALInterfaces.ModuleManagers.PostConfigurationManager;
 using BxPPSLocalization;
-using BxPPSDataSets.ServiceLayerDataSets;
 
 namespace TorveRex
 {

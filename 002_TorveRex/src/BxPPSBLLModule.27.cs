@@ -6,7 +6,6 @@ using BxLib;
 using BxLibCore;
 using BxPPSDALModules;
 using BxPPSDataSets;
-using BxPPSDataSets.Config;
 using VVOperationResourceTypeEnum = BxPPSDataSets.BxPPSDataSet.VVOperationResourceTypeEnum;
 using BxPPSLocalization;
 using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;

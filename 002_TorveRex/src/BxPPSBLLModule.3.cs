@@ -20,13 +20,9 @@ using BxDALforADONET;
 using BxDALforSBODIAPI;
 
 using BxPPSDataSets;
-using BxPPSDataSets.Extensions;
 using BxPPSDALModules;
 using BxPPS_DAL;
-using BxPPS_UDO;
 
-using TorveRex.Extensions;
-using BxPPS_DI.SAPbobsExtensions;
 
 using BxPPSLocalization;
 

@@ -6,7 +6,6 @@ using BxPPSDataSets;
 using BxPPSDataSets.DataObjects;
 using BxDALforSBODIAPI;
 using BxDALforADONET;
-using BxPPSLib;
 using BxLib;
 using SAPbobsCOM;
 using BxPPSDALModules;

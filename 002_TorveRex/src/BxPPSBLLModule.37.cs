@@ -3,26 +3,20 @@ using System.Collections.Generic;
 using System.Xml.Schema;
 using BxLib;
 using BxLibCore;
-using BxXapi;
 using BxDALInterfaces;
 using BxDALforADONET;
 using BxDALforSBODIAPI;
 using BxPPSDataSets;
 using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
-using BxPPSDataSets.PDCWasteProcessSets;
-using BxPPSDALModules.Microsoft;
 using BxPPSLocalization;
 using BxPPSDALModules;
 using BxPPS_DAL;
 using Microsoft.VisualBasic;
 using TxDataSets;
-using BxPPS;
 using SAPbobsCOM;
 
 #region Stampa all'avvio nella produzione
 
-using TorveRex.Printing.Docs.ProductionOrderDoc;
-using TorveRex.Printing.DocsAsync;
 #endregion
 
 namespace TorveRex

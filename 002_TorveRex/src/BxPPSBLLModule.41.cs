@@ -12,9 +12,7 @@ namespace TorveRex
     using BxPPS_DAL;
     using BxPPSDALModules;
     using BxPPSDataSets;
-    using BxPPSDataSets.BxPPSComparers;
     using BxPPSDataSets.DataObjects;
-    using BxPPSDataSets.SapBusinessOneObjects;
 
     public partial class BxPPSBLLModule : BxBLLModule
     {

@@ -1,4 +1,3 @@
-using BxPPSBLLWorkflows;
 using System;
 using BxDALInterfaces;
 using BxDALforADONET;

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using BxDALInterfaces;
 using BxLibCore;
-using BxPPSBLLClasses;
 using BxPPSDALModules;
 using BxPPSDataSets;
 using BxPPSDataSets.DataObjects;
 using BxPPSLocalization;
 using BxDALforSBODIAPI;
-using BxTXTSAPBOBjects.SAPbobsCOM;
 
 
 namespace TorveRex

@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using System.Transactions;
 using BxDALforADONET;
 using BxDALforSBODIAPI;
-using BxDALforSBODIAPI.DTO;
 using BxDALInterfaces;
 using BxLibCore;
 using BxPPS_DAL;

@@ -5,7 +5,6 @@ using BxLib;
 using BxLibCore;
 using BxPPSDALModules;
 using BxPPSDataSets.DataObjects;
-using BxPPSDataSets.QueryDataSets;
 using BxPPSDataSets;
 using Microsoft.VisualBasic;
 using BxPPSLocalization;

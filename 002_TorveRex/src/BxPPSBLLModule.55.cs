@@ -4,7 +4,6 @@ using System.Data;
 
 using BxDALInterfaces;
 
-using BxDataSetsBase;
 
 using BxLibCore;
 
@@ -12,7 +11,6 @@ using BxPPSDALModules;
 using TorveRex.QueryParamClasses;
 using BxPPSDataSets;
 using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
-using TorveRex.QueryParamClasses.Datatransfer;
 using BxPPS_DAL;
 using static BxPPSDataSets.BxPPSDataSet;
 

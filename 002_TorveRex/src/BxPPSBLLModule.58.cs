@@ -16,7 +16,6 @@ using BxLibCore;
 
 using BxPPSDataSets;
 
-using BxSBOCommonLib;
 
 using TxDataSets;
 using BxPPSDataSets.DataObjects;

@@ -6,12 +6,6 @@ using BxLibCore;
 using BxDALInterfaces;
 using BxPPS_DAL;
 using BxPPS_BLL;
-using TorveRex.Exceptions;
-using BxPPS_DALData;
-using BxPPSDataSets.Exceptions;
-using BxPPS_DALExceptions;
-using BxDALExceptions;
-using BxPPSCalculus;
 using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using BxPPSDALModules;
 

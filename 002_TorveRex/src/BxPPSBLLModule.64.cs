@@ -1,21 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TorveRex.Importer;
 using BxPPSDataSets;
-using BxPPSDataSets.DataAccessObjectNames;
 using BxPPSDataSets.DataObjects;
 using TxDataSets;
 using BxLibCore;
 using BxDALInterfaces;
 using BxPPSDALModules;
-using TorveRex.BxPPS_DAL;
-using TorveRex.BxPPS_BLL;
+using BxPPS_DAL;
+using BxPPS_BLL;
 using static BxPPSDataSets.BxPPSDataSet;
-using BxPPSDataSets.SAPbobCompanyHelpers.Descriptors;
 using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 using BxPPSLocalization;
-using BxPPSDataSets.SpecialDataObjectInterfaceParameters;
 
 
 

@@ -9,9 +9,7 @@ using TorveRex;
 using BxPPSDALModules;
 using BxPPSDataSets;
 using BxPPSDataSets.DataObjects;
-using BxPPSDataSets.Reports;
 using BxPPSLocalization;
-using TxSBODI_V090;
 
 namespace TorveRex
 {

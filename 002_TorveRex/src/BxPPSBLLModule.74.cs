@@ -209,7 +209,7 @@ namespace TorveRex {
         /// <summary>
         /// Start is set to 1, so the remaining members run from 2 to 5.
         /// </summary>
-        public enum ObneTecStatusDisplayMessageType {
+        public enum BxPPSStatusDisplayMessageType {
             Start = 1,
             Status,
             Stop,
@@ -220,7 +220,7 @@ namespace TorveRex {
         /// <summary>
         /// steps is passed with every message type, whatever that type is.
         /// </summary>
-        public delegate void ObneTecStatusDisplayDelegate(ObneTecStatusDisplayMessageType msgType, string statusText, int steps);
+        public delegate void BxPPSStatusDisplayDelegate(BxPPSStatusDisplayMessageType msgType, string statusText, int steps);
         #endregion StatusDisplay
 
         public delegate void FreeAllocationForOperationDelegate(ObneTecDataObjectSet.ProductionOrderOperationObjectRow operationRow);

@@ -5,7 +5,6 @@ using BxLibCore;
 using BxPPS_DAL;
 using BxPPSDataSets.DataObjects;
 
-using BxXmlDataSets;
 using BxPPS_BLL;
 
 namespace TorveRex

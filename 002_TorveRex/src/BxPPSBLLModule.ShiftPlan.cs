@@ -5,7 +5,6 @@ using BxPPSLocalization;
 using BxLibCore;
 using BxPPS_DAL;
 using BxPPS_BLL;
-using BxXmlDataSets;
 using BxPPSDALModules;
 
 namespace TorveRex

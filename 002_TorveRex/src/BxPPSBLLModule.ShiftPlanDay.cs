@@ -7,7 +7,6 @@ using BxPPSLocalization;
 using BxLibCore;
 using BxPPS_DAL;
 using BxPPS_BLL;
-using BxXmlDataSets;
 
 
 namespace TorveRex

@@ -16,6 +16,7 @@ using BxDALInterfaces;
 using System.Diagnostics;
 using SAPbobsCOM;
 using BxPPSLocalization;
+using BxPPSDALModules;
 using System.IO;
 
 namespace TorveRex

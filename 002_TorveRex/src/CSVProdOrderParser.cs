@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using BxLibCore;
 using BxPPSDataSets;
 using BxPPSLocalization;
-using BxPPSBLLModule;
+using static TorveRex.BxPPSBLLModule;
 
 namespace TorveRex
 {

@@ -1,6 +1,6 @@
 using BxDALforADONET;
 using BxLibCore;
-using BxPPSBLLModule;
+using static TorveRex.BxPPSBLLModule;
 using BxPPSDataSets;
 using BxPPSLocalization;
 using Microsoft.VisualBasic.FileIO;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using BxDALforADONET;
 using BxLibCore;
-using BxPPSBLLModule;
+using static TorveRex.BxPPSBLLModule;
 using BxPPSDataSets;
 using BxPPSLocalization;
 using Microsoft.VisualBasic.FileIO;

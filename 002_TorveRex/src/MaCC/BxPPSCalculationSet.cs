@@ -16,7 +16,6 @@ using BxPPS_BLL;
 using BxLib;
 using BxPPSDataSets.DataObjects;
 using BxPPSDALModules;
-using BxPPSForms;
 
 namespace TorveRex.MaCC
 {
