@@ -1270,7 +1270,7 @@ CREATE TABLE "OHEM" (
   "LastName" NVARCHAR(100),
   "U_BXPMaximumParallelOperations" INT,
   "MiddleName" NVARCHAR(100),
-  "U_BXPRoles" INT,
+  "U_BXPRoles" NVARCHAR(254),
   "U_BXPShiftPlan" NVARCHAR(100),
   PRIMARY KEY ("empID")
 );
@@ -1342,7 +1342,7 @@ CREATE TABLE "OITM" (
   "ManageBatchNumbers" NVARCHAR(1),
   "ManageSerialNumbers" NVARCHAR(1),
   "U_BXPNeedsPDCApproval" NVARCHAR(1),
-  "OrderMultiple" NVARCHAR(100),
+  "OrderMultiple" DECIMAL(19,6),
   "Picture" NVARCHAR(100),
   "PlanningSystem" NVARCHAR(8),
   "U_BXPPriceSchema" NVARCHAR(100),
@@ -1644,6 +1644,55 @@ CREATE TABLE "WTR1" (
 );
 -- END typed tables
 
+-- BEGIN DAL items
+-- Items, stock, sales documents and costing (BxPPSDALModule.Items/.Stock/.Costing): the SAP fields and tables their
+-- SQL reads and writes beyond the typed tables.
+-- items: G/L method of the WIP accounts (W: the warehouse's, C: the item group's, L: the item's per warehouse),
+-- purchasable, numbering series
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "GLMethod" NVARCHAR(1) DEFAULT 'W',
+  ADD COLUMN IF NOT EXISTS "PrchseItem" NVARCHAR(1) DEFAULT 'Y', ADD COLUMN IF NOT EXISTS "Series" INT;
+-- WIP inventory and WIP variance accounts
+ALTER TABLE "OITB" ADD COLUMN IF NOT EXISTS "WipAcct" NVARCHAR(15), ADD COLUMN IF NOT EXISTS "WipVarAcct" NVARCHAR(15);
+ALTER TABLE "OITW" ADD COLUMN IF NOT EXISTS "WipAcct" NVARCHAR(15), ADD COLUMN IF NOT EXISTS "WipVarAcct" NVARCHAR(15);
+-- warehouses: the SAP code is text; nettable ones count in MRP
+ALTER TABLE "OWHS" MODIFY "WhsCode" NVARCHAR(8) NOT NULL, ADD COLUMN IF NOT EXISTS "Nettable" NVARCHAR(1) DEFAULT 'Y',
+  ADD COLUMN IF NOT EXISTS "WipAcct" NVARCHAR(15), ADD COLUMN IF NOT EXISTS "WipVarAcct" NVARCHAR(15);
+-- item prices per price list; Ovrwritten: the price was entered by hand
+CREATE TABLE IF NOT EXISTS "ITM1" ("ItemCode" NVARCHAR(50) NOT NULL, "PriceList" INT NOT NULL, "Price" DECIMAL(19,6),
+  "Currency" NVARCHAR(3), "Ovrwritten" NVARCHAR(1) DEFAULT 'N', PRIMARY KEY ("ItemCode", "PriceList"));
+ALTER TABLE "OADM" ADD COLUMN IF NOT EXISTS "MainCurncy" NVARCHAR(3);
+ALTER TABLE "OQUT" ADD COLUMN IF NOT EXISTS "DocNum" INT;
+-- batches and serial numbers held by document lines: Direction 2 = allocated to the line (BaseType/BaseEntry/BaseLinNum)
+CREATE TABLE IF NOT EXISTS "IBT1" ("ItemCode" NVARCHAR(50) NOT NULL, "BatchNum" NVARCHAR(36) NOT NULL, "WhsCode" NVARCHAR(8),
+  "BaseType" INT NOT NULL, "BaseEntry" INT NOT NULL, "BaseLinNum" INT NOT NULL, "Direction" INT NOT NULL, "Quantity" DECIMAL(19,6));
+CREATE TABLE IF NOT EXISTS "SRI1" ("ItemCode" NVARCHAR(50) NOT NULL, "IntrSerial" NVARCHAR(36) NOT NULL, "WhsCode" NVARCHAR(8),
+  "BaseType" INT NOT NULL, "BaseEntry" INT NOT NULL, "BaseLinNum" INT NOT NULL, "Direction" INT NOT NULL);
+-- quantities on hand per bin location (BinAbs = OBIN.AbsEntry): of items, batches and serial numbers (DistNumber)
+CREATE TABLE IF NOT EXISTS "OIBQ" ("ItemCode" NVARCHAR(50) NOT NULL, "WhsCode" NVARCHAR(8) NOT NULL, "BinAbs" INT NOT NULL,
+  "OnHandQty" DECIMAL(19,6), PRIMARY KEY ("ItemCode", "BinAbs"));
+CREATE TABLE IF NOT EXISTS "OBBQ" ("ItemCode" NVARCHAR(50) NOT NULL, "DistNumber" NVARCHAR(36) NOT NULL, "WhsCode" NVARCHAR(8) NOT NULL,
+  "BinAbs" INT NOT NULL, "OnHandQty" DECIMAL(19,6), PRIMARY KEY ("ItemCode", "DistNumber", "BinAbs"));
+CREATE TABLE IF NOT EXISTS "OSBQ" ("ItemCode" NVARCHAR(50) NOT NULL, "DistNumber" NVARCHAR(36) NOT NULL, "WhsCode" NVARCHAR(8) NOT NULL,
+  "BinAbs" INT NOT NULL, "OnHandQty" DECIMAL(19,6), PRIMARY KEY ("ItemCode", "DistNumber", "BinAbs"));
+-- stock transfers (to a subcontractor's warehouse)
+ALTER TABLE "OWTR" ADD COLUMN IF NOT EXISTS "DocNum" INT, ADD COLUMN IF NOT EXISTS "DocDate" DATETIME,
+  ADD COLUMN IF NOT EXISTS "Filler" NVARCHAR(8), ADD COLUMN IF NOT EXISTS "ToWhsCode" NVARCHAR(8),
+  ADD COLUMN IF NOT EXISTS "CardCode" NVARCHAR(15), ADD COLUMN IF NOT EXISTS "Ref2" NVARCHAR(100),
+  ADD COLUMN IF NOT EXISTS "Comments" NVARCHAR(254), ADD COLUMN IF NOT EXISTS "JrnlMemo" NVARCHAR(50),
+  ADD COLUMN IF NOT EXISTS "U_BXPPDCTransactionType" INT;
+ALTER TABLE "WTR1" ADD COLUMN IF NOT EXISTS "LineNum" INT, ADD COLUMN IF NOT EXISTS "ItemCode" NVARCHAR(50),
+  ADD COLUMN IF NOT EXISTS "Quantity" DECIMAL(19,6), ADD COLUMN IF NOT EXISTS "FromWhsCod" NVARCHAR(8),
+  ADD COLUMN IF NOT EXISTS "WhsCode" NVARCHAR(8);
+-- costing schema lines: the cost types of a cost formula and the intermediate cost a line adds to
+ALTER TABLE "@BXPMACCCOSTSCHEMALINE" ADD COLUMN IF NOT EXISTS "U_BXPIntermediateCost" NVARCHAR(50),
+  ADD COLUMN IF NOT EXISTS "U_BXPCostType0" NVARCHAR(50), ADD COLUMN IF NOT EXISTS "U_BXPCostType1" NVARCHAR(50),
+  ADD COLUMN IF NOT EXISTS "U_BXPCostType2" NVARCHAR(50), ADD COLUMN IF NOT EXISTS "U_BXPCostType3" NVARCHAR(50),
+  ADD COLUMN IF NOT EXISTS "U_BXPCostType4" NVARCHAR(50), ADD COLUMN IF NOT EXISTS "U_BXPCostType5" NVARCHAR(50),
+  ADD COLUMN IF NOT EXISTS "U_BXPCostType6" NVARCHAR(50), ADD COLUMN IF NOT EXISTS "U_BXPCostType7" NVARCHAR(50),
+  ADD COLUMN IF NOT EXISTS "U_BXPCostType8" NVARCHAR(50), ADD COLUMN IF NOT EXISTS "U_BXPCostType9" NVARCHAR(50);
+ALTER TABLE "@BXPMACCPRICESCHEMALINE" ADD COLUMN IF NOT EXISTS "U_BXPIntermediateCost" NVARCHAR(50);
+-- END DAL items
+
 -- BEGIN Tx
 -- The framework's business objects (Bx/TxBOImplementations, TxDataSet): SAP's user queries (OUQR) and their categories
 -- (OQCN), SAP's report layouts (RDOC, resolved by name for printing), the configuration values and the customization
@@ -1664,3 +1713,250 @@ CREATE TABLE IF NOT EXISTS "@BXPCUSTSORTINGMETHODDEFINITIONS" ("Code" NVARCHAR(5
   "U_BXPDescription" NVARCHAR(254), "U_BXPField1" NVARCHAR(100), "U_BXPField2" NVARCHAR(100), "U_BXPField3" NVARCHAR(100),
   "U_BXPField4" NVARCHAR(100), "U_BXPMode" INT, PRIMARY KEY ("Code"));
 -- END Tx
+
+-- BEGIN DAL pdc
+-- PDC bookings, resources, business partners and employees, company settings (BxPPSDALModule.PDC/.Resources/.Settings):
+-- the SAP fields and tables their SQL reads beyond the typed tables, the company's settings row and the add-on's
+-- configuration values.
+-- terminal configuration by terminal ID (Code); extended configuration per employee and/or work center (empty: any)
+ALTER TABLE "@BXPPDCTERMINALCONFIGURATION" ADD COLUMN IF NOT EXISTS "Code" NVARCHAR(50);
+ALTER TABLE "@BXPPDCEXTENDEDCONFIGURATION" ADD COLUMN IF NOT EXISTS "Code" NVARCHAR(50),
+  ADD COLUMN IF NOT EXISTS "U_BXPEmployeeID" INT, ADD COLUMN IF NOT EXISTS "U_BXPWorkCenter" NVARCHAR(100);
+-- the PIN code an employee logs in with at a terminal
+ALTER TABLE "OHEM" ADD COLUMN IF NOT EXISTS "U_BXPPinCode" NVARCHAR(50);
+-- users and their defaults group (default warehouse)
+CREATE TABLE IF NOT EXISTS "OUSR" ("USERID" INT NOT NULL PRIMARY KEY, "USER_CODE" NVARCHAR(25), "U_NAME" NVARCHAR(155),
+  "DfltsGroup" NVARCHAR(20));
+CREATE TABLE IF NOT EXISTS "OUDG" ("Code" NVARCHAR(20) NOT NULL PRIMARY KEY, "Name" NVARCHAR(100), "Warehouse" NVARCHAR(8));
+-- the company: decimal places, local currency, default warehouse, holiday calendar, perpetual inventory, address
+ALTER TABLE "OADM" ADD COLUMN IF NOT EXISTS "SumDec" INT, ADD COLUMN IF NOT EXISTS "PriceDec" INT,
+  ADD COLUMN IF NOT EXISTS "RateDec" INT, ADD COLUMN IF NOT EXISTS "QtyDec" INT, ADD COLUMN IF NOT EXISTS "PercentDec" INT,
+  ADD COLUMN IF NOT EXISTS "MeasureDec" INT, ADD COLUMN IF NOT EXISTS "MainCurncy" NVARCHAR(3),
+  ADD COLUMN IF NOT EXISTS "DfltWhs" NVARCHAR(8), ADD COLUMN IF NOT EXISTS "HldCode" NVARCHAR(20),
+  ADD COLUMN IF NOT EXISTS "ContInvnt" NVARCHAR(1), ADD COLUMN IF NOT EXISTS "CompnyAddr" NVARCHAR(254),
+  ADD COLUMN IF NOT EXISTS "Country" NVARCHAR(3), ADD COLUMN IF NOT EXISTS "PrintHeadr" NVARCHAR(100),
+  ADD COLUMN IF NOT EXISTS "Phone1" NVARCHAR(20), ADD COLUMN IF NOT EXISTS "Phone2" NVARCHAR(20),
+  ADD COLUMN IF NOT EXISTS "Fax" NVARCHAR(20), ADD COLUMN IF NOT EXISTS "E_Mail" NVARCHAR(100),
+  ADD COLUMN IF NOT EXISTS "Manager" NVARCHAR(100), ADD COLUMN IF NOT EXISTS "TaxIdNum" NVARCHAR(32),
+  ADD COLUMN IF NOT EXISTS "FreeZoneNo" NVARCHAR(32);
+CREATE TABLE IF NOT EXISTS "ADM1" ("Street" NVARCHAR(100), "Block" NVARCHAR(100), "City" NVARCHAR(100),
+  "County" NVARCHAR(100), "ZipCode" NVARCHAR(20), "State" NVARCHAR(3), "IntrntAdrs" NVARCHAR(100));
+INSERT INTO "OADM" ("CompnyName", "CompnyAddr", "Country", "PrintHeadr", "DateSeparator", "DateTemplate", "TimeTemplate",
+  "DecimalSeparator", "ThousandthsSeparator", "DisplayCurrencyOnTheRight", "SystemCurrency", "MainCurncy",
+  "AmountsAccuracy", "PricesAccuracy", "RatesAccuracy", "QuantitiesAccuracy", "PercentAccuracy", "UnitsAccuracy",
+  "SumDec", "PriceDec", "RateDec", "QtyDec", "PercentDec", "MeasureDec", "DfltWhs", "HldCode", "ContInvnt")
+VALUES ('Company', 'Main Street 1', 'DE', 'Company', '.', '1', '0', '.', ',', 'Y', 'EUR', 'EUR',
+  2, 2, 4, 3, 2, 3, 2, 2, 4, 3, 2, 3, '01', NULL, 'Y');
+INSERT INTO "ADM1" ("Street", "City", "ZipCode") VALUES ('Main Street 1', 'City', '10000');
+-- the add-on's configuration values (table in section Tx) that the Mobile PDC start-up reads, with the defaults its
+-- code uses for a missing key
+INSERT IGNORE INTO "@BXPCONFIGURATION" ("Code", "Name", "U_BXPValue") VALUES
+  ('BXTCDL', 'BXTCDL', 'en'), ('BXPTCSBE', 'BXPTCSBE', 'Y'), ('BXPTCEPS', 'BXPTCEPS', 'N'), ('BXPTCITM', 'BXPTCITM', '30'),
+  ('BXPTCSTM', 'BXPTCSTM', '0'), ('BXPTCWMB', 'BXPTCWMB', 'N'), ('BXPTCEPT', 'BXPTCEPT', 'Y'), ('BXPTCEPD', 'BXPTCEPD', 'Y'),
+  ('BXPTCEQC', 'BXPTCEQC', 'Y'), ('BXPTCEWM', 'BXPTCEWM', 'Y'), ('BXPTCWCJ', 'BXPTCWCJ', 'Y'), ('BXPTCWCT', 'BXPTCWCT', 'Y'),
+  ('BXPTMACD', 'BXPTMACD', '750'), ('BXPTMACI', 'BXPTMACI', '480'), ('BXPTMEAC', 'BXPTMEAC', 'N'), ('BXPTMDLP', 'BXPTMDLP', 'N'),
+  ('BXPTCMIO', 'BXPTCMIO', 'Y'), ('BXPRFLOM', 'BXPRFLOM', 'N'), ('BXPTCSMQ', 'BXPTCSMQ', 'N'), ('BXPTCSPQ', 'BXPTCSPQ', 'N'),
+  ('BXPTCSMS', 'BXPTCSMS', 'N'), ('BXPTCSPS', 'BXPTCSPS', 'N'), ('BXPTCPFM', 'BXPTCPFM', 'Y'), ('BXPTCPFP', 'BXPTCPFP', 'Y'),
+  ('BXPTCPFB', 'BXPTCPFB', 'N'), ('BXPTCLOU', 'BXPTCLOU', 'Y'), ('BXPTCCIM', 'BXPTCCIM', 'N'), ('TCPDCLPP', 'TCPDCLPP', 'N'),
+  ('BXPTCEPB', 'BXPTCEPB', 'N'), ('PDCELM', 'PDCELM', 'N'), ('PDCOBP', 'PDCOBP', '0'), ('BXPTCFEB', 'BXPTCFEB', 'N'),
+  ('BXPTCFMB', 'BXPTCFMB', 'Y');
+-- END DAL pdc
+
+-- BEGIN DAL production
+-- Fields read and written by the production-order and routing SQL of the DAL: the project of an order and the
+-- valuation method of an operation's item.
+ALTER TABLE "OWOR" ADD COLUMN IF NOT EXISTS "Project" NVARCHAR(20);
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "EvalSystem" NVARCHAR(1);
+-- END DAL production
+
+-- BEGIN DAL customizing
+-- Purchasing, inventory documents, SAP B1 customizing and the PMX objects (BxPPSDALModule.Purchasing/
+-- .InventoryDocuments/.Customizing): the SAP fields and tables their SQL reads and writes beyond the typed tables.
+-- business partners: the customer connected to a vendor, the address on delivery notes
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "ConnBP" NVARCHAR(15), ADD COLUMN IF NOT EXISTS "Address" NVARCHAR(254);
+ALTER TABLE "OPOR" ADD COLUMN IF NOT EXISTS "DocDueDate" DATETIME;
+-- goods receipts PO of outsourced operations, tagged with a BxID; their text lines (PDN10)
+ALTER TABLE "OPDN" ADD COLUMN IF NOT EXISTS "Ref2" NVARCHAR(100), ADD COLUMN IF NOT EXISTS "NumAtCard" NVARCHAR(100),
+  ADD COLUMN IF NOT EXISTS "Comments" NVARCHAR(254), ADD COLUMN IF NOT EXISTS "JrnlMemo" NVARCHAR(50),
+  ADD COLUMN IF NOT EXISTS "U_BXPBxID" NVARCHAR(100);
+CREATE TABLE IF NOT EXISTS "PDN10" ("DocEntry" INT NOT NULL, "LineSeq" INT NOT NULL, "AftLineNum" INT, "OrderNum" INT,
+  "LineType" NVARCHAR(1), "LineText" NVARCHAR(254), "ObjType" INT, "LogInstanc" INT, PRIMARY KEY ("DocEntry", "LineSeq"));
+-- goods issues and receipts: number and date, the outsourcing purchase order, the PDC transaction that posted them
+ALTER TABLE "OIGE" ADD COLUMN IF NOT EXISTS "DocDate" DATETIME;
+ALTER TABLE "OIGN" ADD COLUMN IF NOT EXISTS "U_BXPOutsourcingPuODocNumber" INT,
+  ADD COLUMN IF NOT EXISTS "U_BXPPDCTransactionType" INT;
+ALTER TABLE "IGE1" ADD COLUMN IF NOT EXISTS "LineNum" INT;
+-- the PMX fields of issue and receipt lines: location, quality status, quantity, batches, best before, logistic unit
+ALTER TABLE "IGE1" ADD COLUMN IF NOT EXISTS "U_PMX_LOCO" NVARCHAR(50), ADD COLUMN IF NOT EXISTS "U_PMX_QYSC" NVARCHAR(20),
+  ADD COLUMN IF NOT EXISTS "U_PMX_QUAN" DECIMAL(19,6), ADD COLUMN IF NOT EXISTS "U_PMX_BATC" NVARCHAR(36),
+  ADD COLUMN IF NOT EXISTS "U_PMX_BAT2" NVARCHAR(36), ADD COLUMN IF NOT EXISTS "U_PMX_BBDT" DATETIME,
+  ADD COLUMN IF NOT EXISTS "U_PMX_LUID" INT, ADD COLUMN IF NOT EXISTS "U_PMX_SSCC" NVARCHAR(18),
+  ADD COLUMN IF NOT EXISTS "U_PMX_PQY2" DECIMAL(19,6);
+ALTER TABLE "IGN1" ADD COLUMN IF NOT EXISTS "U_PMX_LOCO" NVARCHAR(50), ADD COLUMN IF NOT EXISTS "U_PMX_QYSC" NVARCHAR(20),
+  ADD COLUMN IF NOT EXISTS "U_PMX_QUAN" DECIMAL(19,6), ADD COLUMN IF NOT EXISTS "U_PMX_BATC" NVARCHAR(36),
+  ADD COLUMN IF NOT EXISTS "U_PMX_BAT2" NVARCHAR(36), ADD COLUMN IF NOT EXISTS "U_PMX_BBDT" DATETIME,
+  ADD COLUMN IF NOT EXISTS "U_PMX_LUID" INT, ADD COLUMN IF NOT EXISTS "U_PMX_SSCC" NVARCHAR(18);
+-- manual journal entries (transaction type 30) and the document that created an entry's lines (CreatedBy)
+ALTER TABLE "OJDT" ADD COLUMN IF NOT EXISTS "RefDate" DATETIME, ADD COLUMN IF NOT EXISTS "DueDate" DATETIME,
+  ADD COLUMN IF NOT EXISTS "TaxDate" DATETIME, ADD COLUMN IF NOT EXISTS "Ref2" NVARCHAR(100),
+  ADD COLUMN IF NOT EXISTS "Memo" NVARCHAR(254), ADD COLUMN IF NOT EXISTS "TransCurr" NVARCHAR(3);
+ALTER TABLE "JDT1" ADD COLUMN IF NOT EXISTS "RefDate" DATETIME, ADD COLUMN IF NOT EXISTS "CreatedBy" INT;
+-- the row whose write lock serialises the postings of concurrent DI transactions
+CREATE TABLE IF NOT EXISTS "BX_DILOCK" ("Id" INT NOT NULL PRIMARY KEY, "Counter" BIGINT NOT NULL DEFAULT 0, "LastUpdate" DATETIME);
+INSERT IGNORE INTO "BX_DILOCK" ("Id", "Counter") VALUES (1, 0);
+-- user queries, query categories (see Tx), formatted searches (CSHS: ActionT 2 = the user query QueryId)
+ALTER TABLE "OUQR" ADD COLUMN IF NOT EXISTS "QCategory" INT, ADD COLUMN IF NOT EXISTS "QType" NVARCHAR(1);
+CREATE TABLE IF NOT EXISTS "CSHS" ("IndexID" INT NOT NULL PRIMARY KEY, "FormID" NVARCHAR(20), "ItemID" NVARCHAR(50),
+  "ColID" NVARCHAR(50), "ActionT" INT, "QueryId" INT, "Refresh" NVARCHAR(1), "FieldID" NVARCHAR(50),
+  "FrceRfrsh" NVARCHAR(1), "ByField" NVARCHAR(1));
+-- user-defined fields (CUFD: AliasID without U_) and their valid values (UFD1)
+CREATE TABLE IF NOT EXISTS "CUFD" ("TableID" NVARCHAR(50) NOT NULL, "FieldID" INT NOT NULL, "AliasID" NVARCHAR(50),
+  "Descr" NVARCHAR(100), PRIMARY KEY ("TableID", "FieldID"));
+CREATE TABLE IF NOT EXISTS "UFD1" ("TableID" NVARCHAR(50) NOT NULL, "FieldID" INT NOT NULL, "IndexID" INT NOT NULL,
+  "FldValue" NVARCHAR(254), "Descr" NVARCHAR(254), PRIMARY KEY ("TableID", "FieldID", "IndexID"));
+-- UDF categories of forms (OUFC) and the fields of a form in a category, in order (UFC1)
+CREATE TABLE IF NOT EXISTS "OUFC" ("CodeID" INT NOT NULL PRIMARY KEY, "NameID" NVARCHAR(100), "FormID" INT, "UserSign" INT);
+CREATE TABLE IF NOT EXISTS "UFC1" ("FormID" NVARCHAR(20) NOT NULL, "FieldID" NVARCHAR(100) NOT NULL, "CodeID" INT,
+  "Order" INT, "UserSign" INT, PRIMARY KEY ("FormID", "FieldID"));
+-- document numbering series (ObjectCode: the object type as text; SeriesType I: items)
+CREATE TABLE IF NOT EXISTS "NNM1" ("Series" INT NOT NULL PRIMARY KEY, "ObjectCode" NVARCHAR(20), "SeriesName" NVARCHAR(50),
+  "NextNumber" INT, "IsManual" NVARCHAR(1) DEFAULT 'N', "BeginStr" NVARCHAR(20), "EndStr" NVARCHAR(20), "NumSize" INT,
+  "SeriesType" NVARCHAR(1), "Locked" NVARCHAR(1) DEFAULT 'N');
+-- PMX warehouse management. PMX_EXDB names the PMX extra database; empty, the PMX interface is off. To turn it on, the
+-- company database serves as its own extra database: INSERT INTO "PMX_EXDB" VALUES (DATABASE()).
+CREATE TABLE IF NOT EXISTS "PMX_EXDB" ("ExtraDb" NVARCHAR(128));
+-- extensions (PMX_PROP), their parameters with defaults (PMX_EXPA) and the values set (PMX_PAVA); the production
+-- extension names the procedures of the extra database (PC-ISIC: components to consume, PC-ISRL: remove locks)
+CREATE TABLE IF NOT EXISTS "PMX_PROP" ("Code" NVARCHAR(20) NOT NULL PRIMARY KEY, "ExtensionCode" NVARCHAR(20));
+CREATE TABLE IF NOT EXISTS "PMX_EXPA" ("Code" NVARCHAR(20) NOT NULL PRIMARY KEY, "ExtensionCode" NVARCHAR(20),
+  "GeneralParameterCode" NVARCHAR(20), "DefaultValue" NVARCHAR(254));
+CREATE TABLE IF NOT EXISTS "PMX_PAVA" ("ParameterCode" NVARCHAR(20) NOT NULL, "PropertyCode" NVARCHAR(100) NOT NULL,
+  "ParameterValue" NVARCHAR(254), PRIMARY KEY ("ParameterCode", "PropertyCode"));
+INSERT IGNORE INTO "PMX_PROP" VALUES ('PRDCTRL', 'PRD');
+INSERT IGNORE INTO "PMX_EXPA" VALUES ('PRD-ISIC', 'PRD', 'PC-ISIC', 'PMX_SP_ProductionComponentsToConsume'),
+  ('PRD-ISRL', 'PRD', 'PC-ISRL', 'PMX_SP_RemoveLocksForProductionOrderLine');
+-- production lines (input/output locations), company settings, logistic units (LUID with their SSCC), stock per
+-- location and logistic unit, and stock locked for documents (production order lines: BaseType 202)
+CREATE TABLE IF NOT EXISTS "PMX_OSPL" ("Code" NVARCHAR(50) NOT NULL PRIMARY KEY, "InputLocationCode" NVARCHAR(50),
+  "OutputLocationCode" NVARCHAR(50));
+CREATE TABLE IF NOT EXISTS "PMX_OSCO" ("DefaultQSCodeProduction" NVARCHAR(20));
+INSERT INTO "PMX_OSCO" VALUES ('RELEASED');
+ALTER TABLE "OWOR" ADD COLUMN IF NOT EXISTS "U_PMX_PLCD" NVARCHAR(50), ADD COLUMN IF NOT EXISTS "U_PMX_BTCH" NVARCHAR(36),
+  ADD COLUMN IF NOT EXISTS "U_PMX_BTC2" NVARCHAR(36), ADD COLUMN IF NOT EXISTS "U_PMX_BBDT" DATETIME,
+  ADD COLUMN IF NOT EXISTS "U_PMX_PRST" NVARCHAR(20);
+ALTER TABLE "OWHS" ADD COLUMN IF NOT EXISTS "U_PMX_IMBP" NVARCHAR(1) DEFAULT 'N';
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "U_PMX_HBBD" NVARCHAR(1) DEFAULT 'N', ADD COLUMN IF NOT EXISTS "U_PMX_HBN2" NVARCHAR(1) DEFAULT 'N',
+  ADD COLUMN IF NOT EXISTS "U_PMX_ICAW" NVARCHAR(1) DEFAULT 'N', ADD COLUMN IF NOT EXISTS "U_PMX_DQUM" DECIMAL(19,6),
+  ADD COLUMN IF NOT EXISTS "U_PMX_UOMD" INT, ADD COLUMN IF NOT EXISTS "U_PMX_UM2D" INT;
+CREATE TABLE IF NOT EXISTS "PMX_LUID" ("InternalKey" INT NOT NULL AUTO_INCREMENT PRIMARY KEY, "SSCC" NVARCHAR(18),
+  "SupplierPalletNumber" NVARCHAR(50), "UserSign" INT, "CreateDate" DATETIME);
+CREATE TABLE IF NOT EXISTS "PMX_INVT" ("InternalKey" INT NOT NULL AUTO_INCREMENT PRIMARY KEY, "ItemCode" NVARCHAR(50),
+  "StorLocCode" NVARCHAR(50), "LogUnitIdentKey" INT, "SSCC" NVARCHAR(18), "QualityStatusCode" NVARCHAR(20),
+  "BatchNumber" NVARCHAR(36), "InternalBatchNumber" NVARCHAR(36), "BestBeforeDate" DATETIME, "Quantity" DECIMAL(19,6),
+  "QuantityUom2" DECIMAL(19,6), "ConsummationAlgorithm" NVARCHAR(20));
+CREATE TABLE IF NOT EXISTS "PMX_INLD" ("InternalKey" INT NOT NULL AUTO_INCREMENT PRIMARY KEY, "BaseType" INT,
+  "BaseEntry" INT, "BaseLine" INT, "ItemCode" NVARCHAR(50), "StorLocCode" NVARCHAR(50), "LogUnitIdentKey" INT,
+  "Quantity" DECIMAL(19,6));
+-- The procedures (EXECUTE IMMEDIATE keeps each body one statement for the command-line client and the driver alike).
+-- A new logistic unit: its SSCC is extension digit 0, company prefix 0000000, the LUID as 9 digits and the GS1 check digit.
+EXECUTE IMMEDIATE 'CREATE OR REPLACE PROCEDURE "PMX_SP_CreateSSCC"(IN p_supplierPalletNumber NVARCHAR(50), IN p_userSign INT, OUT p_luid INT)
+BEGIN
+  DECLARE v_digits VARCHAR(17);
+  DECLARE v_sum INT DEFAULT 0;
+  DECLARE i INT DEFAULT 1;
+  INSERT INTO "PMX_LUID" ("SupplierPalletNumber", "UserSign", "CreateDate") VALUES (p_supplierPalletNumber, p_userSign, NOW());
+  SET p_luid = LAST_INSERT_ID();
+  SET v_digits = CONCAT(''00000000'', LPAD(p_luid, 9, ''0''));
+  WHILE i <= 17 DO
+    SET v_sum = v_sum + CAST(SUBSTRING(v_digits, i, 1) AS SIGNED) * IF(i % 2 = 1, 3, 1);
+    SET i = i + 1;
+  END WHILE;
+  UPDATE "PMX_LUID" SET "SSCC" = CONCAT(v_digits, (10 - v_sum % 10) % 10) WHERE "InternalKey" = p_luid;
+END';
+-- The stock to consume for a production order's milestone: the stock (not locked for other documents) of the items of
+-- its material lines in that milestone group, at the input location of the order's production line.
+EXECUTE IMMEDIATE 'CREATE OR REPLACE PROCEDURE "PMX_SP_ProductionComponentsToConsume"(IN p_productionOrderDocEntry INT, IN p_productionOrderMilestone NVARCHAR(100))
+  SELECT l."DocEntry", l."LineNum", l."ItemCode", s."BatchNumber", s."InternalBatchNumber", s."BestBeforeDate",
+    s."LogUnitIdentKey" AS "LUID", s."StorLocCode" AS "LocationCode", s."QualityStatusCode", s."Quantity", s."QuantityUom2",
+    s."ConsummationAlgorithm"
+  FROM "WOR1" l
+  INNER JOIN "OWOR" o ON o."DocEntry" = l."DocEntry"
+  INNER JOIN "PMX_INVT" s ON s."ItemCode" = l."ItemCode"
+  LEFT JOIN "PMX_OSPL" p ON p."Code" = o."U_PMX_PLCD"
+  WHERE l."DocEntry" = p_productionOrderDocEntry AND l."U_BXPMilestoneGroup" = p_productionOrderMilestone
+    AND (p."InputLocationCode" IS NULL OR s."StorLocCode" = p."InputLocationCode")
+    AND NOT EXISTS (SELECT 1 FROM "PMX_INLD" k WHERE k."LogUnitIdentKey" = s."LogUnitIdentKey" AND k."ItemCode" = s."ItemCode"
+      AND NOT (k."BaseType" = 202 AND k."BaseEntry" = p_productionOrderDocEntry))
+  ORDER BY l."LineNum", s."BestBeforeDate", s."InternalKey"';
+-- Removes the stock locks of a production order line (all lines for NULL or -1); error 0 and no message on success.
+EXECUTE IMMEDIATE 'CREATE OR REPLACE PROCEDURE "PMX_SP_RemoveLocksForProductionOrderLine"(IN p_productionDocEntry INT, IN p_productionLineNum INT, OUT p_error INT, OUT p_error_message NVARCHAR(256))
+BEGIN
+  IF NOT EXISTS (SELECT 1 FROM "OWOR" WHERE "DocEntry" = p_productionDocEntry) THEN
+    SET p_error = 1;
+    SET p_error_message = CONCAT(''No production order '', p_productionDocEntry);
+  ELSE
+    DELETE FROM "PMX_INLD" WHERE "BaseType" = 202 AND "BaseEntry" = p_productionDocEntry
+      AND (p_productionLineNum IS NULL OR p_productionLineNum < 0 OR "BaseLine" = p_productionLineNum);
+    SET p_error = 0;
+    SET p_error_message = NULL;
+  END IF;
+END';
+-- END DAL customizing
+
+-- BEGIN FlexProd
+-- The FlexProd log (written by FlexProd.LogToDB) and the customer objects of the FlexProd planning: the old chain
+-- lines, the assembly-line statistics and the chain fields of production orders and items.
+CREATE TABLE IF NOT EXISTS "bxp_Log" (
+  "Id" BIGINT NOT NULL AUTO_INCREMENT,
+  "LogDate" DATETIME NOT NULL,
+  "EntryType" NVARCHAR(20) NOT NULL,
+  "Source" NVARCHAR(50),
+  "Message" LONGTEXT,
+  "DocEntry" INT,
+  "DocNum" NVARCHAR(20),
+  "ItemCode" NVARCHAR(50),
+  "Quantity" DECIMAL(19,6),
+  "Info" LONGTEXT,
+  PRIMARY KEY ("Id")
+);
+CREATE TABLE IF NOT EXISTS "@XX_PRODORDERCONS" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  "U_ProDE" INT,
+  "U_ItmCd" NVARCHAR(50),
+  "U_CSize" DECIMAL(19,6),
+  "U_Qty" DECIMAL(19,6),
+  "U_CQty" DECIMAL(19,6),
+  "U_VisOr" INT,
+  "U_ForIt" LONGTEXT,
+  PRIMARY KEY ("Code")
+);
+CREATE TABLE IF NOT EXISTS "@XX_FPSZALSTAT" (
+  "Code" NVARCHAR(50) NOT NULL,
+  "Name" NVARCHAR(100),
+  "U_Date" DATETIME,
+  "U_AssWC" NVARCHAR(50),
+  "U_PlanFr" INT,
+  "U_PlanTo" INT,
+  "U_RealFr" INT,
+  "U_RealTo" INT,
+  "U_ModDt" DATETIME,
+  "U_ModTm" INT,
+  PRIMARY KEY ("Code")
+);
+ALTER TABLE "OWOR" ADD COLUMN IF NOT EXISTS "U_XXPlDay" DATETIME, ADD COLUMN IF NOT EXISTS "U_XXCkDay" DATETIME,
+  ADD COLUMN IF NOT EXISTS "U_XXChnID" NVARCHAR(100), ADD COLUMN IF NOT EXISTS "U_XXCsTabla" NVARCHAR(100);
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "U_HlfGr" NVARCHAR(10);
+-- END FlexProd
+
+-- BEGIN hJ
+-- SAP's numbering of objects without a series (ONNM): AutoKey is the next free number of the object (ObjectCode);
+-- the add-on's order recommendations (ORCM) take their numbers from here.
+CREATE TABLE IF NOT EXISTS "ONNM" ("ObjectCode" NVARCHAR(20) NOT NULL PRIMARY KEY, "AutoKey" INT NOT NULL DEFAULT 1);
+INSERT INTO "ONNM" ("ObjectCode", "AutoKey") VALUES ('OrderRecommendation', 1);
+-- price lists: the SAP fields that the price list look-up reads by their SAP names (BxPPSBLLModule.32): the number
+-- (ListNum, the typed PriceListNo), rounding rule (U/D), rounding format (integer and decimal digits), primary currency
+ALTER TABLE "OPLN" ADD COLUMN IF NOT EXISTS "ListNum" INT AS ("PriceListNo") VIRTUAL,
+  ADD COLUMN IF NOT EXISTS "RoundRule" NVARCHAR(1), ADD COLUMN IF NOT EXISTS "RndFrmtInt" INT,
+  ADD COLUMN IF NOT EXISTS "RndFrmtDec" INT, ADD COLUMN IF NOT EXISTS "PrimCurr" NVARCHAR(3);
+-- END hJ

@@ -72,7 +72,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void RolledBackTransactionLeavesNoRowAndReadOnlyRefusesWrites()
+		public void RolledBackTransactionLeavesNoRow()
 		{
 			using (BxADONETTransaction tx = new BxADONETTransaction(mySession, false))
 			{
@@ -82,10 +82,6 @@ namespace Tests
 				Assert.False(tx.InTransaction);
 			}
 			Assert.Equal(0, Count("\"Code\" = 'R1'"));
-
-			using (BxADONETTransaction tx = new BxADONETTransaction(mySession, true))
-				Assert.ThrowsAny<Exception>(() => tx.ExecuteSQL("INSERT INTO \"@HBTESTITEMS\" (\"Code\") VALUES ('R2')"));
-			Assert.Equal(0, Count("\"Code\" = 'R2'"));
 		}
 
 		[Fact]

@@ -21,7 +21,7 @@ namespace Tests
 			myDb.Execute("ALTER TABLE \"IGE1\" ADD COLUMN IF NOT EXISTS \"U_PMX_LOCO\" VARCHAR(20);"
 				+ "CREATE TABLE IF NOT EXISTS \"@HFTEST\" (\"Code\" NVARCHAR(50) NOT NULL PRIMARY KEY, \"Name\" NVARCHAR(100));"
 				+ "INSERT IGNORE INTO \"OITM\" (\"ItemCode\") VALUES ('M1'), ('M2');"
-				+ "INSERT IGNORE INTO \"WOR1\" (\"DocEntry\", \"LineNum\", \"ItemCode\", \"wareHouse\") VALUES (10, 0, 'M1', '01'), (10, 1, 'M2', '02'), (10, 2, 'GONE', '01')");
+				+ "INSERT IGNORE INTO \"WOR1\" (\"DocEntry\", \"LineNum\", \"ItemCode\", \"Warehouse\") VALUES (10, 0, 'M1', '01'), (10, 1, 'M2', '02'), (10, 2, 'GONE', '01')");
 			mySession = new BxDBConnectionParams("127.0.0.1:" + CompanyDatabase.Port, db.Name, "manager", "", "en", CompanyDatabase.User, CompanyDatabase.Password, false);
 		}
 
@@ -65,8 +65,8 @@ namespace Tests
 			}
 
 			Assert.Equal("BXP0001|77", myDb.Scalar("SELECT CONCAT(\"Ref2\", '|', \"U_BXPOutsourcingPuODocNumber\") FROM \"OIGE\" WHERE \"DocEntry\" = " + docEntry));
-			Assert.Equal("0:M1:01:1.500000:202/10/0:L-7;1:M2:02:2.500000:202/10/1", myDb.Scalar("SELECT GROUP_CONCAT(CONCAT_WS(':', \"LineNum\", \"ItemCode\", \"WhsCode\", "
-				+ "\"Quantity\", CONCAT(\"BaseType\", '/', \"BaseEntry\", '/', \"BaseLine\"), \"U_PMX_LOCO\") ORDER BY \"LineNum\" SEPARATOR ';') FROM \"IGE1\" WHERE \"DocEntry\" = " + docEntry));
+			Assert.Equal("0:M1:01:1.500000:202/10/0:L-7;1:M2:02:2.500000:202/10/1", myDb.Scalar("SELECT GROUP_CONCAT(CONCAT_WS(':', \"LineNum\", \"ItemCode\", \"WarehouseCode\", "
+				+ "\"Quantity\", CONCAT(\"BaseDocumentType\", '/', \"BaseDocumentKey\", '/', \"BaseRow\"), \"U_PMX_LOCO\") ORDER BY \"LineNum\" SEPARATOR ';') FROM \"IGE1\" WHERE \"DocEntry\" = " + docEntry));
 		}
 
 		[Fact]

@@ -81,7 +81,7 @@ namespace TorveRex {
                 using (BxISBODITransaction tx = this.StartSBODITransaction(dal, session, false)) {
                     try {
                         foreach (int prodOrderDocEntry in prodOrderDocEntries) {
-                            this.UDFCopyFromBoMToProdOrderInTransaction(prodOrderDocEntry, tx);
+                            UDFCopyFromBoMToProdOrderInTransaction(prodOrderDocEntry, tx);
                         }
                         tx.Commit();
                     }

@@ -110,7 +110,7 @@ namespace TorveRex
         public virtual void UndoGoodsIssue(BxDBConnectionParams session, int goodsIssueDocEntry, out string errorMessage)
         {
             using (BxIADONETTransaction tx = StartADONETReadOnlyTransaction(this.DAL, session))
-            using (BxISBODITransaction sboTx = StartSBODITransaction(this.DAL, session, writeBackAndCommit: false))
+            using (BxISBODITransaction sboTx = StartSBODITransaction(this.DAL, session, false))
             {
                 try
                 {
@@ -268,7 +268,7 @@ namespace TorveRex
         public virtual void UndoGoodsReceipt(BxDBConnectionParams session, int goodsReceiptDocEntry, out string errorMessage)
         {
             using (BxIADONETTransaction tx = StartADONETReadOnlyTransaction(this.DAL, session))
-            using (BxISBODITransaction sboTx = StartSBODITransaction(this.DAL, session, writeBackAndCommit: false))
+            using (BxISBODITransaction sboTx = StartSBODITransaction(this.DAL, session, false))
             {
                 try
                 {

@@ -322,7 +322,7 @@ namespace TorveRex
         {
             // With an empty productCodes list, the result depends on what ClauseIN produces for no
             // values.
-            string filter = BxCoreUtility.ClauseIN<string>(BxPPSDataSet.Me.ProductTrees_Lines.FatherColumn.ColumnName, productCodes);
+            string filter = BxCoreUtility.ClauseIN<string>(BxPPSDataSet.Me.ProductTrees_Lines.FatherColumn, productCodes);
             string order = BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ProductTrees_Lines.LineNumberSBOColumn);
 
             BxPPSDataObjectSet.ProductTrees_LinesObjectList tPtls = dal.ProductTreesLinesQuery(tx, filter, order);

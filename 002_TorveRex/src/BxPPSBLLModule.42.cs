@@ -108,7 +108,7 @@ namespace TorveRex
             out string pdcBookingCode,
             FreeAllocationForOperationDelegate freeAllocationForOperation)
         {
-            this.PDCBookingAddStartJobIfNeeded(session, pdcBooking, freeAllocationForOperation: freeAllocationForOperation);
+            this.PDCBookingAddStartJobIfNeeded(session, pdcBooking, true, freeAllocationForOperation: freeAllocationForOperation);
             pdcBookingCode = this.PDCBookingCreate(session, pdcBooking, serialBatchNumbers, usedMaterials, issuedProducts, pdcParameters, pdcBinLocations, udfValues);
             pdcBooking = this.PDCBookingGetByCode(session, pdcBookingCode);
             bool result = this.PDCBookingProcess(session, pdcBooking, out message, freeAllocationForOperation: freeAllocationForOperation);

@@ -405,7 +405,7 @@ namespace TorveRex
                         {
                             DateTime now = txsbodi.DBConnectionParams.GetDateTimeNow();
                             DAL.JournalEntryCreate(txsbodi, jdtTable, now, now, now,
-                                                   null, docMemo, journalMemoCorrection, true, ref journalMemo);
+                                                   null, docMemo, journalMemoCorrection, true, out journalMemo);
                         }
                     }
                     #endregion

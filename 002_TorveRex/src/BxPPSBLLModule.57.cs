@@ -145,7 +145,7 @@ namespace TorveRex
             if(codes == null || codes.Count == 0)
                 return new ProductionOrderOperationObjectList();
 
-            string where = ClauseIN(BxPPSDataSet.Me.ProductionOrderOperation.CodeColumn, (object)codes);
+            string where = ClauseIN(BxPPSDataSet.Me.ProductionOrderOperation.CodeColumn, codes);
 
             // The operations are read straight through the transaction into a typed DataTable,
             // then copied with all their properties into the object list.

@@ -383,7 +383,7 @@ namespace TorveRex
             {
                 // The COM object is released in every case, failed Add() or exception included, so
                 // the DI API does not keep a reference to it.
-                if (prodOrder != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(prodOrder);
+                if (prodOrder != null && System.Runtime.InteropServices.Marshal.IsComObject(prodOrder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(prodOrder);
                 prodOrder = null;
             }
 

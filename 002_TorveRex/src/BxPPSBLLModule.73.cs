@@ -45,7 +45,7 @@ namespace TorveRex
                         {
                             throw new Exception("It shouldn't be happened: CSV item for actual BomLine could not be found " + prodOrderLine.ItemNoSBO);
                         }
-                        var prodOrderOperations1 = this.ProdOrderOperationCreateForProdOrderLine(dal, tx, prodOrder, prodOrderLine);
+                        var prodOrderOperations1 = this.ProdOrderOperationCreateForProdOrderLine(dal, tx, prodOrder, prodOrderLine, null);
                         // Only the first operation row returned for the line is filled from the
                         // CSV; the whole returned list is still saved below.
                         var prodOrderOperation = (ProductionOrderOperationObjectRow)prodOrderOperations1[0];
@@ -96,7 +96,7 @@ namespace TorveRex
 
                         string whereClauseRequirements = BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.OperationResourceRequirements.OperationCodeColumn, prodOrderLine.ItemNoSBO);
 
-                        var opResourceRequirements = this.OperationResourceRequirementsQueryInTransaction(dal, tx, whereClauseRequirements);
+                        var opResourceRequirements = this.OperationResourceRequirementsQueryInTransaction(dal, tx, whereClauseRequirements, null);
                         var prodOrderOperationResourceRequirementsObjects = this.ProdOrderOperationRequirementsCreateForOperationResourceRequirements(dal, tx.DBConnectionParams, opResourceRequirements, prodOrderLine);
 
                         // CSV values override Feature, mandatory flag and preferred work center on
@@ -417,7 +417,7 @@ namespace TorveRex
                                     ImporterUtility.AddResultToList(errorList,'C', csvItemLine.CsvLineNumber, prodOrder.ProdOrderHeader.ProdNo, BxPPSLocalization.L.JobTimeMustBeGreaterThan0);
                                 }
                                 string whereClause = BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.OperationResourceRequirements.OperationCodeColumn, csvItemLine.ItemCode);
-                                BxPPSDataSet.OperationResourceRequirementsDataTable opResourceRequirementsTable = this.OperationResourceRequirementsQueryInTransaction(dal,tx, whereClause);
+                                BxPPSDataSet.OperationResourceRequirementsDataTable opResourceRequirementsTable = this.OperationResourceRequirementsQueryInTransaction(dal,tx, whereClause, null);
                                 string feature = "";
                                 // Exactly one resource requirement must exist for the operation
                                 // code; zero or several give an error carrying the count.

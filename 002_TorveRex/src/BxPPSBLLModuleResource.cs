@@ -78,7 +78,7 @@ namespace TorveRex
                 strCodes += code.ToSQLString();
             }
             string filter = QDBColumnName(BxPPSDataSet.Me.ResourceAllocation.CodeColumn) + " IN (" + strCodes + ")";
-            BxPPSDataSet.ResourceAllocationDataTable dt = ResourceAllocationQueryInner(tx, filter);
+            BxPPSDataSet.ResourceAllocationDataTable dt = ResourceAllocationQueryInner(tx, filter, null);
             tx.DeleteUserTable(dt);
         }
 

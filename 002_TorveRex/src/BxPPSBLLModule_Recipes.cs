@@ -6,6 +6,9 @@ using BxLibCore;
 using BxPPSLocalization;
 using BxDALforSBODIAPI;
 using SAPbobsCOM;
+using VVBomMilestoneTypeEnum = BxPPSDataSets.BxPPSDataSet.VVMilestoneTypeEnum;
+using VVBOMRowType = BxPPSDataSets.BxPPSDataSet.VVBOMRowTypeEnum;
+using VVBOMComponentMilestoneType = BxPPSDataSets.BxPPSDataSet.VVMilestoneTypeEnum;
 
 namespace TorveRex
 {
@@ -330,7 +333,7 @@ namespace TorveRex
                 bool hasBeenRepaired;
                 // The repair check runs after the BoM is saved, because it works on the stored
                 // tree.
-                ProductTreeRepairIfBrokenInTransaction(itemCode, "treeviewimg", out hasBeenRepaired, tx);
+                ProductTreeRepairIfBrokenInTransaction(itemCode, "treeviewimg", out hasBeenRepaired, tx, null);
 
                 bomProductCodes.Add(itemCode);
 
@@ -436,7 +439,7 @@ namespace TorveRex
 
                 // repair tree se necessário
                 // depois pusemos também dentro do if, para fixar a etiqueta.
-                ProductTreeRepairIfBrokenInTransaction(itemCode, "treeviewimg", out hasBeenRepaired, tx);
+                ProductTreeRepairIfBrokenInTransaction(itemCode, "treeviewimg", out hasBeenRepaired, tx, null);
 
                 // Fixar a etiqueta, em vez de criar uma ordem de produção. 
                 if (!BxCoreUtility.IsEmpty(uqResult.PackageOperationItemCode) && !BxCoreUtility.IsEmpty(uqResult.PackageOperationQuantity) && !BxCoreUtility.IsEmpty(uqResult.PackageOperationAfterTime))

@@ -32,7 +32,11 @@ namespace BxDALforADONET
 		{
 		}
 
-		/// <summary>A read-only transaction refuses writes; transactionName only names it for the caller.</summary>
+		/// <summary>
+		/// A read-only transaction is one its caller means only to read in: it writes no audit entries and hands out no
+		/// sequence numbers, but the database does not refuse a write (the code takes locks with a dummy update in one).
+		/// transactionName only names it for the caller.
+		/// </summary>
 		public BxADONETTransaction(BxDBConnectionParams dbConnectionParams, bool readOnly, string transactionName, IsolationLevel isolationLevel)
 		{
 			myDBConnectionParams = dbConnectionParams;
@@ -41,7 +45,7 @@ namespace BxDALforADONET
 				myAuditEnabled = !readOnly && theAuditedDatabases.Contains(dbConnectionParams.CompanyDB);
 			myConnection = new MySqlConnection(ConnectionString(dbConnectionParams));
 			myConnection.Open();
-			myTransaction = myConnection.BeginTransaction(isolationLevel, readOnly);
+			myTransaction = myConnection.BeginTransaction(isolationLevel);
 		}
 
 		#region Properties

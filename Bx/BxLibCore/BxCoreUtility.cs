@@ -48,7 +48,7 @@ namespace BxLibCore
             return value <= NULL_Date;
         }
 
-        public static bool IsNullInt(int value)
+        public static bool IsNullInt(this int value)
         {
             return value == NULL_Int;
         }
@@ -209,7 +209,7 @@ namespace BxLibCore
             return value.ToString(format, myInv);
         }
 
-        public static double DecimalToDouble(decimal value)
+        public static double DecimalToDouble(this decimal value)
         {
             return (double)value;
         }

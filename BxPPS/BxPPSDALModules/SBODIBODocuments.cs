@@ -70,6 +70,38 @@ namespace BxPPSDALModules
 		{
 			myDocument.Lines.Add();
 		}
+
+		/// <summary>Puts a batch on the current line; its position among the line's batches.</summary>
+		public int Document_Lines_AddBatchNumber(string batchNumber, double quantity)
+		{
+			BatchNumbers batches = myDocument.Lines.BatchNumbers;
+			if (batches.Count > 1 || !string.IsNullOrEmpty(batches.BatchNumber))
+				batches.Add();
+			batches.BatchNumber = batchNumber;
+			batches.Quantity = quantity;
+			return batches.Count - 1;
+		}
+
+		/// <summary>Puts a serial number on the current line; its position among the line's serial numbers.</summary>
+		public int Document_Lines_AddSerialNumber(string internalSerialNumber)
+		{
+			SerialNumbers serials = myDocument.Lines.SerialNumbers;
+			if (serials.Count > 1 || !string.IsNullOrEmpty(serials.InternalSerialNumber))
+				serials.Add();
+			serials.InternalSerialNumber = internalSerialNumber;
+			return serials.Count - 1;
+		}
+
+		/// <summary>Takes (or puts) quantity of the current line from a bin; baseLine: the position of the line's batch or serial number, -1: none.</summary>
+		public void Document_Lines_AddBinAllocation(int binAbsEntry, double quantity, int baseLine)
+		{
+			DocumentLinesBinAllocations bins = myDocument.Lines.BinAllocations;
+			if (bins.Count > 1 || bins.BinAbsEntry != 0)
+				bins.Add();
+			bins.BinAbsEntry = binAbsEntry;
+			bins.Quantity = quantity;
+			bins.SerialAndBatchNumbersBaseLine = baseLine;
+		}
 		#endregion
 
 		/// <summary>

@@ -187,7 +187,7 @@ namespace BxPPSDataSets
             public string AlternativeSortCodeSBO { get { return GetString(0); } set { SetValue(0, value); } }
             public string BarCodeSBO { get { return GetString(1); } set { SetValue(1, value); } }
             public string BinLocationCodeSBO { get { return GetString(2); } set { SetValue(2, value); } }
-            public string DeletedSBO { get { return GetString(3); } set { SetValue(3, value); } }
+            public bool? DeletedSBO { get { return IsNull(3) ? (bool?)null : GetBool(3); } set { SetValue(3, value == null ? null : value.Value ? "Y" : "N"); } }
             public string DescriptionSBO { get { return GetString(4); } set { SetValue(4, value); } }
             public int InternalNumberSBO { get { return Get<int>(5); } set { SetValue(5, value); } }
             public bool IsInactiveSBO { get { return GetBool(6); } set { SetBool(6, value); } }
@@ -877,7 +877,7 @@ namespace BxPPSDataSets
                 AddColumn("LastName", typeof(string));
                 AddColumn("U_BXPMaximumParallelOperations", typeof(int));
                 AddColumn("MiddleName", typeof(string));
-                AddColumn("U_BXPRoles", typeof(int));
+                AddColumn("U_BXPRoles", typeof(string));
                 AddColumn("U_BXPShiftPlan", typeof(string));
             }
             public DataColumn EmployeeIDSBOColumn { get { return Columns[1]; } }
@@ -894,7 +894,7 @@ namespace BxPPSDataSets
             public string LastNameSBO { get { return GetString(4); } set { SetValue(4, value); } }
             public int MaximumParallelOperations { get { return Get<int>(5); } set { SetValue(5, value); } }
             public string MiddleNameSBO { get { return GetString(6); } set { SetValue(6, value); } }
-            public int Roles { get { return Get<int>(7); } set { SetValue(7, value); } }
+            public string Roles { get { return GetString(7); } set { SetValue(7, value); } }
             public string ShiftPlan { get { return GetString(8); } set { SetValue(8, value); } }
         }
 
@@ -1561,7 +1561,7 @@ namespace BxPPSDataSets
                 AddColumn("ManageBatchNumbers", typeof(string));
                 AddColumn("ManageSerialNumbers", typeof(string));
                 AddColumn("U_BXPNeedsPDCApproval", typeof(string));
-                AddColumn("OrderMultiple", typeof(string));
+                AddColumn("OrderMultiple", typeof(decimal));
                 AddColumn("Picture", typeof(string));
                 AddColumn("PlanningSystem", typeof(string));
                 AddColumn("U_BXPPriceSchema", typeof(string));
@@ -1620,7 +1620,7 @@ namespace BxPPSDataSets
             public string MainsupplierSBO { get { return GetString(18); } set { SetValue(18, value); } }
             public bool ManageBatchNumbersSBO { get { return GetBool(19); } set { SetBool(19, value); } }
             public bool ManageSerialNumbersSBO { get { return GetBool(20); } set { SetBool(20, value); } }
-            public string OrderMultipleSBO { get { return GetString(22); } set { SetValue(22, value); } }
+            public decimal OrderMultipleSBO { get { return Get<decimal>(22); } set { SetValue(22, value); } }
             public string PictureSBO { get { return GetString(23); } set { SetValue(23, value); } }
             public VVPlanningSystemEnum PlanningSystemSBO { get { return VVPlanningSystem.ToEnum(GetString(24)); } set { SetValue(24, VVPlanningSystem.ToString(value)); } }
             public string PriceSchema { get { return GetString(25); } set { SetValue(25, value); } }

@@ -110,26 +110,26 @@ namespace SAPbobsCOM
 
     /// <summary>
     /// The rows of one business object: the header in Table (key column Key) and, when LineTable is given, its lines
-    /// in LineTable (parent column LineParent, line number LineNum, item column LineItem). Numbered objects get the
-    /// next DocEntry and DocNum on Add. A new object has one empty line; lines left empty are not written.
+    /// in LineTable (parent column LineParent, line number LineNum, item column LineItem). Numbered objects (Number:
+    /// their document number column) get the next DocEntry and number on Add. A new object has one empty line; lines
+    /// left empty are not written. Columns are named as in the database (the typed tables' names).
     /// </summary>
     internal class SapObject
     {
         public readonly Company Company;
-        public readonly string Table, Key, LineTable, LineParent, LineNum, LineItem;
-        public readonly bool Numbered;
+        public readonly string Table, Key, Number, LineTable, LineParent, LineNum, LineItem;
         private readonly object[] myLineDefaults;
         public SapRow Header = new SapRow();
         public List<SapRow> Lines = new List<SapRow>();
         public int Current;
         private bool myLoaded;
 
-        public SapObject(Company company, string table, string key, bool numbered, string lineTable = null, string lineParent = null, string lineNum = null, string lineItem = null, params object[] lineDefaults)
+        public SapObject(Company company, string table, string key, string number, string lineTable = null, string lineParent = null, string lineNum = null, string lineItem = null, params object[] lineDefaults)
         {
             Company = company;
             Table = table;
             Key = key;
-            Numbered = numbered;
+            Number = number;
             LineTable = lineTable;
             LineParent = lineParent;
             LineNum = lineNum;
@@ -199,22 +199,23 @@ namespace SAPbobsCOM
             return true;
         }
 
-        /// <summary>Inserts header and lines; 0 or an error code, and nothing written on an error.</summary>
-        public int Add()
+        /// <summary>Inserts header and lines, then runs the writes of also; 0 or an error code, and nothing written on an error.</summary>
+        public int Add(Action also = null)
         {
-            if (!Numbered && string.IsNullOrEmpty(Header.Str(Key)))
+            if (Number == null && string.IsNullOrEmpty(Header.Str(Key)))
                 return Company.SetLastError(Company.ErrInvalid, Table + ": " + Key + " is missing");
             string error = CheckLines();
             if (error != null) return Company.SetLastError(Company.ErrInvalid, error);
             int result = Company.Write(() =>
             {
-                if (Numbered)
+                if (Number != null)
                 {
                     Header.Values[Key] = NextNumber(Key);
-                    Header.Values["DocNum"] = NextNumber("DocNum");
+                    Header.Values[Number] = NextNumber(Number);
                 }
                 Insert(Table, Header);
                 WriteLines();
+                if (also != null) also();
             });
             if (result == 0)
             {

@@ -1,19 +1,38 @@
 // Stand-in for the SAP Business One DI API: documents (a header table and its line table, e.g. goods issue OIGE/IGE1,
-// goods receipt OIGN/IGN1, purchase order OPOR/POR1, purchase quotation OPQT/PQT1) and their lines.
+// goods receipt OIGN/IGN1, purchase order OPOR/POR1, purchase quotation OPQT/PQT1) and their lines, with the batches,
+// serial numbers and bin allocations of a line.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace SAPbobsCOM
 {
     public class Documents
     {
+        /// <summary>The fields named in the database (as the typed tables name them) other than in SAP: table.field -> column.</summary>
+        private static readonly Dictionary<string, string> myColumns = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "OIGE.DocNum", "DocumentNumber" }, { "POR1.Price", "UnitPrice" },
+            { "IGE1.WhsCode", "WarehouseCode" }, { "IGE1.AcctCode", "AccountCode" }, { "IGE1.OcrCode", "DistributionRule" },
+            { "IGE1.BaseType", "BaseDocumentType" }, { "IGE1.BaseEntry", "BaseDocumentKey" }, { "IGE1.BaseLine", "BaseRow" },
+            { "IGN1.WhsCode", "WarehouseCode" }, { "IGN1.AcctCode", "AccountCode" },
+            { "IGN1.BaseType", "BaseDocumentType" }, { "IGN1.BaseEntry", "BaseDocumentKey" }, { "IGN1.BaseLine", "BaseRow" }
+        };
+
         private readonly SapObject myData;
         private readonly Document_Lines myLines;
 
         internal Documents(Company company, string table, string lineTable)
         {
-            myData = new SapObject(company, table, "DocEntry", true, lineTable, "DocEntry", "LineNum", "ItemCode");
+            myData = new SapObject(company, table, "DocEntry", Column(table, "DocNum"), lineTable, "DocEntry", "LineNum", "ItemCode");
             myLines = new Document_Lines(myData);
+        }
+
+        /// <summary>The column of the SAP field in the table.</summary>
+        internal static string Column(string table, string field)
+        {
+            string column;
+            return myColumns.TryGetValue(table + "." + field, out column) ? column : field;
         }
 
         public bool GetByKey(int DocEntry)
@@ -23,25 +42,59 @@ namespace SAPbobsCOM
 
         /// <summary>
         /// Adds the document with its filled lines and gives it the next DocEntry and DocNum. A line based on a
-        /// production order line takes its item (and warehouse) from that line; every item must exist.
+        /// production order line takes its item (and warehouse) from that line; every item must exist. A goods issue or
+        /// receipt writes the batches (IBT1) and serial numbers (SRI1) of its lines, Direction 1 out and 0 in, and moves
+        /// the quantities of the bins of its bin allocations (OIBQ and, for a batch or serial number, OBBQ/OSBQ).
         /// </summary>
         public int Add()
         {
             Company company = myData.Company;
+            string lines = myData.LineTable, baseEntry = Column(lines, "BaseEntry"), baseLine = Column(lines, "BaseLine"), whs = Column(lines, "WhsCode");
             foreach (SapRow line in myData.Lines.Where(l => l.Touched))
             {
-                if (line.Int("BaseType") == (int)BoObjectTypes.oProductionOrders && string.IsNullOrEmpty(line.Str("ItemCode")))
+                if (line.Int(Column(lines, "BaseType")) == (int)BoObjectTypes.oProductionOrders && string.IsNullOrEmpty(line.Str("ItemCode")))
                 {
-                    const string baseLine = " FROM \"WOR1\" WHERE \"DocEntry\" = @p0 AND \"LineNum\" = @p1";
-                    line.Values["ItemCode"] = company.Scalar("SELECT \"ItemCode\"" + baseLine, line.Get("BaseEntry"), line.Get("BaseLine"));
-                    if (string.IsNullOrEmpty(line.Str("WhsCode")))
-                        line.Values["WhsCode"] = company.Scalar("SELECT \"wareHouse\"" + baseLine, line.Get("BaseEntry"), line.Get("BaseLine"));
+                    const string orderLine = " FROM \"WOR1\" WHERE \"DocEntry\" = @p0 AND \"LineNum\" = @p1";
+                    line.Values["ItemCode"] = company.Scalar("SELECT \"ItemCode\"" + orderLine, line.Get(baseEntry), line.Get(baseLine));
+                    if (string.IsNullOrEmpty(line.Str(whs)))
+                        line.Values[whs] = company.Scalar("SELECT \"Warehouse\"" + orderLine, line.Get(baseEntry), line.Get(baseLine));
                 }
                 string item = line.Str("ItemCode");
                 if (item.Length > 0 && company.Scalar("SELECT 1 FROM \"OITM\" WHERE \"ItemCode\" = @p0", item) == null)
-                    return company.SetLastError(Company.ErrInvalid, myData.LineTable + " line " + line.Int("LineNum") + ": item " + item + " does not exist");
+                    return company.SetLastError(Company.ErrInvalid, lines + " line " + line.Int("LineNum") + ": item " + item + " does not exist");
             }
-            return myData.Add();
+            return myData.Add(WriteStock);
+        }
+
+        private void WriteStock()
+        {
+            int sign = myData.Table == "OIGE" ? -1 : myData.Table == "OIGN" ? 1 : 0;
+            if (sign == 0) return;
+            Company company = myData.Company;
+            foreach (SapRow line in myData.Lines.Where(l => l.Touched))
+            {
+                object item = line.Get("ItemCode"), warehouse = line.Get(Column(myData.LineTable, "WhsCode"));
+                object[] baseKey = { (int)(sign < 0 ? BoObjectTypes.oInventoryGenExit : BoObjectTypes.oInventoryGenEntry), myData.Header.Get("DocEntry"), line.Get("LineNum"), sign < 0 ? 1 : 0 };
+                List<SapRow> batches = myLines.BatchesOf(line).Filled(), serials = myLines.SerialsOf(line).Filled();
+                foreach (SapRow batch in batches)
+                    company.Execute("INSERT INTO \"IBT1\" (\"ItemCode\", \"BatchNum\", \"WhsCode\", \"BaseType\", \"BaseEntry\", \"BaseLinNum\", \"Direction\", \"Quantity\")" +
+                        " VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7)", new[] { item, batch.Get("BatchNum"), warehouse }.Concat(baseKey).Concat(new[] { batch.Get("Quantity") }).ToArray());
+                foreach (SapRow serial in serials)
+                    company.Execute("INSERT INTO \"SRI1\" (\"ItemCode\", \"IntrSerial\", \"WhsCode\", \"BaseType\", \"BaseEntry\", \"BaseLinNum\", \"Direction\")" +
+                        " VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6)", new[] { item, serial.Get("IntrSerial"), warehouse }.Concat(baseKey).ToArray());
+                // the base line of an allocation is the position of its batch, or of its serial number when the line has no batches
+                List<SapRow> numbers = batches.Count > 0 ? batches : serials;
+                foreach (SapRow bin in myLines.BinsOf(line).Filled())
+                {
+                    const string add = " ON DUPLICATE KEY UPDATE \"OnHandQty\" = \"OnHandQty\" + @p3";
+                    double quantity = sign * bin.Dbl("Quantity");
+                    company.Execute("INSERT INTO \"OIBQ\" (\"ItemCode\", \"WhsCode\", \"BinAbs\", \"OnHandQty\") VALUES (@p0, @p1, @p2, @p3)" + add, item, warehouse, bin.Get("BinAbs"), quantity);
+                    int baseLine = bin.Get("BaseLine") == null ? -1 : bin.Int("BaseLine");
+                    if (baseLine >= 0 && baseLine < numbers.Count)
+                        company.Execute("INSERT INTO \"" + (batches.Count > 0 ? "OBBQ" : "OSBQ") + "\" (\"ItemCode\", \"WhsCode\", \"BinAbs\", \"OnHandQty\", \"DistNumber\") VALUES (@p0, @p1, @p2, @p3, @p4)" + add,
+                            item, warehouse, bin.Get("BinAbs"), quantity, numbers[baseLine].Get(batches.Count > 0 ? "BatchNum" : "IntrSerial"));
+                }
+            }
         }
 
         public int Update()
@@ -66,7 +119,7 @@ namespace SAPbobsCOM
 
         public int DocNum
         {
-            get { return myData.Header.Int("DocNum"); }
+            get { return myData.Header.Int(myData.Number); }
         }
 
         public int Series
@@ -136,10 +189,18 @@ namespace SAPbobsCOM
     public class Document_Lines
     {
         private readonly SapObject myData;
+        private readonly Dictionary<SapRow, BatchNumbers> myBatches = new Dictionary<SapRow, BatchNumbers>();
+        private readonly Dictionary<SapRow, SerialNumbers> mySerials = new Dictionary<SapRow, SerialNumbers>();
+        private readonly Dictionary<SapRow, DocumentLinesBinAllocations> myBins = new Dictionary<SapRow, DocumentLinesBinAllocations>();
 
         internal Document_Lines(SapObject data)
         {
             myData = data;
+        }
+
+        private string Column(string field)
+        {
+            return Documents.Column(myData.LineTable, field);
         }
 
         public int Count
@@ -162,6 +223,45 @@ namespace SAPbobsCOM
             get { return myData.LineUserFields(); }
         }
 
+        /// <summary>The batches of the current line.</summary>
+        public BatchNumbers BatchNumbers
+        {
+            get { return BatchesOf(myData.Line); }
+        }
+
+        /// <summary>The serial numbers of the current line.</summary>
+        public SerialNumbers SerialNumbers
+        {
+            get { return SerialsOf(myData.Line); }
+        }
+
+        /// <summary>The bins the current line takes its quantities from (or puts them in).</summary>
+        public DocumentLinesBinAllocations BinAllocations
+        {
+            get { return BinsOf(myData.Line); }
+        }
+
+        internal BatchNumbers BatchesOf(SapRow line)
+        {
+            BatchNumbers rows;
+            if (!myBatches.TryGetValue(line, out rows)) myBatches.Add(line, rows = new BatchNumbers());
+            return rows;
+        }
+
+        internal SerialNumbers SerialsOf(SapRow line)
+        {
+            SerialNumbers rows;
+            if (!mySerials.TryGetValue(line, out rows)) mySerials.Add(line, rows = new SerialNumbers());
+            return rows;
+        }
+
+        internal DocumentLinesBinAllocations BinsOf(SapRow line)
+        {
+            DocumentLinesBinAllocations rows;
+            if (!myBins.TryGetValue(line, out rows)) myBins.Add(line, rows = new DocumentLinesBinAllocations());
+            return rows;
+        }
+
         public int LineNum
         {
             get { return myData.Line.Int("LineNum"); }
@@ -181,27 +281,27 @@ namespace SAPbobsCOM
 
         public string WarehouseCode
         {
-            get { return myData.Line.Str("WhsCode"); }
-            set { myData.Line.Set("WhsCode", value); }
+            get { return myData.Line.Str(Column("WhsCode")); }
+            set { myData.Line.Set(Column("WhsCode"), value); }
         }
 
         public string AccountCode
         {
-            get { return myData.Line.Str("AcctCode"); }
-            set { myData.Line.Set("AcctCode", value); }
+            get { return myData.Line.Str(Column("AcctCode")); }
+            set { myData.Line.Set(Column("AcctCode"), value); }
         }
 
         public double UnitPrice
         {
-            get { return myData.Line.Dbl("Price"); }
-            set { myData.Line.Set("Price", value); }
+            get { return myData.Line.Dbl(Column("Price")); }
+            set { myData.Line.Set(Column("Price"), value); }
         }
 
         /// <summary>Distribution rule (cost centre) of the line.</summary>
         public string CostingCode
         {
-            get { return myData.Line.Str("OcrCode"); }
-            set { myData.Line.Set("OcrCode", value); }
+            get { return myData.Line.Str(Column("OcrCode")); }
+            set { myData.Line.Set(Column("OcrCode"), value); }
         }
 
         public string ProjectCode
@@ -244,20 +344,104 @@ namespace SAPbobsCOM
         /// <summary>Object type, key and line of the document the line is based on (e.g. 202, a production order).</summary>
         public int BaseType
         {
-            get { return myData.Line.Int("BaseType"); }
-            set { myData.Line.Set("BaseType", value); }
+            get { return myData.Line.Int(Column("BaseType")); }
+            set { myData.Line.Set(Column("BaseType"), value); }
         }
 
         public int BaseEntry
         {
-            get { return myData.Line.Int("BaseEntry"); }
-            set { myData.Line.Set("BaseEntry", value); }
+            get { return myData.Line.Int(Column("BaseEntry")); }
+            set { myData.Line.Set(Column("BaseEntry"), value); }
         }
 
         public int BaseLine
         {
-            get { return myData.Line.Int("BaseLine"); }
-            set { myData.Line.Set("BaseLine", value); }
+            get { return myData.Line.Int(Column("BaseLine")); }
+            set { myData.Line.Set(Column("BaseLine"), value); }
+        }
+    }
+
+    /// <summary>
+    /// Rows that belong to one document line, seen through the current one: the first is open from the start, Add
+    /// opens the next; rows left empty are not written.
+    /// </summary>
+    public abstract class LineSubRows
+    {
+        private readonly List<SapRow> myRows = new List<SapRow> { new SapRow() };
+        private int myCurrent;
+
+        public int Count
+        {
+            get { return myRows.Count; }
+        }
+
+        public void SetCurrentLine(int LineNum)
+        {
+            if (LineNum < 0 || LineNum >= myRows.Count) throw new ArgumentOutOfRangeException("LineNum");
+            myCurrent = LineNum;
+        }
+
+        public void Add()
+        {
+            myRows.Add(new SapRow());
+            myCurrent = myRows.Count - 1;
+        }
+
+        internal SapRow Row
+        {
+            get { return myRows[myCurrent]; }
+        }
+
+        internal List<SapRow> Filled()
+        {
+            return myRows.Where(r => r.Touched).ToList();
+        }
+    }
+
+    public class BatchNumbers : LineSubRows
+    {
+        public string BatchNumber
+        {
+            get { return Row.Str("BatchNum"); }
+            set { Row.Set("BatchNum", value); }
+        }
+
+        public double Quantity
+        {
+            get { return Row.Dbl("Quantity"); }
+            set { Row.Set("Quantity", value); }
+        }
+    }
+
+    public class SerialNumbers : LineSubRows
+    {
+        public string InternalSerialNumber
+        {
+            get { return Row.Str("IntrSerial"); }
+            set { Row.Set("IntrSerial", value); }
+        }
+    }
+
+    public class DocumentLinesBinAllocations : LineSubRows
+    {
+        /// <summary>The bin (OBIN.AbsEntry).</summary>
+        public int BinAbsEntry
+        {
+            get { return Row.Int("BinAbs"); }
+            set { Row.Set("BinAbs", value); }
+        }
+
+        public double Quantity
+        {
+            get { return Row.Dbl("Quantity"); }
+            set { Row.Set("Quantity", value); }
+        }
+
+        /// <summary>The position of the line's batch or serial number that the allocation holds; -1 (unset): none.</summary>
+        public int SerialAndBatchNumbersBaseLine
+        {
+            get { return Row.Get("BaseLine") == null ? -1 : Row.Int("BaseLine"); }
+            set { Row.Set("BaseLine", value); }
         }
     }
 }

@@ -7,7 +7,7 @@ namespace SAPbobsCOM
 
         internal Items(Company company)
         {
-            myData = new SapObject(company, "OITM", "ItemCode", false);
+            myData = new SapObject(company, "OITM", "ItemCode", null);
         }
 
         public bool GetByKey(string ItemCode)
@@ -44,26 +44,26 @@ namespace SAPbobsCOM
 
         public int ItemsGroupCode
         {
-            get { return myData.Header.Int("ItmsGrpCod"); }
-            set { myData.Header.Set("ItmsGrpCod", value); }
+            get { return myData.Header.Int("ItemsGroupCode"); }
+            set { myData.Header.Set("ItemsGroupCode", value); }
         }
 
         public BoPlanningSystem PlanningSystem
         {
-            get { return myData.Header.Code<BoPlanningSystem>("PlanningSys"); }
-            set { myData.Header.SetCode("PlanningSys", value); }
+            get { return myData.Header.Code<BoPlanningSystem>("PlanningSystem"); }
+            set { myData.Header.SetCode("PlanningSystem", value); }
         }
 
         public BoProcurementMethod ProcurementMethod
         {
-            get { return myData.Header.Code<BoProcurementMethod>("PrcrmntMtd"); }
-            set { myData.Header.SetCode("PrcrmntMtd", value); }
+            get { return myData.Header.Code<BoProcurementMethod>("ProcurementMethod"); }
+            set { myData.Header.SetCode("ProcurementMethod", value); }
         }
 
         public BoYesNoEnum ManageBatchNumbers
         {
-            get { return myData.Header.Code<BoYesNoEnum>("ManBtchNum"); }
-            set { myData.Header.SetCode("ManBtchNum", value); }
+            get { return myData.Header.Code<BoYesNoEnum>("ManageBatchNumbers"); }
+            set { myData.Header.SetCode("ManageBatchNumbers", value); }
         }
 
         public BoIssueMethod IssueMethod
@@ -80,8 +80,8 @@ namespace SAPbobsCOM
 
         public double OrderMultiple
         {
-            get { return myData.Header.Dbl("OrdrMulti"); }
-            set { myData.Header.Set("OrdrMulti", value); }
+            get { return myData.Header.Dbl("OrderMultiple"); }
+            set { myData.Header.Set("OrderMultiple", value); }
         }
     }
 
@@ -91,7 +91,7 @@ namespace SAPbobsCOM
 
         internal ItemGroups(Company company)
         {
-            myData = new SapObject(company, "OITB", "ItmsGrpCod", false);
+            myData = new SapObject(company, "OITB", "Number", null);
         }
 
         public bool GetByKey(int Number)

@@ -8,7 +8,7 @@ namespace SAPbobsCOM
 
         internal ProductTrees(Company company)
         {
-            myData = new SapObject(company, "OITT", "Code", false, "ITT1", "Father", "ChildNum", "Code");
+            myData = new SapObject(company, "OITT", "Code", null, "ITT1", "Father", "LineNum", "Code");
             myItems = new ProductTrees_Lines(myData);
         }
 
@@ -52,8 +52,8 @@ namespace SAPbobsCOM
 
         public double Quantity
         {
-            get { return myData.Header.Dbl("Qauntity"); }
-            set { myData.Header.Set("Qauntity", value); }
+            get { return myData.Header.Dbl("Quantity"); }
+            set { myData.Header.Set("Quantity", value); }
         }
 
         public BoItemTreeTypes TreeType
@@ -139,8 +139,8 @@ namespace SAPbobsCOM
 
         public BoIssueMethod IssueMethod
         {
-            get { return myData.Line.Code<BoIssueMethod>("IssueMthd"); }
-            set { myData.Line.SetCode("IssueMthd", value); }
+            get { return myData.Line.Code<BoIssueMethod>("IssueMethod"); }
+            set { myData.Line.SetCode("IssueMethod", value); }
         }
 
         public string Warehouse

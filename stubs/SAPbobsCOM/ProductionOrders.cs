@@ -28,7 +28,7 @@ namespace SAPbobsCOM
         /// <summary>A new order is planned; its lines hold items unless told otherwise.</summary>
         internal ProductionOrders(Company company)
         {
-            myData = new SapObject(company, "OWOR", "DocEntry", true, "WOR1", "DocEntry", "LineNum", "ItemCode", "ItemType", (int)ProductionItemType.pit_Item);
+            myData = new SapObject(company, "OWOR", "DocEntry", "DocNum", "WOR1", "DocEntry", "LineNum", "ItemCode", "ItemType", (int)ProductionItemType.pit_Item);
             myData.Header.Values["Status"] = "P";
             myLines = new ProductionOrders_Lines(myData);
         }
@@ -180,8 +180,8 @@ namespace SAPbobsCOM
 
         public double BaseQuantity
         {
-            get { return myData.Line.Dbl("BaseQty"); }
-            set { myData.Line.Set("BaseQty", value); }
+            get { return myData.Line.Dbl("BaseQuantity"); }
+            set { myData.Line.Set("BaseQuantity", value); }
         }
 
         public double PlannedQuantity
@@ -192,14 +192,14 @@ namespace SAPbobsCOM
 
         public string Warehouse
         {
-            get { return myData.Line.Str("wareHouse"); }
-            set { myData.Line.Set("wareHouse", value); }
+            get { return myData.Line.Str("Warehouse"); }
+            set { myData.Line.Set("Warehouse", value); }
         }
 
         public string DistributionRule
         {
-            get { return myData.Line.Str("OcrCode"); }
-            set { myData.Line.Set("OcrCode", value); }
+            get { return myData.Line.Str("DistributionRule"); }
+            set { myData.Line.Set("DistributionRule", value); }
         }
 
         public string WipAccount
@@ -210,8 +210,8 @@ namespace SAPbobsCOM
 
         public BoIssueMethod ProductionOrderIssueType
         {
-            get { return myData.Line.Code<BoIssueMethod>("IssueType"); }
-            set { myData.Line.SetCode("IssueType", value); }
+            get { return myData.Line.Code<BoIssueMethod>("ProductionOrderIssueType"); }
+            set { myData.Line.SetCode("ProductionOrderIssueType", value); }
         }
 
         public string LineText

@@ -1743,9 +1743,9 @@ namespace TorveRex.MaCC
             decimal oldItemPrice, newResultPerUnitBase, newItemPriceBase;
             string currency;
             bool wasManual;
-            if (!BLL.ItemGetPriceAndCurrencyForPriceList(Session, calculatedObject.ItemCodeTrans, schemaLine.PriceList, out oldItemPrice, out currency, out wasManual))
+            if (!BLL.ItemGetPriceAndCurrencyForPriceList(Session, calculatedObject.ItemCodeTrans, schemaLine.PriceList, out oldItemPrice, out currency, out wasManual, null))
             {
-              throw new MaCCError(BxPPSLocalization.L.NoPriceForItemInPriceListFormat(calculatedObject.ItemCodeTrans, BxCoreUtility.ToString(PriceListVV[schemaLine.PriceList])));
+              throw new MaCCError(BxPPSLocalization.L.NoPriceForItemInPriceListFormat(calculatedObject.ItemCodeTrans, BxCoreUtility.ToString(PriceListVV[schemaLine.PriceList.ToString()])));
             }
             // An empty currency means the item has no price on the list. The old price counts as 0
             // in local currency and not manual.
@@ -1769,7 +1769,7 @@ namespace TorveRex.MaCC
               CurrencyConverter.ConvertFromLocalCurrency(calcSchemaLine.ResultTrans, currency, CalculationDate, out calcSchemaLine.ResultTrans) &&
               CurrencyConverter.ConvertFromLocalCurrency(calcSchemaLine.ResultPerUnitTrans, currency, CalculationDate, out calcSchemaLine.ResultPerUnitTrans)))
             {
-              throw new MaCCError(BxPPSLocalization.L.MaCCCouldNotCalculateNewPriceForPriceListFormat(BxCoreUtility.ToString(PriceListVV[schemaLine.PriceList]), BxPPSLocalization.L.NoCurrencyConversionFormat(currency, CalculationDate)));
+              throw new MaCCError(BxPPSLocalization.L.MaCCCouldNotCalculateNewPriceForPriceListFormat(BxCoreUtility.ToString(PriceListVV[schemaLine.PriceList.ToString()]), BxPPSLocalization.L.NoCurrencyConversionFormat(currency, CalculationDate)));
             }
             calcSchemaLine.OldPriceTrans = oldItemPrice;
             calcSchemaLine.LocalCurrencyTrans = currency;

@@ -93,6 +93,13 @@ namespace TorveRex.MaCC
 			if (insertDependent) LoadDependantPriceLists();
 		}
 		
+		/// <summary>A fault of the schema's price lists comes before those of the formulas.</summary>
+		public override bool CheckAllFormulas(out string error)
+		{
+			error = myPriceListError;
+			return error == null && base.CheckAllFormulas(out error);
+		}
+		
 		// 2013-01-05 MaCC3
 		public void LoadDependantPriceLists()
 		{

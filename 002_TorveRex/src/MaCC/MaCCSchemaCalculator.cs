@@ -57,6 +57,24 @@ namespace TorveRex.MaCC {
         }
 
         /// <summary>
+        /// Checks the formula of every line: it is built with references at 0 and must resolve. False with the
+        /// first fault in error.
+        /// </summary>
+        public virtual bool CheckAllFormulas(out string error) {
+            error = null;
+            for (int i = 0; i < Schema.LineCount; i++) {
+                try {
+                    if (!BLL.MaCCCheckExpression(Session, BuildExpression(i, null), out error))
+                        return false;
+                } catch (MaCCError e) {
+                    error = e.Message;
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Without a calculated row, line references resolve to 0. This overload is suited to
         /// building or validating the formula only.
         /// </summary>

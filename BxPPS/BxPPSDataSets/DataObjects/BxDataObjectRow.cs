@@ -68,6 +68,17 @@ namespace BxPPSDataSets.DataObjects
         /// </summary>
         public void SaveToDataRowWithAllProperties(TRow row)
         {
+            SaveToDataRow(row, true);
+        }
+
+        /// <summary>Writes the values of the row's own fields (as SaveToDataRowWithAllProperties, without child tables and rows).</summary>
+        public void SaveToDataRow(TRow row)
+        {
+            SaveToDataRow(row, false);
+        }
+
+        private void SaveToDataRow(TRow row, bool withChildren)
+        {
             foreach (PropertyInfo p in Properties(row))
             {
                 object value = p.GetValue(this);
@@ -79,6 +90,8 @@ namespace BxPPSDataSets.DataObjects
                     continue;
                 }
                 Type rowType = rowProperty.PropertyType;
+                if (!withChildren && (typeof(DataTable).IsAssignableFrom(rowType) || typeof(DataRow).IsAssignableFrom(rowType)))
+                    continue;
                 if (value is IBxDataObjectList && typeof(DataTable).IsAssignableFrom(rowType))
                 {
                     var table = (DataTable)Activator.CreateInstance(rowType);

@@ -187,8 +187,9 @@ namespace BxPPSDataSets.DataObjects
             public decimal NewPriceTotalTrans { get; set; }
             public decimal OldPriceTrans { get; set; }
             public int PriceListTrans { get; set; }
-            public decimal ResultPerUnitTrans { get; set; }
-            public decimal ResultTrans { get; set; }
+            // fields: the currency conversion writes them as out arguments
+            public decimal ResultPerUnitTrans;
+            public decimal ResultTrans;
         }
 
         public partial class MaCCCalculatedPriceSchemaLineObjectList : BxDataObjectList<MaCCCalculatedPriceSchemaLineObjectRow, DataRow> { }
