@@ -32,17 +32,38 @@ namespace Host
                 return 2;
             }
             int port = int.Parse(args[0]);
+            string modulePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["ModulePath"]);
+            HttpConfiguration config = CreateConfiguration(modulePath, File.ReadAllText(args[1]), port);
+
+            var invoker = new HttpMessageInvoker(new HttpServer(config), true);
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            Console.WriteLine("listening on http://127.0.0.1:" + port + "/");
+            while (listener.IsListening)
+            {
+                var context = listener.GetContext();
+                Task.Run(() => Handle(context, invoker));
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// The broker's part for one module: loads it, hands it the databases text, the ports and the connection
+        /// manager, and routes api/{controller} through the access check.
+        /// </summary>
+        public static HttpConfiguration CreateConfiguration(string modulePath, string databasesText, int port)
+        {
             var config = new HttpConfiguration();
             var unity = new UnityContainer();
             var connections = new ConnectionManager();
 
-            string modulePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["ModulePath"]);
             if (File.Exists(modulePath))
             {
                 var assembly = Assembly.LoadFrom(modulePath);
                 var moduleType = assembly.GetTypes().First(t => typeof(IWebAPIModuleBase).IsAssignableFrom(t) && !t.IsAbstract);
                 var module = (IWebAPIModuleBase)Activator.CreateInstance(moduleType);
-                module.Initialize(unity, File.ReadAllText(args[1]));
+                module.Initialize(unity, databasesText);
                 module.SetPorts(port, 0);
                 module.SetConnectionManager(connections);
                 config.Filters.Add(new AccessFilter(module as IWebAPIModuleAccessChecker));
@@ -57,18 +78,7 @@ namespace Host
             config.MessageHandlers.Add(new RequestPropertiesHandler(connections));
             config.Routes.MapHttpRoute("DefaultApi", "api/{controller}");
             config.EnsureInitialized();
-
-            var invoker = new HttpMessageInvoker(new HttpServer(config), true);
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            Console.WriteLine("listening on http://127.0.0.1:" + port + "/");
-            while (listener.IsListening)
-            {
-                var context = listener.GetContext();
-                Task.Run(() => Handle(context, invoker));
-            }
-            return 0;
+            return config;
         }
 
         private static readonly HashSet<string> ContentHeaders = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
