@@ -914,7 +914,7 @@ CREATE TABLE "@BXPQAPARAMSJHEAD" (
   "Name" NVARCHAR(100),
   "U_BXPPDCState" INT,
   "U_BXPPrOOI" NVARCHAR(100),
-  "U_BXPQuaCd" INT,
+  "U_BXPQuaCd" NVARCHAR(1),
   "U_BXPTime" INT,
   "U_BXPWorkCenterCode" NVARCHAR(100),
   PRIMARY KEY ("Code")
@@ -936,7 +936,7 @@ CREATE TABLE "@BXPQUALITYASSURANCEJOURNAL" (
   "U_BXPProdOrderOperParameterCode" NVARCHAR(100),
   "U_BXPProductionOrderOperationID" NVARCHAR(100),
   "U_BXPQAJournalHeadCode" NVARCHAR(100),
-  "U_BXPQualityCode" INT,
+  "U_BXPQualityCode" NVARCHAR(1),
   "U_BXPTime" INT,
   "U_BXPWorkCenterCode" NVARCHAR(100),
   PRIMARY KEY ("Code")
@@ -1225,20 +1225,20 @@ CREATE TABLE "MSN1" (
   PRIMARY KEY ("AbsEntry", "WhsCode")
 );
 CREATE TABLE "OADM" (
-  "AmountsAccuracy" INT,
+  "SumDec" INT,
   "CompnyName" NVARCHAR(100),
   "DateSeparator" NVARCHAR(100),
   "DateTemplate" NVARCHAR(100),
   "DecimalSeparator" NVARCHAR(100),
   "DisplayCurrencyOnTheRight" NVARCHAR(100),
-  "PercentAccuracy" INT,
-  "PricesAccuracy" INT,
-  "QuantitiesAccuracy" INT,
-  "RatesAccuracy" INT,
+  "PercentDec" INT,
+  "PriceDec" INT,
+  "QtyDec" INT,
+  "RateDec" INT,
   "SystemCurrency" NVARCHAR(100),
   "ThousandthsSeparator" NVARCHAR(100),
   "TimeTemplate" NVARCHAR(100),
-  "UnitsAccuracy" INT
+  "MeasureDec" INT
 );
 CREATE TABLE "OBIN" (
   "AbsEntry" INT NOT NULL,
@@ -1349,7 +1349,7 @@ CREATE TABLE "OITM" (
   "ProcurementMethod" NVARCHAR(8),
   "U_BXPProductionMultiple" DECIMAL(19,6),
   "U_BXPProductionUoM" NVARCHAR(100),
-  "PurchaseItemsPerUnit" DECIMAL(19,6),
+  "NumInBuy" DECIMAL(19,6),
   "BuyUnitMsr" NVARCHAR(100),
   "QuantityOnStock" DECIMAL(19,6),
   "QuantityOrderedByCustomers" DECIMAL(19,6),
@@ -1393,7 +1393,7 @@ CREATE TABLE "OJDT" (
 );
 CREATE TABLE "OMSN" (
   "MsnCode" NVARCHAR(100) NOT NULL,
-  "AbsoluteEntry" NVARCHAR(100),
+  "AbsEntry" NVARCHAR(100),
   "U_BXPBXMRP" NVARCHAR(1),
   PRIMARY KEY ("MsnCode")
 );
@@ -1448,7 +1448,7 @@ CREATE TABLE "OQUT" (
 CREATE TABLE "ORCM" (
   "DocEntry" INT,
   "DueDate" DATETIME,
-  "U_BXPFirstRequestDate" DATETIME,
+  "FstReqDate" DATETIME,
   "ObjAbs" INT,
   "Status" NVARCHAR(100)
 );
@@ -1743,10 +1743,9 @@ CREATE TABLE IF NOT EXISTS "ADM1" ("Street" NVARCHAR(100), "Block" NVARCHAR(100)
   "County" NVARCHAR(100), "ZipCode" NVARCHAR(20), "State" NVARCHAR(3), "IntrntAdrs" NVARCHAR(100));
 INSERT INTO "OADM" ("CompnyName", "CompnyAddr", "Country", "PrintHeadr", "DateSeparator", "DateTemplate", "TimeTemplate",
   "DecimalSeparator", "ThousandthsSeparator", "DisplayCurrencyOnTheRight", "SystemCurrency", "MainCurncy",
-  "AmountsAccuracy", "PricesAccuracy", "RatesAccuracy", "QuantitiesAccuracy", "PercentAccuracy", "UnitsAccuracy",
   "SumDec", "PriceDec", "RateDec", "QtyDec", "PercentDec", "MeasureDec", "DfltWhs", "HldCode", "ContInvnt")
 VALUES ('Company', 'Main Street 1', 'DE', 'Company', '.', '1', '0', '.', ',', 'Y', 'EUR', 'EUR',
-  2, 2, 4, 3, 2, 3, 2, 2, 4, 3, 2, 3, '01', NULL, 'Y');
+  2, 2, 4, 3, 2, 3, '01', NULL, 'Y');
 INSERT INTO "ADM1" ("Street", "City", "ZipCode") VALUES ('Main Street 1', 'City', '10000');
 -- the add-on's configuration values (table in section Tx) that the Mobile PDC start-up reads, with the defaults its
 -- code uses for a missing key
@@ -1960,3 +1959,23 @@ ALTER TABLE "OPLN" ADD COLUMN IF NOT EXISTS "ListNum" INT AS ("PriceListNo") VIR
   ADD COLUMN IF NOT EXISTS "RoundRule" NVARCHAR(1), ADD COLUMN IF NOT EXISTS "RndFrmtInt" INT,
   ADD COLUMN IF NOT EXISTS "RndFrmtDec" INT, ADD COLUMN IF NOT EXISTS "PrimCurr" NVARCHAR(3);
 -- END hJ
+
+-- BEGIN jobs W1
+-- user-defined fields: their edit size and default value (the field definitions of the mobile customization read them)
+ALTER TABLE "CUFD" ADD COLUMN IF NOT EXISTS "EditSize" INT, ADD COLUMN IF NOT EXISTS "Dflt" NVARCHAR(254);
+-- bin locations: SAP's internal number of a bin is its AbsEntry (the terminal looks a bin up again by it)
+ALTER TABLE "OBIN" DROP COLUMN IF EXISTS "InternalNumber", ADD COLUMN "InternalNumber" INT AS ("AbsEntry") VIRTUAL;
+-- END jobs W1
+
+-- BEGIN jobs L3
+-- order recommendations (ORCM): the SAP fields the insert's unit-of-measure fix-up SQL sets (BxPPSBLLModule_Core);
+-- items' inventory unit entry and the units of measure (OUOM) it reads
+ALTER TABLE "ORCM" ADD COLUMN IF NOT EXISTS "ItemCode" NVARCHAR(50), ADD COLUMN IF NOT EXISTS "OrderType" NVARCHAR(1),
+  ADD COLUMN IF NOT EXISTS "Quantity" DECIMAL(19,6), ADD COLUMN IF NOT EXISTS "NumPerMsr" DECIMAL(19,6),
+  ADD COLUMN IF NOT EXISTS "UOM" NVARCHAR(100), ADD COLUMN IF NOT EXISTS "UomEntry" INT;
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "IUoMEntry" INT;
+CREATE TABLE IF NOT EXISTS "OUOM" ("UomEntry" INT NOT NULL PRIMARY KEY, "UomCode" NVARCHAR(20), "UomName" NVARCHAR(100));
+-- purchase order lines of outsourced operations: the production order they work for (as on sales order lines)
+ALTER TABLE "POR1" ADD COLUMN IF NOT EXISTS "U_BXPProductionOrderDocEntry" INT,
+  ADD COLUMN IF NOT EXISTS "U_BXPProductionOrderDocNumber" NVARCHAR(100);
+-- END jobs L3

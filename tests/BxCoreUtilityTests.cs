@@ -35,7 +35,8 @@ namespace Tests
 			Assert.Equal("\"Code\" = 'A1'", Col("Code").ClauseEQ("A1"));
 			Assert.Equal("\"U_BXPQty\" >= 2.5", BxCoreUtility.ClauseGE(Col("U_BXPQty"), 2.5m));
 			Assert.Equal("\"U_BXPPstTm\" < 1330", Col("U_BXPPstTm").ClauseLT(new BxTime(13, 30)));
-			Assert.Equal("\"Code\" <> \"Name\"", Col("Code").ClauseNE(Col("Name")));
+			// two columns join two tables: both are named with their table
+			Assert.Equal("\"@BXPPDCBOOKING\".\"Code\" <> \"@BXPPDCBOOKING\".\"Name\"", Col("Code").ClauseNE(Col("Name")));
 			// a null value compares as IS NULL / IS NOT NULL, but is written as NULL in a SET list
 			Assert.Equal("\"Name\" IS NULL", Col("Name").ClauseEQ((string)null));
 			Assert.Equal("\"Name\" IS NOT NULL", Col("Name").ClauseNE(null));

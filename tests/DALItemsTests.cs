@@ -121,7 +121,7 @@ namespace Tests
 				Assert.Throws<Exception>(() => myDal.ItemUpdateOperationGroupName(tx, "OP-CUT", -1));
 				tx.Commit();
 			}
-			Assert.Equal("Laser cutting 101 2 N", Text("SELECT CONCAT(\"ItemName\", ' ', \"ItemsGroupCode\", ' ', \"U_BXPItemRole\", ' ', \"PrchseItem\") FROM \"OITM\" WHERE \"ItemCode\" = 'OP-CUT'"));
+			Assert.Equal("Laser cutting 101 1 N", Text("SELECT CONCAT(\"ItemName\", ' ', \"ItemsGroupCode\", ' ', \"U_BXPItemRole\", ' ', \"PrchseItem\") FROM \"OITM\" WHERE \"ItemCode\" = 'OP-CUT'"));
 
 			myDb.Execute("INSERT IGNORE INTO \"ITT1\" (\"Father\", \"LineNum\", \"Code\") VALUES ('P1', 0, 'OP-CUT')");
 			string message;

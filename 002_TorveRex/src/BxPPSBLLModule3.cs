@@ -487,10 +487,10 @@ namespace TorveRex
                     foreach (var shift in shifts[rg.ShiftDayType])
                     {
                         // Sequence codes come in blocks of 50 reserved at once. When the next code
-                        // passes the last code of the block, a new block is taken. On the first
-                        // pass both codes are null and the comparison decides whether a block is
-                        // fetched, so a shift never gets a code outside a reserved block.
-                        if (sequenceService.SequenceToLong(frstCode) > sequenceService.SequenceToLong(lastCode)) sequenceService.GetBlock(50, out frstCode, out lastCode);
+                        // reaches the last code of the block, a new block is taken. On the first
+                        // pass both codes are null, compare equal and so fetch the first block; a
+                        // shift never gets a code outside a reserved block.
+                        if (sequenceService.SequenceToLong(frstCode) >= sequenceService.SequenceToLong(lastCode)) sequenceService.GetBlock(50, out frstCode, out lastCode);
                         // suformuojam operacijos resurso bloko reikšmes
                         ResourceCapacitySegmentRow newRow = resourceCapacitySegmentTable.NewResourceCapacitySegmentRow();
 

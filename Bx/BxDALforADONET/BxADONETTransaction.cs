@@ -318,9 +318,12 @@ namespace BxDALforADONET
 			return table;
 		}
 
+		/// <summary>The row with the key of TRow's table: a table of the set, else the XDataTable beside the XRow (the typed sets keep their tables as properties).</summary>
 		public TRow GetByKey<TRow>(DataSet dataSet, string key) where TRow : DataRow
 		{
-			foreach (DataTable table in dataSet.Tables)
+			string rowName = typeof(TRow).Name;
+			Type besideType = typeof(TRow).DeclaringType?.GetNestedType(rowName.Substring(0, rowName.Length - 3) + "DataTable");
+			foreach (DataTable table in dataSet.Tables.Cast<DataTable>().Concat(besideType != null ? new[] { (DataTable)Activator.CreateInstance(besideType) } : new DataTable[0]))
 			{
 				if (!(table.NewRow() is TRow))
 					continue;
@@ -362,10 +365,11 @@ namespace BxDALforADONET
 			AcceptRow(row);
 		}
 
+		/// <summary>Inserts the rows and leaves their state as it is: the caller deletes them from its table afterwards.</summary>
 		public void InsertDataRows(DataRow[] rows)
 		{
 			foreach (DataRow row in rows)
-				InsertDataRow(row);
+				Insert(row);
 		}
 
 		public void UpdateDataRow(DataRow row)
@@ -584,13 +588,13 @@ namespace BxDALforADONET
 					cmd.Parameters.AddWithValue("@v" + i, ToDbValue(row[columns[i]]));
 				cmd.ExecuteNonQuery();
 			}
-			Audit(row.Table.TableName, RowKey(row, DataRowVersion.Current), "A");
+			Audit(row.Table.TableName, RowKey(row, DataRowVersion.Default), "A");
 		}
 
 		private void Update(DataRow row)
 		{
 			List<DataColumn> columns = StoredColumns(row.Table);
-			DataRowVersion keyVersion = row.HasVersion(DataRowVersion.Original) ? DataRowVersion.Original : DataRowVersion.Current;
+			DataRowVersion keyVersion = row.HasVersion(DataRowVersion.Original) ? DataRowVersion.Original : DataRowVersion.Default;
 			Write("UPDATE " + QuotedName(row.Table.TableName) + " SET " + Assignments(columns, ", "), columns.Select(c => row[c]), KeyColumns(row.Table), row, keyVersion);
 			Audit(row.Table.TableName, RowKey(row, keyVersion), "U");
 		}

@@ -380,16 +380,17 @@ namespace BxLibCore
 
         #region SQL clauses
 
-        // A value or another column (then its quoted name) on the right side of a comparison.
+        // A value or another column on the right side of a comparison. Two columns join two tables (often on columns of
+        // the same name, "DocEntry" = "DocEntry"): then both sides are named with their tables.
         private static string Operand(object value)
         {
             DataColumn other = value as DataColumn;
-            return other != null ? QDBColumnName(other) : ToSQLString(value);
+            return other != null ? QDBTableName(other.Table) + "." + QDBColumnName(other) : ToSQLString(value);
         }
 
         private static string Compare(DataColumn column, string op, object value)
         {
-            return QDBColumnName(column) + " " + op + " " + Operand(value);
+            return (value is DataColumn ? QDBTableName(column.Table) + "." : "") + QDBColumnName(column) + " " + op + " " + Operand(value);
         }
 
         /// <summary>"col" = value; a null value gives "col" IS NULL.</summary>

@@ -188,12 +188,40 @@ namespace BxPPSDALModules
 			foreach (Field field in source.UserFields.Fields)
 				destination.UserFields.Fields.Item(field.Name).Value = field.Value;
 			BxPPSDataSet.ProductTrees_LinesDataTable lines = ProductTreesLinesOf(tx, sourceItemCode);
+			Dictionary<string, string> operationCodes = new Dictionary<string, string>();
 			foreach (BxPPSDataSet.ProductTrees_LinesRow line in lines)
 			{
+				string sourceID = line.BxID;
 				line.BxID = sequenceService.GetNextNumber();
+				if (line.RowType == BxPPSDataSet.VVBOMRowTypeEnum.Operation && !BxCoreUtility.IsEmpty(sourceID))
+					operationCodes[sourceID] = line.BxID;
 				ProductTreesAddLine(destination, line, line != lines[0]);
 			}
 			SBODIBODocuments.Result(tx.Company, destination.Add(), true);
+			ProductTreeOperationsCopy(tx, operationCodes, destinationItemCode, sequenceService);
+		}
+
+		/// <summary>Copies the operations of the tree's operation lines (old line ID -> new) with their resource requirements to the new lines.</summary>
+		private static void ProductTreeOperationsCopy(BxISBODITransaction tx, Dictionary<string, string> operationCodes, string mainProductCode, BxISequenceService sequenceService)
+		{
+			if (operationCodes.Count == 0)
+				return;
+			BxPPSDataSet.ProductTreeOperationDataTable ops = new BxPPSDataSet.ProductTreeOperationDataTable();
+			foreach (BxPPSDataSet.ProductTreeOperationRow source in tx.QueryDataTable<BxPPSDataSet.ProductTreeOperationDataTable>(BxCoreUtility.ClauseIN(ops.CodeColumn, operationCodes.Keys.ToList()), null))
+			{
+				BxPPSDataSet.ProductTreeOperationRow op = (BxPPSDataSet.ProductTreeOperationRow)ops.Rows.Add(source.ItemArray);
+				op.Code = op.Name = operationCodes[source.Code];
+				op.MainProductCode = mainProductCode;
+			}
+			BxPPSDataSet.ProductTreeOperationResourceRequirementsDataTable reqs = new BxPPSDataSet.ProductTreeOperationResourceRequirementsDataTable();
+			foreach (BxPPSDataSet.ProductTreeOperationResourceRequirementsRow source in tx.QueryDataTable<BxPPSDataSet.ProductTreeOperationResourceRequirementsDataTable>(BxCoreUtility.ClauseIN(reqs.ProductTreeOperationIDColumn, operationCodes.Keys.ToList()), null))
+			{
+				BxPPSDataSet.ProductTreeOperationResourceRequirementsRow req = (BxPPSDataSet.ProductTreeOperationResourceRequirementsRow)reqs.Rows.Add(source.ItemArray);
+				req.Code = req.Name = sequenceService.GetNextNumber();
+				req.ProductTreeOperationID = operationCodes[source.ProductTreeOperationID];
+			}
+			tx.UpdateUserTable(ops);
+			tx.UpdateUserTable(reqs);
 		}
 
 		/// <summary>The tree operations with the name of their main product.</summary>

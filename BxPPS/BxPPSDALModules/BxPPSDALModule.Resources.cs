@@ -216,8 +216,8 @@ namespace BxPPSDALModules
 					continue;
 				foreach (BxPPSDataSet.ShiftRow shift in shiftsByDayType[day.ShiftDayType])
 				{
-					// codes come in reserved blocks of 50
-					if (sequenceService.SequenceToLong(firstCode) > sequenceService.SequenceToLong(lastCode))
+					// codes come in reserved blocks of 50: the first one before the first segment
+					if (firstCode == null || sequenceService.SequenceToLong(firstCode) > sequenceService.SequenceToLong(lastCode))
 						sequenceService.GetBlock(50, out firstCode, out lastCode);
 					BxPPSDataSet.ResourceCapacitySegmentRow row = resourceCapacitySegmentTable.NewResourceCapacitySegmentRow();
 					if (resourceCapacitySegmentTable.Count == 0)

@@ -10,25 +10,18 @@ namespace BxPPSDataSets
 {
     public partial class BxPPSDataSet
     {
-        /// <summary>The code column of a resource type (any spelling of work center, employee, tool, constraint).</summary>
+        /// <summary>The code column of a resource type (work center, employee, tool, constraint; each spelling is one of these values).</summary>
         internal static string ResourceCodeOf(VVOperationResourceTypeEnum type, string workCenter, string employee, string tool, string constraint)
         {
             switch (type)
             {
-                case VVOperationResourceTypeEnum.WorkCenter: case VVOperationResourceTypeEnum.WORK_CENTER: case VVOperationResourceTypeEnum.WorkCenters:
-                case VVOperationResourceTypeEnum.Workcenter: case VVOperationResourceTypeEnum.WC: case VVOperationResourceTypeEnum.OperationResourceTypeWorkCenter:
-                case VVOperationResourceTypeEnum.RT_WorkArea: case VVOperationResourceTypeEnum.MACHINE: case VVOperationResourceTypeEnum.WorkCenterOperation:
-                case VVOperationResourceTypeEnum.vvWorkCenterGroup:
+                case VVOperationResourceTypeEnum.WorkCenter: case VVOperationResourceTypeEnum.WorkCenterOperation: case VVOperationResourceTypeEnum.vvWorkCenterGroup:
                     return workCenter;
-                case VVOperationResourceTypeEnum.Employee: case VVOperationResourceTypeEnum.EMPLOYEE: case VVOperationResourceTypeEnum.EmpResource:
-                case VVOperationResourceTypeEnum.EmployeeRes: case VVOperationResourceTypeEnum.EmployeeResource: case VVOperationResourceTypeEnum.EMP:
-                case VVOperationResourceTypeEnum.HumanResources: case VVOperationResourceTypeEnum.OperationResourceTypeEmployee: case VVOperationResourceTypeEnum.RT_Man:
+                case VVOperationResourceTypeEnum.Employee:
                     return employee;
-                case VVOperationResourceTypeEnum.Tool: case VVOperationResourceTypeEnum.TOOL: case VVOperationResourceTypeEnum.Tools:
-                case VVOperationResourceTypeEnum.OperationResourceTypeTool: case VVOperationResourceTypeEnum.RT_Tool: case VVOperationResourceTypeEnum.RT_WireTool:
+                case VVOperationResourceTypeEnum.Tool:
                     return tool;
-                case VVOperationResourceTypeEnum.Constraint: case VVOperationResourceTypeEnum.CONSTRAINT: case VVOperationResourceTypeEnum.Constraints:
-                case VVOperationResourceTypeEnum.CONST: case VVOperationResourceTypeEnum.OperationResourceTypeConstraint: case VVOperationResourceTypeEnum.MtrlConstraint:
+                case VVOperationResourceTypeEnum.Constraint:
                     return constraint;
                 default:
                     return null;
@@ -330,13 +323,15 @@ namespace BxPPSDataSets
 
         public partial class MaCCCostAmountRow
         {
-            /// <summary>The kind of object a cost amount belongs to.</summary>
+            /// <summary>The kind of object a cost amount belongs to (the code spells each kind several ways: one value).</summary>
             public enum ParentEnum
             {
-                ProductTree, ProductTrees, PRODUCT_TREE, ProductTreeOperation, ProductTreeOperationRow, PRODUCT_TREE_OPERATION,
-                ProductionOrder, PRODUCTION_ORDER, ProdOrderOperation, PRODORD_OPER, PRODUCTION_ORDER_OPERATION,
-                ManufacturingOperation, MaufacturingOperation, MANUFACTURING_OPERATION, WorkCenter, WORK_CENTER,
-                ProfitCenter, PROFIT_CENTER, ResourceFeature, RESOURCE_FEATURE
+                ProductTree, ProductTrees = ProductTree, PRODUCT_TREE = ProductTree,
+                ProductTreeOperation, ProductTreeOperationRow = ProductTreeOperation, PRODUCT_TREE_OPERATION = ProductTreeOperation,
+                ProductionOrder, PRODUCTION_ORDER = ProductionOrder,
+                ProdOrderOperation, PRODORD_OPER = ProdOrderOperation, PRODUCTION_ORDER_OPERATION = ProdOrderOperation,
+                ManufacturingOperation, MaufacturingOperation = ManufacturingOperation, MANUFACTURING_OPERATION = ManufacturingOperation,
+                WorkCenter, WORK_CENTER = WorkCenter, ProfitCenter, PROFIT_CENTER = ProfitCenter, ResourceFeature, RESOURCE_FEATURE = ResourceFeature
             }
         }
 

@@ -10,7 +10,7 @@ namespace BxPPSDataSets
     {
         #region AbsenceReasons
 
-        public partial class AbsenceReasonsDataTable : BxTypedTable<AbsenceReasonsRow>
+        public partial class AbsenceReasonsDataTable : BxTypedTable<AbsenceReasonsRow>, BxDALInterfaces.BxIUserTable
         {
             public AbsenceReasonsDataTable() : base("@BXPABSENCEREASONS")
             {
@@ -33,7 +33,7 @@ namespace BxPPSDataSets
 
         #region AttendanceLog
 
-        public partial class AttendanceLogDataTable : BxTypedTable<AttendanceLogRow>
+        public partial class AttendanceLogDataTable : BxTypedTable<AttendanceLogRow>, BxDALInterfaces.BxIUserTable
         {
             public AttendanceLogDataTable() : base("@BXPATTENDANCELOG")
             {
@@ -510,7 +510,7 @@ namespace BxPPSDataSets
 
         #region CalcResults
 
-        public partial class CalcResultsDataTable : BxTypedTable<CalcResultsRow>
+        public partial class CalcResultsDataTable : BxTypedTable<CalcResultsRow>, BxDALInterfaces.BxIUserTable
         {
             public CalcResultsDataTable() : base("@BXPCALCRESULTS")
             {
@@ -1568,7 +1568,7 @@ namespace BxPPSDataSets
                 AddColumn("ProcurementMethod", typeof(string));
                 AddColumn("U_BXPProductionMultiple", typeof(decimal));
                 AddColumn("U_BXPProductionUoM", typeof(string));
-                AddColumn("PurchaseItemsPerUnit", typeof(decimal));
+                AddColumn("NumInBuy", typeof(decimal));
                 AddColumn("BuyUnitMsr", typeof(string));
                 AddColumn("QuantityOnStock", typeof(decimal));
                 AddColumn("QuantityOrderedByCustomers", typeof(decimal));
@@ -1722,7 +1722,7 @@ namespace BxPPSDataSets
         {
             public MRPScenarioDataTable() : base("OMSN")
             {
-                AddColumn("AbsoluteEntry", typeof(string));
+                AddColumn("AbsEntry", typeof(string));
                 AddColumn("U_BXPBXMRP", typeof(string));
                 AddColumn("MsnCode", typeof(string));
             }
@@ -1974,7 +1974,7 @@ namespace BxPPSDataSets
 
         #region MaCCCostSchema
 
-        public partial class MaCCCostSchemaDataTable : BxTypedTable<MaCCCostSchemaRow>
+        public partial class MaCCCostSchemaDataTable : BxTypedTable<MaCCCostSchemaRow>, BxDALInterfaces.BxIUserTable
         {
             public MaCCCostSchemaDataTable() : base("@BXPMACCCOSTSCHEMA")
             {
@@ -1997,7 +1997,7 @@ namespace BxPPSDataSets
 
         #region MaCCCostSchemaLine
 
-        public partial class MaCCCostSchemaLineDataTable : BxTypedTable<MaCCCostSchemaLineRow>
+        public partial class MaCCCostSchemaLineDataTable : BxTypedTable<MaCCCostSchemaLineRow>, BxDALInterfaces.BxIUserTable
         {
             public MaCCCostSchemaLineDataTable() : base("@BXPMACCCOSTSCHEMALINE")
             {
@@ -2072,7 +2072,7 @@ namespace BxPPSDataSets
 
         #region MaCCCostType
 
-        public partial class MaCCCostTypeDataTable : BxTypedTable<MaCCCostTypeRow>
+        public partial class MaCCCostTypeDataTable : BxTypedTable<MaCCCostTypeRow>, BxDALInterfaces.BxIUserTable
         {
             public MaCCCostTypeDataTable() : base("@BXPMACCCOSTTYPE")
             {
@@ -2098,7 +2098,7 @@ namespace BxPPSDataSets
 
         #region MaCCIntermediateCost
 
-        public partial class MaCCIntermediateCostDataTable : BxTypedTable<MaCCIntermediateCostRow>
+        public partial class MaCCIntermediateCostDataTable : BxTypedTable<MaCCIntermediateCostRow>, BxDALInterfaces.BxIUserTable
         {
             public MaCCIntermediateCostDataTable() : base("@BXPMACCINTERMEDIATECOST")
             {
@@ -2120,7 +2120,7 @@ namespace BxPPSDataSets
 
         #region MaCCPriceSchema
 
-        public partial class MaCCPriceSchemaDataTable : BxTypedTable<MaCCPriceSchemaRow>
+        public partial class MaCCPriceSchemaDataTable : BxTypedTable<MaCCPriceSchemaRow>, BxDALInterfaces.BxIUserTable
         {
             public MaCCPriceSchemaDataTable() : base("@BXPMACCPRICESCHEMA")
             {
@@ -2143,7 +2143,7 @@ namespace BxPPSDataSets
 
         #region MaCCPriceSchemaLine
 
-        public partial class MaCCPriceSchemaLineDataTable : BxTypedTable<MaCCPriceSchemaLineRow>
+        public partial class MaCCPriceSchemaLineDataTable : BxTypedTable<MaCCPriceSchemaLineRow>, BxDALInterfaces.BxIUserTable
         {
             public MaCCPriceSchemaLineDataTable() : base("@BXPMACCPRICESCHEMALINE")
             {
@@ -2258,7 +2258,7 @@ namespace BxPPSDataSets
 
         #region ManufacturingOperationParameters
 
-        public partial class ManufacturingOperationParametersDataTable : BxTypedTable<ManufacturingOperationParametersRow>
+        public partial class ManufacturingOperationParametersDataTable : BxTypedTable<ManufacturingOperationParametersRow>, BxDALInterfaces.BxIUserTable
         {
             public ManufacturingOperationParametersDataTable() : base("@BXPMANUFACTURINGOPERATIONPARAMETERS")
             {
@@ -2328,7 +2328,7 @@ namespace BxPPSDataSets
 
         #region MissingCapacityInfo
 
-        public partial class MissingCapacityInfoDataTable : BxTypedTable<MissingCapacityInfoRow>
+        public partial class MissingCapacityInfoDataTable : BxTypedTable<MissingCapacityInfoRow>, BxDALInterfaces.BxIUserTable
         {
             public MissingCapacityInfoDataTable() : base("@BXPMISSINGCAPACITYINFO")
             {
@@ -2357,7 +2357,7 @@ namespace BxPPSDataSets
 
         #region MissingCapacityReport
 
-        public partial class MissingCapacityReportDataTable : BxTypedTable<MissingCapacityReportRow>
+        public partial class MissingCapacityReportDataTable : BxTypedTable<MissingCapacityReportRow>, BxDALInterfaces.BxIUserTable
         {
             public MissingCapacityReportDataTable() : base("@BXPMISSINGCAPACITYREPORT")
             {
@@ -2509,7 +2509,7 @@ namespace BxPPSDataSets
 
         #region OperationParameterTypes
 
-        public partial class OperationParameterTypesDataTable : BxTypedTable<OperationParameterTypesRow>
+        public partial class OperationParameterTypesDataTable : BxTypedTable<OperationParameterTypesRow>, BxDALInterfaces.BxIUserTable
         {
             public OperationParameterTypesDataTable() : base("@BXPOPERATIONPARAMETERTYPES")
             {
@@ -2533,7 +2533,7 @@ namespace BxPPSDataSets
 
         #region OperationResourceRequirements
 
-        public partial class OperationResourceRequirementsDataTable : BxTypedTable<OperationResourceRequirementsRow>
+        public partial class OperationResourceRequirementsDataTable : BxTypedTable<OperationResourceRequirementsRow>, BxDALInterfaces.BxIUserTable
         {
             public OperationResourceRequirementsDataTable() : base("@BXPOPERATIONRESOURCEREQUIREMENTS")
             {
@@ -2646,7 +2646,7 @@ namespace BxPPSDataSets
             {
                 AddColumn("DocEntry", typeof(int));
                 AddColumn("DueDate", typeof(DateTime));
-                AddColumn("U_BXPFirstRequestDate", typeof(DateTime));
+                AddColumn("FstReqDate", typeof(DateTime));
                 AddColumn("ObjAbs", typeof(int));
                 AddColumn("Status", typeof(string));
             }
@@ -2703,7 +2703,7 @@ namespace BxPPSDataSets
 
         #region PDCBinLocation
 
-        public partial class PDCBinLocationDataTable : BxTypedTable<PDCBinLocationRow>
+        public partial class PDCBinLocationDataTable : BxTypedTable<PDCBinLocationRow>, BxDALInterfaces.BxIUserTable
         {
             public PDCBinLocationDataTable() : base("@BXPPDCBINLOCATION")
             {
@@ -2754,7 +2754,7 @@ namespace BxPPSDataSets
 
         #region PDCBooking
 
-        public partial class PDCBookingDataTable : BxTypedTable<PDCBookingRow>
+        public partial class PDCBookingDataTable : BxTypedTable<PDCBookingRow>, BxDALInterfaces.BxIUserTable
         {
             public PDCBookingDataTable() : base("@BXPPDCBOOKING")
             {
@@ -3043,7 +3043,7 @@ namespace BxPPSDataSets
 
         #region PDCOperationParameters
 
-        public partial class PDCOperationParametersDataTable : BxTypedTable<PDCOperationParametersRow>
+        public partial class PDCOperationParametersDataTable : BxTypedTable<PDCOperationParametersRow>, BxDALInterfaces.BxIUserTable
         {
             public PDCOperationParametersDataTable() : base("@BXPPDCOPERATIONPARAMETERS")
             {
@@ -3121,7 +3121,7 @@ namespace BxPPSDataSets
 
         #region PDCSerialBatch
 
-        public partial class PDCSerialBatchDataTable : BxTypedTable<PDCSerialBatchRow>
+        public partial class PDCSerialBatchDataTable : BxTypedTable<PDCSerialBatchRow>, BxDALInterfaces.BxIUserTable
         {
             public PDCSerialBatchDataTable() : base("@BXPPDCSERBATCH")
             {
@@ -3329,7 +3329,7 @@ namespace BxPPSDataSets
 
         #region ProductTreeOperation
 
-        public partial class ProductTreeOperationDataTable : BxTypedTable<ProductTreeOperationRow>
+        public partial class ProductTreeOperationDataTable : BxTypedTable<ProductTreeOperationRow>, BxDALInterfaces.BxIUserTable
         {
             public ProductTreeOperationDataTable() : base("@BXPPRODTREEOPER")
             {
@@ -3424,7 +3424,7 @@ namespace BxPPSDataSets
 
         #region ProductTreeOperationParameters
 
-        public partial class ProductTreeOperationParametersDataTable : BxTypedTable<ProductTreeOperationParametersRow>
+        public partial class ProductTreeOperationParametersDataTable : BxTypedTable<ProductTreeOperationParametersRow>, BxDALInterfaces.BxIUserTable
         {
             public ProductTreeOperationParametersDataTable() : base("@BXPPRODTREEOPERPAR")
             {
@@ -3480,7 +3480,7 @@ namespace BxPPSDataSets
 
         #region ProductTreeOperationResourceRequirements
 
-        public partial class ProductTreeOperationResourceRequirementsDataTable : BxTypedTable<ProductTreeOperationResourceRequirementsRow>
+        public partial class ProductTreeOperationResourceRequirementsDataTable : BxTypedTable<ProductTreeOperationResourceRequirementsRow>, BxDALInterfaces.BxIUserTable
         {
             public ProductTreeOperationResourceRequirementsDataTable() : base("@BXPPRODTREEREQU")
             {
@@ -3566,7 +3566,7 @@ namespace BxPPSDataSets
 
         #region ProductTreeOperationSuppliers
 
-        public partial class ProductTreeOperationSuppliersDataTable : BxTypedTable<ProductTreeOperationSuppliersRow>
+        public partial class ProductTreeOperationSuppliersDataTable : BxTypedTable<ProductTreeOperationSuppliersRow>, BxDALInterfaces.BxIUserTable
         {
             public ProductTreeOperationSuppliersDataTable() : base("@BXPPRODTREEOPSU")
             {
@@ -3712,7 +3712,7 @@ namespace BxPPSDataSets
 
         #region ProductionOrderChainLines
 
-        public partial class ProductionOrderChainLinesDataTable : BxTypedTable<ProductionOrderChainLinesRow>
+        public partial class ProductionOrderChainLinesDataTable : BxTypedTable<ProductionOrderChainLinesRow>, BxDALInterfaces.BxIUserTable
         {
             public ProductionOrderChainLinesDataTable() : base("@BXPPRODUCTIONORDERCHAINLINES")
             {
@@ -3759,7 +3759,7 @@ namespace BxPPSDataSets
 
         #region ProductionOrderOperation
 
-        public partial class ProductionOrderOperationDataTable : BxTypedTable<ProductionOrderOperationRow>
+        public partial class ProductionOrderOperationDataTable : BxTypedTable<ProductionOrderOperationRow>, BxDALInterfaces.BxIUserTable
         {
             public ProductionOrderOperationDataTable() : base("@BXPPRODUCTIONORDEROPERATION")
             {
@@ -3913,7 +3913,7 @@ namespace BxPPSDataSets
 
         #region ProductionOrderOperationParameters
 
-        public partial class ProductionOrderOperationParametersDataTable : BxTypedTable<ProductionOrderOperationParametersRow>
+        public partial class ProductionOrderOperationParametersDataTable : BxTypedTable<ProductionOrderOperationParametersRow>, BxDALInterfaces.BxIUserTable
         {
             public ProductionOrderOperationParametersDataTable() : base("@BXPPRODUCTIONORDEROPERATIONPARAMETERS")
             {
@@ -3975,7 +3975,7 @@ namespace BxPPSDataSets
 
         #region ProductionOrderOperationResourceRequirements
 
-        public partial class ProductionOrderOperationResourceRequirementsDataTable : BxTypedTable<ProductionOrderOperationResourceRequirementsRow>
+        public partial class ProductionOrderOperationResourceRequirementsDataTable : BxTypedTable<ProductionOrderOperationResourceRequirementsRow>, BxDALInterfaces.BxIUserTable
         {
             public ProductionOrderOperationResourceRequirementsDataTable() : base("@BXPPRODUCTIONORDEROPERATIONRESOURCEREQUIREMENTS")
             {
@@ -4415,7 +4415,7 @@ namespace BxPPSDataSets
 
         #region PurchaseOrderLineExtension
 
-        public partial class PurchaseOrderLineExtensionDataTable : BxTypedTable<PurchaseOrderLineExtensionRow>
+        public partial class PurchaseOrderLineExtensionDataTable : BxTypedTable<PurchaseOrderLineExtensionRow>, BxDALInterfaces.BxIUserTable
         {
             public PurchaseOrderLineExtensionDataTable() : base("@BXPPURCHASEORDERLINEEXTENSION")
             {
@@ -4527,7 +4527,7 @@ namespace BxPPSDataSets
 
         #region PurchaseOrderLineProducts
 
-        public partial class PurchaseOrderLineProductsDataTable : BxTypedTable<PurchaseOrderLineProductsRow>
+        public partial class PurchaseOrderLineProductsDataTable : BxTypedTable<PurchaseOrderLineProductsRow>, BxDALInterfaces.BxIUserTable
         {
             public PurchaseOrderLineProductsDataTable() : base("@BXPPURCHASEORDERLINEPRODUCTS")
             {
@@ -4957,7 +4957,7 @@ namespace BxPPSDataSets
                 AddColumn("U_BXPProdOrderOperParameterCode", typeof(string));
                 AddColumn("U_BXPProductionOrderOperationID", typeof(string));
                 AddColumn("U_BXPQAJournalHeadCode", typeof(string));
-                AddColumn("U_BXPQualityCode", typeof(int));
+                AddColumn("U_BXPQualityCode", typeof(string));
                 AddColumn("U_BXPTime", typeof(int));
                 AddColumn("U_BXPWorkCenterCode", typeof(string));
             }
@@ -4985,7 +4985,7 @@ namespace BxPPSDataSets
             public string ProdOrderOperParameterCode { get { return GetString(13); } set { SetValue(13, value); } }
             public string ProductionOrderOperationID { get { return GetString(14); } set { SetValue(14, value); } }
             public string QAJournalHeadCode { get { return GetString(15); } set { SetValue(15, value); } }
-            public VVQualityCodeEnum QualityCode { get { return (VVQualityCodeEnum)Get<int>(16); } set { SetValue(16, (int)value); } }
+            public VVQualityCodeEnum QualityCode { get { return VVQualityCode.ToEnum(GetString(16)); } set { SetValue(16, VVQualityCode.ToString(value)); } }
             public BxTime Time { get { return GetTime(17); } set { SetTime(17, value); } }
             public string WorkCenterCode { get { return GetString(18); } set { SetValue(18, value); } }
         }
@@ -5008,7 +5008,7 @@ namespace BxPPSDataSets
                 AddColumn("Name", typeof(string));
                 AddColumn("U_BXPPDCState", typeof(int));
                 AddColumn("U_BXPPrOOI", typeof(string));
-                AddColumn("U_BXPQuaCd", typeof(int));
+                AddColumn("U_BXPQuaCd", typeof(string));
                 AddColumn("U_BXPTime", typeof(int));
                 AddColumn("U_BXPWorkCenterCode", typeof(string));
             }
@@ -5030,7 +5030,7 @@ namespace BxPPSDataSets
             public string Name { get { return GetString(7); } set { SetValue(7, value); } }
             public VVPDCPostingCodeEnum PDCState { get { return (VVPDCPostingCodeEnum)Get<int>(8); } set { SetValue(8, (int)value); } }
             public string ProductionOrderOperationID { get { return GetString(9); } set { SetValue(9, value); } }
-            public VVQualityCodeEnum QualityCode { get { return (VVQualityCodeEnum)Get<int>(10); } set { SetValue(10, (int)value); } }
+            public VVQualityCodeEnum QualityCode { get { return VVQualityCode.ToEnum(GetString(10)); } set { SetValue(10, VVQualityCode.ToString(value)); } }
             public BxTime Time { get { return GetTime(11); } set { SetTime(11, value); } }
             public string WorkCenterCode { get { return GetString(12); } set { SetValue(12, value); } }
         }
@@ -5039,7 +5039,7 @@ namespace BxPPSDataSets
 
         #region ReasonCodes
 
-        public partial class ReasonCodesDataTable : BxTypedTable<ReasonCodesRow>
+        public partial class ReasonCodesDataTable : BxTypedTable<ReasonCodesRow>, BxDALInterfaces.BxIUserTable
         {
             public ReasonCodesDataTable() : base("@BXPREASONCODES")
             {
@@ -5132,7 +5132,7 @@ namespace BxPPSDataSets
 
         #region Recipe
 
-        public partial class RecipeDataTable : BxTypedTable<RecipeRow>
+        public partial class RecipeDataTable : BxTypedTable<RecipeRow>, BxDALInterfaces.BxIUserTable
         {
             public RecipeDataTable() : base("@BXPRECIPE")
             {
@@ -5219,7 +5219,7 @@ namespace BxPPSDataSets
 
         #region ResourceAllocation
 
-        public partial class ResourceAllocationDataTable : BxTypedTable<ResourceAllocationRow>
+        public partial class ResourceAllocationDataTable : BxTypedTable<ResourceAllocationRow>, BxDALInterfaces.BxIUserTable
         {
             public ResourceAllocationDataTable() : base("@BXPRESALLOCATION")
             {
@@ -5397,7 +5397,7 @@ namespace BxPPSDataSets
 
         #region ResourceCapacitySegment
 
-        public partial class ResourceCapacitySegmentDataTable : BxTypedTable<ResourceCapacitySegmentRow>
+        public partial class ResourceCapacitySegmentDataTable : BxTypedTable<ResourceCapacitySegmentRow>, BxDALInterfaces.BxIUserTable
         {
             public ResourceCapacitySegmentDataTable() : base("@BXPRESCAPSEG")
             {
@@ -5500,7 +5500,7 @@ namespace BxPPSDataSets
 
         #region ResourceFeature
 
-        public partial class ResourceFeatureDataTable : BxTypedTable<ResourceFeatureRow>
+        public partial class ResourceFeatureDataTable : BxTypedTable<ResourceFeatureRow>, BxDALInterfaces.BxIUserTable
         {
             public ResourceFeatureDataTable() : base("@BXPRESOURCEFEATURE")
             {
@@ -5529,20 +5529,20 @@ namespace BxPPSDataSets
         {
             public SBOAdministrationDataTable() : base("OADM")
             {
-                AddColumn("AmountsAccuracy", typeof(int));
+                AddColumn("SumDec", typeof(int));
                 AddColumn("CompnyName", typeof(string));
                 AddColumn("DateSeparator", typeof(string));
                 AddColumn("DateTemplate", typeof(string));
                 AddColumn("DecimalSeparator", typeof(string));
                 AddColumn("DisplayCurrencyOnTheRight", typeof(string));
-                AddColumn("PercentAccuracy", typeof(int));
-                AddColumn("PricesAccuracy", typeof(int));
-                AddColumn("QuantitiesAccuracy", typeof(int));
-                AddColumn("RatesAccuracy", typeof(int));
+                AddColumn("PercentDec", typeof(int));
+                AddColumn("PriceDec", typeof(int));
+                AddColumn("QtyDec", typeof(int));
+                AddColumn("RateDec", typeof(int));
                 AddColumn("SystemCurrency", typeof(string));
                 AddColumn("ThousandthsSeparator", typeof(string));
                 AddColumn("TimeTemplate", typeof(string));
-                AddColumn("UnitsAccuracy", typeof(int));
+                AddColumn("MeasureDec", typeof(int));
             }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new SBOAdministrationRow(builder); }
         }
@@ -5697,7 +5697,7 @@ namespace BxPPSDataSets
 
         #region Shift
 
-        public partial class ShiftDataTable : BxTypedTable<ShiftRow>
+        public partial class ShiftDataTable : BxTypedTable<ShiftRow>, BxDALInterfaces.BxIUserTable
         {
             public ShiftDataTable() : base("@BXPSHIFT")
             {
@@ -5741,7 +5741,7 @@ namespace BxPPSDataSets
 
         #region ShiftDayType
 
-        public partial class ShiftDayTypeDataTable : BxTypedTable<ShiftDayTypeRow>
+        public partial class ShiftDayTypeDataTable : BxTypedTable<ShiftDayTypeRow>, BxDALInterfaces.BxIUserTable
         {
             public ShiftDayTypeDataTable() : base("@BXPSHIFTDAYTYPE")
             {
@@ -5768,7 +5768,7 @@ namespace BxPPSDataSets
 
         #region ShiftPlan
 
-        public partial class ShiftPlanDataTable : BxTypedTable<ShiftPlanRow>
+        public partial class ShiftPlanDataTable : BxTypedTable<ShiftPlanRow>, BxDALInterfaces.BxIUserTable
         {
             public ShiftPlanDataTable() : base("@BXPSHIFTPLAN")
             {
@@ -5867,7 +5867,7 @@ namespace BxPPSDataSets
 
         #region TimeUnits
 
-        public partial class TimeUnitsDataTable : BxTypedTable<TimeUnitsRow>
+        public partial class TimeUnitsDataTable : BxTypedTable<TimeUnitsRow>, BxDALInterfaces.BxIUserTable
         {
             public TimeUnitsDataTable() : base("@BXPTIMEUNITS")
             {
@@ -6147,7 +6147,7 @@ namespace BxPPSDataSets
 
         #region WorkCenterJournal
 
-        public partial class WorkCenterJournalDataTable : BxTypedTable<WorkCenterJournalRow>
+        public partial class WorkCenterJournalDataTable : BxTypedTable<WorkCenterJournalRow>, BxDALInterfaces.BxIUserTable
         {
             public WorkCenterJournalDataTable() : base("@BXPWCJRNL")
             {
@@ -6186,7 +6186,7 @@ namespace BxPPSDataSets
 
         #region WorkCenterTicketTypes
 
-        public partial class WorkCenterTicketTypesDataTable : BxTypedTable<WorkCenterTicketTypesRow>
+        public partial class WorkCenterTicketTypesDataTable : BxTypedTable<WorkCenterTicketTypesRow>, BxDALInterfaces.BxIUserTable
         {
             public WorkCenterTicketTypesDataTable() : base("@BXPWORKCENTERTICKETTYPES")
             {
@@ -6208,7 +6208,7 @@ namespace BxPPSDataSets
 
         #region WorkCenterTickets
 
-        public partial class WorkCenterTicketsDataTable : BxTypedTable<WorkCenterTicketsRow>
+        public partial class WorkCenterTicketsDataTable : BxTypedTable<WorkCenterTicketsRow>, BxDALInterfaces.BxIUserTable
         {
             public WorkCenterTicketsDataTable() : base("@BXPWCTCKTS")
             {

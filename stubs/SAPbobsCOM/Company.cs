@@ -294,7 +294,7 @@ namespace SAPbobsCOM
             /// <summary>Decimal places of quantities.</summary>
             public int AccuracyofQuantities
             {
-                get { return Convert.ToInt32(myCompany.Scalar("SELECT \"QuantitiesAccuracy\" FROM \"OADM\" LIMIT 1") ?? 0); }
+                get { return Convert.ToInt32(myCompany.Scalar("SELECT \"QtyDec\" FROM \"OADM\" LIMIT 1") ?? 0); }
             }
 
             public string ExtensionsFolderPath

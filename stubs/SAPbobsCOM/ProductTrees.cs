@@ -8,7 +8,8 @@ namespace SAPbobsCOM
 
         internal ProductTrees(Company company)
         {
-            myData = new SapObject(company, "OITT", "Code", null, "ITT1", "Father", "LineNum", "Code");
+            // a line is issued manually unless its issue method is set
+            myData = new SapObject(company, "OITT", "Code", null, "ITT1", "Father", "LineNum", "Code", "IssueMethod", "M");
             myItems = new ProductTrees_Lines(myData);
         }
 
