@@ -1616,7 +1616,7 @@ CREATE TABLE "WOR1" (
   "U_BXPConsignationSize" DECIMAL(19,6),
   "DistributionRule" NVARCHAR(100),
   "U_BXPDrawingPosNumber" NVARCHAR(100),
-  "DueDate" DATETIME,
+  "U_BXPDueDate" DATETIME,
   "U_BXPDueTime" INT,
   "IssuedQty" DECIMAL(19,6),
   "ItemCode" NVARCHAR(100),

@@ -117,5 +117,122 @@ namespace Tests
 		}
 
 		#endregion
+
+		#region L57 CSV BoM import
+
+		[Fact]
+		public void L57_BoMsAreParsedCheckedAndTheValidOneAddedWithItsLines()
+		{
+			ImporterParameters import = myDb.ImportParameters("LibraryJobs4BoMs.csv", false);
+			myBll.BoMImporter(import);
+			Assert.Equal(new object[] { 2L, "BP" }, import.successList.Select(r => new object[] { r.LineNumber, r.ItemId }).Single());
+			Assert.Equal(new[] { "BQ" }, import.contentErrorList.Select(r => r.ItemId).Distinct().ToArray());
+			Assert.Equal(new[] { 8L }, import.formatErrorList.Select(r => r.LineNumber).Distinct().ToArray());
+			Assert.Equal("2.00|M1:4.00,:0.00,M2:1.50,OPB:2.00", myDb.Text("SELECT CONCAT(ROUND(t.\"Quantity\", 2), '|', GROUP_CONCAT(CONCAT(COALESCE(l.\"Code\", ''), ':', ROUND(COALESCE(l.\"Quantity\", 0), 2)) ORDER BY l.\"LineNum\")) FROM \"OITT\" t JOIN \"ITT1\" l ON l.\"Father\" = t.\"Code\" WHERE t.\"Code\" = 'BP' GROUP BY t.\"Quantity\""));
+			Assert.Equal("Mix well", myDb.Text("SELECT \"LineText\" FROM \"ITT1\" WHERE \"Father\" = 'BP' AND \"LineNum\" = 1"));
+			// the operation line (subtype 2) is stored as an operation with its tree operation
+			Assert.Equal("2|OPB", myDb.Text("SELECT CONCAT(\"U_BXPRowType\", '|', (SELECT MAX(\"U_BXPOperationCode\") FROM \"@BXPPRODTREEOPER\" WHERE \"Code\" = l.\"U_BXPBxID\")) FROM \"ITT1\" l WHERE \"Father\" = 'BP' AND \"Code\" = 'OPB'"));
+			Assert.Equal("0", myDb.Text("SELECT COUNT(*) FROM \"OITT\" WHERE \"Code\" IN ('BQ', 'BR')"));
+		}
+
+		#endregion
+
+		#region L58 CSV production-order import
+
+		[Fact]
+		public void L58_OrdersAreParsedCheckedAndTheValidOneAddedWithItsLines()
+		{
+			ImporterParameters import = myDb.ImportParameters("LibraryJobs4ProdOrders.csv", false);
+			myBll.ProdOrderImporter(import);
+			ImportResultItem added = Assert.Single(import.successList);
+			Assert.Equal(new object[] { 2L, "BP" }, new object[] { added.LineNumber, added.ItemId });
+			Assert.Equal(new[] { 5L }, import.formatErrorList.Select(r => r.LineNumber).Distinct().ToArray());
+			Assert.Equal(new[] { "BQ" }, import.contentErrorList.Select(r => r.ItemId).Distinct().ToArray());
+			Assert.Equal(added.DocNumber.ToString(), myDb.Text("SELECT \"DocNum\" FROM \"OWOR\" WHERE \"DocEntry\" = " + added.DocEntry));
+			Assert.Equal("BP|5.00|P|2026-03-20", myDb.Text("SELECT CONCAT(\"ItemCode\", '|', ROUND(\"PlannedQty\", 2), '|', \"Type\", '|', DATE(\"DueDate\")) FROM \"OWOR\" WHERE \"DocEntry\" = " + added.DocEntry));
+			Assert.Equal("M1:10.00,:0.00", myDb.Text("SELECT GROUP_CONCAT(CONCAT(COALESCE(\"ItemCode\", ''), ':', ROUND(COALESCE(\"PlannedQty\", 0), 2)) ORDER BY \"LineNum\") FROM \"WOR1\" WHERE \"DocEntry\" = " + added.DocEntry));
+			Assert.Equal("1", myDb.Text("SELECT COUNT(*) FROM \"OWOR\""));
+		}
+
+		#endregion
+
+		#region L59 CSV manufacturing-operation import
+
+		[Fact]
+		public void L59_OperationRowsAreParsedCheckedAndCreatedAsOperationItems()
+		{
+			ImporterParameters import = myDb.ImportParameters("LibraryJobs4ManOps.csv", false);
+			myBll.ManOpImporter(import);
+			Assert.Equal(new object[] { 2L, "OPM" }, import.successList.Select(r => new object[] { r.LineNumber, r.ItemId }).Single());
+			Assert.Equal(new[] { 3L }, import.formatErrorList.Select(r => r.LineNumber).Distinct().ToArray());
+			Assert.Equal(new[] { "OPF" }, import.contentErrorList.Select(r => r.ItemId).Distinct().ToArray());
+			BxPPSDataSet.ManufacturingOperationRow operation = myBll.ManufacturingOperationGetByItemCode(mySession, "OPM");
+			Assert.Equal(new object[] { 30m, 120m, "m" }, new object[] { operation.SetupTimeInSeconds, operation.JobTimeInSeconds, operation.OperationTimeUoM });
+			Assert.Equal("Milling|100", myDb.Text("SELECT CONCAT(\"ItemName\", '|', \"ItemsGroupCode\") FROM \"OITM\" WHERE \"ItemCode\" = 'OPM'"));
+			Assert.Equal(new object[] { "F1", "WC1", true }, operation.ResourceRequirements.Cast<BxPPSDataSet.OperationResourceRequirementsRow>().Select(r => new object[] { r.Feature, r.PreferredWorkCenter, r.IsMandatoryResource }).Single());
+		}
+
+		#endregion
+
+		#region L61 FlexProd material planning
+
+		[Fact]
+		public void L61_MainProductIsExplodedThroughItsMadeComponentsIntoPartsOfTheDay()
+		{
+			FlexProd flexProd = BxPPS_BLL.BxPPS_BLLModulesManager.Get(mySession).GetFlexProdModule();
+			var planning = new MaterialPlanningParameters();
+			DateTime day = new DateTime(2026, 3, 4);
+			planning.MainProducts.Add(new ProductionRequirementEntry { ItemCode = "FP", Day = day, Quantity = 20, Shift = "DE", SignificantWorkCenter = "SZAL1", OrderingSequence = 1 });
+			ProductionMaterialPlanningResults result = flexProd.PlanDays(planning, "SP1", 8, 8, false);
+			// 20 batches of 10 loaves; 2 dough per 10 loaves; 5 flour per dough
+			Assert.Equal(new object[] { "FD", 40m, "FP", 200m, "M1", 200m }, result.ProdData.Values.OrderBy(i => i.ItemCode)
+				.SelectMany(i => new object[] { i.ItemCode, i.Parts.Where(p => p.AllocatedDay == day && p.Shift == "DE").Sum(p => p.Quantity) }).ToArray());
+			Assert.Equal(new[] { day, day }, new[] { result.StartDate, result.EndDate });
+		}
+
+		#endregion
+
+		#region L63 FlexProd daily plans
+
+		private static BxPPSDataSet.FPDailyPlansRow DailyPlan(BxPPSDataSet.FPDailyPlansDataTable plans, string code, DateTime day, string item, decimal quantity)
+		{
+			BxPPSDataSet.FPDailyPlansRow row = plans.NewFPDailyPlansRow();
+			row.Code = row.Name = code;
+			row.Day = day;
+			row.ItemCode = item;
+			row.AssemblyWorkCenter = "SZAL1";
+			row.QuantityInProdUoM = row.QuantityInInvUoM = quantity;
+			row.OrderingSequence = 1;
+			row.TeamIdentifier = "A";
+			row.SetupTime = 0;
+			row.Released = false;
+			plans.AddFPDailyPlansRow(row);
+			return row;
+		}
+
+		[Fact]
+		public void L63_WeekIsSavedAsAVersionItsChangesListedAndTheDayReleased()
+		{
+			FlexProd flexProd = BxPPS_BLL.BxPPS_BLLModulesManager.Get(mySession).GetFlexProdModule();
+			DateTime monday = new DateTime(2026, 3, 2);
+			var plans = new BxPPSDataSet.FPDailyPlansDataTable();
+			DailyPlan(plans, "-1", monday, "BP", 10);
+			DailyPlan(plans, "-2", monday.AddDays(1), "BQ", 4);
+			flexProd.FPDailyPlans_SaveWeek(plans, new BxUserTableCustomRowCollection(), monday, "R1", "first plan", 1);
+			Assert.Equal("2|2|R1", myDb.Text("SELECT CONCAT((SELECT COUNT(*) FROM \"@BXPFPDAILYPLANS\" WHERE \"U_BXPVersion\" = 0), '|', (SELECT COUNT(*) FROM \"@BXPFPDAILYPLANS\" WHERE \"U_BXPVersion\" = 1), '|', (SELECT MAX(\"U_BXPChangeReasonCode\") FROM \"@BXPFPDAILYPLANCHANGELOG\"))"));
+
+			var changed = new BxPPSDataSet.FPDailyPlansDataTable();
+			DailyPlan(changed, "-3", monday, "BP", 12);
+			DailyPlan(changed, "-4", monday.AddDays(1), "BQ", 4);
+			bool majorChange;
+			string changes = flexProd.FPDailyPlans_WeekGetChanges(changed, monday, out majorChange, false);
+			Assert.True(majorChange);
+			Assert.Equal("2026-03-02 BP SZAL1 Qty: 10->12", string.Join(" ", changes.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)));
+
+			flexProd.FPDailyPlans_UpdateDayReleased(monday);
+			Assert.Equal("Y,N", myDb.Text("SELECT GROUP_CONCAT(\"U_BXPReleased\" ORDER BY \"U_BXPDay\") FROM \"@BXPFPDAILYPLANS\" WHERE \"U_BXPVersion\" = 0"));
+		}
+
+		#endregion
 	}
 }

@@ -56,7 +56,7 @@ namespace Tests
 			myBll.ProductTreesCreateOrAppendProductionBoMSimple(mySession, "P5", "M1", 3);
 			myBll.ProductTreesCreateOrAppendProductionBoMSimple(mySession, "P5", "OP1", 2);
 			BxPPSDataObjectSet.ProductTrees_LinesObjectList lines = myBll.ProductTreesLineQueryByProductCode(mySession, "P5");
-			Assert.Equal(new[] { "M1:3:Material", "OP1:2:Operation" }, lines.Select(l => l.ItemCodeSBO + ":" + l.QuantitySBO.ToString("0") + ":" + l.RowType).ToArray());
+			Assert.Equal(new object[] { "M1:3", BxPPSDataSet.VVBOMRowTypeEnum.Material, "OP1:2", BxPPSDataSet.VVBOMRowTypeEnum.Operation }, lines.SelectMany(l => new object[] { l.ItemCodeSBO + ":" + l.QuantitySBO.ToString("0"), l.RowType }).ToArray());
 			string opLine = lines[1].BxID;
 			Assert.Equal("P5", myDb.Text("SELECT \"U_BXPMainProductCode\" FROM \"@BXPPRODTREEOPER\" WHERE \"Code\" = '" + opLine + "'"));
 			myBll.ProductTreesDuplicate(mySession, "P6", "P5");
@@ -69,6 +69,249 @@ namespace Tests
 			Assert.Equal(BxPPSDataSet.VVBOMRowTypeEnum.Material, Assert.Single(myBll.ProductTreesLineQueryByProductCode(mySession, "P7")).RowType);
 			myBll.ProductTreeRepairIfBroken(mySession, "P7", "img", out repaired);
 			Assert.False(repaired);
+		}
+
+		#endregion
+
+		#region L26 Production orders create/update/statistics
+
+		[Fact]
+		public void L26_OrderIsReleasedWithAnOperationBuiltFromItsBoMLine()
+		{
+			BxPPSDataObjectSet.ProductTrees_LinesObjectList bomLines = myBll.ProductTreesLineQueryByProductCode(mySession, "P8");
+			myBll.BoMLinesLoadOperationsConsiderPhantom(mySession, bomLines, "P8");
+			BxPPSDataObjectSet.ProductionOrdersObjectRow po = myBll.ProdOrderGetByDocEntryWithProdOrderLine(mySession, 51);
+			BxPPSDataObjectSet.ProductionOrders_LinesObjectRow line = po.ProductionOrders_Lines.First(l => l.LineNumberSBO == 1);
+			string seq = "1000";
+			myBll.InitializeProdOrderLineFromBoMLineNew(mySession, bomLines[1], ref line, po, "P8", null, ref seq, "2000", false, false);
+			Assert.Equal(new object[] { "1000", 6m, "00001002" }, new object[] { line.ProductionOrdersOperation.Code, line.ProductionOrdersOperation.PlannedQuantity, seq });
+			po.ProductionOrderStatusSBO = BxPPSDataSet.VVProductionOrderStatusEnum.Released;
+			myBll.ProdOrderUpdateWithProdOrderLines(mySession, po, true, null, null);
+			Assert.Equal("R", myDb.Text("SELECT \"Status\" FROM \"OWOR\" WHERE \"DocEntry\" = 51"));
+			Assert.Equal("1000", myDb.Text("SELECT \"U_BXPBxID\" FROM \"WOR1\" WHERE \"DocEntry\" = 51 AND \"LineNum\" = 1"));
+			BxPPSDataObjectSet.ProductionOrderOperationObjectRow op = myBll.ProdOrderOperationGetByCode(mySession, "1000", true);
+			Assert.Equal(new object[] { 51, "OP1", 90m }, new object[] { op.ProductionOrderDocEntry, op.OperationCode, op.JobTimeInSeconds });
+			Assert.Equal("F1", Assert.Single(op.ResourceRequirements).Feature);
+		}
+
+		[Fact]
+		public void L26_OperationStatisticsAreRebuiltFromTransferredBookings()
+		{
+			myBll.ProdOrderOperationRecalculateStatistics(mySession, "O52", true, true);
+			BxPPSDataObjectSet.ProductionOrderOperationObjectRow op = myBll.ProdOrderOperationGetByCode(mySession, "O52");
+			Assert.Equal(new object[] { 40m, 4m, 1m, BxPPSDataSet.VVOperationLineStateEnum.InProgress }, new object[] { op.BookedJob, op.CompletedQuantity, op.RejectedQuantity, op.State });
+			Assert.Equal("40.000000|4.000000|16", myDb.Text("SELECT CONCAT(\"U_BXPBookedJob\", '|', \"U_BXPBookedCompletedQuantity\", '|', \"U_BXPOperationState\") FROM \"@BXPRESALLOCATION\" WHERE \"Code\" = 'A52'"));
+		}
+
+		#endregion
+
+		#region L27 Production orders repair
+
+		[Fact]
+		public void L27_BrokenOrderGetsItsHeaderLineTypesAndMissingOperationRepaired()
+		{
+			bool repaired, needsUpdate;
+			myBll.ProdOrderRepairIfBrokenByDocEntry(mySession, 53, "img", out repaired, out needsUpdate);
+			Assert.True(repaired);
+			Assert.True(needsUpdate);
+			BxPPSDataObjectSet.ProductionOrdersObjectRow po = myBll.ProdOrderGetByDocEntryWithProdOrderLine(mySession, 53);
+			Assert.Equal(new object[] { 1m, "01" }, new object[] { po.BaseQuantity, po.RejectedWarehouse });
+			Assert.False(string.IsNullOrEmpty(po.BxID));
+			Assert.Equal(BxPPSDataSet.VVBOMRowTypeEnum.ProductionOrderMaterial, po.ProductionOrders_Lines[0].RowType);
+			string opCode = po.ProductionOrders_Lines[1].BxID;
+			BxPPSDataObjectSet.ProductionOrderOperationObjectRow op = myBll.ProdOrderOperationGetByCode(mySession, opCode, true);
+			Assert.Equal(new object[] { 53, "OP3", 3m, 120m }, new object[] { op.ProductionOrderDocEntry, op.OperationCode, op.PlannedQuantity, op.JobTimeInSeconds });
+			Assert.Equal("F1", Assert.Single(op.ResourceRequirements).Feature);
+			myBll.ProdOrderRepairIfBrokenByDocEntry(mySession, 53, "img", out repaired, out needsUpdate);
+			Assert.False(repaired);
+		}
+
+		#endregion
+
+		#region L30 Order close: WIP journal correction, component cost
+
+		[Fact]
+		public void L30_ClosingPostsTheWIPCorrectionAndSumsTheComponentCost()
+		{
+			Assert.Equal(8m, myBll.ProductionOrderQueryComponentCost(mySession, 54, false));
+			Assert.Equal(2m, myBll.ProductionOrderQueryComponentCost(mySession, 54, true));
+			myBll.ProductionOrderDoJournalEntryCorrectionForClose(mySession, 54);
+			// main product out 20 - components back 12 = 8 from WIP to variance, the undone by-product debit 5 back
+			Assert.Equal("W100:-8.00:0.00|V100:0.00:-8.00|V100:5.00:0.00|W100:0.00:5.00", myDb.Text("SELECT GROUP_CONCAT(CONCAT(\"AccountCode\", ':', ROUND(\"DebitAmount\", 2), ':', ROUND(\"CreditAmount\", 2)) ORDER BY CAST(\"RowNumber\" AS SIGNED) SEPARATOR '|') FROM \"JDT1\" WHERE \"TransactionKey\" <> '70'"));
+		}
+
+		#endregion
+
+		#region L31 Delay prognosis report
+
+		[Fact]
+		public void L31_DelayPrognosisReportsOverdueAndUnbookedOperations()
+		{
+			BxPPSDataSet.OperationDelayPrognosisReportDataTable report = myBll.CalculateDelayPrognosis(mySession, "h", "img", new DateTime(2026, 3, 5, 10, 0, 0));
+			Assert.Equal(new[] { "55:OperationDue", "56:InHouseProductionNoPDCBookingsYet" },
+				report.Cast<BxPPSDataSet.OperationDelayPrognosisReportRow>().Select(r => r.ProductionOrderDocNumTrans + ":" + r.DelayTypeTrans).OrderBy(t => t).ToArray());
+		}
+
+		#endregion
+
+		#region L33 Issue for production / stock transfer
+
+		[Fact]
+		public void L33_MaterialIsIssuedForTheOrderLine()
+		{
+			BxPPSDataSet.IssueForProductionLineRequestDataTable lines = new BxPPSDataSet.IssueForProductionLineRequestDataTable();
+			BxPPSDataSet.IssueForProductionLineRequestRow line = lines.NewIssueForProductionLineRequestRow();
+			line.Code = "I1";
+			line.ItemCodeTrans = "M1";
+			line.QuantityTrans = 3;
+			line.WarehouseCodeTrans = "01";
+			line.ProductionOrderDocEntryTrans = 52;
+			line.ProductionOrderDocLineTrans = 0;
+			lines.AddIssueForProductionLineRequestRow(line);
+			string error;
+			int docEntry = myBll.IssueForProduction(mySession, lines, null, null, 52, new DateTime(2026, 3, 5), null, "R52", "issue", "memo", true, out error, "01");
+			Assert.Null(error);
+			Assert.Equal("M1:3.000000:01:202:52:0", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"WarehouseCode\", ':', \"BaseDocumentType\", ':', \"BaseDocumentKey\", ':', \"BaseRow\") FROM \"IGE1\" WHERE \"DocEntry\" = " + docEntry));
+		}
+
+		[Fact]
+		public void L33_MaterialIsTransferredToTheSubcontractorsWarehouse()
+		{
+			BxPPSDataSet.StockTransferLineRequestDataTable lines = new BxPPSDataSet.StockTransferLineRequestDataTable();
+			BxPPSDataSet.StockTransferLineRequestRow line = (BxPPSDataSet.StockTransferLineRequestRow)lines.NewRow();
+			line.Code = "T1";
+			line.ItemCodeTrans = "M2";
+			line.QuantityTrans = 4;
+			lines.Rows.Add(line);
+			string error, stock = "SELECT \"InStock\" FROM \"OITW\" WHERE \"ItemCode\" = 'M2' AND \"WhsCode\" = ";
+			decimal stockBefore = (decimal)myDb.Scalar(stock + "'01'");
+			int docEntry = myBll.StockTransfer(mySession, lines, new BxPPSDataSet.IssueReceiptLineSerialBatchRequestDataTable(), "01", "V5", 77, new DateTime(2026, 3, 5), "R", "to V5", "memo", true, out error, BxPPSDataSet.VVPDCTransactionTypeEnum.StockTransfer);
+			Assert.Equal("01:05:V5:77", myDb.Text("SELECT CONCAT(\"Filler\", ':', \"ToWhsCode\", ':', \"CardCode\", ':', \"U_BXPOutsourcingPuODocNumber\") FROM \"OWTR\" WHERE \"DocEntry\" = " + docEntry));
+			Assert.Equal("M2:4.000000:01:05", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"FromWhsCod\", ':', \"WhsCode\") FROM \"WTR1\" WHERE \"DocEntry\" = " + docEntry));
+			Assert.Equal(stockBefore - 4, (decimal)myDb.Scalar(stock + "'01'"));
+			Assert.Equal(4m, (decimal)myDb.Scalar(stock + "'05'"));
+		}
+
+		#endregion
+
+		#region L34 Receipt from production / goods receipt
+
+		private static BxPPSDataSet.ReceiptFromProductionLineRequestDataTable ReceiptLine(int docEntry, string lineID, string product, decimal quantity)
+		{
+			BxPPSDataSet.ReceiptFromProductionLineRequestDataTable lines = new BxPPSDataSet.ReceiptFromProductionLineRequestDataTable();
+			BxPPSDataSet.ReceiptFromProductionLineRequestRow line = (BxPPSDataSet.ReceiptFromProductionLineRequestRow)lines.NewRow();
+			line.Code = "RC" + docEntry;
+			line.ProductionOrderDocEntryTrans = docEntry;
+			line.ProductionOrderProductLineIDTrans = lineID;
+			line.ProductCodeTrans = product;
+			line.QuantityTrans = quantity;
+			line.WarehouseCodeTrans = "01";
+			lines.Rows.Add(line);
+			return lines;
+		}
+
+		[Fact]
+		public void L34_MainAndByProductsAreReceivedFromTheirOrders()
+		{
+			string error;
+			myBll.ReceiptFromProductionMainProduct(mySession, ReceiptLine(52, null, "P8", 4), null, null, null, new DateTime(2026, 3, 5), "R52", "main", "memo", true, out error);
+			Assert.Equal("P8:4.000000:01:202:52", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"WarehouseCode\", ':', \"BaseDocumentType\", ':', \"BaseDocumentKey\") FROM \"IGN1\" WHERE \"BaseDocumentKey\" = 52"));
+			myBll.ReceiptFromProductionByOrUfProductInHouse(mySession, ReceiptLine(54, "L541", "M2", 2), null, null, new DateTime(2026, 3, 5), "R54", "by-product", "memo", true, out error);
+			Assert.Equal("M2:2.000000:202:54:1", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"BaseDocumentType\", ':', \"BaseDocumentKey\", ':', \"BaseRow\") FROM \"IGN1\" WHERE \"BaseDocumentKey\" = 54"));
+		}
+
+		#endregion
+
+		#region L35 Undo inventory postings
+
+		[Fact]
+		public void L35_IssueReceiptAndGoodsIssueAreUndoneOnce()
+		{
+			string error;
+			myBll.UndoIssueForProduction(mySession, 800, out error);
+			Assert.Null(error);
+			Assert.Equal("Y", myDb.Text("SELECT \"U_BXPHasBeenUndone\" FROM \"OIGE\" WHERE \"DocEntry\" = 800"));
+			Assert.Equal("M1:2.000000:58:0", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"BaseDocumentKey\", ':', \"BaseRow\") FROM \"IGN1\" WHERE \"BaseDocumentKey\" = 58 AND \"DocEntry\" <> 810"));
+			myBll.UndoIssueForProduction(mySession, 800, out error);
+			Assert.NotNull(error);
+			myBll.UndoReceiptFromProduction(mySession, 810, out error);
+			Assert.Null(error);
+			Assert.Equal("Y", myDb.Text("SELECT \"U_BXPHasBeenUndone\" FROM \"OIGN\" WHERE \"DocEntry\" = 810"));
+			Assert.Equal("P8:1.000000", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\") FROM \"IGE1\" WHERE \"ItemCode\" = 'P8'"));
+			myBll.UndoGoodsIssue(mySession, 820, out error);
+			Assert.Null(error);
+			Assert.Equal("Y", myDb.Text("SELECT \"U_BXPHasBeenUndone\" FROM \"OIGE\" WHERE \"DocEntry\" = 820"));
+			Assert.Equal("M2:1.000000", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\") FROM \"IGN1\" WHERE \"BaseDocumentKey\" IS NULL"));
+		}
+
+		#endregion
+
+		#region L36 PDC bookings create/update/quantities
+
+		[Fact]
+		public void L36_MaterialBookingGetsItsQuantitiesIsCreatedAndApproved()
+		{
+			BxPPSDataSet.PDCBookingDataTable bookings = BxPPSDataSet.Me.NewPDCBookingDataTable();
+			BxPPSDataSet.PDCBookingRow booking = bookings.NewPDCBookingRow();
+			BxCoreUtility.SetCodeAndName(booking, 1, true);
+			booking.ProductionOrderDocEntry = 59;
+			booking.ProductionOrderOperationID = "O59";
+			booking.WorkCenter = "WC1";
+			booking.EmployeeID = 7;
+			booking.PostingCode = BxPPSDataSet.VVPDCPostingCodeEnum.Material;
+			booking.PostingDate = new DateTime(2026, 3, 5);
+			bookings.AddPDCBookingRow(booking);
+			BxPPSDataSet.PDCSerialBatchDataTable serials;
+			BxPPSDataSet.PDCMaterialQuantitiesDataTable materials;
+			BxPPSDataSet.PDCProductQuantitiesDataTable products;
+			myBll.PDCBookingGenerateQuantities(mySession, booking, out serials, out materials, out products);
+			// a material booking consumes the operation's planned quantity of the materials of its milestone group
+			Assert.Equal(new[] { "M1:20:L590" }, materials.Cast<BxPPSDataSet.PDCMaterialQuantitiesRow>().Select(m => m.MaterialCode + ":" + m.UsedQuantity.ToString("0") + ":" + m.ProductionOrderMaterialLineID).ToArray());
+			string messages;
+			string codes = myBll.PDCBookingCreateMany(mySession, bookings, BxPPSDataSet.Me.NewPDCSerialBatchDataTable(), materials, products, BxPPSDataSet.Me.NewPDCOperationParametersDataTable(), BxPPSDataSet.Me.NewPDCBinLocationDataTable(), false, false, out messages);
+			Assert.False(string.IsNullOrEmpty(codes));
+			BxPPSDataSet.PDCBookingRow stored = myBll.PDCBookingsQuery(mySession, BxPPSDataSet.Me.PDCBooking.ProductionOrderOperationIDColumn.ClauseEQ("O59"), null)[0];
+			Assert.Equal(BxPPSDataSet.VVPDCPostingCodeEnum.Material, stored.PostingCode);
+			Assert.Equal("M1:20.000000", myDb.Text("SELECT CONCAT(\"U_BXPMaterialCode\", ':', \"U_BXPUsedQuantity\") FROM \"@BXPPDCMATERIALQUANTITIES\" WHERE \"U_BXPBookingCode\" = '" + stored.Code + "'"));
+			stored.IsApproved = true;
+			myBll.PDCBookingUpdate(mySession, stored, null, null, null, null, null, null);
+			Assert.Equal("Y", myDb.Text("SELECT \"U_BXPIsApproved\" FROM \"@BXPPDCBOOKING\" WHERE \"Code\" = '" + stored.Code + "'"));
+		}
+
+		#endregion
+
+		#region L37 PDC booking processing
+
+		[Fact]
+		public void L37_WaitingBookingIsPostedAsAnIssueForProduction()
+		{
+			BxPPSDataSet.PDCBookingDataTable waiting = myBll.PDCBookingTableQueryNotUndoneByProcessState(mySession, (int)BxPPSDataSet.VVPDCProcessStateEnum.NeedProcessing, false);
+			BxPPSDataSet.PDCBookingRow booking = waiting.Cast<BxPPSDataSet.PDCBookingRow>().Single(b => b.Code == "591");
+			string message;
+			Assert.True(myBll.PDCBookingProcess(mySession, booking, out message), message);
+			Assert.Equal("M1:5.000000:202:59:0", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"BaseDocumentType\", ':', \"BaseDocumentKey\", ':', \"BaseRow\") FROM \"IGE1\" WHERE \"BaseDocumentKey\" = 59"));
+			Assert.Equal(((int)BxPPSDataSet.VVPDCProcessStateEnum.Processed).ToString(), myDb.Text("SELECT \"U_BXPInventoryProcessState\" FROM \"@BXPPDCBOOKING\" WHERE \"Code\" = '591'"));
+			Assert.DoesNotContain(myBll.PDCBookingTableQueryNotUndoneByProcessState(mySession, (int)BxPPSDataSet.VVPDCProcessStateEnum.NeedProcessing, false).Cast<BxPPSDataSet.PDCBookingRow>(), b => b.Code == "591");
+		}
+
+		#endregion
+
+		#region L38 PDC booking undo
+
+		[Fact]
+		public void L38_BookingsAreUndoneWithTheirPostingsReversedOnce()
+		{
+			string error;
+			Assert.True(myBll.PDCBookingUndo(mySession, "601", 3, "wrong material", out error), error);
+			Assert.Equal("Y:wrong material:3:12", myDb.Text("SELECT CONCAT(\"U_BXPIsUnd\", ':', \"U_BXPUndoComment\", ':', \"U_BXPUndoUser\", ':', \"U_BXPInventoryProcessState\") FROM \"@BXPPDCBOOKING\" WHERE \"Code\" = '601'"));
+			Assert.False(myBll.PDCBookingUndo(mySession, "601", 3, "again", out error));
+			Assert.NotNull(error);
+			// a completion already posted: its issue is reversed by a receipt on the order line, the operation loses its quantity
+			Assert.True(myBll.PDCBookingUndo(mySession, "602", 3, "wrong order", out error), error);
+			Assert.Equal("Y", myDb.Text("SELECT \"U_BXPHasBeenUndone\" FROM \"OIGE\" WHERE \"DocEntry\" = 830"));
+			Assert.Equal("M1:4.000000:0", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"BaseRow\") FROM \"IGN1\" WHERE \"BaseDocumentKey\" = 60"));
+			Assert.Equal(3m, myBll.ProdOrderOperationGetByCode(mySession, "O60").CompletedQuantity);
+			Assert.Equal("Y", myDb.Text("SELECT \"U_BXPIsUnd\" FROM \"@BXPPDCBOOKING\" WHERE \"Code\" = '602'"));
 		}
 
 		#endregion

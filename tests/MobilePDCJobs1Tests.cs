@@ -209,6 +209,21 @@ namespace Tests
             Assert.Equal("02-B1", bins.GetBinLocationByInternalNumber(3).BinLocationCode);
             Assert.Equal(2, bins.GetBinLocationByBarCodeOrBinLocationCode("BC-A2").InternalNumber);
             Assert.Equal(30m, bins.GetBinLocationAvailableQuantityByCode("M1", "01", "01-A1").Value);
+
+            // closing 4 good and 1 rejected on OPC: the group's manufacturing-region and scrap materials for those 5 pieces,
+            // nothing booked yet; a material usage takes the scrap material for the planned 10; a pause takes none
+            var orders = myModule.Controller<BXPPSMobilePDCProductionOrderController>();
+            List<PDCMaterial> materials = orders.GetMaterialsForOperation("OPC", "WC1", PDCPostingCodes.Closing, 4, 1);
+            Assert.Equal(new[] { "M1|L30|0|10|0|2|01|True|False", "M2|L31|1|5|0|1|02|False|True" }, materials.Select(m => string.Join("|", m.ItemCode,
+                m.ProductionOrderMaterialLineID, m.MaterialType, m.PlannedQuantity.ToString("0.##"), m.Quantity, m.QuantityBase.ToString("0.##"), m.WarehouseCode, m.IsBatch, m.IsSerial)));
+            Assert.All(materials, m => Assert.True(m.ProductionOrderOperationID == "OPC" && m.IsNew && m.SerialBatchNumbers.Count == 0 && m.BinLocations.Count == 0));
+            Assert.Equal("M2:10", string.Join(",", orders.GetMaterialsForOperation("OPC", "WC1", PDCPostingCodes.MaterialUsage, 0, 0).Select(m => m.ItemCode + ":" + m.PlannedQuantity.ToString("0.##"))));
+            Assert.Empty(orders.GetMaterialsForOperation("OPC", "WC1", PDCPostingCodes.Pause, 4, 1));
+
+            // and receives 2 of the work in progress W1 for each of the 5 pieces, and the order's product as the work center's used resource
+            List<PDCProduct> products = orders.GetProductsForOperation("OPC", "WC1", PDCPostingCodes.Closing, 4, 1, 0);
+            Assert.Equal(new[] { "W1|L35|19|10|2|01", "P1|PO3|18|5|0|" }, products.Select(p => string.Join("|", p.ProductCode, p.ProductionOrderProductLineID,
+                p.ProductType, p.PlannedQuantity.ToString("0.##"), p.QuantityBase.ToString("0.##"), p.Warehouse)));
         }
 
         [Fact]

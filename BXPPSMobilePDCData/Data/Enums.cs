@@ -5,7 +5,8 @@ namespace BXPPSMobilePDCData
     /// Posting code of a PDC booking. The numbers are the stored booking codes (U_BXPPstCd, read into this
     /// enum and passed to the user queries as numbers), e.g. 6 = job start as the planning reads it.
     /// The data converter maps the first 18 names onto the stored codes; the business layer's names
-    /// below are other names for 6 of them, so its filters see the codes the converter gives.
+    /// below are other names for 6 of them, so its filters see the codes the converter gives
+    /// (a job completion is the join of a worker to the job, clocked on without quantities).
     /// </summary>
     public enum PDCPostingCodes
     {
@@ -30,7 +31,7 @@ namespace BXPPSMobilePDCData
 
         // The business layer's names
         JobStart = OperationStart,
-        JobCompletion = Partial,
+        JobCompletion = ClockOn,
         FinishedTimeStamp = AppEnd,
         ByProductReceptionIn = Receipt,
         ManualJobDuration = Adjustment,

@@ -168,8 +168,8 @@ namespace BxPPSDALModules
 
 		/// <summary>
 		/// Adds the tree of destinationItemCode as a copy of the stored tree of sourceItemCode through the DI API (header,
-		/// lines in their order, the add-on fields; each line gets a new BxID), unless the destination has a tree
-		/// already or the source has none.
+		/// lines in their order, the add-on fields; each line gets a new BxID) with the operations of its operation lines
+		/// and their resource requirements, unless the destination has a tree already or the source has none.
 		/// </summary>
 		public void ProductTreesDuplicateNotExisting(BxISBODITransaction tx, string sourceItemCode, string destinationItemCode, BxISequenceService sequenceService)
 		{

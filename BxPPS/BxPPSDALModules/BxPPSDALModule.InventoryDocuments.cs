@@ -128,8 +128,9 @@ namespace BxPPSDALModules
 
 		/// <summary>
 		/// A goods receipt (OIGN) of the lines: based on their production orders (baseOnOrder; with the order line
-		/// when baseOnOrderLine) or free, PMX fields on the lines of PMX transactions. The stock of the warehouses, of
-		/// the lines' bin locations and their batches and serial numbers (rows linked by the line's Code) goes up.
+		/// when baseOnOrderLine or when a line without product names one: the return of a component) or free, PMX
+		/// fields on the lines of PMX transactions. The stock of the warehouses, of the lines' bin locations and their
+		/// batches and serial numbers (rows linked by the line's Code) goes up.
 		/// </summary>
 		private string InventoryReceipt(BxISBODITransaction tx, BxPPSDataSet.ReceiptFromProductionLineRequestDataTable lines, BxPPSDataSet.IssueReceiptLineSerialBatchRequestDataTable serialsBatches, bool baseOnOrder, bool baseOnOrderLine,
 			int puODocNum, DateTime docDate, string ref2, string comments, string journalMemo, bool throwExceptionOnError, out string errorMessage, int series,
@@ -149,7 +150,7 @@ namespace BxPPSDALModules
 					{
 						doc.Document_Lines_BaseType = SBODIBODocuments.Document_Lines_BaseTypeEnum.bot_ProductionOrder;
 						doc.Document_Lines_BaseEntry = line.ProductionOrderDocEntryTrans;
-						if (baseOnOrderLine)
+						if (baseOnOrderLine || (BxCoreUtility.IsEmpty(line.ProductCodeTrans) && !line.IsNull("ProductionOrderDocLineTrans")))
 							doc.Document_Lines_BaseLine = line.ProductionOrderDocLineTrans;
 					}
 					if (!BxCoreUtility.IsEmpty(line.ProductCodeTrans)) doc.Document_Lines_ItemCode = line.ProductCodeTrans;

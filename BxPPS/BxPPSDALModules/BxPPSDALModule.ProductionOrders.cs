@@ -73,7 +73,7 @@ namespace BxPPSDALModules
 		}
 
 		/// <summary>
-		/// Order lines; fillTransientFields adds the item name and the order's document number, withResources the
+		/// Order lines; fillTransientFields adds the item name, the order's document number and the planned in-house quantity, withResources the
 		/// operation of each operation line (its Code is the line's BxID) with its resource requirements and suppliers.
 		/// </summary>
 		public BxPPSDataObjectSet.ProductionOrders_LinesObjectList ProdOrderLinesQuery(BxIDALTransaction tx, string filter, string orderBy, bool fillTransientFields, bool withResources)
@@ -274,8 +274,11 @@ namespace BxPPSDALModules
 			BxPPSDataSet.ProductionOrders_LinesDataTable pl = BxPPSDataSet.Me.ProductionOrders_Lines;
 			BxPPSDataSet.ProductionOrdersDataTable po = BxPPSDataSet.Me.ProductionOrders;
 			BxPPSDataSet.ItemsDataTable items = BxPPSDataSet.Me.Items;
+			// the planned in-house quantity: the line's planned quantity less the outsourced part, as received (products plan negative)
 			return ProductionSelect(pl, ProductionLookup(items.ItemNameSBOColumn, items.ItemCodeSBOColumn, pl.ItemCodeColumn, pl.Columns["ItemNameTrans"])
-				+ ProductionLookup(po.DocNumColumn, po.DocEntryColumn, pl.DocEntryColumn, pl.Columns["DocNumberTrans"]), filter);
+				+ ProductionLookup(po.DocNumColumn, po.DocEntryColumn, pl.DocEntryColumn, pl.Columns["DocNumberTrans"])
+				+ ", -(T0." + pl.PlannedQuantitySBOColumn.QDBColumnName() + " - COALESCE(T0." + pl.PlannedOutsourcedQuantityColumn.QDBColumnName() + ", 0)) AS "
+				+ pl.PlannedInhouseQuantityTransColumn.QDBColumnName(), filter);
 		}
 
 		/// <summary>Gives each line whose BxID is the code of an operation that operation, with its requirements and suppliers.</summary>

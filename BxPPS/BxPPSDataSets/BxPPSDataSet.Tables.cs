@@ -4243,7 +4243,7 @@ namespace BxPPSDataSets
                 AddColumn("DocEntry", typeof(int));
                 AddColumn("DocNumberTrans", typeof(int));
                 AddColumn("U_BXPDrawingPosNumber", typeof(string));
-                AddColumn("DueDate", typeof(DateTime));
+                AddColumn("U_BXPDueDate", typeof(DateTime));
                 AddColumn("U_BXPDueTime", typeof(int));
                 AddColumn("IssuedQty", typeof(decimal));
                 AddColumn("ItemCode", typeof(string));

@@ -63,7 +63,7 @@ namespace SAPbobsCOM
 
     public enum BoProductionOrderTypeEnum
     {
-        bopotSpecial = 'S'
+        bopotSpecial = 'P'
     }
 
     /// <summary>Kind of a production order line: the SAP object type of what the line holds.</summary>

@@ -40,12 +40,26 @@ namespace SAPbobsCOM
 
         public int Add()
         {
+            NumberLines();
             return myData.Add();
         }
 
         public int Update()
         {
+            NumberLines();
             return myData.Update();
+        }
+
+        /// <summary>As SAP does: the lines' visual order is their position; a line given only its base quantity plans it times the order's.</summary>
+        private void NumberLines()
+        {
+            for (int i = 0; i < myData.Lines.Count; i++)
+            {
+                SapRow line = myData.Lines[i];
+                line.Values["VisOrder"] = i;
+                if (line.Get("PlannedQty") == null && line.Get("BaseQuantity") != null)
+                    line.Values["PlannedQty"] = line.Dbl("BaseQuantity") * PlannedQuantity;
+            }
         }
 
         public int Cancel()

@@ -8,9 +8,9 @@ INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "PrchseItem", "Def
 
 INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "Project", "U_BXPBxID", "PlannedQty", "U_BXPForceReallocation") VALUES
   (1, 11, 'P1', 'R', 'PRJ', 'PO1', 10, NULL), (2, 12, 'P1', 'L', NULL, 'PO2', 5, 'Y'), (3, 13, 'P2', 'P', NULL, 'PO3', 1, NULL);
-INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "IssuedQty", "DueDate", "U_BXPManualPlanning") VALUES
-  (1, 0, 0, 'M1', 0, 'L10', 20, 5, '2026-03-10', 'Y'), (1, 1, 1, 'OP1', 41, 'OPA', 1, 0, '2026-03-11', NULL),
-  (1, 2, 2, 'OP2', 41, 'OPB', 1, 0, '2026-03-12', NULL), (1, 3, 3, 'M1', 0, 'L13', 4, 4, '2026-03-13', NULL),
+INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "IssuedQty", "U_BXPDueDate", "U_BXPManualPlanning") VALUES
+  (1, 0, 0, 'M1', 0, 'L10', 20, 5, '2026-03-10', 'Y'), (1, 1, 1, 'OP1', 2, 'OPA', 1, 0, '2026-03-11', NULL),
+  (1, 2, 2, 'OP2', 2, 'OPB', 1, 0, '2026-03-12', NULL), (1, 3, 3, 'M1', 0, 'L13', 4, 4, '2026-03-13', NULL),
   (2, 0, 0, 'M1', 0, 'L20', 9, 0, '2026-03-01', 'Y'), (3, 0, 0, 'M1', 0, 'L30', 2, 0, '2026-03-09', NULL);
 INSERT INTO "@BXPPRODUCTIONORDEROPERATION" ("Code", "Name", "U_BXPProductionOrderDocEntry", "U_BXPMainProductCode") VALUES
   ('OPA', 'OPA', 1, 'P1'), ('OPB', 'OPB', 1, 'P1');
@@ -23,7 +23,7 @@ INSERT INTO "@BXPRESALLOCATION" ("Code", "Name", "U_BXPProductionOrderDocNum", "
 
 INSERT INTO "OITT" ("Code", "Quantity", "TreeType") VALUES ('P1', 1, 'P'), ('P2', 1, 'P'), ('Q1', 1, 'P');
 INSERT INTO "ITT1" ("Father", "LineNum", "Code", "Quantity", "U_BXPRowType", "U_BXPBxID", "IssueMethod") VALUES
-  ('P1', 0, 'M1', 2, 0, 'B0', 'M'), ('P1', 1, 'OP1', 1, 27, 'TOP1', 'M'), ('P2', 0, 'M1', 3, 0, 'B20', 'M');
+  ('P1', 0, 'M1', 2, 0, 'B0', 'M'), ('P1', 1, 'OP1', 1, 2, 'TOP1', 'M'), ('P2', 0, 'M1', 3, 0, 'B20', 'M');
 INSERT INTO "@BXPPRODTREEOPER" ("Code", "Name", "U_BXPMainProductCode", "U_BXPOperationCode") VALUES
   ('TOP1', 'TOP1', 'P1', 'OP1'), ('TOP9', 'TOP9', 'P2', 'OP2');
 INSERT INTO "@BXPPRODTREEREQU" ("Code", "Name", "U_BXPBoMOI", "U_BXPResourceType") VALUES ('TR1', 'TR1', 'TOP1', 33), ('TR9', 'TR9', 'TOP9', 33);

@@ -9,7 +9,7 @@ INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "PrchseItem", "Pha
 INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "U_BXPBxID", "PlannedQty") VALUES
   (1, 11, 'P1', 'R', 'PO1', 10), (2, 12, 'P1', 'L', 'PO2', 5), (3, 13, 'P2', 'P', 'PO3', 1);
 INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "IssuedQty") VALUES
-  (1, 0, 0, 'M1', 0, 'L10', 20, 5), (1, 1, 1, 'OP1', 41, 'OPA', 1, 0), (1, 2, 2, 'OP2', 41, 'OPB', 1, 0),
+  (1, 0, 0, 'M1', 0, 'L10', 20, 5), (1, 1, 1, 'OP1', 2, 'OPA', 1, 0), (1, 2, 2, 'OP2', 2, 'OPB', 1, 0),
   (2, 0, 0, 'M1', 0, 'L20', 9, 0), (3, 0, 0, 'M1', 0, 'L30', 2, 0);
 INSERT INTO "@BXPPRODUCTIONORDEROPERATION" ("Code", "Name", "U_BXPProductionOrderDocEntry", "U_BXPProductionOrderDocNum", "U_BXPMainProductCode", "U_BXPOperationCode") VALUES
   ('OPA', 'OPA', 1, 11, 'P1', 'OP1'), ('OPB', 'OPB', 1, 11, 'P1', 'OP2');
@@ -20,7 +20,7 @@ INSERT INTO "@BXPPRODUCTIONORDEROPERATIONSUPPLIERS" ("Code", "Name", "U_BXPProdu
 -- trees: P1 = 2 M1, 3 PH (phantom: per 2 of it 4 M2), operation OP1 (tree operation TOP1)
 INSERT INTO "OITT" ("Code", "Quantity", "TreeType") VALUES ('P1', 1, 'P'), ('PH', 2, 'P');
 INSERT INTO "ITT1" ("Father", "LineNum", "Code", "Quantity", "U_BXPRowType", "U_BXPBxID", "IssueMethod", "Type") VALUES
-  ('P1', 0, 'M1', 2, 0, 'B0', 'M', 4), ('P1', 1, 'PH', 3, 0, 'B1', 'M', 4), ('P1', 2, 'OP1', 1, 27, 'TOP1', 'M', 4),
+  ('P1', 0, 'M1', 2, 0, 'B0', 'M', 4), ('P1', 1, 'PH', 3, 0, 'B1', 'M', 4), ('P1', 2, 'OP1', 1, 2, 'TOP1', 'M', 4),
   ('PH', 0, 'M2', 4, 0, 'B9', 'M', 4);
 INSERT INTO "@BXPPRODTREEOPER" ("Code", "Name", "U_BXPMainProductCode", "U_BXPOperationCode") VALUES ('TOP1', 'TOP1', 'P1', 'OP1');
 INSERT INTO "@BXPPRODTREEREQU" ("Code", "Name", "U_BXPBoMOI", "U_BXPResourceType") VALUES ('TR1', 'TR1', 'TOP1', 33);

@@ -20,15 +20,15 @@ INSERT INTO "OITM" ("ItemCode", "ItemName", "PrchseItem", "InventoryItem") VALUE
 INSERT INTO "OCRD" ("CardCode", "CardName", "ListNum") VALUES ('S1', 'Supplier 1', 1);
 INSERT INTO "ITM1" ("ItemCode", "PriceList", "Price", "Currency") VALUES ('OPX', 1, 3.5, 'EUR');
 INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "U_BXPBxID", "PlannedQty") VALUES (1, 11, 'P1', 'R', 'PO1', 10);
-INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "DueDate") VALUES
-  (1, 0, 0, 'OPX', 41, 'OPL1', 1, '2026-03-10');
+INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "U_BXPDueDate") VALUES
+  (1, 0, 0, 'OPX', 2, 'OPL1', 1, '2026-03-10');
 -- L48: MRP scenario 5 and an open and a closed recommendation of it
 INSERT INTO "OMSN" ("AbsEntry", "MsnCode") VALUES (5, 'SC5');
 INSERT INTO "ORCM" ("DocEntry", "ObjAbs", "Status") VALUES (90, 5, 'O'), (91, 5, 'C'), (92, 6, 'O');
 -- L49: recipe of RP (version 1, 10 units): the product RM and the operation ROP
 INSERT INTO "@BXPRECIPE" ("Code", "Name", "U_BXPItemCode", "U_BXPVersion", "U_BXPQuantity", "U_BXPReleased") VALUES ('R1', 'R1', 'RP', 1, 10, 'N');
 INSERT INTO "@BXPRECIPELINES" ("Code", "Name", "U_BXPFatherCode", "U_BXPItemCode", "U_BXPQuantity", "U_BXPRowType", "U_BXPVisualOrder") VALUES
-  ('RL1', 'RL1', 'R1', 'RM', 4, 36, 0), ('RL2', 'RL2', 'R1', 'ROP', 1, 27, 1);
+  ('RL1', 'RL1', 'R1', 'RM', 4, 36, 0), ('RL2', 'RL2', 'R1', 'ROP', 1, 2, 1);
 INSERT INTO "@BXPMANUFACTURINGOPERATION" ("Code", "Name", "U_BXPOperationCode", "U_BXPJobTimeInSeconds") VALUES ('MROP', 'ROP', 'ROP', 60);
 -- L50-L52, L56: cost type LAB (hours), work center WC1; item group 200 with cost schema CS1, its item CI; price list 1
 INSERT INTO "@BXPMACCCOSTTYPE" ("Code", "Name", "U_BXPTimeUnit") VALUES ('LAB', 'Labour', 'H');

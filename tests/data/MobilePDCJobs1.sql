@@ -47,7 +47,7 @@ INSERT IGNORE INTO "@BXPWORKCENTER" ("Code", "Name", "U_BXPBinLocation", "U_BXPI
 INSERT IGNORE INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "U_BXPBxID", "PlannedQty", "Warehouse", "DueDate", "StartDate") VALUES
   (1, 101, 'P1', 'R', 'PO1', 10, '01', CURDATE() + INTERVAL 5 DAY, CURDATE());
 INSERT IGNORE INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "BaseQuantity", "PlannedQty", "IssuedQty", "Warehouse", "U_BXPCompletedQuantity", "U_BXPRejectedQuantity") VALUES
-  (1, 0, 0, 'M1', 0, 'L10', 2, 20, 0, '01', 0, 0), (1, 1, 1, 'OP1', 41, 'OPA', 1, 10, 0, NULL, 0, 0), (1, 2, 2, 'M2', 0, 'L12', 1, 10, 0, '01', 0, 0);
+  (1, 0, 0, 'M1', 0, 'L10', 2, 20, 0, '01', 0, 0), (1, 1, 1, 'OP1', 2, 'OPA', 1, 10, 0, NULL, 0, 0), (1, 2, 2, 'M2', 0, 'L12', 1, 10, 0, '01', 0, 0);
 INSERT IGNORE INTO "@BXPPRODUCTIONORDEROPERATION" ("Code", "Name", "U_BXPProductionOrderDocEntry", "U_BXPProductionOrderDocNum", "U_BXPMainProductCode",
   "U_BXPOperationCode", "U_BXPOperationName", "U_BXPPlannedQuantity", "U_BXPIsCompleted", "U_BXPJobTimeInSeconds") VALUES
   ('OPA', 'OPA', 1, 101, 'P1', 'OP1', 'Turning', 10, 'N', 60);
@@ -95,7 +95,22 @@ INSERT IGNORE INTO "OUQR" ("IntrnalKey", "QCategory", "QName", "QString", "QType
 INSERT IGNORE INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "U_BXPBxID", "PlannedQty", "Warehouse", "DueDate", "StartDate") VALUES
   (2, 102, 'P1', 'R', 'PO2', 10, '01', CURDATE() + INTERVAL 5 DAY, CURDATE());
 INSERT IGNORE INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "BaseQuantity", "PlannedQty", "IssuedQty", "Warehouse", "U_BXPCompletedQuantity", "U_BXPRejectedQuantity") VALUES
-  (2, 0, 0, 'M1', 0, 'L20', 2, 20, 0, '01', 0, 0), (2, 1, 1, 'OP1', 41, 'OPB', 1, 10, 0, NULL, 0, 0);
+  (2, 0, 0, 'M1', 0, 'L20', 2, 20, 0, '01', 0, 0), (2, 1, 1, 'OP1', 2, 'OPB', 1, 10, 0, NULL, 0, 0);
 INSERT IGNORE INTO "@BXPPRODUCTIONORDEROPERATION" ("Code", "Name", "U_BXPProductionOrderDocEntry", "U_BXPProductionOrderDocNum", "U_BXPMainProductCode",
   "U_BXPOperationCode", "U_BXPOperationName", "U_BXPPlannedQuantity", "U_BXPIsCompleted", "U_BXPJobTimeInSeconds") VALUES
   ('OPB', 'OPB', 2, 102, 'P1', 'OP1', 'Turning', 10, 'N', 60);
+-- materials and products: the released order 3 (product P1, milestone group G1, a work-center operation milestone)
+-- whose operation OPC takes M1 (manufacturing region) and M2 (scrap, issued by hand) but not the component M1 of
+-- the group, nor M1 of group G2, and yields 2 of the work in progress W1 a piece (products plan negative quantities)
+INSERT IGNORE INTO "OITM" ("ItemCode", "ItemName", "InvntryUom", "ManageBatchNumbers", "ManageSerialNumbers", "InventoryItem", "ItemsGroupCode") VALUES
+  ('W1', 'Turned blank', 'pcs', 'N', 'N', 'Y', 101);
+INSERT IGNORE INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "U_BXPBxID", "PlannedQty", "Warehouse", "DueDate", "StartDate", "U_BXPMilestoneGroup", "U_BXPMilestoneType") VALUES
+  (3, 103, 'P1', 'R', 'PO3', 10, '01', CURDATE() + INTERVAL 5 DAY, CURDATE(), 'G1', '21');
+INSERT IGNORE INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "BaseQuantity", "PlannedQty", "IssuedQty", "Warehouse",
+  "U_BXPMilestoneGroup", "U_BXPMilestoneType", "U_BXPCompletedQuantity", "U_BXPRejectedQuantity") VALUES
+  (3, 0, 0, 'M1', 0, 'L30', 2, 20, 6, '01', 'G1', 5, 0, 0), (3, 1, 1, 'M2', 1, 'L31', 1, 10, 0, '02', 'G1', 17, 0, 0),
+  (3, 2, 2, 'M1', 0, 'L32', 1, 10, 0, '01', 'G1', 1, 0, 0), (3, 3, 3, 'M1', 0, 'L33', 1, 10, 0, '01', 'G2', 5, 0, 0),
+  (3, 4, 4, 'OP1', 2, 'OPC', 1, 10, 0, NULL, 'G1', 12, 0, 0), (3, 5, 5, 'W1', 71, 'L35', -2, -20, 0, '01', 'G1', 12, 0, 0);
+INSERT IGNORE INTO "@BXPPRODUCTIONORDEROPERATION" ("Code", "Name", "U_BXPProductionOrderDocEntry", "U_BXPProductionOrderDocNum", "U_BXPMainProductCode",
+  "U_BXPOperationCode", "U_BXPOperationName", "U_BXPPlannedQuantity", "U_BXPIsCompleted", "U_BXPJobTimeInSeconds") VALUES
+  ('OPC', 'OPC', 3, 103, 'P1', 'OP1', 'Turning', 10, 'N', 60);
