@@ -1,0 +1,27 @@
+-- Rows of tests/LibraryJobs6Tests.cs: FlexProd scheduling (L62) and order and chain generation (L64).
+-- L62: main product MP (6 a production unit) of kneading MDAG (feature FDG of work center DAG, 600 s per 10 pieces) and
+-- assembly MSZAL (on the order's assembly line, 60 s setup, 30 s a piece)
+INSERT INTO "OITB" ("Number", "GroupName") VALUES (100, 'Main products'), (145, 'Half products'), (300, 'Operations');
+INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "InventoryItem", "U_BXPItemsPerProductionUnit") VALUES
+  ('MP', 'Pizza', 100, 'Y', 6), ('MDAG', 'Kneading', 300, 'N', 0), ('MSZAL', 'Assembly', 300, 'N', 0);
+INSERT INTO "OITT" ("Code", "Quantity", "TreeType") VALUES ('MP', 1, 'P');
+INSERT INTO "ITT1" ("Father", "LineNum", "Code", "Quantity", "U_BXPRowType", "U_BXPBxID", "IssueMethod", "Type") VALUES
+  ('MP', 0, 'MDAG', 1, 2, 'PTO1', 'M', 290), ('MP', 1, 'MSZAL', 1, 2, 'PTO2', 'M', 290);
+INSERT INTO "@BXPPRODTREEOPER" ("Code", "Name", "U_BXPOperationCode", "U_BXPMainProductCode", "U_BXPJobTimeInSeconds", "U_BXPTimeBase", "U_BXPSetupTimeInSeconds",
+  "U_BXPTeardownTimeInSeconds", "U_BXPBeforeTimeInSeconds", "U_BXPAfterTimeInSeconds") VALUES
+  ('PTO1', 'PTO1', 'MDAG', 'MP', 600, 10, 0, 0, 0, 0), ('PTO2', 'PTO2', 'MSZAL', 'MP', 30, 1, 60, 0, 0, 0);
+INSERT INTO "@BXPPRODTREEREQU" ("Code", "Name", "U_BXPBoMOI", "U_BXPOperationCode", "U_BXPResourceType", "U_BXPFeature", "U_BXPIsMandatoryResource") VALUES
+  ('PTR1', 'PTR1', 'PTO1', 'MDAG', 33, 'FDG', 'Y');
+INSERT INTO "@BXPRESOURCEFEATURE" ("Code", "Name") VALUES ('FDG', 'Kneading');
+INSERT INTO "@BXPWORKCENTER" ("Code", "Name") VALUES ('DAG', 'Kneader'), ('SZAL1', 'Line 1');
+INSERT INTO "@BXPWORKCENTERFEATURES" ("Code", "Name", "U_BXPWorkCenter", "U_BXPFeature") VALUES ('WF1', 'WF1', 'DAG', 'FDG');
+-- L64: MP also takes 2 of the half product MC (from 1 flour M1); the assembly needs a work center
+INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "InventoryItem", "PrchseItem", "U_BXPItemsPerProductionUnit") VALUES
+  ('MC', 'Base', 145, 'Y', 'N', 1), ('M1', 'Flour', 300, 'Y', 'Y', 1);
+UPDATE "OITM" SET "PlanningSystem" = 'M', "ProcurementMethod" = 'M' WHERE "ItemCode" IN ('MP', 'MC');
+UPDATE "OITM" SET "PlanningSystem" = 'M', "ProcurementMethod" = 'B' WHERE "ItemCode" = 'M1';
+INSERT INTO "OITT" ("Code", "Quantity", "TreeType") VALUES ('MC', 1, 'P');
+INSERT INTO "ITT1" ("Father", "LineNum", "Code", "Quantity", "U_BXPRowType", "U_BXPBxID", "IssueMethod", "Type") VALUES
+  ('MP', 2, 'MC', 2, 52, 'MPL2', 'M', 4), ('MC', 0, 'M1', 1, 52, 'MCL0', 'M', 4);
+INSERT INTO "@BXPPRODTREEREQU" ("Code", "Name", "U_BXPBoMOI", "U_BXPOperationCode", "U_BXPResourceType", "U_BXPFeature", "U_BXPIsMandatoryResource") VALUES
+  ('PTR2', 'PTR2', 'PTO2', 'MSZAL', 33, 'FSZ', 'Y');
