@@ -278,7 +278,6 @@ namespace Tests
 		[Fact]
 		public void L53_ProductTreeIsCalculatedWithItsCostSchema()
 		{
-			using (myBll.StartSBODITransaction(true)) { } // the calculator converts currencies on the DI connection the program has opened
 			TorveRex.MaCC.MaCCCalculator calculator = myBll.MaCCNewCalculator(mySession, BxPPS_BLL.BxPPS_BLLModulesManager.Get(mySession).GetUnitConversionModule(), false, true);
 			string error;
 			Assert.True(calculator.AddProductTree(myBll.ProductTreeGetByProductCode(mySession, "CP"), "PS0", "CS0", out error), error);

@@ -36,10 +36,9 @@ namespace Tests
 			return Convert.ToString(Scalar(sql));
 		}
 
-		/// <summary>A cost and price calculator as the program builds one (the currency converter takes the DI connection opened before).</summary>
+		/// <summary>A cost and price calculator as the program builds one (its currency converter connects through the DI connection cache).</summary>
 		public MaCCCalculator Calculator(bool forPrices)
 		{
-			using (Bll.StartSBODITransaction(true)) { }
 			return Bll.MaCCNewCalculator(Session, BxPPS_BLL.BxPPS_BLLModulesManager.Get(Session).GetUnitConversionModule(), forPrices, true);
 		}
 

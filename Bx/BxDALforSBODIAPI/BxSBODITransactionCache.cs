@@ -9,7 +9,8 @@ namespace BxDALforSBODIAPI
 	/// <summary>
 	/// A company serves one DI transaction at a time: a transaction takes a free company of its database (connecting
 	/// a new one when none is free) and gives it back when disposed. GetCompany gives the database's shared company,
-	/// which no transaction takes. The connection parameters of a database are known from its first transaction.
+	/// which no transaction takes. The connection parameters of a database are known once its data-access manager
+	/// registers them, or from its first transaction.
 	/// </summary>
 	public class BxSBODITransactionCache
 	{
@@ -26,7 +27,14 @@ namespace BxDALforSBODIAPI
 		{
 		}
 
-		/// <summary>A DI transaction on a company of the database; a read-only one refuses writes.</summary>
+		/// <summary>Makes the connection parameters of a company database known, so GetCompany can connect before any transaction.</summary>
+		public void Register(BxDBConnectionParams dbConnectionParams)
+		{
+			lock (myLock)
+				myConnectionParams[dbConnectionParams.CompanyDB] = dbConnectionParams;
+		}
+
+		/// <summary>A DI transaction on a company of the database.</summary>
 		public BxSBODITransaction StartTransaction(BxDBConnectionParams dbConnectionParams, bool readOnly)
 		{
 			Company company = null;

@@ -1,6 +1,7 @@
 // Hands out the data-access module and the code sequence service of a company database, one manager per CompanyDB.
 using System.Collections.Generic;
 using BxDALforADONET;
+using BxDALforSBODIAPI;
 using BxDALInterfaces;
 using BxPPSDALModules;
 
@@ -27,6 +28,7 @@ namespace BxPPS_DAL
 				{
 					manager = new BxPPS_DALModulesManager(dbConnectionParams);
 					myManagers.Add(dbConnectionParams.CompanyDB, manager);
+					BxSBODITransactionCache.Me.Register(dbConnectionParams);
 				}
 				return manager;
 			}
