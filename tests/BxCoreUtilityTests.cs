@@ -32,15 +32,15 @@ namespace Tests
 		public void ComparisonClausesQuoteTheColumnAndRenderTheOperand()
 		{
 			Assert.Equal("\"@BXPPDCBOOKING\"", myTable.QDBTableName());
-			Assert.Equal("\"Code\" = 'A1'", Col("Code").ClauseEQ("A1"));
-			Assert.Equal("\"U_BXPQty\" >= 2.5", BxCoreUtility.ClauseGE(Col("U_BXPQty"), 2.5m));
-			Assert.Equal("\"U_BXPPstTm\" < 1330", Col("U_BXPPstTm").ClauseLT(new BxTime(13, 30)));
-			// two columns join two tables: both are named with their table
+			Assert.Equal("\"@BXPPDCBOOKING\".\"Code\" = 'A1'", Col("Code").ClauseEQ("A1"));
+			Assert.Equal("\"@BXPPDCBOOKING\".\"U_BXPQty\" >= 2.5", BxCoreUtility.ClauseGE(Col("U_BXPQty"), 2.5m));
+			Assert.Equal("\"@BXPPDCBOOKING\".\"U_BXPPstTm\" < 1330", Col("U_BXPPstTm").ClauseLT(new BxTime(13, 30)));
+			// a column is named with its table, so a clause stays unambiguous in a join
 			Assert.Equal("\"@BXPPDCBOOKING\".\"Code\" <> \"@BXPPDCBOOKING\".\"Name\"", Col("Code").ClauseNE(Col("Name")));
 			// a null value compares as IS NULL / IS NOT NULL, but is written as NULL in a SET list
-			Assert.Equal("\"Name\" IS NULL", Col("Name").ClauseEQ((string)null));
-			Assert.Equal("\"Name\" IS NOT NULL", Col("Name").ClauseNE(null));
-			Assert.Equal("\"Name\" = NULL", Col("Name").ClauseEQForUpdate(null));
+			Assert.Equal("\"@BXPPDCBOOKING\".\"Name\" IS NULL", Col("Name").ClauseEQ((string)null));
+			Assert.Equal("\"@BXPPDCBOOKING\".\"Name\" IS NOT NULL", Col("Name").ClauseNE(null));
+			Assert.Equal("\"@BXPPDCBOOKING\".\"Name\" = NULL", Col("Name").ClauseEQForUpdate(null));
 		}
 
 		[Fact]
@@ -59,9 +59,9 @@ namespace Tests
 		[Fact]
 		public void ListClausesDropDuplicatesAndHandleEmptyLists()
 		{
-			Assert.Equal("\"Code\" IN ('a', 'b')", Col("Code").ClauseIN(new List<string> { "a", "b", "a" }));
-			Assert.Equal("\"U_BXPQty\" NOT IN (1, 2)", Col("U_BXPQty").ClauseNOTIN(new List<int> { 1, 2 }));
-			string rows = "SELECT COUNT(*) FROM (SELECT 'a' AS \"Code\" UNION SELECT 'b') t WHERE ";
+			Assert.Equal("\"@BXPPDCBOOKING\".\"Code\" IN ('a', 'b')", Col("Code").ClauseIN(new List<string> { "a", "b", "a" }));
+			Assert.Equal("\"@BXPPDCBOOKING\".\"U_BXPQty\" NOT IN (1, 2)", Col("U_BXPQty").ClauseNOTIN(new List<int> { 1, 2 }));
+			string rows = "SELECT COUNT(*) FROM (SELECT 'a' AS \"Code\" UNION SELECT 'b') \"@BXPPDCBOOKING\" WHERE ";
 			Assert.Equal(0L, Convert.ToInt64(myDb.Scalar(rows + Col("Code").ClauseIN(new List<string>()))));
 			Assert.Equal(2L, Convert.ToInt64(myDb.Scalar(rows + Col("Code").ClauseNOTIN(new List<int>()))));
 		}
@@ -76,8 +76,8 @@ namespace Tests
 				Col("Code"), BxOperation.Equal, "A",
 				Col("U_BXPQty"), BxOperation.GreaterThanOrEqual, 0,
 				Col("U_BXPPstDt"), BxOperation.LessThanOrEqual, new DateTime(2024, 1, 31) });
-			Assert.Equal("\"Code\" = 'A' AND \"U_BXPPstDt\" <= '2024-01-31'", filter);
-			Assert.Equal("\"Code\" >= 'A'", Col("Code").ClauseRange("A", ""));
+			Assert.Equal("\"@BXPPDCBOOKING\".\"Code\" = 'A' AND \"@BXPPDCBOOKING\".\"U_BXPPstDt\" <= '2024-01-31'", filter);
+			Assert.Equal("\"@BXPPDCBOOKING\".\"Code\" >= 'A'", Col("Code").ClauseRange("A", ""));
 		}
 
 		[Fact]

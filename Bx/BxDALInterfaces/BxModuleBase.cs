@@ -17,6 +17,12 @@ namespace BxDALInterfaces
 
 		public static string DBColumnName(DataColumn column) { return BxCoreUtility.DBColumnName(column); }
 
+		/// <summary>"column" without its table, for a column named through a table alias.</summary>
+		private static string Quoted(DataColumn column)
+		{
+			return "\"" + BxCoreUtility.DBColumnName(column) + "\"";
+		}
+
 		/// <summary>"table" alias</summary>
 		public static string AliasQDBTableName(string alias, DataTable table)
 		{
@@ -26,7 +32,7 @@ namespace BxDALInterfaces
 		/// <summary>alias."column" AS "resultColumn"</summary>
 		public static string TableAliasQDBColumnName(string alias, DataColumn column, DataColumn resultColumn)
 		{
-			return alias + "." + BxCoreUtility.QDBColumnName(column) + " AS " + BxCoreUtility.QDBColumnName(resultColumn);
+			return alias + "." + Quoted(column) + " AS " + Quoted(resultColumn);
 		}
 		#endregion
 
@@ -50,7 +56,7 @@ namespace BxDALInterfaces
 		/// <summary>alias1."column1" op alias2."column2"</summary>
 		public static string AliasClause(string alias1, DataColumn column1, string op, string alias2, DataColumn column2)
 		{
-			return alias1 + "." + BxCoreUtility.QDBColumnName(column1) + " " + op + " " + alias2 + "." + BxCoreUtility.QDBColumnName(column2);
+			return alias1 + "." + Quoted(column1) + " " + op + " " + alias2 + "." + Quoted(column2);
 		}
 
 		public static string ToSQLString(object value) { return BxCoreUtility.ToSQLString(value); }

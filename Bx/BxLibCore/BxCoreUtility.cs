@@ -326,9 +326,10 @@ namespace BxLibCore
             return column.ColumnName;
         }
 
+        /// <summary>"table"."column": named with its table, so a clause stays unambiguous when tables are joined.</summary>
         public static string QDBColumnName(this DataColumn column)
         {
-            return "\"" + column.ColumnName + "\"";
+            return (column.Table == null ? "" : QDBTableName(column.Table) + ".") + "\"" + column.ColumnName + "\"";
         }
 
         /// <summary>
@@ -380,17 +381,16 @@ namespace BxLibCore
 
         #region SQL clauses
 
-        // A value or another column on the right side of a comparison. Two columns join two tables (often on columns of
-        // the same name, "DocEntry" = "DocEntry"): then both sides are named with their tables.
+        // A value or another column on the right side of a comparison (a join of two tables).
         private static string Operand(object value)
         {
             DataColumn other = value as DataColumn;
-            return other != null ? QDBTableName(other.Table) + "." + QDBColumnName(other) : ToSQLString(value);
+            return other != null ? QDBColumnName(other) : ToSQLString(value);
         }
 
         private static string Compare(DataColumn column, string op, object value)
         {
-            return (value is DataColumn ? QDBTableName(column.Table) + "." : "") + QDBColumnName(column) + " " + op + " " + Operand(value);
+            return QDBColumnName(column) + " " + op + " " + Operand(value);
         }
 
         /// <summary>"col" = value; a null value gives "col" IS NULL.</summary>

@@ -273,18 +273,18 @@ namespace BxPPSDALModules
 			BxPPSDataSet.ItemsDataTable items = BxPPSDataSet.Me.Items;
 			BxPPSDataSet.ItemGroupDataTable groups = BxPPSDataSet.Me.ItemGroup;
 			BxPPSDataSet.OperationResourceRequirementsDataTable req = BxPPSDataSet.Me.OperationResourceRequirements;
-			string wcReq = " FROM " + req.QDBTableName() + " R WHERE R." + req.OperationCodeColumn.QDBColumnName() + " = T0." + mo.NameColumn.QDBColumnName()
-				+ " AND R." + req.ResourceTypeColumn.ClauseEQ(BxPPSDataSet.VVOperationResourceTypeEnum.WorkCenter)
-				+ " AND COALESCE(R." + req.Columns["U_BXPHasBeenDeleted"].QDBColumnName() + ", 'N') <> 'Y' ORDER BY R." + req.CodeColumn.QDBColumnName() + " LIMIT 1) AS ";
+			string wcReq = " FROM " + req.QDBTableName() + " R WHERE R." + req.OperationCodeColumn.DBColumnName() + " = " + mo.NameColumn.QDBColumnName()
+				+ " AND R." + req.ResourceTypeColumn.DBColumnName() + " = " + BxCoreUtility.ToSQLString(BxPPSDataSet.VVOperationResourceTypeEnum.WorkCenter)
+				+ " AND COALESCE(R.U_BXPHasBeenDeleted, 'N') <> 'Y' ORDER BY R." + req.CodeColumn.DBColumnName() + " LIMIT 1) AS ";
 			string lookups = ProductionLookup(items.ItemNameSBOColumn, items.ItemCodeSBOColumn, mo.NameColumn, mo.Columns["DescriptionTrans"])
 				+ ProductionLookup(items.ItemsGroupCodeSBOColumn, items.ItemCodeSBOColumn, mo.NameColumn, mo.Columns["ItemGroupCodeTrans"])
-				+ ", (SELECT G." + groups.GroupNameSBOColumn.QDBColumnName() + " FROM " + groups.QDBTableName() + " G INNER JOIN " + items.QDBTableName() + " I ON I."
-				+ items.ItemsGroupCodeSBOColumn.QDBColumnName() + " = G." + groups.NumberSBOColumn.QDBColumnName() + " WHERE I." + items.ItemCodeSBOColumn.QDBColumnName()
-				+ " = T0." + mo.NameColumn.QDBColumnName() + ") AS \"ItemGroupNameTrans\""
-				+ ", (SELECT I.\"PrchseItem\" FROM " + items.QDBTableName() + " I WHERE I." + items.ItemCodeSBOColumn.QDBColumnName() + " = T0." + mo.NameColumn.QDBColumnName() + ") AS \"IsOutsourcableTrans\""
-				+ ", (SELECT R." + req.FeatureColumn.QDBColumnName() + wcReq + "\"WorkCenterFeatureTrans\""
-				+ ", (SELECT R." + req.Columns["U_BXPIsMandatoryResource"].QDBColumnName() + wcReq + "\"IsMandatoryWorkCenterTrans\""
-				+ ", (SELECT R." + req.Columns["U_BXPPreferredWorkCenter"].QDBColumnName() + wcReq + "\"PreferredWorkCenterTrans\"";
+				+ ", (SELECT G." + groups.GroupNameSBOColumn.DBColumnName() + " FROM " + groups.QDBTableName() + " G INNER JOIN " + items.QDBTableName() + " I ON I."
+				+ items.ItemsGroupCodeSBOColumn.DBColumnName() + " = G." + groups.NumberSBOColumn.DBColumnName() + " WHERE I." + items.ItemCodeSBOColumn.DBColumnName()
+				+ " = " + mo.NameColumn.QDBColumnName() + ") AS \"ItemGroupNameTrans\""
+				+ ", (SELECT I.\"PrchseItem\" FROM " + items.QDBTableName() + " I WHERE I." + items.ItemCodeSBOColumn.DBColumnName() + " = " + mo.NameColumn.QDBColumnName() + ") AS \"IsOutsourcableTrans\""
+				+ ", (SELECT R." + req.FeatureColumn.DBColumnName() + wcReq + "\"WorkCenterFeatureTrans\""
+				+ ", (SELECT R.U_BXPIsMandatoryResource" + wcReq + "\"IsMandatoryWorkCenterTrans\""
+				+ ", (SELECT R.U_BXPPreferredWorkCenter" + wcReq + "\"PreferredWorkCenterTrans\"";
 			return tx.QueryDataTable<BxPPSDataSet.ManufacturingOperationDataTable>(ProductionSelect(mo, lookups, where), orderBy);
 		}
 

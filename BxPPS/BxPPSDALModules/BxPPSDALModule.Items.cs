@@ -164,8 +164,8 @@ namespace BxPPSDALModules
 			string glMethod = Convert.ToString(ItemsScalar(tx, "SELECT \"GLMethod\" AS \"V\" FROM \"OITM\" WHERE " + ItemsWhereItemCode(itemCode)));
 			string sql;
 			if (glMethod == "C")
-				sql = "SELECT T1.\"" + field + "\" AS \"V\" FROM \"OITM\" T0 INNER JOIN \"OITB\" T1 ON T1." + BxPPSDataSet.Me.ItemGroup.NumberSBOColumn.QDBColumnName()
-					+ " = T0." + items.ItemsGroupCodeSBOColumn.QDBColumnName() + " WHERE T0." + ItemsWhereItemCode(itemCode);
+				sql = "SELECT \"OITB\".\"" + field + "\" AS \"V\" FROM \"OITM\" INNER JOIN \"OITB\" ON " + BxPPSDataSet.Me.ItemGroup.NumberSBOColumn.QDBColumnName()
+					+ " = " + items.ItemsGroupCodeSBOColumn.QDBColumnName() + " WHERE " + ItemsWhereItemCode(itemCode);
 			else if (glMethod == "L")
 				sql = "SELECT \"" + field + "\" AS \"V\" FROM \"OITW\" WHERE " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.ItemWarehouseInfo.ItemCodeSBOColumn, itemCode)
 					+ " AND " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.ItemWarehouseInfo.WhsCodeColumn, warehouseCode);

@@ -20,7 +20,8 @@ namespace BxPPSDALModules
 		/// </summary>
 		private static T PDCAreaQueryJoined<T>(BxIDALTransaction tx, string select, string filter, string orderBy) where T : DataTable, new()
 		{
-			return tx.QueryDataTable<T>("SELECT * FROM (" + select + ") q" + (string.IsNullOrWhiteSpace(filter) ? "" : " WHERE " + filter), orderBy);
+			// the joined rows are named as the typed table, so the caller's filter ("table"."column") names them
+			return tx.QueryDataTable<T>("SELECT * FROM (" + select + ") " + new T().QDBTableName() + (string.IsNullOrWhiteSpace(filter) ? "" : " WHERE " + filter), orderBy);
 		}
 
 		/// <summary>The first value of sql with the values as parameters @p0, @p1, ...; null for no row or NULL.</summary>
@@ -87,7 +88,7 @@ namespace BxPPSDALModules
 				+ " LEFT JOIN (SELECT \"U_BXPOperationCode\", MIN(\"U_BXPOperationTimeUoM\") AS \"U_BXPOperationTimeUoM\" FROM \"@BXPMANUFACTURINGOPERATION\""
 				+ " GROUP BY \"U_BXPOperationCode\") m ON m.\"U_BXPOperationCode\" = b.\"U_BXPOpCod\""
 				+ " LEFT JOIN \"@BXPTIMEUNITS\" u ON u.\"Code\" = m.\"U_BXPOperationTimeUoM\""
-				+ " WHERE b." + b.CodeColumn.ClauseIN(codes);
+				+ " WHERE b.\"Code\" IN (" + string.Join(", ", codes.Distinct().Select(c => BxCoreUtility.ToSQLString(c))) + ")";
 			Dictionary<string, BxPPSDataSet.PDCBookingRow> byCode = table.Rows.Cast<BxPPSDataSet.PDCBookingRow>().Where(r => r.RowState != DataRowState.Deleted)
 				.GroupBy(r => r.Code).ToDictionary(g => g.Key, g => g.First());
 			using (TxISQLRecordset rs = tx.GetRecordset(sql))

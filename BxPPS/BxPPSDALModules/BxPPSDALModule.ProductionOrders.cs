@@ -31,18 +31,18 @@ namespace BxPPSDALModules
 		}
 
 		/// <summary>
-		/// A transient column of a query on T0: ", (SELECT S."value" FROM value's table S WHERE S."key" = T0."column") AS "alias"".
+		/// A transient column of a query on column's table: ", (SELECT S.value FROM value's table S WHERE S.key = "table"."column") AS "alias"".
 		/// </summary>
 		private static string ProductionLookup(DataColumn value, DataColumn key, DataColumn column, DataColumn alias)
 		{
-			return ", (SELECT S." + value.QDBColumnName() + " FROM " + value.Table.QDBTableName() + " S WHERE S." + key.QDBColumnName()
-				+ " = T0." + column.QDBColumnName() + ") AS " + alias.QDBColumnName();
+			return ", (SELECT S." + value.DBColumnName() + " FROM " + value.Table.QDBTableName() + " S WHERE S." + key.DBColumnName()
+				+ " = " + column.QDBColumnName() + ") AS \"" + alias.DBColumnName() + "\"";
 		}
 
-		/// <summary>The statement SELECT T0.*, lookups FROM table T0 [WHERE filter]; the caller's filter names the columns of T0.</summary>
+		/// <summary>The statement SELECT "table".*, lookups FROM "table" [WHERE filter]; the caller's filter names the table's columns.</summary>
 		private static string ProductionSelect(DataTable table, string lookups, string filter)
 		{
-			return "SELECT T0.*" + lookups + " FROM " + table.QDBTableName() + " T0" + (string.IsNullOrWhiteSpace(filter) ? "" : " WHERE " + filter);
+			return "SELECT " + table.QDBTableName() + ".*" + lookups + " FROM " + table.QDBTableName() + (string.IsNullOrWhiteSpace(filter) ? "" : " WHERE " + filter);
 		}
 
 		/// <summary>Runs an UPDATE or DELETE in either kind of transaction.</summary>
@@ -277,8 +277,8 @@ namespace BxPPSDALModules
 			// the planned in-house quantity: the line's planned quantity less the outsourced part, as received (products plan negative)
 			return ProductionSelect(pl, ProductionLookup(items.ItemNameSBOColumn, items.ItemCodeSBOColumn, pl.ItemCodeColumn, pl.Columns["ItemNameTrans"])
 				+ ProductionLookup(po.DocNumColumn, po.DocEntryColumn, pl.DocEntryColumn, pl.Columns["DocNumberTrans"])
-				+ ", -(T0." + pl.PlannedQuantitySBOColumn.QDBColumnName() + " - COALESCE(T0." + pl.PlannedOutsourcedQuantityColumn.QDBColumnName() + ", 0)) AS "
-				+ pl.PlannedInhouseQuantityTransColumn.QDBColumnName(), filter);
+				+ ", -(" + pl.PlannedQuantitySBOColumn.QDBColumnName() + " - COALESCE(" + pl.PlannedOutsourcedQuantityColumn.QDBColumnName() + ", 0)) AS \""
+				+ pl.PlannedInhouseQuantityTransColumn.DBColumnName() + "\"", filter);
 		}
 
 		/// <summary>Gives each line whose BxID is the code of an operation that operation, with its requirements and suppliers.</summary>

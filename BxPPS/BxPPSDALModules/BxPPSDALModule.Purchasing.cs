@@ -65,9 +65,9 @@ namespace BxPPSDALModules
 			BxPPSDataSet.PurchaseOrdersDataTable po = BxPPSDataSet.Me.PurchaseOrders;
 			string sql = "SELECT e.*, o.\"DocDueDate\" AS \"PurchaseOrderDueDateTrans\", c.\"CardName\" AS \"SupplierNameTrans\""
 				+ " FROM " + ext.QDBTableName() + " e"
-				+ " INNER JOIN " + po.QDBTableName() + " o ON o." + po.DocEntryColumn.QDBColumnName() + " = e." + ext.PurchaseOrderDocEntryColumn.QDBColumnName()
-				+ " LEFT JOIN \"OCRD\" c ON c.\"CardCode\" = e." + ext.SupplierColumn.QDBColumnName()
-				+ " WHERE o." + po.DocStatusSBOColumn.ClauseEQ("O") + " AND COALESCE(o." + po.CancelledSBOColumn.QDBColumnName() + ", 'N') <> 'Y'"
+				+ " INNER JOIN " + po.QDBTableName() + " o ON o." + po.DocEntryColumn.DBColumnName() + " = e." + ext.PurchaseOrderDocEntryColumn.DBColumnName()
+				+ " LEFT JOIN \"OCRD\" c ON c.\"CardCode\" = e." + ext.SupplierColumn.DBColumnName()
+				+ " WHERE o." + po.DocStatusSBOColumn.DBColumnName() + " = 'O' AND COALESCE(o." + po.CancelledSBOColumn.DBColumnName() + ", 'N') <> 'Y'"
 				+ " AND COALESCE(e.\"U_BXPQuantityReceived\", 0) < COALESCE(e.\"U_BXPQuantityOnOrder\", 0)";
 			return tx.QueryDataTable<BxPPSDataSet.PurchaseOrderLineExtensionDataTable>(sql, "o.\"DocDueDate\", e.\"Code\"");
 		}

@@ -72,16 +72,17 @@ namespace BxPPSDALModules
 			if (!joinOperation)
 				return ResourceAllocationQuery(tx, filter, orderBy);
 			BxPPSDataSet.ResourceAllocationDataTable ra = BxPPSDataSet.Me.ResourceAllocation;
-			// the allocation's columns but Code (the feature's Code is the one the filter names)
-			string columns = string.Concat(ra.Columns.Cast<DataColumn>().Where(c => c != ra.CodeColumn && !BxCoreUtility.IsTransientColumn(c)).Select(c => "ra." + c.QDBColumnName() + ", "));
-			string select = "SELECT " + columns + "ra.\"Code\" AS \"AllocationCode\", po.\"U_BXPMainProductCode\", rr.\"U_BXPOperationCode\", f.\"Code\""
-				+ " FROM " + ra.QDBTableName() + " ra"
-				+ " LEFT JOIN \"@BXPPRODUCTIONORDEROPERATION\" po ON po.\"Code\" = ra.\"U_BXPProductionOrderOperationID\""
-				+ " LEFT JOIN \"@BXPPRODUCTIONORDEROPERATIONRESOURCEREQUIREMENTS\" rr ON rr.\"Code\" = ra.\"U_BXPRequirementCode\""
-				+ " LEFT JOIN \"@BXPWORKCENTERFEATURES\" wf ON wf.\"U_BXPWorkCenter\" = ra.\"U_BXPWorkCenterCode\""
-				+ " LEFT JOIN \"@BXPRESOURCEFEATURE\" f ON f.\"Code\" = wf.\"U_BXPFeature\"";
-			string where = ra.CodeColumn.QDBColumnName() + " IN (SELECT \"AllocationCode\" FROM (" + select + ") q"
-				+ (string.IsNullOrWhiteSpace(filter) ? "" : " WHERE " + filter) + ")";
+			BxPPSDataSet.ProductionOrderOperationDataTable po = BxPPSDataSet.Me.ProductionOrderOperation;
+			BxPPSDataSet.ProductionOrderOperationResourceRequirementsDataTable rr = BxPPSDataSet.Me.ProductionOrderOperationResourceRequirements;
+			BxPPSDataSet.WorkCenterFeaturesDataTable wf = BxPPSDataSet.Me.WorkCenterFeatures;
+			BxPPSDataSet.ResourceFeatureDataTable f = BxPPSDataSet.Me.ResourceFeature;
+			// the filter names the columns of the allocation, its operation and requirement and the work center's features
+			string select = "SELECT " + ra.CodeColumn.QDBColumnName() + " FROM " + ra.QDBTableName()
+				+ " LEFT JOIN " + po.QDBTableName() + " ON " + po.CodeColumn.QDBColumnName() + " = " + ra.ProductionOrderOperationIDColumn.QDBColumnName()
+				+ " LEFT JOIN " + rr.QDBTableName() + " ON " + rr.CodeColumn.QDBColumnName() + " = " + ra.RequirementCodeColumn.QDBColumnName()
+				+ " LEFT JOIN " + wf.QDBTableName() + " ON " + wf.WorkCenterColumn.QDBColumnName() + " = " + ra.WorkCenterCodeColumn.QDBColumnName()
+				+ " LEFT JOIN " + f.QDBTableName() + " ON " + f.CodeColumn.QDBColumnName() + " = " + wf.FeatureColumn.QDBColumnName();
+			string where = ra.CodeColumn.QDBColumnName() + " IN (" + select + (string.IsNullOrWhiteSpace(filter) ? "" : " WHERE " + filter) + ")";
 			return ResourceAllocationQuery(tx, where, orderBy);
 		}
 
