@@ -259,5 +259,19 @@ namespace Tests
 			Assert.Equal(new[] { 3, 6, 13, 12 }, bll.PostingCodesGetAllowed(myDb.Session, 0, 0, null).Select(c => (int)c).ToArray());
 			Assert.Equal(2, bll.PDCBookingsQuery(myDb.Session, BxPPSDataSet.Me.PDCBooking.IsUndoneColumn.ClauseEQ("N"), null).Count);
 		}
+
+		[Fact]
+		public void BookingsOfARemovedRequirementAreOrphaned()
+		{
+			// a join of bookings and allocations, both with a "Code" column: the clauses name each column with its table
+			myDb.Execute("INSERT INTO \"@BXPRESALLOCATION\" (\"Code\", \"U_BXPRequirementCode\") VALUES ('RA9', 'RQ9');"
+				+ "INSERT INTO \"@BXPPDCBOOKING\" (\"Code\", \"U_BXPAllocationCode\", \"U_BXPPrOOI\", \"U_BXPIsUnd\", \"U_BXPIsOrphan\") VALUES ('B9', 'RA9', 'OPA', 'N', 'N')");
+			using (BxIADONETTransaction tx = new BxADONETTransaction(myDb.Session, false))
+			{
+				BxPPS_BLL.BxPPS_BLLModulesManager.Get(myDb.Session).GetPDCBLLModule().PDCBookingsSetOrphanForRequirementCodesInTransaction(new List<string> { "RQ9" }, false, tx);
+				tx.Commit();
+			}
+			Assert.Equal("Y/-", myDb.Text("SELECT CONCAT(\"U_BXPIsOrphan\", '/', COALESCE(\"U_BXPAllocationCode\", '-')) FROM \"@BXPPDCBOOKING\" WHERE \"Code\" = 'B9'"));
+		}
 	}
 }
