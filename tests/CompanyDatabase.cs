@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using BxDALforADONET;
+using BxDALInterfaces;
 using MySqlConnector;
 
 namespace Tests
@@ -29,6 +31,19 @@ namespace Tests
         public string ConnectionString(string database)
         {
             return "Server=127.0.0.1;Port=" + Port + ";User ID=" + User + ";Password=" + Password + ";Database=" + database;
+        }
+
+        /// <summary>
+        /// The connection parameters of this company database as 001's SetDatabases builds them (SQLVersion HANADB), with
+        /// its audit and code sequence set up as there.
+        /// </summary>
+        public BxDBConnectionParams OpenSession()
+        {
+            var session = new BxDBConnectionParams("127.0.0.1:" + Port, Name, "manager", "", "3", User, Password, false);
+            session.DbServerType = BxDBConnectionParams.DbServerTypeEnum.HANAODBC;
+            BxADONETTransaction.AuditSequenceServiceInitialize(session);
+            BxPPS_DAL.BxPPS_DALModulesManager.Get(session).InitializeSequenceService();
+            return session;
         }
 
         /// <summary>Runs SQL text on the company database (several statements allowed).</summary>

@@ -23,10 +23,7 @@ namespace Tests
 		public LibraryJobs1Database()
 		{
 			Load("LibraryJobs1.sql");
-			Session = new BxDBConnectionParams("127.0.0.1:" + Port, Name, "manager", "", "3", User, Password, false);
-			Session.DbServerType = BxDBConnectionParams.DbServerTypeEnum.HANAODBC;
-			BxADONETTransaction.AuditSequenceServiceInitialize(Session);
-			BxPPS_DALModulesManager.Get(Session).InitializeSequenceService();
+			Session = OpenSession();
 		}
 	}
 

@@ -25,10 +25,7 @@ namespace Tests
 		public LibraryJobs2Database()
 		{
 			Load("LibraryJobs2.sql");
-			Session = new BxDBConnectionParams("127.0.0.1:" + Port, Name, "manager", "", "3", User, Password, false);
-			Session.DbServerType = BxDBConnectionParams.DbServerTypeEnum.HANAODBC;
-			BxADONETTransaction.AuditSequenceServiceInitialize(Session);
-			BxPPS_DAL.BxPPS_DALModulesManager.Get(Session).InitializeSequenceService();
+			Session = OpenSession();
 			Bll = BxPPS_BLL.BxPPS_BLLModulesManager.Get(Session).GetBLLModule();
 		}
 

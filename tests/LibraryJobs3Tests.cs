@@ -24,10 +24,7 @@ namespace Tests
 		protected LibraryJobs3Database(string dataFile)
 		{
 			Load(dataFile);
-			Session = new BxDBConnectionParams("127.0.0.1:" + Port, Name, "manager", "", "3", User, Password, false);
-			Session.DbServerType = BxDBConnectionParams.DbServerTypeEnum.HANAODBC;
-			BxADONETTransaction.AuditSequenceServiceInitialize(Session);
-			BxPPS_DAL.BxPPS_DALModulesManager.Get(Session).InitializeSequenceService();
+			Session = OpenSession();
 			Bll = new BxPPSBLLModule(Session);
 		}
 

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using BxDALforADONET;
 using BxDALInterfaces;
 using BxLibCore;
 using BxPPSDataSets;
@@ -24,10 +23,7 @@ namespace Tests
 		public LibraryJobs4Database()
 		{
 			Load("LibraryJobs4.sql");
-			Session = new BxDBConnectionParams("127.0.0.1:" + Port, Name, "manager", "", "3", User, Password, false);
-			Session.DbServerType = BxDBConnectionParams.DbServerTypeEnum.HANAODBC;
-			BxADONETTransaction.AuditSequenceServiceInitialize(Session);
-			BxPPS_DAL.BxPPS_DALModulesManager.Get(Session).InitializeSequenceService();
+			Session = OpenSession();
 			Bll = BxPPS_BLL.BxPPS_BLLModulesManager.Get(Session).GetBLLModule();
 		}
 

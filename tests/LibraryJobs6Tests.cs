@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BxDALforADONET;
 using BxDALInterfaces;
 using BxLibCore;
 using BxPPSDataSets;
@@ -20,10 +19,7 @@ namespace Tests
 		public LibraryJobs6Database()
 		{
 			Load("LibraryJobs6.sql");
-			Session = new BxDBConnectionParams("127.0.0.1:" + Port, Name, "manager", "", "3", User, Password, false);
-			Session.DbServerType = BxDBConnectionParams.DbServerTypeEnum.HANAODBC;
-			BxADONETTransaction.AuditSequenceServiceInitialize(Session);
-			BxPPS_DAL.BxPPS_DALModulesManager.Get(Session).InitializeSequenceService();
+			Session = OpenSession();
 		}
 	}
 
