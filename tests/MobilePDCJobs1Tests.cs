@@ -158,7 +158,7 @@ namespace Tests
             Assert.True(opa.IsPDCEnabled);
             Assert.Null(operations.GetOperationByID("1-9"));
 
-            // employee 7's job on OPA, started yesterday 09:00 on WC1
+            // employee 7's job on OPA (which also needs an employee, with no feature), started yesterday 09:00 on WC1
             Operation pending = operations.GetActivePendingOperations(7, 0).Single();
             Assert.Equal("OPA", pending.Code);
             Assert.Equal("1-1", pending.ScannedOperationID);
@@ -249,6 +249,13 @@ namespace Tests
             Assert.Equal("B1|8.000000|1", myModule.Scalar("SELECT CONCAT_WS('|', \"U_BXPSrBNo\", \"U_BXPQuantity\", \"U_BXPBinLocation\") FROM \"@BXPPDCSERBATCH\" WHERE \"U_BXPBCod\" = '" + code + "'"));
             Assert.Equal(4m, Convert.ToDecimal(myModule.Scalar("SELECT \"U_BXPCompletedQuantity\" FROM \"WOR1\" WHERE \"DocEntry\" = 2 AND \"LineNum\" = 1")));
             Assert.Equal("Y", myModule.Scalar("SELECT \"U_BXPIsCompleted\" FROM \"@BXPPRODUCTIONORDEROPERATION\" WHERE \"Code\" = 'OPB'"));
+            Assert.True(pdc.CheckOperationIsAlreadyStartedByEmployeeOnWorkCenter("2-1", 10, "WC1").Value);   // the booking just written
+
+            // completed on an open order, then the order is closed
+            var operations = myModule.Controller<BXPPSMobilePDCProductionOrderOperationController>();
+            Assert.False(operations.CheckOperationWasClosedAndFinished("2-1", 0, 0, 0).Value);
+            myModule.Execute("UPDATE \"OWOR\" SET \"Status\" = 'L' WHERE \"DocEntry\" = 2");
+            Assert.True(operations.CheckOperationWasClosedAndFinished("2-1", 0, 0, 0).Value);
         }
     }
 }

@@ -46,6 +46,7 @@ namespace Tests
 			List<PDCBooking> open = pdc.QueryPDCBookingsByManyParameters(null, null, 8, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31), true, false, false, false, false, 0);
 			Assert.Equal(new[] { "22", "21" }, open.Select(b => b.Code));
 			Assert.Equal("Bob", open[0].EmployeeNameFirst);
+			Assert.Equal(new[] { "Milling", "P1", "Bracket" }, new[] { open[0].OperationName, open[0].ProductCode, open[0].ProductName });
 
 			open[0].ApprovalAccepted = true;
 			Assert.Equal("", pdc.ApproveOrRejectPDCbooking(open[0]));
@@ -53,6 +54,8 @@ namespace Tests
 			pdc.ApproveOrRejectPDCbooking(open[1]);
 			Assert.Equal("Y", myDb.Scalar("SELECT \"U_BXPIsApproved\" FROM \"@BXPPDCBOOKING\" WHERE \"Code\" = '22'"));
 			Assert.Equal(1m, myDb.Scalar("SELECT \"U_BXPRejectedQuantity\" FROM \"@BXPPDCBOOKING\" WHERE \"Code\" = '22'"));
+			// both keep their state: not undone, the approved one waits for processing (3), the rejected one is done (7)
+			Assert.Equal("22:N|3,21:N|7", myDb.Scalar("SELECT GROUP_CONCAT(\"Code\", ':', CONCAT_WS('|', \"U_BXPIsUnd\", \"U_BXPInventoryProcessState\") ORDER BY \"Code\" DESC) FROM \"@BXPPDCBOOKING\" WHERE \"Code\" IN ('21', '22')"));
 
 			Assert.Empty(pdc.QueryPDCBookingsByManyParameters(null, null, 8, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31), true, false, false, false, false, 0));
 			Assert.Equal("22", pdc.QueryPDCBookingsByManyParameters(null, null, 8, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31), false, true, false, false, false, 101).Single().Code);

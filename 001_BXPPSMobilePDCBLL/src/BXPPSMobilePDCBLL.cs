@@ -1029,8 +1029,12 @@ namespace BXPPSMobilePDCBLL
         /// <returns></returns>
         public Variant<bool> CheckOperationWasClosedAndFinished(BLRequestContext request, string operationID)
         {
-            // Always false, whatever operation is passed.
-            return new Variant<bool>(false);
+            BxDBConnectionParams session = this.Sessions[request.AuthenticationContext];
+            BxPPSBLLModule pps_bll = this.PPSBusinessLayers[request.AuthenticationContext];
+            // Closed: the operation's production order is closed; finished: the operation is completed.
+            BxPPSDataObjectSet.ProductionOrderOperationObjectRow operation = pps_bll.ProdOrderOperationGetByScannedCode(session, operationID);
+            BxPPSDataObjectSet.ProductionOrdersObjectRow order = operation == null ? null : pps_bll.ProdOrderGetByDocEntry(session, operation.ProductionOrderDocEntry);
+            return new Variant<bool>(order != null && order.ProductionOrderStatusSBO == BxPPSDataSet.VVProductionOrderStatusEnum.Closed && operation.IsCompleted);
         }
         // END [1.2]
 

@@ -203,8 +203,8 @@ namespace TorveRex
 
                 foreach (BxPPSDataSet.OperationResourceRequirementsRow row in result)
                 {
-                    // Every row is looked up, including rows with an empty Feature. This assumes
-                    // FindRowByCode returns a row for every code in the table.
+                    // Every row is looked up, including rows with an empty Feature; FindRowByCode
+                    // gives an empty row for a code that is not in the table.
                     row.FeatureNameTrans = featTable.FindRowByCode(row.Feature).Name;
                 }
             }
@@ -228,8 +228,8 @@ namespace TorveRex
                                     {
                                         // The work center, employee, tool and constraint branches
                                         // differ only in the table they read. The preferred code
-                                        // must exist in that table, because Name is read straight
-                                        // from the lookup result.
+                                        // not in that table reads an empty Name from the lookup's
+                                        // empty row.
                                         row.PreferredResourceNameTrans = workCenterData.FindRowByCode(row.PreferredWorkCenter).Name;
                                     }
                                 }

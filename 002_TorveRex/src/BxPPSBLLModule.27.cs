@@ -571,8 +571,8 @@ namespace TorveRex
                         0);
 
                 // This loop visits every row, including rows whose Feature is empty. FindRowByCode
-                // must find a row for each Feature value, otherwise reading .Name on its result
-                // fails.
+                // gives an empty row for a Feature value that is not in the table, whose Name reads
+                // empty.
                 foreach (ProductTreeOperationResourceRequirementsObjectRow requirement in result)
                 {
                     requirement.FeatureNameTrans = resFtTable.FindRowByCode(requirement.Feature).Name;
@@ -603,8 +603,8 @@ namespace TorveRex
                                     if (!BxCoreUtility.IsEmpty(requirement.PreferredWorkCenter))
                                     {
                                         // The code was collected in the first pass, so it is
-                                        // expected in wcTable. A code with no database row would
-                                        // make FindRowByCode's result unusable here.
+                                        // expected in wcTable. A code with no database row gets
+                                        // FindRowByCode's empty row, so an empty name.
                                         requirement.PreferredResourceNameTrans = wcTable.FindRowByCode(requirement.PreferredWorkCenter).Name;
                                     }
                                 }

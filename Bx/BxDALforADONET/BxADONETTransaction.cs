@@ -593,7 +593,8 @@ namespace BxDALforADONET
 
 		private void Update(DataRow row)
 		{
-			List<DataColumn> columns = StoredColumns(row.Table);
+			// a row built rather than loaded (Added) writes only its set columns, as Insert does
+			List<DataColumn> columns = StoredColumns(row.Table).Where(c => row.RowState != DataRowState.Added || !(row[c] is DBNull)).ToList();
 			DataRowVersion keyVersion = row.HasVersion(DataRowVersion.Original) ? DataRowVersion.Original : DataRowVersion.Default;
 			Write("UPDATE " + QuotedName(row.Table.TableName) + " SET " + Assignments(columns, ", "), columns.Select(c => row[c]), KeyColumns(row.Table), row, keyVersion);
 			Audit(row.Table.TableName, RowKey(row, keyVersion), "U");

@@ -40,7 +40,9 @@ namespace BxPPSDALModules
 		#region PDC bookings
 		public BxPPSDataSet.PDCBookingDataTable PDCBookingsQuery(BxIADONETTransaction tx, string filter, string orderBy = null, int top = 0)
 		{
-			return tx.QueryDataTable<BxPPSDataSet.PDCBookingDataTable>(filter, orderBy, top);
+			BxPPSDataSet.PDCBookingDataTable result = tx.QueryDataTable<BxPPSDataSet.PDCBookingDataTable>(filter, orderBy, top);
+			PDCBookingsLoadTransientFields(tx, result);
+			return result;
 		}
 
 		/// <summary>Whether a booking exists for the production order (DocEntry); undone bookings count only with includeUndone.</summary>

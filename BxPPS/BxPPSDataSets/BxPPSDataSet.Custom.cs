@@ -40,11 +40,12 @@ namespace BxPPSDataSets
         public partial class ToolRow { public VVOperationResourceTypeEnum ResourceType { get { return VVOperationResourceTypeEnum.Tool; } } }
         public partial class ConstraintRow { public VVOperationResourceTypeEnum ResourceType { get { return VVOperationResourceTypeEnum.Constraint; } } }
 
-        public partial class WorkCenterDataTable { public WorkCenterRow FindRowByCode(string code) { return this.FirstOrDefault(r => r.Code == code); } }
-        public partial class EmpResourceDataTable { public EmpResourceRow FindRowByCode(string code) { return this.FirstOrDefault(r => r.Code == code); } }
-        public partial class ToolDataTable { public ToolRow FindRowByCode(string code) { return this.FirstOrDefault(r => r.Code == code); } }
-        public partial class ConstraintDataTable { public ConstraintRow FindRowByCode(string code) { return this.FirstOrDefault(r => r.Code == code); } }
-        public partial class ResourceFeatureDataTable { public ResourceFeatureRow FindRowByCode(string code) { return this.FirstOrDefault(r => r.Code == code); } }
+        // a code that is not in the table gives an empty row, not added to the table (its Name reads empty)
+        public partial class WorkCenterDataTable { public WorkCenterRow FindRowByCode(string code) { return this.FirstOrDefault(r => r.Code == code) ?? (WorkCenterRow)NewRow(); } }
+        public partial class EmpResourceDataTable { public EmpResourceRow FindRowByCode(string code) { return this.FirstOrDefault(r => r.Code == code) ?? (EmpResourceRow)NewRow(); } }
+        public partial class ToolDataTable { public ToolRow FindRowByCode(string code) { return this.FirstOrDefault(r => r.Code == code) ?? (ToolRow)NewRow(); } }
+        public partial class ConstraintDataTable { public ConstraintRow FindRowByCode(string code) { return this.FirstOrDefault(r => r.Code == code) ?? (ConstraintRow)NewRow(); } }
+        public partial class ResourceFeatureDataTable { public ResourceFeatureRow FindRowByCode(string code) { return this.FirstOrDefault(r => r.Code == code) ?? (ResourceFeatureRow)NewRow(); } }
 
         public partial class WorkCenterFeaturesDataTable { public DataColumn ResourceColumn { get { return WorkCenterColumn; } } }
         public partial class EmployeeFeaturesDataTable { public DataColumn ResourceColumn { get { return EmployeeResCodeColumn; } } }

@@ -54,12 +54,12 @@ INSERT IGNORE INTO "@BXPPRODUCTIONORDEROPERATION" ("Code", "Name", "U_BXPProduct
 INSERT IGNORE INTO "@BXPPDCBOOKING" ("Code", "Name", "U_BXPEmpID", "U_BXPPstCd", "U_BXPPstDt", "U_BXPPstTm", "U_BXPPrODE", "U_BXPProductionOrderDocNum",
   "U_BXPProductionOrderDocLine", "U_BXPPrOOI", "U_BXPOpCod", "U_BXPWCent", "U_BXPCompletedQuantity", "U_BXPRejectedQuantity", "U_BXPIsUnd") VALUES
   ('1', '1', 8, 137, CURDATE() - INTERVAL 1 DAY, 600, 1, 101, 1, 'OPA', 'OP1', 'WC1', 0, 0, 'N');
--- operation start: OPA needs feature F1 (WC1 has it) and is a PDC milestone; employee 7 set up OPA on WC1 yesterday
+-- operation start: OPA needs feature F1 (WC1 has it) and an employee (no feature) and is a PDC milestone; employee 7 set up OPA on WC1 yesterday
 -- 08:00 and started the job at 09:00; employee 11 set up OPA on WC2; the start and selection queries of the terminal
 UPDATE "WOR1" SET "U_BXPMilestoneType" = 12 WHERE "DocEntry" = 1 AND "LineNum" = 1;
 INSERT IGNORE INTO "@BXPWORKCENTERFEATURES" ("Code", "Name", "U_BXPWorkCenter", "U_BXPFeature") VALUES ('1', '1', 'WC1', 'F1'), ('2', '2', 'WC2', 'F2');
 INSERT IGNORE INTO "@BXPPRODUCTIONORDEROPERATIONRESOURCEREQUIREMENTS" ("Code", "Name", "U_BXPProductionOrderOperationID", "U_BXPResourceType", "U_BXPFeature", "U_BXPPreferredWorkCenter",
-  "U_BXPProductionOrderDocEntry", "U_BXPProductionOrderDocLine") VALUES ('R1', 'R1', 'OPA', 33, 'F1', 'WC1', 1, 1);
+  "U_BXPProductionOrderDocEntry", "U_BXPProductionOrderDocLine") VALUES ('R1', 'R1', 'OPA', 33, 'F1', 'WC1', 1, 1), ('R2', 'R2', 'OPA', 9, NULL, NULL, 1, 1);
 INSERT IGNORE INTO "@BXPPDCBOOKING" ("Code", "Name", "U_BXPEmpID", "U_BXPPstCd", "U_BXPPstDt", "U_BXPPstTm", "U_BXPPrODE", "U_BXPProductionOrderDocNum",
   "U_BXPProductionOrderDocLine", "U_BXPPrOOI", "U_BXPOpCod", "U_BXPWCent", "U_BXPCompletedQuantity", "U_BXPRejectedQuantity", "U_BXPIsUnd") VALUES
   ('2', '2', 7, 73, CURDATE() - INTERVAL 1 DAY, 800, 1, 101, 1, 'OPA', 'OP1', 'WC1', 0, 0, 'N'),
