@@ -340,7 +340,8 @@ namespace Tests
 			Assert.Equal("3 2024-03-04,2024-03-05,2025-01-02", Text("SELECT CONCAT(COUNT(DISTINCT \"Code\"), ' ', GROUP_CONCAT(DATE(\"U_BXPDate\") ORDER BY \"U_BXPDate\")) FROM \"@BXPSHIFTPLANDAY\" WHERE \"U_BXPShiftPlan\" = 'L1SP2'"));
 			bool more;
 			Assert.True(myBLL.ShiftPlanIsReferenced(mySession, "L1SP", out more));
-			Assert.Equal(2, myBLL.HolidayDatesQueryByHolidayCode(mySession, "L1HLD").Count);
+			Assert.Equal(new[] { "2024-05-01 2024-05-01 May Day", "2024-12-24 2024-12-26 Christmas" }, myBLL.HolidayDatesQueryByHolidayCode(mySession, "L1HLD")
+				.OrderBy(r => r.StartDateSBO).Select(r => r.StartDateSBO.ToString("yyyy-MM-dd") + " " + r.EndDateSBO.ToString("yyyy-MM-dd") + " " + r.RemarksSBO));
 		}
 		#endregion
 

@@ -1252,6 +1252,9 @@ namespace BxPPSDataSets
             public HolidaysDataTable() : base("HLD1")
             {
                 AddColumn("HldCode", typeof(string));
+                AddColumn("StrDate", typeof(DateTime));
+                AddColumn("EndDate", typeof(DateTime));
+                AddColumn("Rmrks", typeof(string));
             }
             public DataColumn HldCodeSBOColumn { get { return Columns[0]; } }
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new HolidaysRow(builder); }
@@ -1260,6 +1263,9 @@ namespace BxPPSDataSets
         public partial class HolidaysRow : BxTypedRow
         {
             public HolidaysRow(DataRowBuilder builder) : base(builder) { }
+            public DateTime StartDateSBO { get { return GetDate(1); } set { SetDate(1, value); } }
+            public DateTime EndDateSBO { get { return GetDate(2); } set { SetDate(2, value); } }
+            public string RemarksSBO { get { return GetString(3); } set { SetValue(3, value); } }
         }
 
         #endregion

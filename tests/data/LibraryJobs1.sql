@@ -40,7 +40,8 @@ INSERT INTO "@BXPSHIFTPLAN" ("Code", "Name") VALUES ('L1SP', 'L1 plan');
 INSERT INTO "@BXPSHIFTPLANDAY" ("Code", "Name", "U_BXPShiftPlan", "U_BXPDate", "U_BXPShiftDayType") VALUES
   ('L1D1', 'L1D1', 'L1SP', '2024-03-04', 'L1WD'), ('L1D2', 'L1D2', 'L1SP', '2024-03-05', 'L1WD');
 UPDATE "@BXPWORKCENTER" SET "U_BXPShiftModel" = 'L1SP' WHERE "Code" = 'L1WC1';
-INSERT INTO "HLD1" ("HldCode") VALUES ('L1HLD'), ('L1HLD'), ('L1OTHER');
+INSERT INTO "HLD1" ("HldCode", "StrDate", "EndDate", "Rmrks") VALUES ('L1HLD', '2024-12-24', '2024-12-26', 'Christmas'),
+  ('L1HLD', '2024-05-01', '2024-05-01', 'May Day'), ('L1OTHER', '2024-05-01', '2024-05-01', 'May Day');
 -- L18: the shifts of day type L1WD (06:00-14:00, 14:00-22:00)
 INSERT INTO "@BXPSHIFT" ("Code", "U_BXPShift", "U_BXPShiftDayType", "U_BXPFromTime", "U_BXPToTime", "U_BXPIsProductive", "U_BXPProductiveRatio")
   VALUES ('L1SE', 'Early', 'L1WD', 600, 1400, 'Y', 1), ('L1SL', 'Late', 'L1WD', 1400, 2200, 'Y', 1);
