@@ -168,11 +168,16 @@ namespace Tests
 				row["ObjAbs"] = 7;
 				row["Status"] = "O";
 				row.FirstRequestDate = new DateTime(2026, 3, i);
+				row.DueDate = new DateTime(2026, 4, i);
+				row.ItemCodeSBO = "P1";
+				row.OrderTypeSBO = "W";
+				row.QuantitySBO = 2 * i;
 				recommendations.Rows.Add(row);
 			}
 			myBll.OrderRecommendationTableInsertByIntervalN(mySession, recommendations, 2);
 			Assert.Equal(0, recommendations.Count);
 			Assert.Equal("3", myDb.Text("SELECT COUNT(\"FstReqDate\") FROM \"ORCM\" WHERE \"ObjAbs\" = 7"));
+			Assert.Equal("P1 W 4 2026-04-02", myDb.Text("SELECT CONCAT(\"ItemCode\", ' ', \"OrderType\", ' ', ROUND(\"Quantity\"), ' ', DATE(\"DueDate\")) FROM \"ORCM\" WHERE \"DocEntry\" = 102"));
 			myBll.DeleteOpenRecommendations(mySession, 5);
 			Assert.Equal("91,92", myDb.Text("SELECT GROUP_CONCAT(\"DocEntry\" ORDER BY \"DocEntry\") FROM \"ORCM\" WHERE \"DocEntry\" < 100"));
 			myBll.MRPScenario_Update(mySession, "SC5", true);

@@ -2655,6 +2655,12 @@ namespace BxPPSDataSets
                 AddColumn("FstReqDate", typeof(DateTime));
                 AddColumn("ObjAbs", typeof(int));
                 AddColumn("Status", typeof(string));
+                AddColumn("ItemCode", typeof(string));
+                AddColumn("OrderType", typeof(string));
+                AddColumn("Quantity", typeof(decimal));
+                AddColumn("NumPerMsr", typeof(decimal));
+                AddColumn("UOM", typeof(string));
+                AddColumn("UomEntry", typeof(int));
             }
             public DataColumn DocEntryColumn { get { return Columns[0]; } }
             public DataColumn DocEntrySBOColumn { get { return Columns[0]; } }
@@ -2668,7 +2674,14 @@ namespace BxPPSDataSets
         {
             public OrderRecommendationRow(DataRowBuilder builder) : base(builder) { }
             public int DocEntrySBO { get { return Get<int>(0); } set { SetValue(0, value); } }
+            public DateTime DueDate { get { return GetDate(1); } set { SetDate(1, value); } }
             public DateTime FirstRequestDate { get { return GetDate(2); } set { SetDate(2, value); } }
+            public string ItemCodeSBO { get { return GetString(5); } set { SetValue(5, value); } }
+            public string OrderTypeSBO { get { return GetString(6); } set { SetValue(6, value); } }
+            public decimal QuantitySBO { get { return Get<decimal>(7); } set { SetValue(7, value); } }
+            public decimal NumPerMeasureSBO { get { return Get<decimal>(8); } set { SetValue(8, value); } }
+            public string UoMSBO { get { return GetString(9); } set { SetValue(9, value); } }
+            public int UoMEntrySBO { get { return Get<int>(10); } set { SetValue(10, value); } }
         }
 
         #endregion
