@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using BxDALforADONET;
 using BxDALInterfaces;
@@ -110,13 +111,21 @@ namespace Tests
 
 		#region L05 demo data
 		[Fact]
-		public void L05_ADemoOperationBecomesAnOperationItemOfTheOperationGroup()
+		public void L05_OnANewCompanyTheDemoFileAndOperationsGiveTheBicycleFactory()
 		{
-			myBLL.ManufacturingOperationCreateForDemo(mySession, "L1OP-CUT", "Cut", 90, "L1M", false, "L1WELD");
-			Assert.Equal("L1OP-CUT 903 1", Text("SELECT CONCAT(\"ItemCode\", ' ', \"ItemsGroupCode\", ' ', \"U_BXPItemRole\") FROM \"OITM\" WHERE \"ItemCode\" = 'L1OP-CUT'"));
-			Assert.Equal(new[] { "L1OP-CUT" }, myBLL.ItemsQuery(mySession, true, "\"ItemsGroupCode\" = 903").Select(r => r.ItemCodeSBO));
-			BxPPSDataSet.ManufacturingOperationRow operation = myBLL.ManufacturingOperationGetByItemCode(mySession, "L1OP-CUT");
-			Assert.Equal(new object[] { 90m, "L1M" }, new object[] { operation.JobTimeInSeconds, operation.OperationTimeUoM });
+			using (CompanyDatabase db = new CompanyDatabase())
+			{
+				db.Execute(File.ReadAllText(Path.Combine(CompanyDatabase.Root, "db", "demo.sql")));
+				BxDBConnectionParams session = db.OpenSession();
+				BxPPSBLLModule bll = BxPPS_BLLModulesManager.Get(session).GetBLLModule();
+				foreach (string op in new[] { "OB-Cut", "OB-bend", "OB-weld", "OB-degrease", "OB-ground", "OB-paint", "OB-dry", "OB-chrome",
+					"OB-polish", "OB-assembly", "OB-balance", "OB-clean", "OB-installation", "OB-testing", "OB-testingbr", "OB-Package" })
+					bll.ManufacturingOperationCreateForDemo(session, op, op.Substring(3), 60, "min", false, op.Substring(3));
+				Assert.Equal(16, bll.ItemsQuery(session, true, "\"ItemsGroupCode\" = 100").Count);
+				bll.BikeFactorySetup(session);
+				Assert.Equal("38 339 117", Convert.ToString(db.Scalar("SELECT CONCAT((SELECT COUNT(*) FROM \"OITT\"), ' ', (SELECT COUNT(*) FROM \"ITT1\"), ' ', COUNT(*)) FROM \"@BXPPRODTREEOPER\"")));
+				Assert.Equal("Cut", db.Scalar("SELECT \"U_BXPOperationName\" FROM \"@BXPPRODTREEOPER\" WHERE \"U_BXPMainProductCode\" = 'BM crossb (city)' AND \"U_BXPOperationCode\" = 'OB-Cut'"));
+			}
 		}
 		#endregion
 

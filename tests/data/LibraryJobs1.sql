@@ -48,5 +48,3 @@ INSERT INTO "@BXPSHIFT" ("Code", "U_BXPShift", "U_BXPShiftDayType", "U_BXPFromTi
 -- L20: the missing-capacity report of production order 9101 before the new one
 INSERT INTO "@BXPMISSINGCAPACITYREPORT" ("Code", "Name", "U_BXPProductCode", "U_BXPProductionOrderDocEntry") VALUES ('L1MCR0', 'L1MCR0', 'L1I1', 9101);
 INSERT INTO "@BXPMISSINGCAPACITYINFO" ("Code", "Name", "U_BXPDocEntry", "U_BXPMissingCapacityCode") VALUES ('L1MCI0', 'L1MCI0', 9101, 'L1MCR0');
--- L05: the item group of operation items, by its name
-INSERT INTO "OITB" ("Number", "GroupName") VALUES (903, 'Operation item group');
