@@ -198,7 +198,7 @@ namespace Tests
 
 		#region L11 prices and price lists
 		[Fact]
-		public void L11_PriceListsComeWithTheirRoundingAndItemPricesWithTheirCurrency()
+		public void L11_PriceListsComeWithTheirRoundingItemPricesWithTheirCurrencyAndSalesPricesAreSet()
 		{
 			BxPPSDataSet.PriceListRow list = myBLL.PriceListGetByNumber(mySession, 902);
 			Assert.Equal(new object[] { "L1 sales", 5.25m, "USD" }, new object[] { list.PriceListNameSBO, list.RoundFormat, list.PrimaryCurrency });
@@ -208,6 +208,11 @@ namespace Tests
 			string currency;
 			Assert.True(myBLL.ItemGetPriceAndCurrencyForPriceList(mySession, "L1I1", 902, out price, out currency, "EUR"));
 			Assert.Equal(new object[] { 19.9m, "USD" }, new object[] { price, currency });
+			Assert.Equal(new KeyValuePair<decimal, string>(19.9m, "USD"), myBLL.GetItemPriceWithCurrency("L1C", "L1I1", 1m, new DateTime(2026, 3, 5)));
+			BxPPSDataSet.SalesOrders_LinesDataTable sales = new BxPPSDataSet.SalesOrders_LinesDataTable();
+			sales.Rows.Add(null, 9101);
+			myBLL.UpdateSalesPrices(mySession, SAPbobsCOM.BoObjectTypes.oOrders, sales, new BxDictionary<int, decimal> { { 1, 24.5m } });
+			Assert.Equal("10.00|24.50", Text("SELECT GROUP_CONCAT(ROUND(\"Price\", 2) ORDER BY \"LineNum\" SEPARATOR '|') FROM \"RDR1\" WHERE \"DocEntry\" = 9101"));
 		}
 		#endregion
 

@@ -1,4 +1,4 @@
-// Tests of the library jobs L41-L65 (JOBS.md) through the production-planning module as other programs call it.
+// Tests of the library jobs L41-L65 (JOBS.md) and of L33 with PMX on through the production-planning module as other programs call it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -367,6 +367,28 @@ namespace Tests
 				BxPPSDataSet.PMXProductionComponentsLineRow component = bll.PMX_GetProductionComponentsToConsume(tx, 3, 0).Single();
 				Assert.Equal(new object[] { "M1", "LOT1", 7, 12m }, new object[] { component.ItemCodeTrans, component.BatchTrans, component.LUIDTrans, component.QuantityTrans });
 			}
+		}
+
+		#endregion
+
+		#region L33 Issue for production with PMX
+
+		[Fact]
+		public void L33_IssueTakenFromTwoLogisticUnitsListsThemOnItsLine()
+		{
+			BxPPSDataSet.IssueForProductionLineRequestDataTable lines = new BxPPSDataSet.IssueForProductionLineRequestDataTable();
+			BxPPSDataSet.IssueForProductionLineRequestRow line = lines.NewIssueForProductionLineRequestRow();
+			line.Code = "I4";
+			line.ItemCodeTrans = "M2";
+			line.QuantityTrans = 7;
+			line.WarehouseCodeTrans = "01";
+			line.ProductionOrderDocEntryTrans = 4;
+			line.ProductionOrderDocLineTrans = 0;
+			line.IsPmxTransactionTrans = true;
+			lines.AddIssueForProductionLineRequestRow(line);
+			string error;
+			int docEntry = myDb.Bll.IssueForProduction(myDb.Session, lines, null, null, 4, new DateTime(2026, 3, 5), null, "R4", "issue", "memo", true, out error, "01");
+			Assert.Equal("5.000000|2.000000;31|32;20260601|20260701", myDb.Text("SELECT CONCAT_WS(';', \"U_PMX_QUAN\", \"U_PMX_LUID\", \"U_PMX_BBDT\") FROM \"IGE1\" WHERE \"DocEntry\" = " + docEntry));
 		}
 
 		#endregion

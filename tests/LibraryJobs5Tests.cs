@@ -164,10 +164,16 @@ namespace Tests
 			line.ProductionOrderDocEntryTrans = 52;
 			line.ProductionOrderDocLineTrans = 0;
 			lines.AddIssueForProductionLineRequestRow(line);
-			string error;
+			string error, stock = "SELECT CONCAT(w.\"InStock\", '|', l.\"IssuedQty\") FROM \"OITW\" w, \"WOR1\" l WHERE w.\"ItemCode\" = 'M1' AND w.\"WhsCode\" = '01' AND l.\"DocEntry\" = 52 AND l.\"LineNum\" = 0";
+			decimal before = (decimal)myDb.Scalar("SELECT \"InStock\" FROM \"OITW\" WHERE \"ItemCode\" = 'M1' AND \"WhsCode\" = '01'");
 			int docEntry = myBll.IssueForProduction(mySession, lines, null, null, 52, new DateTime(2026, 3, 5), null, "R52", "issue", "memo", true, out error, "01");
 			Assert.Null(error);
 			Assert.Equal("M1:3.000000:01:202:52:0", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"WarehouseCode\", ':', \"BaseDocumentType\", ':', \"BaseDocumentKey\", ':', \"BaseRow\") FROM \"IGE1\" WHERE \"DocEntry\" = " + docEntry));
+			Assert.Equal((before - 3).ToString("0.000000") + "|3.000000", myDb.Text(stock));
+			// the undo's receipt puts the material back on the order line once
+			myBll.UndoIssueForProduction(mySession, docEntry, out error);
+			Assert.Null(error);
+			Assert.Equal(before.ToString("0.000000") + "|0.000000", myDb.Text(stock));
 		}
 
 		[Fact]
@@ -181,7 +187,8 @@ namespace Tests
 			lines.Rows.Add(line);
 			string error, stock = "SELECT \"InStock\" FROM \"OITW\" WHERE \"ItemCode\" = 'M2' AND \"WhsCode\" = ";
 			decimal stockBefore = (decimal)myDb.Scalar(stock + "'01'");
-			int docEntry = myBll.StockTransfer(mySession, lines, new BxPPSDataSet.IssueReceiptLineSerialBatchRequestDataTable(), "01", "V5", 77, new DateTime(2026, 3, 5), "R", "to V5", "memo", true, out error, BxPPSDataSet.VVPDCTransactionTypeEnum.StockTransfer);
+			int docEntry = myBll.StockTransfer(mySession, lines, null, "01", "V5", "E77", new DateTime(2026, 3, 5), "R", "to V5", "memo", true, out error, false, 52);
+			Assert.Equal(4m, myDb.Scalar("SELECT \"U_BXPQuantityTransfered\" FROM \"@BXPPURCHASEORDERLINEMATERIALS\" WHERE \"Code\" = 'E77M2'"));
 			Assert.Equal("01:05:V5:77", myDb.Text("SELECT CONCAT(\"Filler\", ':', \"ToWhsCode\", ':', \"CardCode\", ':', \"U_BXPOutsourcingPuODocNumber\") FROM \"OWTR\" WHERE \"DocEntry\" = " + docEntry));
 			Assert.Equal("M2:4.000000:01:05", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"FromWhsCod\", ':', \"WhsCode\") FROM \"WTR1\" WHERE \"DocEntry\" = " + docEntry));
 			Assert.Equal(stockBefore - 4, (decimal)myDb.Scalar(stock + "'01'"));
@@ -212,6 +219,12 @@ namespace Tests
 			string error;
 			myBll.ReceiptFromProductionMainProduct(mySession, ReceiptLine(52, null, "P8", 4), null, null, null, new DateTime(2026, 3, 5), "R52", "main", "memo", true, out error);
 			Assert.Equal("P8:4.000000:01:202:52", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"WarehouseCode\", ':', \"BaseDocumentType\", ':', \"BaseDocumentKey\") FROM \"IGN1\" WHERE \"BaseDocumentKey\" = 52"));
+			string completed = "SELECT \"CompletedQuantity\" FROM \"OWOR\" WHERE \"DocEntry\" = 52";
+			Assert.Equal(4m, myDb.Scalar(completed));
+			// the undo takes the completed quantity back once
+			myBll.UndoReceiptFromProduction(mySession, Convert.ToInt32(myDb.Scalar("SELECT \"DocEntry\" FROM \"IGN1\" WHERE \"BaseDocumentKey\" = 52")), out error);
+			Assert.Null(error);
+			Assert.Equal(0m, myDb.Scalar(completed));
 			myBll.ReceiptFromProductionByOrUfProductInHouse(mySession, ReceiptLine(54, "L541", "M2", 2), null, null, new DateTime(2026, 3, 5), "R54", "by-product", "memo", true, out error);
 			Assert.Equal("M2:2.000000:202:54:1", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"BaseDocumentType\", ':', \"BaseDocumentKey\", ':', \"BaseRow\") FROM \"IGN1\" WHERE \"BaseDocumentKey\" = 54"));
 		}
@@ -284,8 +297,10 @@ namespace Tests
 			BxPPSDataSet.PDCBookingDataTable waiting = myBll.PDCBookingTableQueryNotUndoneByProcessState(mySession, (int)BxPPSDataSet.VVPDCProcessStateEnum.NeedProcessing, false);
 			BxPPSDataSet.PDCBookingRow booking = waiting.Cast<BxPPSDataSet.PDCBookingRow>().Single(b => b.Code == "591");
 			string message;
+			decimal stock = (decimal)myDb.Scalar("SELECT \"InStock\" FROM \"OITW\" WHERE \"ItemCode\" = 'M1' AND \"WhsCode\" = '01'");
 			Assert.True(myBll.PDCBookingProcess(mySession, booking, out message), message);
 			Assert.Equal("M1:5.000000:202:59:0", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"BaseDocumentType\", ':', \"BaseDocumentKey\", ':', \"BaseRow\") FROM \"IGE1\" WHERE \"BaseDocumentKey\" = 59"));
+			Assert.Equal((stock - 5).ToString("0.000000") + "|5.000000", myDb.Text("SELECT CONCAT(w.\"InStock\", '|', l.\"IssuedQty\") FROM \"OITW\" w, \"WOR1\" l WHERE w.\"ItemCode\" = 'M1' AND w.\"WhsCode\" = '01' AND l.\"DocEntry\" = 59 AND l.\"LineNum\" = 0"));
 			Assert.Equal(((int)BxPPSDataSet.VVPDCProcessStateEnum.Processed).ToString(), myDb.Text("SELECT \"U_BXPInventoryProcessState\" FROM \"@BXPPDCBOOKING\" WHERE \"Code\" = '591'"));
 			Assert.DoesNotContain(myBll.PDCBookingTableQueryNotUndoneByProcessState(mySession, (int)BxPPSDataSet.VVPDCProcessStateEnum.NeedProcessing, false).Cast<BxPPSDataSet.PDCBookingRow>(), b => b.Code == "591");
 		}

@@ -94,7 +94,7 @@ namespace TorveRex
                             if (puOLineExtRow == null)
                                 throw new Exception(L.NoPurchaseOrderLineExtensionFoundForFilterFormat(puOLineExtFilter));
 
-                            PurchaseOrderLineMaterialsDataTable ti_puOLineMat = dalModule.PurchaseOrderLineMaterialsQuery(txRO, puOLineExtFilter, null);
+                            PurchaseOrderLineMaterialsDataTable ti_puOLineMat = dalModule.PurchaseOrderLineMaterialsQuery(txRO, BxModuleBase.ClauseEQ(BxPPSDataSets.BxPPSDataSet.Me.PurchaseOrderLineMaterials.PurchaseOrderLineExtensionCodeColumn, purchaseOrderLineExtCode), null);
 
                             PMXProductionComponentsLineDataTable ti_pmxComponentsLines = new PMXProductionComponentsLineDataTable();
                             PMXProductionOrderExtensionDataTable ti_pmxProdOrderExt = new PMXProductionOrderExtensionDataTable();

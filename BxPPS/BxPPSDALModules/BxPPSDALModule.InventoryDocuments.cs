@@ -49,8 +49,6 @@ namespace BxPPSDALModules
 					if (!BxCoreUtility.IsEmpty(line.UnitPriceTrans)) doc.Document_Lines_UnitPrice = BxCoreUtility.DecimalToDouble(line.UnitPriceTrans);
 				}
 				string docEntry = InventoryDocumentAdd(tx, doc, BxCoreUtility.NULL_Int, docDate, sboOrdr, remarks, internalComments, isToProductionOrder, out errorMessage, sboDocNum, null);
-				if (errorMessage == null)
-					InventoryStockPost(tx, "IGE1", docEntry, -1);
 				return docEntry;
 			}
 		}
@@ -174,7 +172,6 @@ namespace BxPPSDALModules
 				string docEntry = InventoryDocumentAdd(tx, doc, puODocNum, docDate, ref2, comments, journalMemo, throwExceptionOnError, out errorMessage, series, pdcTransactionType);
 				if (errorMessage != null)
 					return docEntry;
-				InventoryStockPost(tx, "IGN1", docEntry, 1);
 				foreach (BxPPSDataSet.ReceiptFromProductionLineRequestRow line in lines)
 				{
 					string item = line.ProductCodeTrans.ToSQLString(), warehouse = line.WarehouseCodeTrans.ToSQLString();
@@ -195,17 +192,6 @@ namespace BxPPSDALModules
 				}
 				return docEntry;
 			}
-		}
-
-		/// <summary>Adds (sign 1) or takes (-1) the quantities of the document's lines to or from the stock of their warehouses (OITW).</summary>
-		private static void InventoryStockPost(BxISBODITransaction tx, string lineTable, string docEntry, int sign)
-		{
-			string lines = "(SELECT \"ItemCode\", \"WarehouseCode\" AS \"WhsCode\", SUM(\"Quantity\") AS \"Q\" FROM \"" + lineTable + "\" WHERE \"DocEntry\" = " + BxCoreUtility.IntParse(docEntry).ToSQLString()
-				+ " AND \"ItemCode\" IS NOT NULL AND \"WarehouseCode\" IS NOT NULL GROUP BY \"ItemCode\", \"WarehouseCode\") l";
-			CustomizingExecute(tx, "INSERT INTO \"OITW\" (\"ItemCode\", \"WhsCode\", \"InStock\") SELECT l.\"ItemCode\", l.\"WhsCode\", 0 FROM " + lines
-				+ " WHERE NOT EXISTS (SELECT 1 FROM \"OITW\" w WHERE w.\"ItemCode\" = l.\"ItemCode\" AND w.\"WhsCode\" = l.\"WhsCode\")");
-			CustomizingExecute(tx, "UPDATE \"OITW\" w INNER JOIN " + lines + " ON w.\"ItemCode\" = l.\"ItemCode\" AND w.\"WhsCode\" = l.\"WhsCode\""
-				+ " SET w.\"InStock\" = COALESCE(w.\"InStock\", 0) + " + sign.ToSQLString() + " * l.\"Q\"");
 		}
 
 		/// <summary>Adds quantity to the quantity field of the row of a stock table found by where, made first (fields = values) when missing.</summary>

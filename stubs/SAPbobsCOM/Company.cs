@@ -133,6 +133,8 @@ namespace SAPbobsCOM
                 case BoObjectTypes.oInventoryGenExit: return new Documents(this, "OIGE", "IGE1");
                 case BoObjectTypes.oPurchaseOrders: return new Documents(this, "OPOR", "POR1");
                 case BoObjectTypes.oPurchaseQuotations: return new Documents(this, "OPQT", "PQT1");
+                case BoObjectTypes.oOrders: return new Documents(this, "ORDR", "RDR1");
+                case BoObjectTypes.oQuotations: return new Documents(this, "OQUT", "QUT1");
                 case BoObjectTypes.BoBridge: return new SBObob(this);
                 case BoObjectTypes.BoRecordset: return new Recordset(this);
             }

@@ -43,8 +43,11 @@ namespace SAPbobsCOM
         /// <summary>
         /// Adds the document with its filled lines and gives it the next DocEntry and DocNum. A line based on a
         /// production order line takes its item (and warehouse) from that line; every item must exist. A goods issue or
-        /// receipt writes the batches (IBT1) and serial numbers (SRI1) of its lines, Direction 1 out and 0 in, and moves
-        /// the quantities of the bins of its bin allocations (OIBQ and, for a batch or serial number, OBBQ/OSBQ).
+        /// receipt moves the stock of its lines' items in their warehouses (OITW), writes the batches (IBT1) and serial
+        /// numbers (SRI1) of its lines, Direction 1 out and 0 in, and moves the quantities of the bins of its bin
+        /// allocations (OIBQ and, for a batch or serial number, OBBQ/OSBQ). A line based on a production order line
+        /// raises (issue) or lowers (receipt) that line's IssuedQty; a receipt of the order's product raises its
+        /// CompletedQuantity.
         /// </summary>
         public int Add()
         {
@@ -75,6 +78,15 @@ namespace SAPbobsCOM
             {
                 object item = line.Get("ItemCode"), warehouse = line.Get(Column(myData.LineTable, "WhsCode"));
                 object[] baseKey = { (int)(sign < 0 ? BoObjectTypes.oInventoryGenExit : BoObjectTypes.oInventoryGenEntry), myData.Header.Get("DocEntry"), line.Get("LineNum"), sign < 0 ? 1 : 0 };
+                if (item != null && warehouse != null)
+                    company.Execute("INSERT INTO \"OITW\" (\"ItemCode\", \"WhsCode\", \"InStock\") VALUES (@p0, @p1, @p2) ON DUPLICATE KEY UPDATE \"InStock\" = COALESCE(\"InStock\", 0) + @p2",
+                        item, warehouse, sign * line.Dbl("Quantity"));
+                bool onOrder = line.Int(Column(myData.LineTable, "BaseType")) == (int)BoObjectTypes.oProductionOrders;
+                object order = line.Get(Column(myData.LineTable, "BaseEntry")), orderLine = line.Get(Column(myData.LineTable, "BaseLine"));
+                if (onOrder && orderLine != null)
+                    company.Execute("UPDATE \"WOR1\" SET \"IssuedQty\" = COALESCE(\"IssuedQty\", 0) - @p0 WHERE \"DocEntry\" = @p1 AND \"LineNum\" = @p2", sign * line.Dbl("Quantity"), order, orderLine);
+                else if (onOrder && sign > 0)
+                    company.Execute("UPDATE \"OWOR\" SET \"CompletedQuantity\" = COALESCE(\"CompletedQuantity\", 0) + @p0 WHERE \"DocEntry\" = @p1 AND \"ItemCode\" = @p2", line.Dbl("Quantity"), order, item);
                 List<SapRow> batches = myLines.BatchesOf(line).Filled(), serials = myLines.SerialsOf(line).Filled();
                 foreach (SapRow batch in batches)
                     company.Execute("INSERT INTO \"IBT1\" (\"ItemCode\", \"BatchNum\", \"WhsCode\", \"BaseType\", \"BaseEntry\", \"BaseLinNum\", \"Direction\", \"Quantity\")" +

@@ -5,7 +5,9 @@ namespace SAPbobsCOM
     public enum BoObjectTypes
     {
         oItems = 4,
+        oOrders = 17,
         oPurchaseOrders = 22,
+        oQuotations = 23,
         oItemGroups = 52,
         oInventoryGenEntry = 59,
         oInventoryGenExit = 60,

@@ -30,6 +30,10 @@ INSERT INTO "OPLN" ("PriceListNo", "PriceListName", "BasePriceList", "Factor", "
   VALUES (901, 'L1 base', 901, 1, NULL, NULL, NULL, NULL), (902, 'L1 sales', 901, 1.2, 'U', 5, 25, 'USD');
 INSERT INTO "ITM1" ("ItemCode", "PriceList", "Price", "Currency", "Ovrwritten") VALUES ('L1I1', 902, 19.9, 'USD', 'Y');
 INSERT INTO "OCRD" ("CardCode", "CardName", "ConnBP") VALUES ('L1V', 'L1 supplier', 'L1C'), ('L1C', 'L1 customer', NULL);
+-- L11: the customer buys from price list 902; its sales order 9101 of L1I1 and L1I2
+UPDATE "OCRD" SET "ListNum" = 902 WHERE "CardCode" = 'L1C';
+INSERT INTO "ORDR" ("DocEntry", "DocNum") VALUES (9101, 9101);
+INSERT INTO "RDR1" ("DocEntry", "LineNum", "ItemCode", "Price") VALUES (9101, 0, 'L1I1', 10), (9101, 1, 'L1I2', 20);
 -- L14: an employee; L15: work centers L1WC1 (welding) and L1WC3 (inactive, welding) besides the one the test adds
 INSERT INTO "OHEM" ("empID", "FirstName", "LastName", "Active") VALUES (9101, 'Ann', 'Lee', 'Y');
 INSERT INTO "@BXPWORKCENTER" ("Code", "Name", "U_BXPIsActive") VALUES ('L1WC1', 'Welding 1', 'Y'), ('L1WC3', 'Welding 3', 'N');

@@ -35,10 +35,15 @@ INSERT INTO "@BXPMACCCOSTTYPE" ("Code", "Name", "U_BXPTimeUnit") VALUES ('LAB', 
 INSERT INTO "OITB" ("Number", "GroupName", "U_BXPCostSchema") VALUES (200, 'Costed', 'CS1');
 INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode") VALUES ('CI', 'Costed item', 200);
 INSERT INTO "OPLN" ("PriceListNo", "BasePriceList", "Factor", "PriceListName", "RoundRule", "RndFrmtInt", "RndFrmtDec") VALUES (1, 1, 1, 'Base', 'U', 0, 2);
--- L53-L55: tree CP of two CM (price 10 in list 1); cost schema CS0 (a constant line), price schema PS0 (list 1)
+-- L53-L55: tree CP of two CM (price 10 in list 1) and the operation ROP (stored as the operation import stores its items:
+-- no procurement method); cost schema CS0 (a constant line), price schema PS0 (list 1)
 INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "InventoryItem", "ProcurementMethod", "PlanningSystem") VALUES ('CP', 'Calc product', 200, 'Y', 'M', 'M'), ('CM', 'Calc material', 200, 'Y', 'B', 'M');
 INSERT INTO "OITT" ("Code", "Quantity", "TreeType") VALUES ('CP', 1, 'P');
-INSERT INTO "ITT1" ("Father", "LineNum", "Code", "Quantity", "U_BXPRowType", "U_BXPBxID", "IssueMethod") VALUES ('CP', 0, 'CM', 2, 0, 'CPL0', 'M');
+INSERT INTO "ITT1" ("Father", "LineNum", "Code", "Quantity", "U_BXPRowType", "U_BXPBxID", "IssueMethod") VALUES ('CP', 0, 'CM', 2, 0, 'CPL0', 'M'),
+  ('CP', 1, 'ROP', 1, 2, 'CPL1', 'M');
+INSERT INTO "@BXPPRODTREEOPER" ("Code", "Name", "U_BXPMainProductCode", "U_BXPOperationCode", "U_BXPJobTimeInSeconds", "U_BXPTimeBase", "U_BXPOperationTimeUoM") VALUES
+  ('CPL1', 'CPL1', 'CP', 'ROP', 60, 1, 'H');
+INSERT INTO "@BXPTIMEUNITS" ("Code", "Name", "U_BXPTimeInSeconds") VALUES ('H', 'Hour', 3600);
 INSERT INTO "ITM1" ("ItemCode", "PriceList", "Price", "Currency") VALUES ('CM', 1, 10, 'EUR'), ('CP', 1, 50, 'EUR');
 INSERT INTO "@BXPMACCCOSTSCHEMA" ("Code", "Name") VALUES ('CS0', 'Constant');
 INSERT INTO "@BXPMACCCOSTSCHEMALINE" ("Code", "Name", "U_BXPCostSchema", "U_BXPLineNo", "U_BXPFormula") VALUES ('CS0L1', 'CS0L1', 'CS0', 1, '7');

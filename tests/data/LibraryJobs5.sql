@@ -74,6 +74,10 @@ INSERT INTO "@BXPPRODUCTIONORDEROPERATION" ("Code", "Name", "U_BXPProductionOrde
 -- L33: 50 M1 and 20 M2 in stock in 01; subcontractor V5 has warehouse 05
 INSERT INTO "OITW" ("ItemCode", "WhsCode", "InStock") VALUES ('M1', '01', 50), ('M2', '01', 20);
 INSERT INTO "OWHS" ("WhsCode", "WarehouseCode", "U_BXPOutsourcingPartnerCode") VALUES ('05', '05', 'V5');
+-- L33: the outsourcing line E77 of purchase order 77 and its material M2, none transferred yet
+INSERT INTO "@BXPPURCHASEORDERLINEEXTENSION" ("Code", "Name", "U_BXPPurchaseOrderDocNum", "U_BXPSupplier") VALUES ('E77', 'E77', 77, 'V5');
+INSERT INTO "@BXPPURCHASEORDERLINEMATERIALS" ("Code", "Name", "U_BXPPurchaseOrderLineExtensionCode", "U_BXPMaterialCode", "U_BXPQuantityTransfered") VALUES
+  ('E77M2', 'E77M2', 'E77', 'M2', 0);
 -- L35: order 58 of P8: issue 800 took 2 M1 for its line 0, receipt 810 brought 1 P8; goods issue 820 took 1 M2
 INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "Type", "PlannedQty", "CompletedQuantity", "U_BXPBaseQuantity", "Warehouse") VALUES
   (58, 58, 'P8', 'R', 'S', 5, 1, 1, '01');
