@@ -53,7 +53,7 @@ namespace Tests
 			string text = "O'Neil \\ 50% ''";
 			Assert.Equal(text, myDb.Scalar("SELECT " + BxCoreUtility.ToSQLString(text)));
 			Assert.Equal(-1234.5678m, Convert.ToDecimal(myDb.Scalar("SELECT " + BxCoreUtility.ToSQLString(-1234.5678m))));
-			Assert.Equal(new DateTime(2024, 3, 5, 14, 7, 9), Convert.ToDateTime(myDb.Scalar("SELECT CAST(" + BxCoreUtility.ToSQLString(new DateTime(2024, 3, 5, 14, 7, 9)) + " AS DATETIME)")));
+			Assert.Equal(new DateTime(2024, 3, 5), Convert.ToDateTime(myDb.Scalar("SELECT CAST(" + BxCoreUtility.ToSQLString(new DateTime(2024, 3, 5, 14, 7, 9)) + " AS DATETIME)")));
 		}
 
 		[Fact]

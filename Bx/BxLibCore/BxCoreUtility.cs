@@ -333,19 +333,15 @@ namespace BxLibCore
         }
 
         /// <summary>
-        /// The SQL literal of a value: NULL, 'text' (quotes doubled), numbers with '.', dates 'yyyy-MM-dd[ HH:mm:ss]',
-        /// bools and flags 'Y'/'N', a BxTime as its HHMM number, an enum as its number.
+        /// The SQL literal of a value: NULL, 'text' (quotes doubled), numbers with '.', dates 'yyyy-MM-dd' (a SAP date column
+        /// holds no time of day; that has a column of its own), bools and flags 'Y'/'N', a BxTime as its HHMM number, an enum as its number.
         /// </summary>
         public static string ToSQLString(this object value)
         {
             if (value == null || value is DBNull) return "NULL";
             if (value is string) return StringToSQLString((string)value);
             if (value is bool) return BoolToSQLString((bool)value);
-            if (value is DateTime)
-            {
-                DateTime d = (DateTime)value;
-                return "'" + d.ToString(d.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss", myInv) + "'";
-            }
+            if (value is DateTime) return "'" + ((DateTime)value).ToString("yyyy-MM-dd", myInv) + "'";
             if (value is BxTime) return ((BxTime)value).SBOInternalFormat;
             if (value is Enum) return Convert.ToInt64(value, myInv).ToString(myInv);
             if (value is char) return StringToSQLString(value.ToString());
