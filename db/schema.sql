@@ -1333,7 +1333,7 @@ CREATE TABLE "OITM" (
   "Phantom" NVARCHAR(1),
   "U_BXPIsUnfinishedProduct" NVARCHAR(1),
   "ItemName" NVARCHAR(100),
-  "U_BXPItemRole" INT,
+  "U_BXPItemRole" INT DEFAULT 0,
   "U_BXPItemSubGroup" NVARCHAR(100),
   "ItemsGroupCode" INT,
   "U_BXPItemsPerProductionUnit" DECIMAL(19,6),
