@@ -1759,6 +1759,8 @@ INSERT IGNORE INTO "@BXPCONFIGURATION" ("Code", "Name", "U_BXPValue") VALUES
   ('BXPTCPFB', 'BXPTCPFB', 'N'), ('BXPTCLOU', 'BXPTCLOU', 'Y'), ('BXPTCCIM', 'BXPTCCIM', 'N'), ('TCPDCLPP', 'TCPDCLPP', 'N'),
   ('BXPTCEPB', 'BXPTCEPB', 'N'), ('PDCELM', 'PDCELM', 'N'), ('PDCOBP', 'PDCOBP', '0'), ('BXPTCFEB', 'BXPTCFEB', 'N'),
   ('BXPTCFMB', 'BXPTCFMB', 'Y');
+-- the real-time scheduler's heartbeat: the date (yyyyMMdd) and time it last ran
+INSERT IGNORE INTO "@BXPCONFIGURATION" ("Code", "Name", "U_BXPValue") VALUES ('OBNETEC010', 'OBNETEC010', NULL), ('OBNETEC011', 'OBNETEC011', NULL);
 -- END DAL pdc
 
 -- BEGIN DAL production
