@@ -15,7 +15,7 @@ namespace BxPPSDataSets
         {
             switch (type)
             {
-                case VVOperationResourceTypeEnum.WorkCenter: case VVOperationResourceTypeEnum.WorkCenterOperation: case VVOperationResourceTypeEnum.vvWorkCenterGroup:
+                case VVOperationResourceTypeEnum.WorkCenter: case VVOperationResourceTypeEnum.WorkCenterOperation:
                     return workCenter;
                 case VVOperationResourceTypeEnum.Employee:
                     return employee;
