@@ -452,6 +452,9 @@ namespace TorveRex
 			}
 			BxPPSDataSet.ProductionOrdersDataTable orders = stx.QueryDataTable<BxPPSDataSet.ProductionOrdersDataTable>(BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.ProductionOrders.AbsoluteEntrySBOColumn, prOData.DocEntry));
 			prOData.DocNum = Convert.ToInt32(orders[0][orders.DocumentNumberSBOColumn]);
+			// as for lines the DI API added to an order: the lines get their IDs and row types, the operations theirs
+			bool repaired = false, needsUpdate = false;
+			BLL._ProdOrderRepairIfBrokenByDocEntry_InTX(prOData.DocEntry, "treeviewimg", ref repaired, ref needsUpdate, BxPPSDataSet.VVAllocationStrategyEnum.progressive, DAL, stx);
 
 			if (isMainProduct)
 				SetNeededOperationPropertiesForMainProductProductionOrder_InTX(prOData, DAL, stx);

@@ -1,4 +1,8 @@
 // Stand-in for the SAP Business One DI API: production orders (OWOR) and their lines (WOR1).
+using System;
+using System.Linq;
+using MySqlConnector;
+
 namespace SAPbobsCOM
 {
     public interface IProductionOrders
@@ -40,8 +44,30 @@ namespace SAPbobsCOM
 
         public int Add()
         {
+            if (!myData.Lines.Any(l => l.Touched))
+                CopyBoMLines();
             NumberLines();
             return myData.Add();
+        }
+
+        /// <summary>As SAP does for an order added without lines: the product's BoM lines, their quantity per BoM unit times the order's.</summary>
+        private void CopyBoMLines()
+        {
+            myData.Lines.Clear();
+            using (MySqlCommand command = myData.Company.Command("SELECT l.\"Code\", l.\"Quantity\" / t.\"Quantity\", l.\"Warehouse\", l.\"IssueMethod\", l.\"Type\" FROM \"ITT1\" l" +
+                " JOIN \"OITT\" t ON t.\"Code\" = l.\"Father\" WHERE l.\"Father\" = @p0 ORDER BY l.\"LineNum\"", ItemNo))
+            using (MySqlDataReader reader = command.ExecuteReader())
+                while (reader.Read())
+                {
+                    myData.AddLine();
+                    myData.Line.Set("ItemCode", reader.GetValue(0));
+                    myData.Line.Set("BaseQuantity", reader.GetValue(1));
+                    myData.Line.Set("PlannedQty", Convert.ToDouble(reader.GetValue(1)) * PlannedQuantity);
+                    myData.Line.Set("Warehouse", reader.GetValue(2));
+                    myData.Line.Set("ProductionOrderIssueType", reader.GetValue(3));
+                    myData.Line.Set("ItemType", reader.GetValue(4));
+                }
+            if (myData.Lines.Count == 0) myData.AddLine();
         }
 
         public int Update()
