@@ -1,18 +1,21 @@
 -- Rows of tests/LibraryJobs6Tests.cs: FlexProd scheduling (L62) and order and chain generation (L64).
 -- L62: main product MP (6 a production unit) of kneading MDAG (feature FDG of work center DAG, 600 s per 10 pieces) and
--- assembly MSZAL (on the order's assembly line, 60 s setup, 30 s a piece)
+-- assembly MSZAL (on the order's assembly line, 60 s setup, 30 s a piece); an operation line's BoM quantity is its minutes a piece
 INSERT INTO "OITB" ("Number", "GroupName") VALUES (100, 'Main products'), (145, 'Half products'), (300, 'Operations');
 INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "InventoryItem", "U_BXPItemsPerProductionUnit") VALUES
   ('MP', 'Pizza', 100, 'Y', 6), ('MDAG', 'Kneading', 300, 'N', 0), ('MSZAL', 'Assembly', 300, 'N', 0);
+-- the operations are items of the role (4) that an order's repair gives operations
+UPDATE "OITM" SET "U_BXPItemRole" = 4 WHERE "ItemCode" IN ('MDAG', 'MSZAL');
 INSERT INTO "OITT" ("Code", "Quantity", "TreeType") VALUES ('MP', 1, 'P');
 INSERT INTO "ITT1" ("Father", "LineNum", "Code", "Quantity", "U_BXPRowType", "U_BXPBxID", "IssueMethod", "Type") VALUES
-  ('MP', 0, 'MDAG', 1, 2, 'PTO1', 'M', 290), ('MP', 1, 'MSZAL', 1, 2, 'PTO2', 'M', 290);
+  ('MP', 0, 'MDAG', 1, 2, 'PTO1', 'M', 4), ('MP', 1, 'MSZAL', 0.5, 2, 'PTO2', 'M', 4);
 INSERT INTO "@BXPPRODTREEOPER" ("Code", "Name", "U_BXPOperationCode", "U_BXPMainProductCode", "U_BXPJobTimeInSeconds", "U_BXPTimeBase", "U_BXPSetupTimeInSeconds",
-  "U_BXPTeardownTimeInSeconds", "U_BXPBeforeTimeInSeconds", "U_BXPAfterTimeInSeconds") VALUES
-  ('PTO1', 'PTO1', 'MDAG', 'MP', 600, 10, 0, 0, 0, 0), ('PTO2', 'PTO2', 'MSZAL', 'MP', 30, 1, 60, 0, 0, 0);
+  "U_BXPTeardownTimeInSeconds", "U_BXPBeforeTimeInSeconds", "U_BXPAfterTimeInSeconds", "U_BXPOperationTimeUoM") VALUES
+  ('PTO1', 'PTO1', 'MDAG', 'MP', 600, 10, 0, 0, 0, 0, 'm'), ('PTO2', 'PTO2', 'MSZAL', 'MP', 30, 1, 60, 0, 0, 0, 'm');
+INSERT INTO "@BXPTIMEUNITS" ("Code", "Name", "U_BXPTimeInSeconds") VALUES ('m', 'Minute', 60);
 INSERT INTO "@BXPPRODTREEREQU" ("Code", "Name", "U_BXPBoMOI", "U_BXPOperationCode", "U_BXPResourceType", "U_BXPFeature", "U_BXPIsMandatoryResource") VALUES
   ('PTR1', 'PTR1', 'PTO1', 'MDAG', 33, 'FDG', 'Y');
-INSERT INTO "@BXPRESOURCEFEATURE" ("Code", "Name") VALUES ('FDG', 'Kneading');
+INSERT INTO "@BXPRESOURCEFEATURE" ("Code", "Name") VALUES ('FDG', 'Kneading'), ('FSZ', 'Assembly');
 INSERT INTO "@BXPWORKCENTER" ("Code", "Name") VALUES ('DAG', 'Kneader'), ('SZAL1', 'Line 1');
 INSERT INTO "@BXPWORKCENTERFEATURES" ("Code", "Name", "U_BXPWorkCenter", "U_BXPFeature") VALUES ('WF1', 'WF1', 'DAG', 'FDG');
 -- L64: MP also takes 2 of the half product MC (from 1 flour M1); the assembly needs a work center
