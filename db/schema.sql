@@ -1336,7 +1336,7 @@ CREATE TABLE "OITM" (
   "Phantom" NVARCHAR(1),
   "U_BXPIsUnfinishedProduct" NVARCHAR(1),
   "ItemName" NVARCHAR(100),
-  "U_BXPItemRole" INT,
+  "U_BXPItemRole" INT DEFAULT 0,
   "U_BXPItemSubGroup" NVARCHAR(100),
   "ItemsGroupCode" INT,
   "U_BXPItemsPerProductionUnit" DECIMAL(19,6),
@@ -1762,6 +1762,8 @@ INSERT IGNORE INTO "@BXPCONFIGURATION" ("Code", "Name", "U_BXPValue") VALUES
   ('BXPTCPFB', 'BXPTCPFB', 'N'), ('BXPTCLOU', 'BXPTCLOU', 'Y'), ('BXPTCCIM', 'BXPTCCIM', 'N'), ('TCPDCLPP', 'TCPDCLPP', 'N'),
   ('BXPTCEPB', 'BXPTCEPB', 'N'), ('PDCELM', 'PDCELM', 'N'), ('PDCOBP', 'PDCOBP', '0'), ('BXPTCFEB', 'BXPTCFEB', 'N'),
   ('BXPTCFMB', 'BXPTCFMB', 'Y');
+-- the real-time scheduler's heartbeat: the date (yyyyMMdd) and time it last ran
+INSERT IGNORE INTO "@BXPCONFIGURATION" ("Code", "Name", "U_BXPValue") VALUES ('OBNETEC010', 'OBNETEC010', NULL), ('OBNETEC011', 'OBNETEC011', NULL);
 -- END DAL pdc
 
 -- BEGIN DAL production
