@@ -37,9 +37,9 @@ INSERT INTO "@BXPPDCBOOKING" ("Code", "U_BXPEmpID", "U_BXPWCent", "U_BXPPrOOI", 
   ('524', 7, 'WC1', 'O52', 52, 'A52', 158, 'N', '2026-03-02', 1000, 0, 0, 0, 11);
 INSERT INTO "@BXPRESOURCEFEATURE" ("Code", "Name") VALUES ('F1', 'Milling');
 -- L27: order 53 of P8 without base quantity, rejected warehouse and BxID; its material line has a tree row type and its
--- operation line (OP3, a text-row item with a work-center requirement) has no operation
+-- operation line (OP3, an operation item with a work-center requirement) has no operation
 INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "InventoryItem", "InvntryUom", "U_BXPItemRole", "ProcurementMethod") VALUES
-  ('OP3', 'Operation 3', 100, 'N', 'h', 4, 'B');
+  ('OP3', 'Operation 3', 100, 'N', 'h', 1, 'B');
 INSERT INTO "@BXPOPERATIONRESOURCEREQUIREMENTS" ("Code", "Name", "U_BXPOperationCode", "U_BXPResourceType", "U_BXPFeature") VALUES
   ('OR3', 'OR3', 'OP3', 33, 'F1');
 INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "Type", "PlannedQty", "U_BXPBaseQuantity", "Warehouse") VALUES

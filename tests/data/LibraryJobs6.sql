@@ -4,8 +4,7 @@
 INSERT INTO "OITB" ("Number", "GroupName") VALUES (100, 'Main products'), (145, 'Half products'), (300, 'Operations');
 INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "InventoryItem", "U_BXPItemsPerProductionUnit") VALUES
   ('MP', 'Pizza', 100, 'Y', 6), ('MDAG', 'Kneading', 300, 'N', 0), ('MSZAL', 'Assembly', 300, 'N', 0);
--- the operations are items of the role (4) that an order's repair gives operations
-UPDATE "OITM" SET "U_BXPItemRole" = 4 WHERE "ItemCode" IN ('MDAG', 'MSZAL');
+UPDATE "OITM" SET "U_BXPItemRole" = 1 WHERE "ItemCode" IN ('MDAG', 'MSZAL');
 INSERT INTO "OITT" ("Code", "Quantity", "TreeType") VALUES ('MP', 1, 'P');
 INSERT INTO "ITT1" ("Father", "LineNum", "Code", "Quantity", "U_BXPRowType", "U_BXPBxID", "IssueMethod", "Type") VALUES
   ('MP', 0, 'MDAG', 1, 2, 'PTO1', 'M', 4), ('MP', 1, 'MSZAL', 0.5, 2, 'PTO2', 'M', 4);
