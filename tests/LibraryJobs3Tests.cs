@@ -277,6 +277,22 @@ namespace Tests
 
 		#region L53 Cost calculation
 
+		/// <summary>An issue of the quantity of the item from warehouse 01 for the first line of the order.</summary>
+		internal static BxPPSDataSet.IssueForProductionLineRequestDataTable IssueLine(string item, decimal quantity, int docEntry, bool pmx)
+		{
+			BxPPSDataSet.IssueForProductionLineRequestDataTable lines = new BxPPSDataSet.IssueForProductionLineRequestDataTable();
+			BxPPSDataSet.IssueForProductionLineRequestRow line = lines.NewIssueForProductionLineRequestRow();
+			line.Code = "I" + docEntry;
+			line.ItemCodeTrans = item;
+			line.QuantityTrans = quantity;
+			line.WarehouseCodeTrans = "01";
+			line.ProductionOrderDocEntryTrans = docEntry;
+			line.ProductionOrderDocLineTrans = 0;
+			line.IsPmxTransactionTrans = pmx;
+			lines.AddIssueForProductionLineRequestRow(line);
+			return lines;
+		}
+
 		[Fact]
 		public void L53_ProductTreeIsCalculatedWithItsCostSchema()
 		{
@@ -289,6 +305,15 @@ namespace Tests
 			Assert.Null(calculated.ErrorTrans);
 			Assert.Equal(0, calculator.ErrorCount);
 			Assert.Contains(calculated.Lines.Cast<BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow>(), l => l.CostSchemaLines.Cast<BxPPSDataObjectSet.MaCCCalculatedCostSchemaLineObjectRow>().Any(c => c.ResultTrans == 7));
+			// the actual calculation of order 3 costs its material line at what the program's issue took: 2 CM at 6
+			myBll.IssueForProduction(mySession, IssueLine("CM", 2, 3, false), null, null, 3, new DateTime(2026, 3, 5), null, "R3", "issue", "memo", true, out error, "01");
+			Assert.Null(error);
+			calculator = myBll.MaCCNewCalculator(mySession, BxPPS_BLL.BxPPS_BLLModulesManager.Get(mySession).GetUnitConversionModule(), false, true);
+			calculator.CalculationType = BxPPSDataSet.VVProductionOrderCalculationTypeEnum.Actual;
+			Assert.True(calculator.AddProductionOrder(myBll.ProdOrderGetByDocEntry(mySession, 3), "PS0", "CS0", BxPPSDataSet.VVProductionOrderCalculationTypeEnum.Actual, true, out error), error);
+			BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow material = calculator.CalculatedObjects.Cast<BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow>().Single(o => o.ProductionOrderTrans == 33)
+				.Lines.Cast<BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow>().Single(l => l.ItemCodeTrans == "CM");
+			Assert.Equal("2:6", material.QuantityTrans.ToString("0.##") + ":" + material.PriceTrans.ToString("0.##"));
 		}
 
 		#endregion
@@ -381,19 +406,9 @@ namespace Tests
 		[Fact]
 		public void L33_IssueTakenFromTwoLogisticUnitsListsThemOnItsLine()
 		{
-			BxPPSDataSet.IssueForProductionLineRequestDataTable lines = new BxPPSDataSet.IssueForProductionLineRequestDataTable();
-			BxPPSDataSet.IssueForProductionLineRequestRow line = lines.NewIssueForProductionLineRequestRow();
-			line.Code = "I4";
-			line.ItemCodeTrans = "M2";
-			line.QuantityTrans = 7;
-			line.WarehouseCodeTrans = "01";
-			line.ProductionOrderDocEntryTrans = 4;
-			line.ProductionOrderDocLineTrans = 0;
-			line.IsPmxTransactionTrans = true;
-			lines.AddIssueForProductionLineRequestRow(line);
 			string error;
-			int docEntry = myDb.Bll.IssueForProduction(myDb.Session, lines, null, null, 4, new DateTime(2026, 3, 5), null, "R4", "issue", "memo", true, out error, "01");
-			Assert.Equal("5.000000|2.000000;31|32;20260601|20260701", myDb.Text("SELECT CONCAT_WS(';', \"U_PMX_QUAN\", \"U_PMX_LUID\", \"U_PMX_BBDT\") FROM \"IGE1\" WHERE \"DocEntry\" = " + docEntry));
+			int docEntry = myDb.Bll.IssueForProduction(myDb.Session, LibraryJobs3Tests.IssueLine("M2", 7, 4, true), null, null, 4, new DateTime(2026, 3, 5), null, "R4", "issue", "memo", true, out error, "01");
+			Assert.Equal("5.000000|2.000000;31|32;20260601|20260701;000000000000000017|000000000000000024", myDb.Text("SELECT CONCAT_WS(';', \"U_PMX_QUAN\", \"U_PMX_LUID\", \"U_PMX_BBDT\", \"U_PMX_SSCC\") FROM \"IGE1\" WHERE \"DocEntry\" = " + docEntry));
 		}
 
 		#endregion

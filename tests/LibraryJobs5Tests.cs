@@ -216,15 +216,18 @@ namespace Tests
 		[Fact]
 		public void L34_MainAndByProductsAreReceivedFromTheirOrders()
 		{
-			string error;
+			string error, stock = "SELECT COALESCE(SUM(\"InStock\"), 0) FROM \"OITW\" WHERE \"ItemCode\" = 'P8' AND \"WhsCode\" = '01'";
+			decimal before = (decimal)myDb.Scalar(stock);
 			myBll.ReceiptFromProductionMainProduct(mySession, ReceiptLine(52, null, "P8", 4), null, null, null, new DateTime(2026, 3, 5), "R52", "main", "memo", true, out error);
+			Assert.Equal(before + 4, (decimal)myDb.Scalar(stock));
 			Assert.Equal("P8:4.000000:01:202:52", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"WarehouseCode\", ':', \"BaseDocumentType\", ':', \"BaseDocumentKey\") FROM \"IGN1\" WHERE \"BaseDocumentKey\" = 52"));
 			string completed = "SELECT \"CompletedQuantity\" FROM \"OWOR\" WHERE \"DocEntry\" = 52";
 			Assert.Equal(4m, myDb.Scalar(completed));
-			// the undo takes the completed quantity back once
+			// the undo takes the completed quantity and the product's stock back once
 			myBll.UndoReceiptFromProduction(mySession, Convert.ToInt32(myDb.Scalar("SELECT \"DocEntry\" FROM \"IGN1\" WHERE \"BaseDocumentKey\" = 52")), out error);
 			Assert.Null(error);
 			Assert.Equal(0m, myDb.Scalar(completed));
+			Assert.Equal(before, (decimal)myDb.Scalar(stock));
 			myBll.ReceiptFromProductionByOrUfProductInHouse(mySession, ReceiptLine(54, "L541", "M2", 2), null, null, new DateTime(2026, 3, 5), "R54", "by-product", "memo", true, out error);
 			Assert.Equal("M2:2.000000:202:54:1", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"BaseDocumentType\", ':', \"BaseDocumentKey\", ':', \"BaseRow\") FROM \"IGN1\" WHERE \"BaseDocumentKey\" = 54"));
 		}
@@ -246,7 +249,7 @@ namespace Tests
 			myBll.UndoReceiptFromProduction(mySession, 810, out error);
 			Assert.Null(error);
 			Assert.Equal("Y", myDb.Text("SELECT \"U_BXPHasBeenUndone\" FROM \"OIGN\" WHERE \"DocEntry\" = 810"));
-			Assert.Equal("P8:1.000000", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\") FROM \"IGE1\" WHERE \"ItemCode\" = 'P8'"));
+			Assert.Equal("P8:1.000000", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\") FROM \"IGE1\" WHERE \"ItemCode\" = 'P8' AND \"DocEntry\" IN (SELECT \"DocEntry\" FROM \"OIGE\" WHERE \"Ref2\" = 'BXU58')"));
 			myBll.UndoGoodsIssue(mySession, 820, out error);
 			Assert.Null(error);
 			Assert.Equal("Y", myDb.Text("SELECT \"U_BXPHasBeenUndone\" FROM \"OIGE\" WHERE \"DocEntry\" = 820"));

@@ -580,6 +580,7 @@ namespace TorveRex
 								newRow.Batch2Trans = rs.GetFieldString("InternalBatchNumber");
 								newRow.BestBeforeDateTrans = rs.GetFieldDate("BestBeforeDate");
 								newRow.LUIDTrans = rs.GetFieldInt("LUID");
+								newRow.SSCCTrans = rs.GetFieldString("SSCC");
 
 								newRow.StorageLocationCodeTrans = rs.GetFieldString("LocationCode");
 								newRow.QualityStatusCodeTrans = rs.GetFieldString("QualityStatusCode");

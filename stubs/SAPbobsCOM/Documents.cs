@@ -47,7 +47,8 @@ namespace SAPbobsCOM
         /// numbers (SRI1) of its lines, Direction 1 out and 0 in, and moves the quantities of the bins of its bin
         /// allocations (OIBQ and, for a batch or serial number, OBBQ/OSBQ). A line based on a production order line
         /// raises (issue) or lowers (receipt) that line's IssuedQty; a receipt of the order's product raises its
-        /// CompletedQuantity.
+        /// CompletedQuantity. Each line writes its row of the warehouse journal (OINM), priced at the line's price, else
+        /// the item's average price in the warehouse.
         /// </summary>
         public int Add()
         {
@@ -87,6 +88,14 @@ namespace SAPbobsCOM
                     company.Execute("UPDATE \"WOR1\" SET \"IssuedQty\" = COALESCE(\"IssuedQty\", 0) - @p0 WHERE \"DocEntry\" = @p1 AND \"LineNum\" = @p2", sign * line.Dbl("Quantity"), order, orderLine);
                 else if (onOrder && sign > 0)
                     company.Execute("UPDATE \"OWOR\" SET \"CompletedQuantity\" = COALESCE(\"CompletedQuantity\", 0) + @p0 WHERE \"DocEntry\" = @p1 AND \"ItemCode\" = @p2", line.Dbl("Quantity"), order, item);
+                // the warehouse journal: one row a line, applied to the order's line (component, C) or product (P)
+                object transNum = company.Scalar("SELECT COALESCE(MAX(CAST(\"TransNum\" AS INT)), 0) + 1 FROM \"OINM\" FOR UPDATE");
+                company.Execute("INSERT INTO \"OINM\" (\"TransNum\", \"TransType\", \"CreatedBy\", \"DocLineNum\", \"DocDate\", \"Ref2\", \"ItemCode\", \"Warehouse\"," +
+                    " \"InQty\", \"OutQty\", \"Price\", \"AppliedObjectAbsEntry\", \"AppliedObjectLineNum\", \"AppliedObject\", \"AppliedObjectType\")" +
+                    " VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, COALESCE(@p10, (SELECT \"AveragePrice\" FROM \"OITW\" WHERE \"ItemCode\" = @p6 AND \"WhsCode\" = @p7), 0), @p11, @p12, @p13, @p14)",
+                    transNum, baseKey[0], baseKey[1], baseKey[2], myData.Header.Get("DocDate"), myData.Header.Get("Ref2"), item, warehouse,
+                    sign > 0 ? line.Dbl("Quantity") : 0, sign < 0 ? line.Dbl("Quantity") : 0, line.Get(Column(myData.LineTable, "Price")),
+                    onOrder ? order : null, onOrder ? orderLine : null, onOrder ? (object)(int)BoObjectTypes.oProductionOrders : null, onOrder ? (orderLine != null ? "C" : "P") : null);
                 List<SapRow> batches = myLines.BatchesOf(line).Filled(), serials = myLines.SerialsOf(line).Filled();
                 foreach (SapRow batch in batches)
                     company.Execute("INSERT INTO \"IBT1\" (\"ItemCode\", \"BatchNum\", \"WhsCode\", \"BaseType\", \"BaseEntry\", \"BaseLinNum\", \"Direction\", \"Quantity\")" +

@@ -49,3 +49,7 @@ INSERT INTO "@BXPMACCCOSTSCHEMA" ("Code", "Name") VALUES ('CS0', 'Constant');
 INSERT INTO "@BXPMACCCOSTSCHEMALINE" ("Code", "Name", "U_BXPCostSchema", "U_BXPLineNo", "U_BXPFormula") VALUES ('CS0L1', 'CS0L1', 'CS0', 1, '7');
 INSERT INTO "@BXPMACCPRICESCHEMA" ("Code", "Name") VALUES ('PS0', 'List');
 INSERT INTO "@BXPMACCPRICESCHEMALINE" ("Code", "Name", "U_BXPPriceSchema", "U_BXPLineNo", "U_BXPFormula", "U_BXPPriceList") VALUES ('PS0L1', 'PS0L1', 'PS0', 1, '20', 1);
+-- L53 actual calculation: order 3 of CP (1 completed) with its line CM (2 planned); 10 CM in 01 at the average price 6
+INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "PlannedQty", "CompletedQuantity", "U_BXPBaseQuantity", "Warehouse") VALUES (3, 33, 'CP', 'R', 1, 1, 1, '01');
+INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "BaseQuantity", "Warehouse") VALUES (3, 0, 0, 'CM', 0, 'L30', 2, 2, '01');
+INSERT INTO "OITW" ("ItemCode", "WhsCode", "InStock", "AveragePrice") VALUES ('CM', '01', 10, 6);
