@@ -58,19 +58,37 @@ namespace BXPPSMobilePDCBLL {
             empData.FirstName = emp.FirstNameSBO;
             empData.LastName = emp.LastNameSBO;
             empData.Department = emp.DepartmentSBO.ToString();
-            // The empty check is needed because Contains would match an empty role code against
-            // any role string.
-            empData.CanApproveJobs = !BxCoreUtility.IsEmpty(adminReportRoleCode) && emp.Roles != null && emp.Roles.Contains(adminReportRoleCode);
+            // The empty check is needed because HasRole would match an empty role code against
+            // many role strings.
+            empData.CanApproveJobs = !BxCoreUtility.IsEmpty(adminReportRoleCode) && emp.Roles != null && HasRole(emp.Roles, adminReportRoleCode);
             // PDC and PTM terminal access is always granted. Only the worker management, quality
             // check and admin flags depend on roles.
             empData.CanUsePDCTerminal = true;
             empData.CanUsePTMTerminal = true;
-            empData.CanUseWMTerminal = !BxCoreUtility.IsEmpty(workerManagementRoleCode) && emp.Roles != null && emp.Roles.Contains(workerManagementRoleCode);
-            empData.CanUseQCTerminal = !BxCoreUtility.IsEmpty(qualityCheckRoleCode) && emp.Roles != null && emp.Roles.Contains(qualityCheckRoleCode);
-            empData.IsWorkcenterAdmin = !BxCoreUtility.IsEmpty(workCenterAdministrationRoleCode) && emp.Roles != null && emp.Roles.Contains(workCenterAdministrationRoleCode);
+            empData.CanUseWMTerminal = !BxCoreUtility.IsEmpty(workerManagementRoleCode) && emp.Roles != null && HasRole(emp.Roles, workerManagementRoleCode);
+            empData.CanUseQCTerminal = !BxCoreUtility.IsEmpty(qualityCheckRoleCode) && emp.Roles != null && HasRole(emp.Roles, qualityCheckRoleCode);
+            empData.IsWorkcenterAdmin = !BxCoreUtility.IsEmpty(workCenterAdministrationRoleCode) && emp.Roles != null && HasRole(emp.Roles, workCenterAdministrationRoleCode);
             empData.MaximumParallelOperations = emp.MaximumParallelOperations;
 
             return empData;
+        }
+
+        /// <summary>
+        /// True when roleCode occurs in roles as a whole code, not as part of a longer code.
+        /// </summary>
+        private static bool HasRole(string roles, string roleCode)
+        {
+            int idx = roles.IndexOf(roleCode, StringComparison.Ordinal);
+            while (idx >= 0)
+            {
+                int end = idx + roleCode.Length;
+                bool startOk = idx == 0 || !(char.IsLetterOrDigit(roles[idx - 1]) || roles[idx - 1] == '_');
+                bool endOk = end == roles.Length || !(char.IsLetterOrDigit(roles[end]) || roles[end] == '_');
+                if (startOk && endOk)
+                    return true;
+                idx = roles.IndexOf(roleCode, idx + 1, StringComparison.Ordinal);
+            }
+            return false;
         }
 
         /// <summary>
