@@ -384,7 +384,7 @@ namespace TorveRex {
           // Rounds the operation time up to whole minutes and stores it back in seconds, e.g. 61 s
           // becomes 2 min = 120 s, while 120 s stays 120 s. The literal 060 is decimal sixty in
           // C#, since C# has no octal literals.
-          int operationTimeMin = (int)((operationTimeSec + 59.0m) / 60.0m);
+          int operationTimeMin = (int)Math.Ceiling(operationTimeSec / 60.0m);
           operationTimeSec = operationTimeMin * 060;
 
           totalTime += operationTimeSec;
@@ -430,8 +430,9 @@ namespace TorveRex {
             BxPPSDataSet.ClearDisposeNullDataTable(dtable);
 
             trans.Commit();
-          } catch (Exception) {
+          } catch (Exception e) {
             trans.Rollback();
+            throw new Exception(e.Message, e);
           }
         }
       }

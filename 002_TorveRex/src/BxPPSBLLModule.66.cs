@@ -382,7 +382,7 @@ namespace TorveRex
         /// For the order with this docEntry, sets every operation that is not outsourced and whose
         /// in-house quantity differs from the planned one, or whose in-house ratio is not 1, to
         /// fully in-house. Its supplier splits are zeroed. All updates share one transaction; an
-        /// error rolls them all back without rethrowing.
+        /// error rolls them all back and is rethrown.
         /// </summary>
         public virtual void ProdOrderFixInHouseQuantity(BxDBConnectionParams session, int docEntry)
         {
@@ -421,9 +421,10 @@ namespace TorveRex
                         // fixed or none is.
                         transAdo.Commit();
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
                         transAdo.Rollback();
+                        throw new Exception(e.Message, e);
                     }
                 }
             }
