@@ -89,7 +89,7 @@ public partial class BxPPSBLLModule : BxBLLModule {
 			+ ", " + BxCoreUtility.ClauseEQForUpdate(BxPPSDataSet.Me.CalcResults.LinkedDocLineColumn, docLine);
 
 		using (BxPPSDALModule dalModule = BxPPS_DALModulesManager.Get(session).GetDALModule()) {
-			using(BxIADONETTransaction tx = this.StartADONETReadOnlyTransaction(dalModule, session)) {
+			using(BxIADONETTransaction tx = this.StartADONETTransaction(dalModule, session)) {
 				try {
 					foreach(List<string> calcResCodesChunk in calcResCodesSplit) {
 						string sql = sqlBase + " WHERE " + BxCoreUtility.ClauseIN(BxPPSDataSet.Me.CalcResults.CodeColumn, calcResCodesChunk);
