@@ -321,7 +321,7 @@ namespace TorveRex {
 		}
 
 		/// <summary>
-		/// This frees capacity held by production orders that OWOR reports as closed (Status 'C'),
+		/// This frees capacity held by production orders that OWOR reports as cancelled (Status 'C'),
 		/// considering only allocations of type 2.
 		/// </summary>
 		public virtual void FreeAllocationsRemoveCapacitySegments(BxDBConnectionParams session) {
