@@ -228,8 +228,8 @@ namespace TorveRex
 
 
         /// <summary>
-        /// Returns the allocation of the chain whose date range and time range both contain the
-        /// moment, or null if none does.
+        /// Returns the allocation of the chain whose span from start date and time to end date and
+        /// time contains the moment, or null if none does.
         /// </summary>
         public virtual BxPPSDataSet.ResourceAllocationRow ResourceAllocationGetByChainCodeAndDateTime(BxDBConnectionParams session, string chainCode, DateTime dateTime)
         {
@@ -248,9 +248,10 @@ namespace TorveRex
                         BxTime aTime = new BxTime(dateTime.Hour, dateTime.Minute);
                         foreach (BxPPSDataSet.ResourceAllocationRow aRow in aTab)
                         {
-                            // Date and time are checked as separate ranges. The time has to fall
-                            // between TimeFrom and TimeTo whatever the day.
-                            if (aRow.DateFrom.CompareTo(aDate) <= 0 && aRow.DateTo.CompareTo(aDate) >= 0 && aRow.TimeFrom.CompareTo(aTime) <= 0 && aRow.TimeTo.CompareTo(aTime) >= 0)
+                            // Date and time are checked together: the time is only compared on the
+                            // start day and on the end day.
+                            if ((aRow.DateFrom.Date.CompareTo(aDate) < 0 || (aRow.DateFrom.Date.CompareTo(aDate) == 0 && aRow.TimeFrom.CompareTo(aTime) <= 0)) &&
+                                (aRow.DateTo.Date.CompareTo(aDate) > 0 || (aRow.DateTo.Date.CompareTo(aDate) == 0 && aRow.TimeTo.CompareTo(aTime) >= 0)))
                             {
                                 // The loop goes on after a match, so when several rows qualify the
                                 // last one in table order is returned.
