@@ -82,11 +82,12 @@ namespace TorveRex {
         BxModuleBase.AliasClause("ra", td_ra.DateToColumn, "<", "cra", td_ra.DateToColumn) + " OR (" +
         BxModuleBase.AliasClause("ra", td_ra.DateToColumn, "=", "cra", td_ra.DateToColumn) + " AND " + BxModuleBase.AliasClause("ra", td_ra.TimeToColumn, "<=", "cra", td_ra.TimeToColumn) + "))))";
       // The proposal filter applies only to work-centre proposals. A proposal for another resource
-      // type, or a null proposal, leaves every work-centre conflict in the result. The filter does
-      // not compare the work-centre code, so any work centre whose allocation touches the proposed
-      // period qualifies.
+      // type, or a null proposal, leaves every work-centre conflict in the result. The filter also
+      // compares the work-centre code, so only allocations on the proposal's work centre whose
+      // period touches the proposed period qualify.
       if (proposedUnavailabilityAllocation != null
         && proposedUnavailabilityAllocation.ResourceType == BxPPSDataSet.VVOperationResourceTypeEnum.WorkCenter) {
+        select_part_3 += " AND ra." + BxCoreUtility.DBColumnName(td_ra.WorkCenterCodeColumn) + "=" + BxCoreUtility.ToSQLString(proposedUnavailabilityAllocation.WorkCenterCode);
         // The four alternatives keep ra when it starts inside the proposed period, ends inside it,
         // covers it, or lies inside it. Here all bounds are inclusive (>= and <=), so an
         // allocation that ends exactly when the proposal starts still counts, unlike in the ra/cra
