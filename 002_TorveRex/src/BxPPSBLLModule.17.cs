@@ -221,21 +221,25 @@ namespace TorveRex {
         // neighbours to link to. The create call may change both dates, and a null date coming
         // back means that side was not recorded.
         if (BxCoreUtility.IsNullDate(resourceRow.FirstCapacityDate)) {
+          DateTime currentFromDate = fromDate;
+          DateTime currentToDate = toDate;
           ResourceCapacitySegmentCreate(tx,
                                         resourceRow,
-                                        ref fromDate,
-                                        ref toDate,
+                                        ref currentFromDate,
+                                        ref currentToDate,
                                         null,
                                         null,
                                         seqService,
                                         dal);
 
-          if (!BxCoreUtility.IsNullDate(fromDate)) {
+          if (!BxCoreUtility.IsNullDate(currentFromDate)) {
+            fromDate = currentFromDate;
             resourceRow.FirstCapacityDate = fromDate;
             hasDatabaseChanged = true;
           }
 
-          if (!BxCoreUtility.IsNullDate(toDate)) {
+          if (!BxCoreUtility.IsNullDate(currentToDate)) {
+            toDate = currentToDate;
             resourceRow.LastCapacityDate = toDate;
             hasDatabaseChanged = true;
           }
