@@ -159,6 +159,8 @@ namespace TorveRex
                         if (!BxCoreUtility.IsEmpty(resCodesIN)) resCodesIN += ", ";
                         resCodesIN += BxCoreUtility.ToSQLString(resCode);
                     }
+                else
+                    resCodesIN = "NULL";
 
                 res += resCodesIN + ")";
                 res += "))";
