@@ -45,7 +45,7 @@ namespace TorveRex
                                 BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.WarehouseJournal.TransTypeSBOColumn, (int)SAPbobsCOM.BoObjectTypes.oInventoryGenEntry) + " AND " +
                                 BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.WarehouseJournal.CreatedBySBOColumn) +
                                 " IN (SELECT DISTINCT " +
-                                    BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.GoodsReceiptLines.DocEntryColumn) +
+                                    BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.GoodsReceiptLines.DocEntrySBOColumn) +
                                     " FROM " + BxCoreUtility.QDBTableName(BxPPSDataSet.Me.GoodsReceiptLines) +
                                     " WHERE " +
                                     BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.GoodsReceiptLines.BaseDocumentTypeSBOColumn, (int)SAPbobsCOM.BoObjectTypes.oProductionOrders) + " AND " +          // production order
