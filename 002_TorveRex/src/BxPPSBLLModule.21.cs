@@ -39,6 +39,7 @@ namespace TorveRex
                 // The temporary row only carries values. It is deleted once the copy has loaded,
                 // so it never lingers as a real Added row in the shared MaCCCostAmount table.
                 costDR.Delete();
+                if (costDR.RowState == DataRowState.Deleted) costDR.AcceptChanges();
                 costDR = null;
 
                 // Each copy gets a fresh sequence number as both Code and Name, so it never
@@ -153,6 +154,7 @@ namespace TorveRex
                 else if (cost.RowState == DataRowState.Modified) BxCoreUtility.SetRowStateAddedOrModified(costDR, true);
                 newCost.LoadFromDataRowWithAllProperties(costDR);
                 costDR.Delete();
+                if (costDR.RowState == DataRowState.Deleted) costDR.AcceptChanges();
                 costDR = null;
 
                 newCost.Name = newCost.Code = BxPPS_BLL.BxPPS_BLLModulesManager.Get(tx.DBConnectionParams).GetSequenceService().GetNextNumber();

@@ -458,6 +458,7 @@ namespace TorveRex
                     // The temporary row is deleted once it has been read into the new object. The
                     // new object is also detached from the BoM operation.
                     newMaCCCostAmountRow.Delete();
+                    if (newMaCCCostAmountRow.RowState == DataRowState.Deleted) newMaCCCostAmountRow.AcceptChanges();
                     newMaCCCostAmountRow = null;
                     prodCostAmounts.ProductTreeOperation = null;
                     prodOrderOper.CostAmounts.Add(prodCostAmounts);
