@@ -381,6 +381,7 @@ namespace TorveRex
                         {
                             // give it a bxguid from the sequence service
                             rowLinesList.BxID = BxPPS_BLLModulesManager.Get(tx.DBConnectionParams).GetSequenceService().GetNextNumber();
+                            hasBeenRepaired = true;
                         }
                         else
                         {
