@@ -861,9 +861,9 @@ namespace TorveRex
                         // distinct list follows that sort order.
                         BxPPSDataSet.OrderRecomTopOrderLinesReferenceDataTable MTODT = dalTrans.QueryDataTable<BxPPSDataSet.OrderRecomTopOrderLinesReferenceDataTable>(codeStrCondition, orderBy);
 
-                        // ToTable works on the DataTable's own column names, so the DB column name
-                        // is used here rather than ColumnName.
-                        string[] distinctMTO = new string[] { BxPPSDataSet.Me.OrderRecomTopOrderLinesReference.MTOScenarioColumn.DBColumnName() };
+                        // ToTable works on the DataTable's own column names, so ColumnName is used
+                        // here rather than the DB column name.
+                        string[] distinctMTO = new string[] { BxPPSDataSet.Me.OrderRecomTopOrderLinesReference.MTOScenarioColumn.ColumnName };
                         // ToTable(true, ...) keeps one row per distinct scenario value. The
                         // returned table has only that single column.
                         System.Data.DataTable MTODTDistinct = MTODT.DefaultView.ToTable(true, distinctMTO);//Make distinct
