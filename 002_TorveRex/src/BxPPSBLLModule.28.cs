@@ -209,7 +209,9 @@ namespace TorveRex
                 {
                     // The display name is taken from the business partner whose card code equals
                     // the supplier code. It is filled only in memory and is not saved.
-                    supplierRow.SupplierNameTrans = (partnerQueryResult.FindRowByCardCode(supplierRow.SupplierCode)).CardNameSBO;
+                    var partnerRow = partnerQueryResult.FindRowByCardCode(supplierRow.SupplierCode);
+                    if (partnerRow != null)
+                        supplierRow.SupplierNameTrans = partnerRow.CardNameSBO;
                 }
             }
             return selectResult;
