@@ -393,7 +393,7 @@ namespace TorveRex
         */
         protected int UserQueriesExists(BxIADONETTransaction adoTx, string name, int queryCategory)
         {
-            string sql = "select IntrnalKey from OUQR where QName = " + BxCoreUtility.ToSQLString(name);
+            string sql = "select IntrnalKey from OUQR where QName = " + BxCoreUtility.ToSQLString(name) + " and QCategory = " + queryCategory.ToString();
             BxSqlCommand cmd = new BxSqlCommand(sql, adoTx);
             object retO = cmd.ExecuteScalar();
             cmd.Dispose();
