@@ -525,8 +525,8 @@ namespace TorveRex
                                             // divide by 10 to the power of its digit count to make
                                             // it a fraction. Example: 25 has 2 digits, so 25 / 100
                                             // = 0.25. A value of 0 makes Log10 return negative
-                                            // infinity, so it must not reach this line as zero.
-                                            int decCount = (int)Math.Floor(Math.Log10((double)frmtDec)) + 1;
+                                            // infinity, so zero is given a digit count of 0.
+                                            int decCount = frmtDec == 0 ? 0 : (int)Math.Floor(Math.Log10((double)frmtDec)) + 1;
                                             frmtDec /= (decimal)Math.Pow(10, decCount);
                                             priceListRow.RoundFormat += frmtDec;
                                         }
