@@ -62,9 +62,10 @@ namespace TorveRex
                         tr.Commit();
 
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
                         tr.Rollback();
+                        throw new Exception(ex.Message, ex);
                     }
                 }
             }
@@ -89,9 +90,10 @@ namespace TorveRex
                                 throwExceptionOnError, out errorMessage, documentNumberingSeries);
                         tr.Commit();
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
                         tr.Rollback();
+                        throw new Exception(ex.Message, ex);
                     }
                 }
             }
@@ -597,7 +599,7 @@ namespace TorveRex
                 {
                     if (!toPrint.ContainsKey(row.EmployeeID))
                         toPrint.Add(row.EmployeeID, new SortedList<string, BxPPSDataSet.AttendanceLogRow>());
-                    toPrint[row.EmployeeID].Add(row.TimeStamp, row);
+                    toPrint[row.EmployeeID].Add(row.TimeStamp + row.Code, row);
                 }
                 if (!previous.ContainsKey(row.EmployeeID))
                     previous.Add(row.EmployeeID, row);
