@@ -475,11 +475,13 @@ namespace TorveRex {
          }
          var itemsDataTable = this.ItemsQueryByItemCodes_InTX(tx, itemCodes);
          foreach (var line in result) {
-            // If an item code has no matching item, item is null and the assignment below throws,
-            // failing the whole read.
+            // If an item code has no matching item, the transient name and UoM fields are left as
+            // they were.
             var item = itemsDataTable.FindByItemCode(line.ItemCode);
-            line.ItemNameTrans = item.ItemNameSBO;
-            line.InventoryUoMTrans = item.InventoryUOMSBO;
+            if (item != null) {
+               line.ItemNameTrans = item.ItemNameSBO;
+               line.InventoryUoMTrans = item.InventoryUOMSBO;
+            }
          }
          return result;
       }
