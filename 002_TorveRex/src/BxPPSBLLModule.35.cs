@@ -255,7 +255,7 @@ namespace TorveRex
             {
                 try
                 {
-                    string q = @"SELECT ""FldValue"", ""Descr"" FROM ""UFD1"" WHERE ""TableID"" = '@BXPWCJRNL' AND FieldID = (SELECT ""FieldID"" FROM ""CUFD"" WHERE ""TableID"" = '@BXPWCJRNL' AND ""AliasID"" = 'BXPRsn')";
+                    string q = @"SELECT ""FldValue"", ""Descr"" FROM ""UFD1"" WHERE ""TableID"" = '@BXPWCJRNL' AND ""FieldID"" = (SELECT ""FieldID"" FROM ""CUFD"" WHERE ""TableID"" = '@BXPWCJRNL' AND ""AliasID"" = 'BXPRsn')";
                     SortedDictionary<string, string> toReturn = new SortedDictionary<string, string>();
                     using (var rs = tx.GetRecordset(q))
                     {
