@@ -196,7 +196,7 @@ namespace TorveRex
               if (!BxCoreUtility.IsEmpty(filterClause))
                 filterClause += " OR ";
 
-              filterClause += BxModuleBase.ClauseEQ(BxPPSDataSet.Me.PDCBooking.IsUndoneColumn, false);
+              filterClause += BxModuleBase.ClauseEQ(BxPPSDataSet.Me.PDCBooking.IsUndoneColumn, true);
             }
 
             // With no display flag set, the state clause becomes "1 = 0", so the query returns no
@@ -468,10 +468,18 @@ namespace TorveRex
               {
                 docEntries.Add(po.AbsoluteEntrySBO);
               }
+
+              if (docEntries.Count == 0)
+              {
+                if (!BxCoreUtility.IsEmpty(filter))
+                  filter += " AND ";
+
+                filter += "1 = 0"; // SQL filter forcing no rows
+              }
             }
 
-            // If the document number range matches no production orders, no DocEntry filter is
-            // added, so the query is not narrowed by the order range.
+            // If the document number range matches no production orders, the query returns no
+            // bookings.
             if (docEntries.Count > 0)
             {
               if (!BxCoreUtility.IsEmpty(filter))
