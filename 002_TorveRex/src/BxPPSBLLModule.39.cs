@@ -146,8 +146,8 @@ namespace TorveRex
             return this.PDCBookingsBreakActiveForEmployeeID(session, empID, operationIDsToExclude, false);
         }
         /// <summary>
-        /// Returns all bookings of one operation ID ordered by posting date and then time. The
-        /// includeUndone flag is not applied here, so undone bookings are included.
+        /// Returns all bookings of one operation ID ordered by posting date and then time. When the
+        /// includeUndone flag is false, undone bookings are left out.
         /// </summary>
         [InterfaceForPDCImporter]
         public virtual PDCBookingDataTable PDCBookingsQueryByProdOrderOperationCode(BxDBConnectionParams session, string prodOrderOpCode, bool includeUndone)
@@ -158,6 +158,8 @@ namespace TorveRex
                 try
                 {
                     string filter = BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.ProductionOrderOperationIDColumn, prodOrderOpCode);
+                    if (!includeUndone)
+                        filter += " AND " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.IsUndoneColumn, false);
                     string sort = BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.PDCBooking.PostingDateColumn) + ", " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.PDCBooking.PostingTimeColumn);
                     PDCBookingDataTable dt = dal.PDCBookingsQuery(tx, filter, sort);
                     tx.Commit();
