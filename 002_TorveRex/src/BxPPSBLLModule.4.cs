@@ -298,6 +298,7 @@ namespace TorveRex
                                                             if (line.QuantityTrans > pmxLine.QuantityTrans + batchHasQuantity[key])
                                                             {
                                                                 line.PmxQuantityTrans += measureUnitSeparator + BxCoreUtility.DecimalToString(pmxLine.QuantityTrans);
+                                                                batchHasQuantity[key] += pmxLine.QuantityTrans;
                                                                 pmxLine.QuantityTrans = 0.0m;
                                                                 measureUnitSeparator = "|";
                                                             }
@@ -305,14 +306,9 @@ namespace TorveRex
                                                             {
                                                                 line.PmxQuantityTrans += measureUnitSeparator + BxCoreUtility.DecimalToString(batch.QuantityTrans - batchHasQuantity[key]);
                                                                 pmxLine.QuantityTrans -= batch.QuantityTrans - batchHasQuantity[key];
-                                                                batchHasQuantity[key] += batch.QuantityTrans;
+                                                                batchHasQuantity[key] = batch.QuantityTrans;
                                                                 break;
                                                             }
-
-                                                            // pmxLine.QuantityTrans is zero on this path because
-                                                            // it was cleared just above, so this adds nothing to
-                                                            // the batch total.
-                                                            batchHasQuantity[key] += pmxLine.QuantityTrans;
                                                         }
                                                     }
                                                 }
