@@ -199,7 +199,12 @@ namespace TorveRex
 
                             // lastJobBooking is set only by StartProductionJob, PauseJob or
                             // ResumeJob rows; if the order has bookings but none of those codes,
-                            // it stays null here.
+                            // it stays null here and the job time is zero.
+                            if (lastJobBooking == null)
+                            {
+                                tx.Commit();
+                                return 0.0m;
+                            }
                             DateTime lastJobBookingDateTime = BxCoreUtility.JoinDateTimeComposite(lastJobBooking.PostingDate, lastJobBooking.PostingTime);
                             // The latest start, pause or resume row wins because the rows are
                             // sorted by posting date then time, so the span runs from that booking
@@ -422,13 +427,15 @@ namespace TorveRex
                 return durationBreak;
             PPS.PDCBookingRow lastBooking = bookings[0];
 
-            // Date and time are compared as separate columns with GE and LE.
+            // Date and time are compared together: the time only decides when the date is equal.
             string rangeFilter = PPS.Me.PDCBooking.WorkCenterColumn.ClauseEQ(workCenterCode) +
                 " AND " + PPS.Me.PDCBooking.ProductionOrderOperationIDColumn.ClauseEQ(productionOrderOperationID) +
-                " AND " + PPS.Me.PDCBooking.PostingDateColumn.ClauseGE(lastBooking.PostingDate) +
-                " AND " + PPS.Me.PDCBooking.PostingTimeColumn.ClauseGE(lastBooking.PostingTime) +
-                " AND " + PPS.Me.PDCBooking.PostingDateColumn.ClauseLE(new DateTime(now.Year, now.Month, now.Day)) +
-                " AND " + PPS.Me.PDCBooking.PostingTimeColumn.ClauseLE(new BxTime(now.Hour, now.Minute)) +
+                " AND ((NOT (" + PPS.Me.PDCBooking.PostingDateColumn.ClauseLE(lastBooking.PostingDate) + "))" +
+                " OR (" + PPS.Me.PDCBooking.PostingDateColumn.ClauseEQ(lastBooking.PostingDate) +
+                " AND " + PPS.Me.PDCBooking.PostingTimeColumn.ClauseGE(lastBooking.PostingTime) + "))" +
+                " AND (" + PPS.Me.PDCBooking.PostingDateColumn.ClauseLT(new DateTime(now.Year, now.Month, now.Day)) +
+                " OR (" + PPS.Me.PDCBooking.PostingDateColumn.ClauseEQ(new DateTime(now.Year, now.Month, now.Day)) +
+                " AND " + PPS.Me.PDCBooking.PostingTimeColumn.ClauseLE(new BxTime(now.Hour, now.Minute)) + "))" +
                 " AND " + PPS.Me.PDCBooking.MachineDurationColumn.ClauseEQ(0.0m) +
                 " AND " + PPS.Me.PDCBooking.IsUndoneColumn.ClauseEQ(false);
 
