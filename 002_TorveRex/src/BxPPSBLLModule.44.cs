@@ -323,11 +323,9 @@ namespace TorveRex
             int issueReceiptLineSerBatExistsCnt = 0;
             foreach (BxPPSDataSet.IssueReceiptLineSerialBatchRequestRow pic in issueReceiptLineSerialBatches)
             {
-                // Matching uses IssueForProductionLineReqCodeTrans even for receipt lines, but
-                // rows built by AddSerialBatchForReceiptFromProd only set
-                // ReceiveFromProductionLineReqCodeTrans, so the count stays zero unless another
-                // caller fills the issue field.
-                if (pic.IssueForProductionLineReqCodeTrans == requestLineCode)
+                // Receipt lines are matched on ReceiveFromProductionLineReqCodeTrans, which
+                // AddSerialBatchForReceiptFromProd sets.
+                if (pic.ReceiveFromProductionLineReqCodeTrans == requestLineCode)
                 {
                     issueReceiptLineSerBatExistsCnt++;
                     // serial batch is found 
@@ -339,22 +337,21 @@ namespace TorveRex
 
                 foreach (BxPPSDataSet.IssueReceiptLineSerialBatchRequestRow pic in issueReceiptLineSerialBatches)
                 {
-                    if (pic.IssueForProductionLineReqCodeTrans == requestLineCode && pic.IsBinLocationTransEmpty())
+                    if (pic.ReceiveFromProductionLineReqCodeTrans == requestLineCode && pic.IsBinLocationTransEmpty())
                     {
                         // bin location missing
                         foreach (BxPPSDataSet.PDCBinLocationRow pcb in pdcBinLocationsThisBooking)
                         {
                             // A batch or serial row only takes a bin from a booking bin row whose
                             // rejected flag matches, so rejected and completed quantities never
-                            // borrow each other's bins. The line match here checks IsForMaterial
-                            // even though the line is a product line.
+                            // borrow each other's bins.
                             if (!pcb.IsBinLocationEmpty() && pcb.IsRejected == isRejected &&
                                 ((pcb.IsSerialNumber || pcb.IsBatchNumber) &&
                                 !pcb.IsSerialBatchNoEmpty() && pcb.SerialBatchNo == pic.SerialBatchNoTrans &&
                                 pcb.IsSerialNumber == pic.IsSerialNumberTrans
                                 && (pcb.ProductionOrderProductMaterialLineID == prodRow.ProductionOrderProductLineID
                                     || (BxCoreUtility.IsEmpty(pcb.ProductionOrderProductMaterialLineID)
-                                    && pcb.IsForMaterial && pcb.ItemCode == prodRow.ProductCode))))
+                                    && !pcb.IsForMaterial && pcb.ItemCode == prodRow.ProductCode))))
                             {
                                 pic.BinLocationTrans = pcb.BinLocation;
                             }
@@ -371,7 +368,7 @@ namespace TorveRex
                     if (!pcb.IsBinLocationEmpty() && pcb.IsRejected == isRejected
                         && (pcb.ProductionOrderProductMaterialLineID == prodRow.ProductionOrderProductLineID
                         || (BxCoreUtility.IsEmpty(pcb.ProductionOrderProductMaterialLineID)
-                        && pcb.IsForMaterial && pcb.ItemCode == prodRow.ProductCode)))
+                        && !pcb.IsForMaterial && pcb.ItemCode == prodRow.ProductCode)))
                     {
                         binLocationCode = pcb.BinLocation;
                         BxPPSDataSet.IssueReceiptLineBinLocationRequestRow pib = issueReceiptLineBinLocations.NewIssueReceiptLineBinLocationRequestRow();
