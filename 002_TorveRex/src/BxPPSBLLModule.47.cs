@@ -26,8 +26,9 @@ namespace TorveRex
             , string operationCode)
         { 
             // A booking whose IsUndone is null counts as not undone, the same as "N".
-            string whereConditionForResources = "(" + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.IsUndoneColumn, "N") 
+            string bookingJoinCondition = "(" + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.IsUndoneColumn, "N") 
                                                 + " OR " + BxCoreUtility.ClauseIsNull(BxPPSDataSet.Me.PDCBooking.IsUndoneColumn) + ")";
+            string whereConditionForResources = "1 = 1";
             // Each optional filter is applied only when it is given. A null date or an empty
             // string means no filter on that column.
             if (!BxCoreUtility.IsNullDate(beginDay))
@@ -47,6 +48,7 @@ namespace TorveRex
                            + " ON " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.ResourceAllocation.ProductionOrderOperationIDColumn, BxPPSDataSet.Me.ProductionOrders_Lines.BxIDColumn)
                            + " LEFT OUTER JOIN " + BxCoreUtility.QDBTableName(BxPPSDataSet.Me.PDCBooking)
                            + " ON " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.ResourceAllocation.CodeColumn, BxPPSDataSet.Me.PDCBooking.AllocationCodeColumn)
+                           + " AND " + bookingJoinCondition
                            + " WHERE " + whereConditionForResources;
 
             // esecuzione della query
@@ -461,11 +463,14 @@ namespace TorveRex
                 return 0;
 
             decimal ret = 0;
+            HashSet<string> countedItems = new HashSet<string>();
             foreach (BxPPSDataObjectSet.ProductionOrders_LinesObjectRow oweBomRow in oweBomTable)
             {
                 // A negative base quantity marks a by-product line, which is left out unless
                 // includeByProducts is set.
                 if (!includeByProducts && oweBomRow.BaseQuantitySBO<decimal.Zero)
+                    continue;
+                if (!countedItems.Add(oweBomRow.ItemNoSBO))
                     continue;
 
                 // prima windowsTrans (WOR) - adesso è withoutOrderRows
