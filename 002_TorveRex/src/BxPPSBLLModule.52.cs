@@ -164,13 +164,15 @@ namespace TorveRex
                 {
                     List<decimal> ret = new List<decimal>();
 
-                    // Each call to the helper commits the shared transaction, so the following
-                    // materials are read after that commit.
+                    // The helper leaves the shared transaction open, so all materials are read
+                    // within it before it is committed.
                     foreach (string materialID in materialIDs)
                     {
                         ret.Add(ProdOrderMaterialGetPlannedInHouseQuantityInner(session, dal,
                             tx, materialID));
                     }
+
+                    tx.Commit();
 
                     return ret;
                 }
@@ -193,8 +195,12 @@ namespace TorveRex
                 {
                     try
                     {
-                        return ProdOrderMaterialGetPlannedInHouseQuantityInner(session, dal, tx,
-                            materialID);
+                        decimal plannedQty = ProdOrderMaterialGetPlannedInHouseQuantityInner(
+                            session, dal, tx, materialID);
+
+                        tx.Commit();
+
+                        return plannedQty;
                     }
                     catch (Exception ex)
                     {
@@ -249,10 +255,8 @@ namespace TorveRex
                     prodOrder.PlannedQuantitySBO;
             }
 
-            // The transaction is committed here, inside the per-material helper. Callers that loop
-            // over several materials reuse the same transaction after this commit.
-            tx.Commit();
-
+            // The transaction is not committed here. The caller commits it after reading all the
+            // materials it needs.
             return plannedQty;
         }
 
