@@ -29,8 +29,6 @@ namespace TorveRex
 
                     if (BxCoreUtility.IsEmpty(prodOrderParams.Filter))
                         prodOrderParams.Filter = "";
-                    else
-                        prodOrderParams.Filter = prodOrderParams.Filter + " AND ";
 
                     if (prodOrderParams.IsPlanned || prodOrderParams.IsReleased ||
                         (!prodOrderParams.OnlyErrors &&
@@ -63,6 +61,8 @@ namespace TorveRex
                         }
                         newStateFilter = " ( " + newStateFilter + " ) ";
 
+                        if (!BxCoreUtility.IsEmpty(prodOrderParams.Filter))
+                            prodOrderParams.Filter = prodOrderParams.Filter + " AND ";
                         prodOrderParams.Filter = prodOrderParams.Filter + newStateFilter;
                     }
 
@@ -358,7 +358,10 @@ namespace TorveRex
                             if (itemsSorter.TryGetValue(productionOrder.ItemNoSBO, out itemRow))
                                 productionOrder.ItemNameTrans = itemRow.ItemNameSBO;
 
-                            productionOrder.ProductionOrders_Lines = new List<ProductionOrders_LinesObjectRow>(dicProdOrderLines[productionOrder.AbsoluteEntrySBO]);
+                            List<ProductionOrders_LinesObjectRow> prodOrderLines;
+                            if (!dicProdOrderLines.TryGetValue(productionOrder.AbsoluteEntrySBO, out prodOrderLines))
+                                prodOrderLines = new List<ProductionOrders_LinesObjectRow>();
+                            productionOrder.ProductionOrders_Lines = new List<ProductionOrders_LinesObjectRow>(prodOrderLines);
                         }
                     }
 
