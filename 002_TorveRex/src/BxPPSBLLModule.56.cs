@@ -460,7 +460,10 @@ namespace TorveRex
         public BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductionOrderOperationObjectList ProdOrderOperationsQueryForDocEntriesInTransaction(
             List<int> docEntries, BxPPSDALModules.BxPPSDALModule dal, BxIADONETTransaction tx)
         {
-            // A null or empty list gives a null filter instead of an empty IN clause.
+            // A null or empty list returns an empty list instead of building an empty IN clause.
+            if (docEntries == null || docEntries.Count == 0)
+                return new BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductionOrderOperationObjectList();
+
             string filter = (docEntries != null && docEntries.Count > 0) ?
                 BxCoreUtility.ClauseIN<int>(
                     BxPPSDataSet.Me.ProductionOrderOperation.ProductionOrderDocEntryColumn, docEntries) : null;

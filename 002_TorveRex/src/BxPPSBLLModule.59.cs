@@ -235,8 +235,8 @@ namespace TorveRex
 
         public virtual BxPPSDataObjectSet.ProductionOrders_LinesObjectList ProdOrderLinesQueryByDocEntriesInner(BxPPSDALModule dal, BxIADONETTransaction tx, List<int> docEntries)
         {
-            // Unlike the BxID variant, an empty or null list leaves the filter null, so every
-            // production order line is returned instead of none.
+            // As in the BxID variant, an empty or null list returns an empty list.
+            if (docEntries == null || docEntries.Count == 0) return new BxPPSDataObjectSet.ProductionOrders_LinesObjectList();
             string filter = docEntries != null && docEntries.Count > 0 ? BxCoreUtility.ClauseIN(BxPPSDataSet.Me.ProductionOrders_Lines.DocEntryColumn, docEntries) : null;
             string orderBy = BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ProductionOrders_Lines.VisualOrderSBOColumn);
 
