@@ -174,11 +174,11 @@ namespace TorveRex
 
             switch (prodOrderLine.RowType)
             {
-                // A Normal row (value 0) is stored on the order as a StockItem. The StockItem case
-                // below is not reached in the same call, so no quantities are scaled for it here.
+                // A Normal row (value 0) is stored on the order as a StockItem. It then goes on to
+                // the StockItem case below, so its quantities are scaled in the same way.
                 case BxPPSDataSet.VVBOMRowTypeEnum.Normal: // value = 0
                     prodOrderLine.RowType = BxPPSDataSet.VVBOMRowTypeEnum.StockItem;
-                    break;
+                    goto case BxPPSDataSet.VVBOMRowTypeEnum.StockItem;
 
                 case BxPPSDataSet.VVBOMRowTypeEnum.Dimension:
                     break;
