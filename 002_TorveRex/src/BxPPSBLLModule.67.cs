@@ -551,20 +551,26 @@ namespace TorveRex
             {
                 if (ret.Keys.Count > 0)
                 {
-                    // A single IN query over all report codes. Unlike the delete helpers, it is
-                    // not split into chunks of 1000.
-                    var missingCapacityInfoTable = tx.QueryDataTable<BxPPSDataSet.MissingCapacityInfoDataTable>
-                            (BxCoreUtility.ClauseIN(BxPPSDataSet.Me.MissingCapacityInfo.MissingCapacityCodeColumn, new List<string>(ret.Keys)),
-                             BxCoreUtility.DBColumnName(BxPPSDataSet.Me.MissingCapacityInfo.CodeColumn));
-
-                    foreach (BxPPSDataSet.MissingCapacityInfoRow mcRow in missingCapacityInfoTable)
+                    // IN queries over the report codes, split into chunks of 1000 like the
+                    // delete helpers.
+                    List<string> reportCodes = new List<string>(ret.Keys);
+                    for (int start = 0; start < reportCodes.Count; start += 1000)
                     {
-                        // Every detail line found belongs to a key added above, because the query
-                        // filters on those same keys.
-                        ret[mcRow.MissingCapacityCode].Add(mcRow.Code);
-                    }
+                        // Handle oracle 1000 InClause limitation
+                        List<string> codesChunk = reportCodes.GetRange(start, Math.Min(1000, reportCodes.Count - start));
+                        var missingCapacityInfoTable = tx.QueryDataTable<BxPPSDataSet.MissingCapacityInfoDataTable>
+                                (BxCoreUtility.ClauseIN(BxPPSDataSet.Me.MissingCapacityInfo.MissingCapacityCodeColumn, codesChunk),
+                                 BxCoreUtility.DBColumnName(BxPPSDataSet.Me.MissingCapacityInfo.CodeColumn));
 
-                    BxPPSDataSet.ClearDisposeNullDataTable(missingCapacityInfoTable);
+                        foreach (BxPPSDataSet.MissingCapacityInfoRow mcRow in missingCapacityInfoTable)
+                        {
+                            // Every detail line found belongs to a key added above, because the query
+                            // filters on those same keys.
+                            ret[mcRow.MissingCapacityCode].Add(mcRow.Code);
+                        }
+
+                        BxPPSDataSet.ClearDisposeNullDataTable(missingCapacityInfoTable);
+                    }
                 }
             }
             return ret;
