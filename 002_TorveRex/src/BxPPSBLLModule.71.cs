@@ -216,6 +216,8 @@ namespace TorveRex
 							return errStr;
 						}
 						ImporterUtility.AddResultToList(errorList, 'C', lineCache.Row, prodNo, errStr);
+						allowMutipleUnfinishedProducts = false;
+						continue;
 					}
 					BxPPSDataSet.BoMOrProdOrderOperationRow boMOrProdOrderOperRow = boMOrProdOrderOperDict[lineCache.ObjEntry];
 					if (boMOrProdOrderOperRow.IsOutsourced && lineCache.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.None) {
