@@ -73,7 +73,7 @@ namespace TorveRex
                         prodOrderOperation.AfterTimeInSeconds = unitConverter.ConvertToBaseTime(csvItemLine.AfterTime, prodOrderOperation.OperationTimeUoM);
                         prodOrderOperation.TimeBase = csvItemLine.TimeBase;
                         prodOrderOperation.IsParallelOperation = csvItemLine.IsParallelOperation;
-                        prodOrderOperation.IsParallelOperation = csvItemLine.IsOverlappingOperation;
+                        prodOrderOperation.IsOverlappingOperation = csvItemLine.IsOverlappingOperation;
                         prodOrderOperation.MaxParallelOperations = csvItemLine.MaxParallelOperations;
                         prodOrderOperation.OverlappingQuantity = csvItemLine.OverlappingQuantity;
                         prodOrderOperation.AllocationWindow = csvItemLine.AllocationWindow;
