@@ -114,13 +114,13 @@ namespace TorveRex {
                 // the allocation began.
                 if (!base.ContainsKey(myTo)) {
 
-                    // Math.Abs adds back the size of the allocation whatever its sign, so the step
-                    // closes by the same magnitude.
-                    decimal myAmountMinus = this[GetPreviousDateTime(myTo)] + Math.Abs(alloc.Amount);
+                    // Adding back the signed amount reverses the subtraction at the start, so the
+                    // step closes exactly.
+                    decimal myAmountMinus = this[GetPreviousDateTime(myTo)] + alloc.Amount;
                     Add(myTo, myAmountMinus);
                 }
                 else {
-                    this[myTo] = this[myTo] + Math.Abs(alloc.Amount);
+                    this[myTo] = this[myTo] + alloc.Amount;
                 }
             }            
         }
