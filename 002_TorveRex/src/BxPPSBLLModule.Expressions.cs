@@ -678,7 +678,9 @@ namespace TorveRex
                             int i = 0;
                             // Each calculation is looked up by its own code in the map built
                             // above. That map only holds codes that have at least one line row.
-                            foreach (BxPPSDataSets.BxPPSDataSet.CalcResLinesRow lineResult in listResultsRows[calcResult.Code])
+                            List<BxPPSDataSets.BxPPSDataSet.CalcResLinesRow> resultLines;
+                            if (!listResultsRows.TryGetValue(calcResult.Code, out resultLines)) continue;
+                            foreach (BxPPSDataSets.BxPPSDataSet.CalcResLinesRow lineResult in resultLines)
                             {
                                 // Only lines with a non-null, non-empty price list take a slot.
                                 // Slots are filled in line order, so the first such line goes to
