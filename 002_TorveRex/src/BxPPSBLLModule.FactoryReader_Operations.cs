@@ -458,7 +458,7 @@ namespace TorveRex
 		{
 			// A caller's filter is joined to the item-role condition with AND, so the role
 			// condition always applies. An empty or null filter becomes just the role condition.
-			if (!BxCoreUtility.IsEmpty(where)) where += " AND ";
+			if (!BxCoreUtility.IsEmpty(where)) where = "(" + where + ") AND ";
 			else where = "";
 			if (isOperation) where += BxModuleBase.ClauseEQ(BxPPSDataSet.Me.Items.ItemRoleColumn,
 				BxPPSDataSet.VVItemRole.ToInt(BxPPSDataSet.VVItemRoleEnum.OPERATION));
