@@ -196,7 +196,8 @@ namespace TorveRex
                         BxDictionary<string, BxPPSDataSet.ItemsRow> itemsByItemCode = new BxDictionary<string, BxPPSDataSet.ItemsRow>(BxCoreUtility.DictionaryEqualityComparer);
                         foreach (BxPPSDataSet.RecipeLinesRow line in linesForBoM)
                         {
-                            itemsByItemCode.Add(line.ItemCode, itemsInfo.FindByItemCode(line.ItemCode));
+                            if (!BxCoreUtility.IsEmpty(line.ItemCode) && !itemsByItemCode.ContainsKey(line.ItemCode))
+                                itemsByItemCode.Add(line.ItemCode, itemsInfo.FindByItemCode(line.ItemCode));
                         }
 
                         BxDictionary<string, List<BxPPSDataSet.RecipeLinesRow>> rowsByPackages = Recipe_GetRowsByPackageCodes(linesForBoM);
