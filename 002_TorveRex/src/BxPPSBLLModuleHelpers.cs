@@ -175,6 +175,10 @@ namespace TorveRex {
 							if (!_productionOrderOperationIDs.Contains(_pair.Value))
 								_productionOrderOperationIDs.Add(_pair.Value);
 						}
+						if (workCenterCodesproductionOrderOperationIDs.Count == 0) {
+							tx.Commit();
+							return _result;
+						}
 						if (_productionOrderOperationIDs.Count > 0)
 							_query = ClauseIN(BxPPSDataSet.Me.PDCBooking.ProductionOrderOperationIDColumn, _productionOrderOperationIDs);
 						if (_workCenters.Count > 0)
@@ -191,8 +195,8 @@ namespace TorveRex {
 						_order += BxCoreUtility.DBTYPE_HANA ? ", lpad(" + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.PDCBooking.CodeColumn) + ", 8, '0') DESC " : ", RIGHT(REPLICATE('0', " + 8 + ") + " + BxCoreUtility.DBColumnName(BxPPSDataSet.Me.PDCBooking.CodeColumn) + ", " + 8 + ") DESC ";
 
 						// If no operation IDs were given, the query starts with the joiner, which
-						// is stripped here. If the pair list is empty and includeUndone is true,
-						// _query stays null and this call throws inside the try block.
+						// is stripped here. An empty pair list has already returned above, so
+						// _query is not null here.
 						if (_query.StartsWith(" AND "))
 							_query = _query.Substring(5);
 
@@ -223,7 +227,7 @@ namespace TorveRex {
 
 								// The work-centre clause, and so the IsUndone clause, is added
 								// only when this pair's work centre also occurs in the rows.
-								// Otherwise the match is by operation ID alone.
+								// A given work centre that does not occur there gives no match.
 								if (!BxCoreUtility.IsEmpty(_pair.Key) && _workCenters.BinarySearch(_pair.Key, BxCoreUtility.SortedListComparer) >= 0) {
 									_query = _query + " AND " + BxPPSDataSet.Me.PDCBooking.WorkCenterColumn.ColumnName + " = '" + _pair.Key.Replace("'", "''") + "'";
 
@@ -232,6 +236,8 @@ namespace TorveRex {
 
 									if (_query.StartsWith(" AND "))
 										_query = _query.Substring(5);
+								} else if (!BxCoreUtility.IsEmpty(_pair.Key)) {
+									_query = "";
 								}
 							}
 
