@@ -87,14 +87,15 @@ namespace TorveRex {
                                         // piloto de transacción. En caso de que no sea así, hacemos la consulta con un
                                         // filtro por la OperationCode.
                                         allocations2update = DAL.WorkCenterAllocationsQuery(dtx, ClauseEQ(BxPPSDataSet.Me.ResourceAllocation.CodeColumn, booking.AllocationCode), null);
-                                        // The lookup by code is replaced by a lookup by operation
-                                        // ID. The allocation is only kept when exactly one row
+                                        // When the lookup by code does not give exactly one row,
+                                        // it is replaced by a lookup by operation ID. That lookup
+                                        // keeps the allocation only when exactly one row
                                         // matches, and the booking's allocation code is then
                                         // overwritten with that row's code. Zero rows, several
                                         // rows or a query exception all leave the booking without
                                         // an allocation update, and none of these fail the
                                         // posting.
-                                        try {
+                                        if (allocations2update.Count != 1) try {
                                             // Búsqueda adicional por si acaso.
                                             allocations2update = DAL.WorkCenterAllocationsQuery(dtx, ClauseEQ(BxPPSDataSet.Me.ResourceAllocation.ProductionOrderOperationIDColumn, booking.ProductionOrderOperationID), null);
                                             if (allocations2update.Count == 1) booking.AllocationCode = allocations2update[0].Code;
