@@ -64,7 +64,7 @@ namespace TorveRex
                         return false;
                     }
                     // Step (2) // Verifying Inventory Posting
-                    if (dr.InventoryProcessState != BxPPSDataSet.VVPDCProcessStateEnum.Waiting_To_Process
+                    if (dr.InventoryProcessState != BxPPSDataSet.VVPDCProcessStateEnum.Processed
                         || (dr.PostingCode != BxPPSDataSet.VVPDCPostingCodeEnum.Completo_y_Fabricado_por_Producción
                         && dr.PostingCode != BxPPSDataSet.VVPDCPostingCodeEnum.Completo_y_Fabricado_por_Oficio
                         && dr.PostingCode != BxPPSDataSet.VVPDCPostingCodeEnum.Completo_y_Fabricado_por_Paletizador))

@@ -113,7 +113,7 @@ INSERT INTO "@BXPPRODUCTIONORDEROPERATION" ("Code", "Name", "U_BXPProductionOrde
   ('O60', 'O60', 60, 60, 'P8', 'OP1', 10, 5, 5, 5);
 INSERT INTO "@BXPPDCBOOKING" ("Code", "Name", "U_BXPEmpID", "U_BXPWCent", "U_BXPPrOOI", "U_BXPPrODE", "U_BXPPstCd", "U_BXPIsUnd", "U_BXPPstDt", "U_BXPPstTm", "U_BXPCompletedQuantity", "U_BXPRejectedQuantity", "U_BXPMachineDuration", "U_BXPInventoryProcessState") VALUES
   ('601', '601', 7, 'WC1', 'O60', 60, 76, 'N', '2026-03-05', 800, 0, 0, 0, 9),
-  ('602', '602', 7, 'WC1', 'O60', 60, 39, 'N', '2026-03-05', 900, 2, 0, 0, 12);
+  ('602', '602', 7, 'WC1', 'O60', 60, 39, 'N', '2026-03-05', 900, 2, 0, 0, 9);
 INSERT INTO "OIGE" ("DocEntry", "DocumentNumber", "U_BXPHasBeenUndone", "Ref2") VALUES (830, 830, 'N', 'BXP602');
 INSERT INTO "IGE1" ("DocEntry", "LineNum", "ItemCode", "Quantity", "WarehouseCode", "BaseDocumentType", "BaseDocumentKey", "BaseRow") VALUES
   (830, 0, 'M1', 4, '01', 202, 60, 0);
