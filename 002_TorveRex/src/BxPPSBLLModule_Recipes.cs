@@ -403,12 +403,18 @@ namespace TorveRex
                         item.Obj.OrderMultiple = BxCoreUtility.DecimalToDouble(uqResult.BoMQuantity * recipe.OrderMultipleInProdUoM);
                         item.Obj.UserFields.Fields.Item(BxCoreUtility.DBColumnName(BxPPSDataSet.Me.Items.ProductionMultipleColumn)).Value = BxCoreUtility.DecimalToDouble(uqResult.BoMQuantity * recipe.OrderMultipleInProdUoM);
                         item.Obj.UserFields.Fields.Item(BxCoreUtility.DBColumnName(BxPPSDataSet.Me.Items.ItemsPerProductionUnitColumn)).Value = BxCoreUtility.DecimalToDouble(uqResult.BoMQuantity);
-                        // This loop calls Update three times whether or not a call succeeds, and
-                        // its result codes are not checked.
+                        // Update is tried up to three times and stops at the first success. An
+                        // error is raised only if all three tries fail.
+                        int itemResult = 0;
                         for (int i = 0; i < 3; i++)
                         {
-                            item.Obj.Update();
+                            itemResult = item.Obj.Update();
+                            if (itemResult == 0)
+                            {
+                                break;
+                            }
                         }
+                        HandleIfErrorDoc(itemCode, itemResult, true, tx.Company);
                     }
                 }
 
