@@ -190,17 +190,19 @@ namespace TorveRex
                         if (supplier.Code == maxEntry.Key)
                         {
                             supplier.PlannedQuantity = supplier.PlannedQuantity + mainProductProductionMultiple;
-                            totalQuantityToBeAllocated -= 1.0m;
+                            totalQuantityToBeAllocated -= mainProductProductionMultiple;
                             break;
                         }
                     }
+                    potentialChangesBySuppliers.Remove(maxEntry.Key);
                 }
                 else
                 {
                     // In-house takes the multiple when there are no supplier remainders or the
                     // in-house remainder is at least as large.
                     bo.InHouseQuantity = bo.InHouseQuantity + mainProductProductionMultiple;
-                    totalQuantityToBeAllocated -= 1.0m;
+                    totalQuantityToBeAllocated -= mainProductProductionMultiple;
+                    immediateChangeInHouseQuantity = 0.0m;
                 }
             }
         }
