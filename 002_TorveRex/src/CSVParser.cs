@@ -1035,7 +1035,10 @@ namespace TorveRex
                         }
 
                         //some job if left, add to the bom list and the line to BoM
-                        AddBoMLine(currentBomLine, currentBom, lineIsCorrect);
+                        if (previousRow != 'H')
+                        {
+                            AddBoMLine(currentBomLine, currentBom, lineIsCorrect);
+                        }
                         AddBoM(currentBom, boms, BoMIsCorrect, errorList);
 
                         BxCoreUtility.LogInformation("***** " + BxCoreUtility.LongToString((long)boms.Count) + " BoMs have been loaded from file: " + path);
