@@ -391,7 +391,7 @@ namespace TorveRex
 			    }
 		    }
 		    if (fields.Length > 24) {
-			    if (BxCoreUtility.DecimalParseable(fields[24])) {
+			    if (BxCoreUtility.IntParseable(fields[24])) {
 				    oProdOrderLine.OperationBreak = BxCoreUtility.IntParse(fields[24]);
 			    }
 			    else {
