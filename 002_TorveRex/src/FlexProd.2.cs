@@ -211,8 +211,9 @@ namespace TorveRex
         {
             fline.IsOperation = true;
             var operation = dset.ProductionOrdersOperationDictionary[line.BxID];
-            BxPPSDataObjectSet.ProductionOrderOperationResourceRequirementsObjectList orrs =
-                dset.ProductionOrderOperationResourceRequirementsDictionary[line.BxID];
+            BxPPSDataObjectSet.ProductionOrderOperationResourceRequirementsObjectList orrs;
+            if (!dset.ProductionOrderOperationResourceRequirementsDictionary.TryGetValue(line.BxID, out orrs))
+                orrs = new BxPPSDataObjectSet.ProductionOrderOperationResourceRequirementsObjectList();
             BxPPSDataObjectSet.ProductionOrderOperationResourceRequirementsObjectRow orr = null;
             foreach (BxPPSDataObjectSet.ProductionOrderOperationResourceRequirementsObjectRow tmp in orrs)
             {
@@ -231,11 +232,11 @@ namespace TorveRex
                 operation.TimeBase = 1;
 
             fline.JobTimeSeconds = (operation.JobTimeInSeconds / operation.TimeBase);
-            fline.PreferredWorkCenter = orr.PreferredWorkCenter;
+            fline.PreferredWorkCenter = orr != null ? orr.PreferredWorkCenter : null;
             string wc;
 
             // When no preferred work center is set, the requirement's feature is used to find one.
-            if (fline.PreferredWorkCenter == null && orr.Feature != null && workCentersByFeatures.TryGetValue(orr.Feature, out wc))
+            if (fline.PreferredWorkCenter == null && orr != null && orr.Feature != null && workCentersByFeatures.TryGetValue(orr.Feature, out wc))
             {
                 fline.PreferredWorkCenter = wc;
             }
@@ -570,7 +571,11 @@ namespace TorveRex
             if (shiftQuantities[1] < 1.0M * pitem.ItemsPerProductionUnit)
             {
                 // move all parts from one shift (PM) to the other (AM)
-                PlanDays_ChangePartShiftsForDayAndShift(pitem.Parts, day, FlexProd.SHIFT_PM, FlexProd.SHIFT_AM, mainProduct,
+                FPProducedItemPartsList awcParts = new FPProducedItemPartsList();
+                foreach (FPProducedPart awcPart in pitem.Parts)
+                    if (BxCoreUtility.IsEmpty(assemblyWorkCenter) || awcPart.AssemblyWorkCenter == assemblyWorkCenter)
+                        awcParts.Add(awcPart);
+                PlanDays_ChangePartShiftsForDayAndShift(awcParts, day, FlexProd.SHIFT_PM, FlexProd.SHIFT_AM, mainProduct,
                     consignationSize);
                 // and don't bother rounding anymore, as we have everything we need on one side
             }
