@@ -198,7 +198,7 @@ namespace TorveRex {
 						// Operation time is scaled from the BOM base quantity to the part quantity
 						// while keeping the quantity's sign. For example, 600 s of operations, a
 						// BOM quantity of 100 and a part quantity of 250 give 1500 s.
-						jobTimeSumByOperations = Math.Sign(prodPart.Quantity) * jobTimeSumByOperations * Math.Abs(prodPart.Quantity)/ boMForItem.QuantitySBO;
+						jobTimeSumByOperations = Math.Sign(prodPart.Quantity) * jobTimeSumByOperations * Math.Abs(prodPart.Quantity)/ (boMForItem == null ? 1 : boMForItem.QuantitySBO);
 						prodItemBoMPropsList.Add(new FPProducedItemBoMProperties(prodPart,
 							jobTimeSumByOperations, prodPart.AllocatedDay, prodPart.AllocatedDay, false));
 						if (firstAllocatedDay > prodPart.AllocatedDay) firstAllocatedDay = prodPart.AllocatedDay;
