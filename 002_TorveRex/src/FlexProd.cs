@@ -80,7 +80,7 @@ namespace TorveRex
 
         public void RealTimeScheduler_UpdateHeartbeat()
         {
-            using (var tr = StartADONETReadOnlyTransaction())
+            using (var tr = StartADONETTransaction())
             {
                 try
                 {
@@ -450,9 +450,7 @@ namespace TorveRex
                             string code = row["AsmCode"].ToString();
                             DateTime date = Convert.ToDateTime(row["AsmDate"]);
                             BxTime time = new BxTime(Convert.ToInt32(row["AsmTime"]));
-                            // Only a state of 2 counts as an opening row, and the first row of
-                            // each new line code is always forced to closing, so a break can never
-                            // start on a line's first record.
+                            // Only a state of 2 counts as an opening row.
                             bool opening = Convert.ToInt32(row["AsmState"]) == 2; // 2='S' ->Başla; tarif kapandı etc. : OPEN, 1='F' -> Bit : CLOSE
 
                             // The records are read in order, and each change of line code drops
@@ -462,7 +460,6 @@ namespace TorveRex
                             {
                                 prevCode = code;
                                 currentBreak = null;
-                                opening = false;
                             }
 
                             if (opening)
