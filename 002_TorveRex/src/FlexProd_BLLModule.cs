@@ -83,7 +83,7 @@ namespace TorveRex
 
 			// Released items missing from the current table, by item and work center, are added
 			// back to the table with zero quantities so the deletion is kept in the plan. This
-			// searches the whole table, not just this day, and changes the caller's table.
+			// searches only the table's rows for this day, and changes the caller's table.
 			if (addRowWithDeletedAssemblyWorkCenterAndZeroQty)
 			{
 				versionNumber = this.DailyPlans_GetLastReleasedVersionNumberByDay(tx, day);
@@ -94,7 +94,8 @@ namespace TorveRex
 
 					foreach (BxPPSDataSet.FPDailyPlansRow newRow in table)
 					{
-						if (BxCoreUtility.StringCompareCaseInsensitive(newRow.ItemCode, rowOld.ItemCode) == 0
+						if (newRow.Day == day
+							&& BxCoreUtility.StringCompareCaseInsensitive(newRow.ItemCode, rowOld.ItemCode) == 0
 							&& BxCoreUtility.StringCompareCaseInsensitive(newRow.AssemblyWorkCenter, rowOld.AssemblyWorkCenter) == 0)
 						{
 							rowNew = newRow;
@@ -202,18 +203,20 @@ namespace TorveRex
 
 									if (lastVersionIdx != currentIdx)
 									{
-										// The first item, in key order, whose position differs
-										// sets where renumbering begins. The start is the smaller
+										// The smallest start over all items whose position differs
+										// sets where renumbering begins. Each item's start is the smaller
 										// of its two ordering sequences. Example: the item sits at
 										// index 1 (seq 20) before and index 0 (seq 10) now, so the
 										// start is 10 and every current item with seq >= 10 is
 										// reported.
+										int candidateStart;
 										if (lastVersionIdx > currentIdx)
-											newSequenceStart = awPairCurrent.Value.Keys[currentIdx];
+											candidateStart = awPairCurrent.Value.Keys[currentIdx];
 										else
-											newSequenceStart = awPairLastVersion.Value.Keys[lastVersionIdx];
+											candidateStart = awPairLastVersion.Value.Keys[lastVersionIdx];
 
-										break;
+										if (BxCoreUtility.IsEmpty(newSequenceStart) || candidateStart < newSequenceStart)
+											newSequenceStart = candidateStart;
 									}
 								}
 
