@@ -502,7 +502,7 @@ namespace TorveRex.MaCC
       } else {
         calculatedLine.QuantityProducedTrans = calculatedObject.QuantityProducedTrans * lineRow.BaseQuantitySBO;
       }
-      calculatedLine.CalculationBaseQuantityTrans = productionOrderRow.BaseQuantity;
+      calculatedLine.CalculationBaseQuantityTrans = calculatedObject.CalculationBaseQuantityTrans;
       calculatedLine.CalculatedObject = calculatedObject;
       calculatedLine.CostSchemaTrans = costSchemaCode;
       calculatedLine.HierarchyTrans = hierarchy;
@@ -891,12 +891,12 @@ namespace TorveRex.MaCC
       headerCalculatedLine.ItemCodeTrans = productTree.TreeCodeSBO;
       headerCalculatedLine.ProductTreeTrans = productTree.TreeCodeSBO;
       headerCalculatedLine.QuantityProducedTrans = quantityProduced;
-      if (hierarchy == 1)
-        ratio = quantityProduced / productTree.QuantitySBO;
       decimal headerBaseQuantity = productTree.QuantitySBO;
       // A tree quantity of 0 or less is treated as 1, so the divisions below cannot fail.
       if (headerBaseQuantity <= 0)
         headerBaseQuantity = 1.0m;
+      if (hierarchy == 1)
+        ratio = quantityProduced / headerBaseQuantity;
       if (headerCalculatedLineBase != null)
       {
         headerCalculatedLine.HasSubTreeTrans = true;
@@ -915,9 +915,9 @@ namespace TorveRex.MaCC
 
       decimal inHouse = 1.0m;
 
-      // All lookups for this level run in one read-only transaction. Any failure rolls it back and
-      // rethrows with the original exception kept as the inner exception. Recursive calls open
-      // their own transaction.
+      // All lookups for this level run in one read-only transaction. Any failure rolls it back. A
+      // MaCCError is rethrown as is; any other failure is rethrown with the original exception kept
+      // as the inner exception. Recursive calls open their own transaction.
       using (var server = BxPPS_DAL.BxPPS_DALModulesManager.Get(Session).GetDALModule())
       {
       using (var tx = BLL.StartADONETReadOnlyTransaction(server, Session ))
@@ -1056,7 +1056,7 @@ namespace TorveRex.MaCC
                 string error;
                 subSchemaCode = BLL.MaCCCostSchemaGetDefaultForItemInner(calculatedLine.ItemCodeTrans, server, tx, out error);
                 if (subSchemaCode == null)
-                  throw new Exception(error);
+                  throw new MaCCError(error);
                 mySchemaCodesByItemCodes.Add(calculatedLine.ItemCodeTrans, subSchemaCode);
               }
               GetCostSchemaCalculator(subSchemaCode);
@@ -1084,6 +1084,8 @@ namespace TorveRex.MaCC
       catch (Exception ex)
       {
         tx.Rollback();
+        if (ex is MaCCError)
+          throw;
         throw new Exception(ex.Message,ex);
       }
      }
@@ -1383,7 +1385,7 @@ namespace TorveRex.MaCC
         {
           calculatedObject.ErrorTrans = e.Message;
           myErrorCount++;
-          ClearCalculatedObjects();
+          ClearLastCalculatedObjectLines();
         }
         calculatedObject.IsReadyTrans = true;
         myReadyCount++;
