@@ -72,6 +72,7 @@ namespace TorveRex
 				// The file name carries the session's timestamp, so each logger instance writes
 				// its own file, e.g. FlexProdGenerator-20240101-060000.log.
 				myLogFilename = System.IO.Path.Combine(path, "BX\\Logs\\FlexProdGenerator-" + dbConn.GetDateTimeNow().ToString("yyyyMMdd-HHmmss") + ".log");
+				Directory.CreateDirectory(System.IO.Path.GetDirectoryName(myLogFilename));
 				mySession = dbConn;
 			}
 
