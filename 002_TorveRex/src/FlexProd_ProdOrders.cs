@@ -257,7 +257,7 @@ namespace TorveRex
 								else
 								// A létező felviteleket módosítjuk.
 								{
-									List<FlexProd_Custom.FPOldChainRow> oldProductionOrderChains = myFlexProdCustom.FPOldChainLines_GetByItemCodeAndPlanDayAndConsignationSize(ancestorProdPart.ItemCode, ancestorProdPart.PlanDay, prodPart.ConsignationSize);
+									List<FlexProd_Custom.FPOldChainRow> oldProductionOrderChains = myFlexProdCustom.FPOldChainLines_GetByItemCodeAndPlanDayAndConsignationSize(prodPart.ItemCode, ancestorProdPart.PlanDay, prodPart.ConsignationSize);
 									// Unneeded chains are removed before the delta is taken, so
 									// the update works on the remaining chains.
 									RemoveUnneededChainsAndReturnProdOrderDictionaryByDocEntries(prodPart, productionOrderChains);

@@ -362,7 +362,7 @@ namespace TorveRex
 				try {
 					List<FPOldChainRow> ret = new List<FPOldChainRow>();
 
-					string where = "U_ItmCd = " + itemCode.ToSQLString() + " AND U_Qty = " + planDay.ToSQLString() + " AND U_CSize = " + consignationSize.ToSQLString();
+					string where = "U_ItmCd = " + itemCode.ToSQLString() + " AND U_ForIt LIKE " + ("%" + OLDCHAININF_SEPARATOR + planDay.DateToString() + OLDCHAININF_SEPARATOR + "%").ToSQLString() + " AND U_CSize = " + consignationSize.ToSQLString();
 
 					string sql = "SELECT * FROM [@XX_PRODORDERCONS] WHERE " + where;
 					using (BxDALInterfaces.TxISQLRecordset rs = tx.GetRecordset(sql)) {
