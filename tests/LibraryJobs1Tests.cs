@@ -186,6 +186,8 @@ namespace Tests
 			Assert.ThrowsAny<Exception>(() => myBLL.ItemsFieldValueGetByColumnNameAndItemCode(mySession, "ItemName; DROP TABLE OITM", "L1I1"));
 			Assert.Equal("L1 parts", myBLL.ItemGroupGetByNumber(mySession, 901).GroupNameSBO);
 			Assert.Equal(new[] { "L1I1" }, myBLL.ItemsQuery(mySession, false, "\"ItemsGroupCode\" = 901").Select(r => r.ItemCodeSBO));
+			// the role condition holds for every term of a filter with OR, so the operation item of group 901 stays out
+			Assert.Equal(new[] { "L1I1", "L1I2" }, myBLL.ItemsQuery(mySession, false, "\"ItemsGroupCode\" = 901 OR \"ItemsGroupCode\" = 902").Select(r => r.ItemCodeSBO));
 			Assert.Equal(35m, myBLL.ItemWarehouseInfoGetInStockQuantityByItemCode(mySession, "L1I1"));
 			Assert.Equal(5m, myBLL.ItemWarehouseInfoGetInStockQuantityByItemCodeAndWarehouseCode(mySession, "L1I1", "L1W2"));
 		}
@@ -211,6 +213,7 @@ namespace Tests
 		{
 			BxPPSDataSet.PriceListRow list = myBLL.PriceListGetByNumber(mySession, 902);
 			Assert.Equal(new object[] { "L1 sales", 5.25m, "USD" }, new object[] { list.PriceListNameSBO, list.RoundFormat, list.PrimaryCurrency });
+			Assert.Equal(3m, myBLL.PriceListGetByNumber(mySession, 903).RoundFormat);
 			Assert.Equal(new[] { 902 }, myBLL.PriceListQueryByBasePriceList(mySession, 901).Select(r => r.PriceListNoSBO));
 			Assert.Equal(901, myBLL.PriceListGetByName(mySession, "L1 base").PriceListNoSBO);
 			decimal price;
@@ -274,6 +277,20 @@ namespace Tests
 			logout.ReasonCode = "R8";
 			Assert.NotEqual(logout.IntegritySignature, myBLL.AttendanceLogGenerateSignature(logout));
 			Assert.Null(myBLL.AttendanceLogGetByBefore(mySession, 9101, new DateTime(2024, 3, 4, 6, 0, 0)));
+			// two corrupted rows of one second are both reported
+			foreach (string reason in new[] { "R9", "R10" })
+			{
+				BxPPSDataSet.AttendanceLogRow log = BxPPSDataSet.Me.NewAttendanceLogDataTable().NewAttendanceLogRow();
+				log.Action = true;
+				log.AddedByAdministrator = log.Canceled = false;
+				log.EmployeeID = 9101;
+				log.ReasonCode = reason;
+				log.TimeStamp = log.TimeStampOriginal = myBLL.AttendanceLogDateTimeToTimeStamp(new DateTime(2024, 3, 6, 8, 0, 0));
+				log.IntegritySignature = "L1BAD";
+				myBLL.AttendanceLogInsert(mySession, log);
+			}
+			Assert.Equal(new[] { "R10", "R9" }, myBLL.AttendanceLogQueryForErrorReport(mySession, 9101, int.MinValue, new DateTime(2024, 3, 6), new DateTime(2024, 3, 6))
+				.Select(r => r.ReasonCode).OrderBy(r => r));
 		}
 		#endregion
 
@@ -363,7 +380,8 @@ namespace Tests
 		[Fact]
 		public void L18_CapacityIsGeneratedPerShiftOfThePlanDaysAsOneChain()
 		{
-			myBLL.ResourceCapacitySegmentsCreate(mySession, BxPPSDataSet.VVOperationResourceTypeEnum.WorkCenter, new List<string> { "L1WC1" }, new DateTime(2024, 3, 4), new DateTime(2024, 3, 5));
+			// L1WC3 has no shift model and gets no segments, which leaves the range for L1WC1 after it as it was
+			myBLL.ResourceCapacitySegmentsCreate(mySession, BxPPSDataSet.VVOperationResourceTypeEnum.WorkCenter, new List<string> { "L1WC3", "L1WC1" }, new DateTime(2024, 3, 4), new DateTime(2024, 3, 5));
 			BxPPSDataSet.ResourceCapacitySegmentDataTable segments = myBLL.ResourceCapacitySegmentQueryByDateAndResourceTypeAndIdentifiers(mySession,
 				BxPPSDataSet.VVOperationResourceTypeEnum.WorkCenter, new List<string> { "L1WC1" }, new DateTime(2024, 3, 4), new DateTime(2024, 3, 5));
 			List<BxPPSDataSet.ResourceCapacitySegmentRow> chain = segments.OrderBy(r => r.DateFrom).ThenBy(r => r.TimeFrom.SBOInternalFormatInteger).ToList();
@@ -398,6 +416,15 @@ namespace Tests
 			Assert.Equal(3, Convert.ToInt32(myDb.Scalar("SELECT COUNT(*) FROM \"@BXPRESALLOCATION\" WHERE \"U_BXPWorkCenterCode\" = 'L1WC3' AND \"Code\" IN ('" + string.Join("','", codes) + "')")));
 			BxPPSDataSet.ResourceAllocationDataTable conflicts = myBLL.ResourceAllocationQueryAllocationConflict(mySession);
 			Assert.Equal(new[] { codes[0] + ">" + codes[1] }, conflicts.Select(c => c.Code + ">" + c.ConflictingAllocIDTrans));
+			// an unavailability proposed for L1WC1 over the same hours finds none of the clashes of L1WC3
+			BxPPSDataSet.ResourceAllocationRow proposal = BxPPSDataSet.Me.NewResourceAllocationDataTable().NewResourceAllocationRow();
+			proposal.ResourceType = BxPPSDataSet.VVOperationResourceTypeEnum.WorkCenter;
+			proposal.WorkCenterCode = "L1WC1";
+			proposal.AllocationType = BxPPSDataSet.VVAllocationTypeEnum.UnavailabilityTimeframe;
+			proposal.DateFrom = proposal.DateTo = new DateTime(2024, 5, 1);
+			proposal.TimeFrom = new BxTime(900);
+			proposal.TimeTo = new BxTime(1100);
+			Assert.Empty(myBLL.ResourceAllocationQueryAllocationConflictForProposedAllocation(mySession, proposal, false));
 		}
 		#endregion
 

@@ -142,6 +142,12 @@ namespace Tests
 			Assert.Equal(new[] { 1, 3 }, orders.Select(o => o.AbsoluteEntrySBO).OrderBy(d => d).ToArray());
 			Assert.Equal(new[] { "L10", "OPA", "OPB" }, orders.First(o => o.AbsoluteEntrySBO == 1).ProductionOrders_Lines.Select(l => l.BxID).ToArray());
 			Assert.Equal(12, bll.ProdOrderGetByDocEntry(myDb.Session, 2).DocumentNumberSBO);
+			// closed orders: order 4 has no lines
+			orders = bll.ProdOrdersQueryFilterWithLines(myDb.Session, new TorveRex.QueryParamClasses.ProdOrderParams { IsClosed = true, WithLines = true });
+			Assert.Equal(new[] { "2:1", "4:0" }, orders.Select(o => o.AbsoluteEntrySBO + ":" + o.ProductionOrders_Lines.Count).OrderBy(o => o).ToArray());
+			// a filter of its own and no state
+			p = new TorveRex.QueryParamClasses.ProdOrderParams { Filter = BxPPSDataSet.Me.ProductionOrders.DocEntryColumn.ClauseEQ(3) };
+			Assert.Equal(13, Assert.Single(bll.ProdOrdersQueryFilterWithLines(myDb.Session, p)).DocumentNumberSBO);
 		}
 
 		[Fact]
@@ -255,6 +261,28 @@ namespace Tests
 			Assert.Equal(new[] { 15, 4, 5, 13, 12 }, bll.PostingCodesGetAllowed(myDb.Session, 60, 0, last).Select(c => (int)c).ToArray());
 			Assert.Equal(new[] { 3, 6, 13, 12 }, bll.PostingCodesGetAllowed(myDb.Session, 0, 0, null).Select(c => (int)c).ToArray());
 			Assert.Equal(2, bll.PDCBookingsQuery(myDb.Session, BxPPSDataSet.Me.PDCBooking.IsUndoneColumn.ClauseEQ("N"), null).Count);
+			// for several pairs at once: WC2 has no booking of OPA, so its entry is null, not WC1's booking
+			List<KeyValuePair<string, string>> pairs = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("WC1", "OPA"), new KeyValuePair<string, string>("WC2", "OPA") };
+			Assert.Equal(new[] { "2", null }, bll.PDCBookingGetLast(myDb.Session, pairs, false).Select(b => b == null ? null : b.Code).ToArray());
+			Assert.Empty(bll.PDCBookingGetLast(myDb.Session, new List<KeyValuePair<string, string>>(), true));
+		}
+
+		[Fact]
+		public void BookingsAreQueriedByOperationAndOrderNumbers()
+		{
+			BxPPSBLLModule bll = myDb.Bll;
+			Assert.DoesNotContain(bll.PDCBookingsQueryByProdOrderOperationCode(myDb.Session, "OPA", false), b => b.IsUndone);
+			Assert.Contains(bll.PDCBookingsQueryByProdOrderOperationCode(myDb.Session, "OPA", true), b => b.IsUndone);
+			// no order has a document number from 90 to 99
+			Assert.Empty(bll.PDCBookingsQueryByManyFilters(myDb.Session, 0, null, null, 90, 99, null, null, BxCoreUtility.NULL_Date, new BxTime(0), BxCoreUtility.NULL_Date, new BxTime(0), false, true));
+		}
+
+		[Fact]
+		public void JobDurationWithoutAJobBookingIsZero()
+		{
+			BxPPSBLLModule bll = myDb.Bll;
+			// OPA has a quantity booking, a material stock request and an end of quantity booking, but no job start, pause or resume
+			Assert.Equal(0m, bll.PDCBookingGetJobDurationSinceLastJobBooking(myDb.Session, new DateTime(2026, 3, 2, 12, 0, 0), "WC1", "OPA"));
 		}
 
 		[Fact]

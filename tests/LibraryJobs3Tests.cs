@@ -195,6 +195,10 @@ namespace Tests
 			BxPPSDataSet.RecipeRow recipe = recipes[0];
 			Assert.Equal("Recipe product", recipe.ItemNameTrans);
 			Assert.Equal(new[] { "RM", "ROP" }, recipe.RecipeLines.Select(l => l.ItemCode).ToArray());
+			// a line whose item does not exist is read without a name
+			BxPPSDataSet.RecipeLinesRow missing = myBll.Recipe_Query(BxPPSDataSet.Me.Recipe.ItemCodeColumn.ClauseEQ("P1"), null, true)[0].RecipeLines.Single();
+			Assert.Equal("GONE", missing.ItemCode);
+			Assert.Null(missing.ItemNameTrans);
 			recipe.TechnologyLoss = 10;
 			myBll.Recipes_Update(recipes, null);
 			Assert.Equal("10", myDb.Text("SELECT ROUND(\"U_BXPTechnologyLoss\") FROM \"@BXPRECIPE\" WHERE \"Code\" = 'R1'"));
@@ -314,6 +318,18 @@ namespace Tests
 			BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow material = calculator.CalculatedObjects.Cast<BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow>().Single(o => o.ProductionOrderTrans == 33)
 				.Lines.Cast<BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow>().Single(l => l.ItemCodeTrans == "CM");
 			Assert.Equal("2:6", material.QuantityTrans.ToString("0.##") + ":" + material.PriceTrans.ToString("0.##"));
+			// the planned calculation of order 5, which has no base quantity, costs its operation's fixed amount without an error
+			calculator = myBll.MaCCNewCalculator(mySession, BxPPS_BLL.BxPPS_BLLModulesManager.Get(mySession).GetUnitConversionModule(), false, true);
+			calculator.CalculationType = BxPPSDataSet.VVProductionOrderCalculationTypeEnum.Planned;
+			Assert.True(calculator.AddProductionOrder(myBll.ProdOrderGetByDocEntry(mySession, 5), "PS0", "CS0", BxPPSDataSet.VVProductionOrderCalculationTypeEnum.Planned, true, out error), error);
+			calculator.CalculateAll();
+			Assert.Null(calculator.CalculatedObjects.Cast<BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow>().Single().ErrorTrans);
+			// without details, a tree whose price cannot be converted is calculated with its error
+			calculator = myBll.MaCCNewCalculator(mySession, BxPPS_BLL.BxPPS_BLLModulesManager.Get(mySession).GetUnitConversionModule(), false, false);
+			Assert.True(calculator.AddProductTree(myBll.ProductTreeGetByProductCode(mySession, "CU"), "PS0", "CS0", out error), error);
+			calculator.CalculateAll();
+			Assert.Equal(1, calculator.ErrorCount);
+			Assert.NotNull(calculator.CalculatedObjects.Cast<BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow>().Single().ErrorTrans);
 		}
 
 		#endregion

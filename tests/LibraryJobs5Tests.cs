@@ -65,6 +65,13 @@ namespace Tests
 			Assert.Equal(BxPPSDataSet.VVBOMRowTypeEnum.Material, Assert.Single(myBll.ProductTreesLineQueryByProductCode(mySession, "P7")).RowType);
 			myBll.ProductTreeRepairIfBroken(mySession, "P7", "img", out repaired);
 			Assert.False(repaired);
+			// a line without BxID is the only defect of P9: it is repaired and the new BxID stored
+			myBll.ProductTreeRepairIfBroken(mySession, "P9", "img", out repaired);
+			Assert.True(repaired);
+			Assert.False(string.IsNullOrEmpty(myDb.Text("SELECT \"U_BXPBxID\" FROM \"ITT1\" WHERE \"Father\" = 'P9'")));
+			// the supplier of P10's operation is no business partner: it is read without a name
+			myBll.ProductTreeRepairIfBroken(mySession, "P10", "img", out repaired);
+			Assert.Equal("V9", Assert.Single(myBll.ProductTreeOperationSuppliersQueryByObjEntry(mySession, "T100")).SupplierCode);
 		}
 
 		#endregion
@@ -81,6 +88,10 @@ namespace Tests
 			string seq = "1000";
 			myBll.InitializeProdOrderLineFromBoMLineNew(mySession, bomLines[1], ref line, po, "P8", null, ref seq, "2000", false, false);
 			Assert.Equal(new object[] { "1000", 6m, "00001002" }, new object[] { line.ProductionOrdersOperation.Code, line.ProductionOrdersOperation.PlannedQuantity, seq });
+			// a Normal BoM line becomes a stock item line with the order's planned quantity per base quantity
+			BxPPSDataObjectSet.ProductionOrders_LinesObjectRow stockLine = new BxPPSDataObjectSet.ProductionOrders_LinesObjectRow();
+			myBll.InitializeProdOrderLineFromBoMLineNew(mySession, myBll.ProductTreesLineQueryByProductCode(mySession, "P9")[0], ref stockLine, po, "P8", null, ref seq, "2000", false, false);
+			Assert.Equal(new object[] { BxPPSDataSet.VVBOMRowTypeEnum.StockItem, 6m }, new object[] { stockLine.RowType, stockLine.PlannedQuantitySBO });
 			po.ProductionOrderStatusSBO = BxPPSDataSet.VVProductionOrderStatusEnum.Released;
 			myBll.ProdOrderUpdateWithProdOrderLines(mySession, po, true, null, null);
 			Assert.Equal("R", myDb.Text("SELECT \"Status\" FROM \"OWOR\" WHERE \"DocEntry\" = 51"));
@@ -88,6 +99,21 @@ namespace Tests
 			BxPPSDataObjectSet.ProductionOrderOperationObjectRow op = myBll.ProdOrderOperationGetByCode(mySession, "1000", true);
 			Assert.Equal(new object[] { 51, "OP1", 90m }, new object[] { op.ProductionOrderDocEntry, op.OperationCode, op.JobTimeInSeconds });
 			Assert.Equal("F1", Assert.Single(op.ResourceRequirements).Feature);
+		}
+
+		[Fact]
+		public void L26_OperationQuantityIsSplitInWholeMultiplesBetweenInHouseAndSupplier()
+		{
+			BxPPSDataObjectSet.ProductionOrderOperationObjectRow op = new BxPPSDataObjectSet.ProductionOrderOperationObjectRow();
+			op.InHouseRatio = 0.35m;
+			op.Suppliers = new BxPPSDataObjectSet.ProductionOrderOperationSuppliersObjectList();
+			BxPPSDataObjectSet.ProductionOrderOperationSuppliersObjectRow supplier = new BxPPSDataObjectSet.ProductionOrderOperationSuppliersObjectRow();
+			supplier.Code = "S1";
+			supplier.SupplierRatio = 0.65m;
+			op.Suppliers.Add(supplier);
+			// 35 in-house and 65 at the supplier floor to 30 and 60 in multiples of 10; the 10 left goes once, to in-house
+			myBll.ProdOrderOperation_ReCalculateOperationSupplierQuantities(op, 100m, 10m);
+			Assert.Equal(new[] { 40m, 60m }, new[] { op.InHouseQuantity, supplier.PlannedQuantity });
 		}
 
 		[Fact]
@@ -131,6 +157,8 @@ namespace Tests
 		{
 			Assert.Equal(8m, myBll.ProductionOrderQueryComponentCost(mySession, 54, false));
 			Assert.Equal(2m, myBll.ProductionOrderQueryComponentCost(mySession, 54, true));
+			// order 61 has two lines of M1: its journal row counts once
+			Assert.Equal(6m, myBll.ProductionOrderQueryComponentCost(mySession, 61, false));
 			myBll.ProductionOrderDoJournalEntryCorrectionForClose(mySession, 54);
 			// main product out 20 - components back 12 = 8 from WIP to variance, the undone by-product debit 5 back
 			Assert.Equal("W100:-8.00:0.00|V100:0.00:-8.00|V100:5.00:0.00|W100:0.00:5.00", myDb.Text("SELECT GROUP_CONCAT(CONCAT(\"AccountCode\", ':', ROUND(\"DebitAmount\", 2), ':', ROUND(\"CreditAmount\", 2)) ORDER BY CAST(\"RowNumber\" AS SIGNED) SEPARATOR '|') FROM \"JDT1\" WHERE \"TransactionKey\" <> '70'"));
@@ -306,6 +334,16 @@ namespace Tests
 			Assert.Equal((stock - 5).ToString("0.000000") + "|5.000000", myDb.Text("SELECT CONCAT(w.\"InStock\", '|', l.\"IssuedQty\") FROM \"OITW\" w, \"WOR1\" l WHERE w.\"ItemCode\" = 'M1' AND w.\"WhsCode\" = '01' AND l.\"DocEntry\" = 59 AND l.\"LineNum\" = 0"));
 			Assert.Equal(((int)BxPPSDataSet.VVPDCProcessStateEnum.Processed).ToString(), myDb.Text("SELECT \"U_BXPInventoryProcessState\" FROM \"@BXPPDCBOOKING\" WHERE \"Code\" = '591'"));
 			Assert.DoesNotContain(myBll.PDCBookingTableQueryNotUndoneByProcessState(mySession, (int)BxPPSDataSet.VVPDCProcessStateEnum.NeedProcessing, false).Cast<BxPPSDataSet.PDCBookingRow>(), b => b.Code == "591");
+		}
+
+		[Fact]
+		public void L37_BookingAddsItsQuantitiesToTheAllocationItNames()
+		{
+			BxPPSDataSet.PDCBookingRow booking = myBll.PDCBookingsQuery(mySession, BxPPSDataSet.Me.PDCBooking.CodeColumn.ClauseEQ("621"), null)[0];
+			string message;
+			Assert.True(myBll.PDCBookingProcess(mySession, booking, out message), message);
+			// of the operation's two allocations only A622, named by the booking, gets its 2 pieces
+			Assert.Equal("A621:0.000000|A622:2.000000", myDb.Text("SELECT GROUP_CONCAT(CONCAT(\"Code\", ':', \"U_BXPBookedCompletedQuantity\") ORDER BY \"Code\" SEPARATOR '|') FROM \"@BXPRESALLOCATION\" WHERE \"U_BXPProductionOrderOperationID\" = 'O62'"));
 		}
 
 		#endregion

@@ -63,6 +63,11 @@ namespace Tests
 			Assert.Equal("MP DAG 11:00:00-11:06:00,MP SZAL1 11:06:00-11:09:00,MP DAG 11:03:00-11:09:00,MP SZAL1 11:09:00-11:13:00,MP DAG 11:12:00-11:13:00,MP SZAL1 11:13:00-11:14:30",
 				Times(at11, today));
 			Assert.Equal(Times(at11, today.AddHours(11)), Times(now, now.ServerTime));
+			// the line's break of the day, from its opening to its closing row
+			Assert.Equal(new[] { "SZAL1 10:00-10:15" }, at11.AssemblyLineBreakes.Select(b => b.AssemblyLineCode + " " + b.From.ToString("HH:mm") + "-" + b.To.ToString("HH:mm")).ToArray());
+			// an order whose operation has no resource requirements is loaded with the others of its day, without a work center
+			FPProductionOrder unassigned = flexProd.LoadProductionOrdersAndUpdate(new DateTime(2026, 3, 6), flexProd.GetDisplayConfigurationTest()).Single();
+			Assert.Equal(new object[] { 60, null }, new object[] { unassigned.DocEntry, unassigned.OperationLines.Single().PreferredWorkCenter });
 			flexProd.RealTimeScheduler_UpdateHeartbeat();
 			Assert.Equal(now.ServerTime.ToString("yyyyMMdd"), myDb.Scalar("SELECT \"U_BXPValue\" FROM \"@BXPCONFIGURATION\" WHERE \"Code\" = 'OBNETEC010'"));
 		}

@@ -90,6 +90,8 @@ namespace Tests
             Assert.Equal(2, anna.MaximumParallelOperations);
             Assert.Null(employees.GetEmployeeDetails("9999"));   // inactive
             Assert.Null(employees.GetEmployeeDetails("0000"));
+            // the role QCLEAD only contains the quality check role QC, so it does not grant it
+            Assert.False(employees.GetEmployeeDetails("2468").CanUseQCTerminal);
 
             // the identification query: no row lets the employee in, a row "E", text refuses with the text
             Assert.True(employees.ExecuteUserIdentificationUserQuery(1, 7, "T1").Result);

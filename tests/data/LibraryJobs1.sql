@@ -13,11 +13,12 @@ INSERT INTO "OUQR" ("IntrnalKey", "QCategory", "QName", "QString") VALUES
   (9101, 1, 'L1Check', 'SELECT CASE WHEN [%ITEM] = ''L1A'' THEN ''Y'' ELSE ''N'' END AS "Ok"'),
   (9102, 1, 'L1Refuse', 'SIGNAL SQLSTATE ''45000'' SET MESSAGE_TEXT = ''[%ITEM] refused'''),
   (9103, 1, 'L1Mobile', 'SELECT [%0] AS "WorkCenter", [%1] AS "Qty" FROM DUAL WHERE [%0] = ''W1''');
--- L09-L13: items L1I1 (batches) and L1I2 (serial numbers) of group 901, their stock in warehouses L1W and L1W2, a bin
--- of L1W, price lists 901 (base) and 902 (derived, rounding to 5.25 in USD), a supplier linked to a customer
+-- L09-L13: items L1I1 (batches) of group 901 and L1I2 (serial numbers) of group 902, the operation item L1OP1 of group
+-- 901, their stock in warehouses L1W and L1W2, a bin of L1W, price lists 901 (base), 902 (derived, rounding to 5.25 in
+-- USD) and 903 (rounding to whole 3, no decimal digits), a supplier linked to a customer
 INSERT INTO "OITB" ("Number", "GroupName") VALUES (901, 'L1 parts'), (902, 'L1 serials');
 INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "SalesItemsPerUnit", "NumInBuy", "U_BXPItemsPerProductionUnit", "U_BXPItemRole")
-  VALUES ('L1I1', 'Frame', 901, 12.5, 4, 0.4, 0), ('L1I2', 'Motor', 902, 1, 1, 1, 0);
+  VALUES ('L1I1', 'Frame', 901, 12.5, 4, 0.4, 0), ('L1I2', 'Motor', 902, 1, 1, 1, 0), ('L1OP1', 'Welding', 901, 1, 1, 1, 1);
 INSERT INTO "OWHS" ("WhsCode", "WarehouseCode") VALUES ('L1W', 'L1W'), ('L1W2', 'L1W2');
 INSERT INTO "OITW" ("ItemCode", "WhsCode", "InStock") VALUES ('L1I1', 'L1W', 30), ('L1I1', 'L1W2', 5);
 INSERT INTO "OIBT" ("ItemCode", "BatchNumber", "Warehouse", "Quantity") VALUES ('L1I1', 'B1', 'L1W', 20), ('L1I1', 'B2', 'L1W', 10), ('L1I1', 'B3', 'L1W2', 0);
@@ -27,7 +28,7 @@ INSERT INTO "OBIN" ("AbsEntry", "BinLocationCode", "BarCode", "WarehouseCode") V
 INSERT INTO "OIBQ" ("ItemCode", "WhsCode", "BinAbs", "OnHandQty") VALUES ('L1I1', 'L1W', 9101, 4);
 INSERT INTO "OSRI" ("InternalSerialNumber", "ItemCode", "Status", "WarehouseCode") VALUES ('L1S1', 'L1I2', 0, 'L1W');
 INSERT INTO "OPLN" ("PriceListNo", "PriceListName", "BasePriceList", "Factor", "RoundRule", "RndFrmtInt", "RndFrmtDec", "PrimCurr")
-  VALUES (901, 'L1 base', 901, 1, NULL, NULL, NULL, NULL), (902, 'L1 sales', 901, 1.2, 'U', 5, 25, 'USD');
+  VALUES (901, 'L1 base', 901, 1, NULL, NULL, NULL, NULL), (902, 'L1 sales', 901, 1.2, 'U', 5, 25, 'USD'), (903, 'L1 whole', 903, 1, 'U', 3, 0, 'USD');
 INSERT INTO "ITM1" ("ItemCode", "PriceList", "Price", "Currency", "Ovrwritten") VALUES ('L1I1', 902, 19.9, 'USD', 'Y');
 INSERT INTO "OCRD" ("CardCode", "CardName", "ConnBP") VALUES ('L1V', 'L1 supplier', 'L1C'), ('L1C', 'L1 customer', NULL);
 -- L11: the customer buys from price list 902; its sales order 9101 of L1I1 and L1I2

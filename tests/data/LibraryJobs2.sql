@@ -5,9 +5,9 @@ INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "PrchseItem", "Pha
   ('P1', 'Product 1', 101, 'N', 'N'), ('P2', 'Product 2', 101, 'N', 'N'), ('P9', 'Product 9', 101, 'N', 'N'),
   ('PH', 'Phantom', 101, 'N', 'Y'), ('M1', 'Material 1', 101, 'Y', 'N'), ('M2', 'Material 2', 101, 'Y', 'N'),
   ('OP1', 'Operation 1', 100, 'N', 'N'), ('OP2', 'Operation 2', 100, 'N', 'N');
--- orders 1 (released, operations OPA and OPB), 2 (closed), 3 (planned)
+-- orders 1 (released, operations OPA and OPB), 2 (closed), 3 (planned), 4 (closed, no lines)
 INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "U_BXPBxID", "PlannedQty") VALUES
-  (1, 11, 'P1', 'R', 'PO1', 10), (2, 12, 'P1', 'L', 'PO2', 5), (3, 13, 'P2', 'P', 'PO3', 1);
+  (1, 11, 'P1', 'R', 'PO1', 10), (2, 12, 'P1', 'L', 'PO2', 5), (3, 13, 'P2', 'P', 'PO3', 1), (4, 14, 'P9', 'L', 'PO4', 1);
 INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "IssuedQty") VALUES
   (1, 0, 0, 'M1', 0, 'L10', 20, 5), (1, 1, 1, 'OP1', 2, 'OPA', 1, 0), (1, 2, 2, 'OP2', 2, 'OPB', 1, 0),
   (2, 0, 0, 'M1', 0, 'L20', 9, 0), (3, 0, 0, 'M1', 0, 'L30', 2, 0);

@@ -30,6 +30,10 @@ INSERT INTO "@BXPRECIPE" ("Code", "Name", "U_BXPItemCode", "U_BXPVersion", "U_BX
 INSERT INTO "@BXPRECIPELINES" ("Code", "Name", "U_BXPFatherCode", "U_BXPItemCode", "U_BXPQuantity", "U_BXPRowType", "U_BXPVisualOrder") VALUES
   ('RL1', 'RL1', 'R1', 'RM', 4, 36, 0), ('RL2', 'RL2', 'R1', 'ROP', 1, 2, 1);
 INSERT INTO "@BXPMANUFACTURINGOPERATION" ("Code", "Name", "U_BXPOperationCode", "U_BXPJobTimeInSeconds") VALUES ('MROP', 'ROP', 'ROP', 60);
+-- L49: recipe of P1 whose only line names the item GONE, which does not exist
+INSERT INTO "@BXPRECIPE" ("Code", "Name", "U_BXPItemCode", "U_BXPVersion", "U_BXPQuantity", "U_BXPReleased") VALUES ('R2', 'R2', 'P1', 1, 1, 'N');
+INSERT INTO "@BXPRECIPELINES" ("Code", "Name", "U_BXPFatherCode", "U_BXPItemCode", "U_BXPQuantity", "U_BXPRowType", "U_BXPVisualOrder") VALUES
+  ('RL3', 'RL3', 'R2', 'GONE', 1, 36, 0);
 -- L50-L52, L56: cost type LAB (hours), work center WC1; item group 200 with cost schema CS1, its item CI; price list 1
 INSERT INTO "@BXPMACCCOSTTYPE" ("Code", "Name", "U_BXPTimeUnit") VALUES ('LAB', 'Labour', 'H');
 INSERT INTO "OITB" ("Number", "GroupName", "U_BXPCostSchema") VALUES (200, 'Costed', 'CS1');
@@ -53,3 +57,14 @@ INSERT INTO "@BXPMACCPRICESCHEMALINE" ("Code", "Name", "U_BXPPriceSchema", "U_BX
 INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "PlannedQty", "CompletedQuantity", "U_BXPBaseQuantity", "Warehouse") VALUES (3, 33, 'CP', 'R', 1, 1, 1, '01');
 INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "BaseQuantity", "Warehouse") VALUES (3, 0, 0, 'CM', 0, 'L30', 2, 2, '01');
 INSERT INTO "OITW" ("ItemCode", "WhsCode", "InStock", "AveragePrice") VALUES ('CM', '01', 10, 6);
+-- L53 planned calculation: order 5 of CP without a base quantity, its operation ROP with a fixed amount of labour
+INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "PlannedQty", "Warehouse") VALUES (5, 55, 'CP', 'R', 1, '01');
+INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "BaseQuantity") VALUES (5, 0, 0, 'ROP', 2, 'OP5', 1, 1);
+INSERT INTO "@BXPPRODUCTIONORDEROPERATION" ("Code", "Name", "U_BXPProductionOrderDocEntry", "U_BXPProductionOrderDocNum", "U_BXPMainProductCode", "U_BXPOperationCode",
+  "U_BXPPlannedQuantity", "U_BXPJobTimeInSeconds", "U_BXPOperationTimeUoM") VALUES ('OP5', 'OP5', 5, 55, 'CP', 'ROP', 1, 60, 'H');
+INSERT INTO "@BXPPSMACCCOSTAMOUNT" ("Code", "Name", "U_BXPCostType", "U_BXPProductionOrderOperation", "U_BXPFixAmount") VALUES ('CA5', 'CA5', 'LAB', 'OP5', 1);
+-- L53 without details: tree CU of one CM, priced in list 1 in USD, which has no exchange rate
+INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "InventoryItem", "ProcurementMethod", "PlanningSystem") VALUES ('CU', 'Calc product in USD', 200, 'Y', 'M', 'M');
+INSERT INTO "OITT" ("Code", "Quantity", "TreeType") VALUES ('CU', 1, 'P');
+INSERT INTO "ITT1" ("Father", "LineNum", "Code", "Quantity", "U_BXPRowType", "U_BXPBxID", "IssueMethod") VALUES ('CU', 0, 'CM', 1, 0, 'CUL0', 'M');
+INSERT INTO "ITM1" ("ItemCode", "PriceList", "Price", "Currency") VALUES ('CU', 1, 50, 'USD');

@@ -9,6 +9,16 @@ INSERT INTO "@BXPMANUFACTURINGOPERATION" ("Code", "Name", "U_BXPOperationCode", 
 INSERT INTO "OITT" ("Code", "Quantity", "TreeType") VALUES ('P7', 1, 'P');
 INSERT INTO "ITT1" ("Father", "LineNum", "Code", "Quantity", "U_BXPRowType", "U_BXPBxID", "IssueMethod", "Type") VALUES
   ('P7', 0, 'M2', 4, 69, 'B70', 'M', 4);
+-- L24, L26: tree P9 whose only line, 1 M1 of the Normal row type (24), has no BxID; tree P10 with operation T100 whose
+-- supplier V9 is no business partner
+INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "InventoryItem", "PrchseItem", "Phantom", "InvntryUom", "U_BXPItemRole", "ProcurementMethod") VALUES
+  ('P9', 'Product 9', 101, 'Y', 'N', 'N', 'pc', 0, 'B'), ('P10', 'Product 10', 101, 'Y', 'N', 'N', 'pc', 0, 'B');
+INSERT INTO "OITT" ("Code", "Quantity", "TreeType") VALUES ('P9', 1, 'P'), ('P10', 1, 'P');
+INSERT INTO "ITT1" ("Father", "LineNum", "Code", "Quantity", "U_BXPRowType", "U_BXPBxID", "IssueMethod", "Type") VALUES
+  ('P9', 0, 'M1', 1, 24, NULL, 'M', 4), ('P10', 0, 'OP1', 1, 2, 'T100', 'M', 4);
+INSERT INTO "@BXPPRODTREEOPER" ("Code", "Name", "U_BXPMainProductCode", "U_BXPOperationCode", "U_BXPOperationQuantity", "U_BXPJobTimeInSeconds", "U_BXPOperationTimeUoM", "U_BXPTimeBase") VALUES ('T100', 'T100', 'P10', 'OP1', 1, 3600, 's', 1);
+INSERT INTO "@BXPPRODTREEOPSU" ("Code", "Name", "U_BXPBoMOI", "U_BXPOperationCode", "U_BXPSupplierCode", "U_BXPPlannedQuantity") VALUES ('T100V9', 'T100V9', 'T100', 'OP1', 'V9', 1);
+INSERT INTO "@BXPPRODTREEREQU" ("Code", "Name", "U_BXPBoMOI", "U_BXPOperationCode", "U_BXPResourceType", "U_BXPFeature") VALUES ('T100R', 'T100R', 'T100', 'OP1', 33, 'F1');
 INSERT INTO "@BXPOPERATIONRESOURCEREQUIREMENTS" ("Code", "Name", "U_BXPOperationCode", "U_BXPResourceType", "U_BXPFeature", "U_BXPPreferredWorkCenter", "U_BXPIsMandatoryResource") VALUES
   ('OR1', 'OR1', 'OP1', 33, 'F1', 'WC1', 'Y');
 -- L26: tree P8 = 1 M1, operation OP1 (tree operation T81 with a work-center requirement); planned order 51 of P8 whose
@@ -117,3 +127,22 @@ INSERT INTO "@BXPPDCBOOKING" ("Code", "Name", "U_BXPEmpID", "U_BXPWCent", "U_BXP
 INSERT INTO "OIGE" ("DocEntry", "DocumentNumber", "U_BXPHasBeenUndone", "Ref2") VALUES (830, 830, 'N', 'BXP602');
 INSERT INTO "IGE1" ("DocEntry", "LineNum", "ItemCode", "Quantity", "WarehouseCode", "BaseDocumentType", "BaseDocumentKey", "BaseRow") VALUES
   (830, 0, 'M1', 4, '01', 202, 60, 0);
+-- L30: order 61 of P8 with two lines of M1; one journal row took 3 M1 out for it at 2
+INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "Type", "PlannedQty", "U_BXPBaseQuantity", "Warehouse") VALUES
+  (61, 61, 'P8', 'R', 'S', 2, 1, '01');
+INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "BaseQuantity", "IssuedQty", "Warehouse") VALUES
+  (61, 0, 0, 'M1', 40, 'L610', 2, 1, 2, '01'), (61, 1, 1, 'M1', 40, 'L611', 2, 1, 1, '01');
+INSERT INTO "OINM" ("TransNum", "CreatedBy", "ItemCode", "InQty", "OutQty", "Price", "Ref2", "AppliedObject", "AppliedObjectType", "AppliedObjectAbsEntry") VALUES
+  (7, 0, 'M1', 0, 3, 2, NULL, 202, 'C', 61);
+-- L37: order 62 of P8 with operation O62 on two allocations, A621 and A622 (not started); booking 621 (an end of order,
+-- 45, of 2 pieces on A622) waiting for processing
+INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "Type", "PlannedQty", "U_BXPBaseQuantity", "Warehouse") VALUES
+  (62, 62, 'P8', 'R', 'S', 10, 1, '01');
+INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "BaseQuantity", "IssuedQty", "Warehouse") VALUES
+  (62, 0, 0, 'OP1', 2, 'O62', 10, 1, 0, '01');
+INSERT INTO "@BXPPRODUCTIONORDEROPERATION" ("Code", "Name", "U_BXPProductionOrderDocEntry", "U_BXPProductionOrderDocNum", "U_BXPMainProductCode", "U_BXPOperationCode", "U_BXPPlannedQuantity", "U_BXPInHouseQuantity", "U_BXPState") VALUES
+  ('O62', 'O62', 62, 62, 'P8', 'OP1', 10, 10, 5);
+INSERT INTO "@BXPRESALLOCATION" ("Code", "Name", "U_BXPPrODE", "U_BXPProductionOrderOperationID", "U_BXPWorkCenterCode", "U_BXPResourceType", "U_BXPOperationState", "U_BXPBookedCompletedQuantity") VALUES
+  ('A621', 'A621', 62, 'O62', 'WC1', 33, 7, 0), ('A622', 'A622', 62, 'O62', 'WC1', 33, 7, 0);
+INSERT INTO "@BXPPDCBOOKING" ("Code", "Name", "U_BXPEmpID", "U_BXPWCent", "U_BXPPrOOI", "U_BXPPrODE", "U_BXPProductionOrderDocNum", "U_BXPAllocationCode", "U_BXPPstCd", "U_BXPIsUnd", "U_BXPPstDt", "U_BXPPstTm", "U_BXPCompletedQuantity", "U_BXPRejectedQuantity", "U_BXPMachineDuration", "U_BXPInventoryProcessState", "U_BXPNeedsApproval") VALUES
+  ('621', '621', 7, 'WC1', 'O62', 62, 62, 'A622', 45, 'N', '2026-03-05', 1000, 2, 0, 0, 3, 'N');

@@ -27,3 +27,12 @@ INSERT INTO "ITT1" ("Father", "LineNum", "Code", "Quantity", "U_BXPRowType", "U_
   ('MP', 2, 'MC', 2, 52, 'MPL2', 'M', 4), ('MC', 0, 'M1', 1, 52, 'MCL0', 'M', 4);
 INSERT INTO "@BXPPRODTREEREQU" ("Code", "Name", "U_BXPBoMOI", "U_BXPOperationCode", "U_BXPResourceType", "U_BXPFeature", "U_BXPIsMandatoryResource") VALUES
   ('PTR2', 'PTR2', 'PTO2', 'MSZAL', 33, 'FSZ', 'Y');
+-- L62: the breaks of the day: line SZAL1 stops from 10:00 to 10:15
+INSERT INTO "OUQR" ("IntrnalKey", "QName", "QString") VALUES (1, 'AssemblyLineBreaks',
+  'SELECT ''SZAL1'' AS "AsmCode", CAST([%0] AS DATE) AS "AsmDate", 1000 AS "AsmTime", 2 AS "AsmState", NULL AS "AsmReasonCode"
+  UNION ALL SELECT ''SZAL1'', CAST([%0] AS DATE), 1015, 1, NULL ORDER BY 3');
+-- L62: a released order of MP planned for 2026-03-06 whose assembly operation has no resource requirements
+INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "PlannedQty", "U_XXPlDay") VALUES (60, 60, 'MP', 'R', 6, '2026-03-06');
+INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "ItemType", "U_BXPRowTy", "U_BXPBxID", "PlannedQty") VALUES (60, 0, 0, 'MSZAL', 4, 2, 'OP60', 3);
+INSERT INTO "@BXPPRODUCTIONORDEROPERATION" ("Code", "Name", "U_BXPProductionOrderDocEntry", "U_BXPProductionOrderDocNum", "U_BXPMainProductCode", "U_BXPOperationCode",
+  "U_BXPPlannedQuantity", "U_BXPJobTimeInSeconds", "U_BXPTimeBase") VALUES ('OP60', 'OP60', 60, 60, 'MP', 'MSZAL', 6, 30, 1);

@@ -24,7 +24,8 @@ INSERT IGNORE INTO "OUQR" ("IntrnalKey", "QCategory", "QName", "QString", "QType
   (1, 1, 'BXPPSMobilePDC_Labels', 'SELECT 1', 'R');
 INSERT IGNORE INTO "@BXPCONFIGURATION" ("Code", "Name", "U_BXPValue") VALUES ('BXPTCAPR', 'BXPTCAPR', 'APR'), ('BXPTCQCR', 'BXPTCQCR', 'QC');
 INSERT IGNORE INTO "OHEM" ("empID", "FirstName", "LastName", "Department", "Active", "U_BXPPinCode", "U_BXPRoles", "U_BXPMaximumParallelOperations") VALUES
-  (7, 'Anna', 'Berg', 1, 'Y', '1234', 'APR', 2), (8, 'Ben', 'Cole', 2, 'Y', '5678', 'BLK', 1), (9, 'Carl', 'Dorn', 1, 'N', '9999', NULL, 1);
+  (7, 'Anna', 'Berg', 1, 'Y', '1234', 'APR', 2), (8, 'Ben', 'Cole', 2, 'Y', '5678', 'BLK', 1), (9, 'Carl', 'Dorn', 1, 'N', '9999', NULL, 1),
+  (12, 'Eva', 'Fink', 1, 'Y', '2468', 'QCLEAD', 1);
 INSERT IGNORE INTO "OUQR" ("IntrnalKey", "QCategory", "QName", "QString", "QType") VALUES
   (2, 1, 'bxtc_pdc_user_identification', 'SELECT ''E'', ''Employee '' || "LastName" || '' is blocked at '' || [%9] FROM "OHEM" WHERE "empID" = [%1] AND "U_BXPRoles" = ''BLK''', 'R'),
   (3, 1, 'BXPPSMobilePDC_LoginScreenName', 'SELECT "FirstName", "LastName", "U_BXPMaximumParallelOperations" AS "Parallel" FROM "OHEM" WHERE "empID" = $Emp', 'R');
