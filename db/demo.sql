@@ -1,4 +1,4 @@
--- Demo data of the bicycle factory (BikeFactorySetup, BxPPSBLLModule.2.cs): what the setup looks up and nothing in the
+-- Demo data of the bicycle factory (BikeFactorySetup, BxPPSBLLModule.DemoBikeFactory.cs): what the setup looks up and nothing in the
 -- code makes. The item group of the operation items, found by its name (ManufacturingOperationCreateForDemo), and the
 -- components of the 38 BoMs but the 16 operation items OB-*, which ManufacturingOperationCreateForDemo makes (README,
 -- "Demo data"): the sub-assemblies (BM, made) and the materials (BB, bought). The setup does not look the bicycles up.

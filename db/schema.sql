@@ -1958,7 +1958,7 @@ ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "U_HlfGr" NVARCHAR(10);
 -- the add-on's order recommendations (ORCM) take their numbers from here.
 CREATE TABLE IF NOT EXISTS "ONNM" ("ObjectCode" NVARCHAR(20) NOT NULL PRIMARY KEY, "AutoKey" INT NOT NULL DEFAULT 1);
 INSERT INTO "ONNM" ("ObjectCode", "AutoKey") VALUES ('OrderRecommendation', 1);
--- price lists: the SAP fields that the price list look-up reads by their SAP names (BxPPSBLLModule.32): the number
+-- price lists: the SAP fields that the price list look-up reads by their SAP names (BxPPSBLLModule.ItemGroupsAndPriceLists): the number
 -- (ListNum, the typed PriceListNo), rounding rule (U/D), rounding format (integer and decimal digits), primary currency
 ALTER TABLE "OPLN" ADD COLUMN IF NOT EXISTS "ListNum" INT AS ("PriceListNo") VIRTUAL,
   ADD COLUMN IF NOT EXISTS "RoundRule" NVARCHAR(1), ADD COLUMN IF NOT EXISTS "RndFrmtInt" INT,

@@ -1,4 +1,4 @@
-// Tests of SaveToDataRow of the data objects: the row's own fields only, as the goods receipt return (BxPPSBLLModule.62) uses it.
+// Tests of SaveToDataRow of the data objects: the row's own fields only, as the goods receipt return (BxPPSBLLModule.OutsourcingReceipts) uses it.
 using BxPPSDataSets.DataObjects;
 using Xunit;
 using static BxPPSDataSets.BxPPSDataSet;

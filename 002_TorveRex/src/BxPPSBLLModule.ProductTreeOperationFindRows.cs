@@ -1,4 +1,4 @@
-// The look-ups that the routing operation update (BxPPSBLLModule.23) makes in the operation's child lists.
+// The look-ups that the routing operation update (BxPPSBLLModule.ProductTreeOperationUpdate) makes in the operation's child lists.
 using BxLibCore;
 using static BxPPSDataSets.DataObjects.BxPPSDataObjectSet;
 
