@@ -19,7 +19,7 @@ namespace TorveRex
     public partial class BxPPSBLLModule : BxBLLModule
     {
 
-        #region OATINAPP-507 - Generic queries from user SQL queries
+        #region Generic queries from user SQL queries
 
         /// <summary>
         /// Return a list of existing user query codes containing the given prefix.
@@ -223,7 +223,6 @@ namespace TorveRex
 
         /// <summary>
         /// Returns the content of the Work Center Journal.
-        /// Fixes OATINAPP-541.
         /// </summary>
         public BxPPSDataSet.WorkCenterJournalDataTable WorkCenterJournal_QueryForPDC()
         {
@@ -318,7 +317,6 @@ namespace TorveRex
 
         /// <summary>
         /// Returns the content of the Work Center Tickets.
-        /// Fixes OATINAPP-541.
         /// </summary>
         public BxPPSDataSet.WorkCenterTicketsDataTable WorkCenterTickets_QueryForPDC()
         {
@@ -343,7 +341,6 @@ namespace TorveRex
 
         /// <summary>
         /// Returns the Work Center Ticket entry types, ordered by code.
-        /// Fixes OATINAPP-541.
         /// </summary>
         public BxPPSDataSet.WorkCenterTicketTypesDataTable WorkCenterTickets_QueryEntryTypes()
         {
