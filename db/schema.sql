@@ -1953,7 +1953,7 @@ ALTER TABLE "OWOR" ADD COLUMN IF NOT EXISTS "U_XXPlDay" DATETIME, ADD COLUMN IF 
 ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "U_HlfGr" NVARCHAR(10);
 -- END FlexProd
 
--- BEGIN hJ
+-- BEGIN numbering and price lists
 -- SAP's numbering of objects without a series (ONNM): AutoKey is the next free number of the object (ObjectCode);
 -- the add-on's order recommendations (ORCM) take their numbers from here.
 CREATE TABLE IF NOT EXISTS "ONNM" ("ObjectCode" NVARCHAR(20) NOT NULL PRIMARY KEY, "AutoKey" INT NOT NULL DEFAULT 1);
@@ -1963,16 +1963,16 @@ INSERT INTO "ONNM" ("ObjectCode", "AutoKey") VALUES ('OrderRecommendation', 1);
 ALTER TABLE "OPLN" ADD COLUMN IF NOT EXISTS "ListNum" INT AS ("PriceListNo") VIRTUAL,
   ADD COLUMN IF NOT EXISTS "RoundRule" NVARCHAR(1), ADD COLUMN IF NOT EXISTS "RndFrmtInt" INT,
   ADD COLUMN IF NOT EXISTS "RndFrmtDec" INT, ADD COLUMN IF NOT EXISTS "PrimCurr" NVARCHAR(3);
--- END hJ
+-- END numbering and price lists
 
--- BEGIN jobs W1
+-- BEGIN mobile customization and bins
 -- user-defined fields: their edit size and default value (the field definitions of the mobile customization read them)
 ALTER TABLE "CUFD" ADD COLUMN IF NOT EXISTS "EditSize" INT, ADD COLUMN IF NOT EXISTS "Dflt" NVARCHAR(254);
 -- bin locations: SAP's internal number of a bin is its AbsEntry (the terminal looks a bin up again by it)
 ALTER TABLE "OBIN" DROP COLUMN IF EXISTS "InternalNumber", ADD COLUMN "InternalNumber" INT AS ("AbsEntry") VIRTUAL;
--- END jobs W1
+-- END mobile customization and bins
 
--- BEGIN jobs L3
+-- BEGIN order recommendations and outsourcing
 -- order recommendations (ORCM): the SAP fields the insert's unit-of-measure fix-up SQL sets (BxPPSBLLModule_Core);
 -- items' inventory unit entry and the units of measure (OUOM) it reads
 ALTER TABLE "ORCM" ADD COLUMN IF NOT EXISTS "ItemCode" NVARCHAR(50), ADD COLUMN IF NOT EXISTS "OrderType" NVARCHAR(1),
@@ -1983,4 +1983,4 @@ CREATE TABLE IF NOT EXISTS "OUOM" ("UomEntry" INT NOT NULL PRIMARY KEY, "UomCode
 -- purchase order lines of outsourced operations: the production order they work for (as on sales order lines)
 ALTER TABLE "POR1" ADD COLUMN IF NOT EXISTS "U_BXPProductionOrderDocEntry" INT,
   ADD COLUMN IF NOT EXISTS "U_BXPProductionOrderDocNumber" NVARCHAR(100);
--- END jobs L3
+-- END order recommendations and outsourcing
