@@ -1,4 +1,4 @@
-// Tests of the library jobs L41-L65 (JOBS.md) and of L33 with PMX on through the production-planning module as other programs call it.
+// Tests of the library jobs L41-L65 and of L33 with PMX on through the production-planning module as other programs call it.
 using System;
 using System.Collections.Generic;
 using System.IO;
