@@ -61,6 +61,6 @@ namespace BxLibCore
 
         protected void SetDate(int column, DateTime value) { this[column] = value == DateTime.MinValue ? (object)DBNull.Value : value; }
 
-        protected void SetTime(int column, BxTime value) { this[column] = (object)value == null ? (object)DBNull.Value : value.SBOInternalFormatInteger; }
+        protected void SetTime(int column, BxTime value) { this[column] = value.SBOInternalFormatInteger; }
     }
 }
