@@ -106,26 +106,26 @@ namespace TorveRex
                         {
                             clause = BxPPSDataSet.Me.GoodsIssueLines.DocEntrySBOColumn.ClauseEQ(gir.DocEntrySBO);
                             gir.Lines = transactionRead.QueryDataTable<BxPPSDataSet.GoodsIssueLinesDataTable>(clause, null);
-                            bool ugisfp = false;
+                            bool isIssueForProduction = false;
                             foreach (BxPPSDataSet.GoodsIssueLinesRow girl in gir.Lines)
                             {
                                 // A document is reversed through the production path when any of
                                 // its lines has base type 202; one such line is enough to switch
                                 // the whole document.
-                                ugisfp |= (girl.BaseDocumentTypeSBO == 202); // Production Order Document documents 
+                                isIssueForProduction |= (girl.BaseDocumentTypeSBO == 202); // Production Order Document documents 
                             }
-                            goodsissuereversal.Add(gir.DocEntrySBO, ugisfp);
+                            goodsissuereversal.Add(gir.DocEntrySBO, isIssueForProduction);
                         }
                         // Specifying WarehouseJournal and JournalEntryLines rows for the GoodsReceipt rows
                         BxDictionary<int, bool> goodsreceiptreversal = new BxDictionary<int, bool>();
                         // int key: GoodsReceipt docentry,
                         // bool value: true: for reversal of doc_of_receipt_from_production, false: for reversal of usual "inventory posting" issue
-                        BxDictionary<int, BxPPSDataSet.ProductionOrders_LinesDataTable> pdpldic = new BxDictionary<int,BxPPSDataSet.ProductionOrders_LinesDataTable>();// <DocEntry, Pool>
+                        BxDictionary<int, BxPPSDataSet.ProductionOrders_LinesDataTable> orderLinesByReceipt = new BxDictionary<int,BxPPSDataSet.ProductionOrders_LinesDataTable>();// <DocEntry, Pool>
                         // These three maps are filled only for production receipts. Normal
                         // receipts get a null order-lines entry and no journal entries, which is
                         // fine because only the production undo reads them.
-                        BxDictionary<int, BxPPSDataSet.WarehouseJournalDataTable> pdwjdic = new BxDictionary<int, BxPPSDataSet.WarehouseJournalDataTable>(); // <DocEntry, WarehouseJournalDataTable>
-                        BxDictionary<int, BxPPSDataSet.JournalEntryDataTable> pdjedic = new BxDictionary<int, BxPPSDataSet.JournalEntryDataTable>(); // <DocEntry, JournalEntryDataTable>
+                        BxDictionary<int, BxPPSDataSet.WarehouseJournalDataTable> warehouseJournalByReceipt = new BxDictionary<int, BxPPSDataSet.WarehouseJournalDataTable>(); // <DocEntry, WarehouseJournalDataTable>
+                        BxDictionary<int, BxPPSDataSet.JournalEntryDataTable> journalEntriesByReceipt = new BxDictionary<int, BxPPSDataSet.JournalEntryDataTable>(); // <DocEntry, JournalEntryDataTable>
                         List<int> productionordersabsentries = new List<int>();
                         clause = BxPPSDataSet.Me.GoodsReceipt.Ref2Column.ClauseEQ(BXPREFIX_BXP + dr.Code);
                         BxPPSDataSet.GoodsReceiptDataTable grTable = transactionRead.QueryDataTable<BxPPSDataSet.GoodsReceiptDataTable>(clause, null);
@@ -133,13 +133,13 @@ namespace TorveRex
                         {
                             clause = BxPPSDataSet.Me.GoodsReceiptLines.DocEntrySBOColumn.ClauseEQ(grr.DocEntrySBO);
                             grr.Lines = transactionRead.QueryDataTable<BxPPSDataSet.GoodsReceiptLinesDataTable>(clause, null);
-                            bool ugrfp = false;
+                            bool isReceiptFromProduction = false;
                             foreach (BxPPSDataSet.GoodsReceiptLinesRow grrl in grr.Lines)
                             {
-                                ugrfp |= (grrl.BaseDocumentTypeSBO == 202); // Production Order Document documents
+                                isReceiptFromProduction |= (grrl.BaseDocumentTypeSBO == 202); // Production Order Document documents
                             }
-                            goodsreceiptreversal.Add(grr.DocEntrySBO, ugrfp);
-                            if (ugrfp)
+                            goodsreceiptreversal.Add(grr.DocEntrySBO, isReceiptFromProduction);
+                            if (isReceiptFromProduction)
                             {
                                 // The warehouse journal and journal entry rows created by this
                                 // receipt are loaded now, before any write, so the reversal works
@@ -153,8 +153,8 @@ namespace TorveRex
                                     clause = BxPPSDataSet.Me.JournalEntryLines.TransactionKeySBOColumn.ClauseEQ(jer.TransactionNumberSBO);
                                     jer.Lines = transactionRead.QueryDataTable<BxPPSDataSet.JournalEntryLinesDataTable>(clause, null);
                                 }
-                                pdwjdic.Add(grr.DocEntrySBO, wjTable);
-                                pdjedic.Add(grr.DocEntrySBO, jeTable);
+                                warehouseJournalByReceipt.Add(grr.DocEntrySBO, wjTable);
+                                journalEntriesByReceipt.Add(grr.DocEntrySBO, jeTable);
                                 List<KeyValuePair<int, int>> docentries = new List<KeyValuePair<int, int>>();
                                 // The ProductionOrders Rows From Which to Issue...
                                 foreach (BxPPSDataSet.GoodsReceiptLinesRow grrl in grr.Lines)
@@ -170,11 +170,11 @@ namespace TorveRex
                                         productionordersabsentries.Add(DAL.ProdOrderQuery(transactionRead, BxPPSDataSet.Me.ProductionOrders.AbsoluteEntrySBOColumn.ClauseEQ(grrl.BaseDocumentKeySBO), null).AbsoluteEntrySBO);
                                 }
                                 BxPPSDataSet.ProductionOrders_LinesDataTable pool = DAL.ProdOrderLinesQuery(transactionRead, docentries);
-                                pdpldic.Add(grr.DocEntrySBO, pool);
+                                orderLinesByReceipt.Add(grr.DocEntrySBO, pool);
                             }
                             else
                             {
-                                pdpldic.Add(grr.DocEntrySBO, null);
+                                orderLinesByReceipt.Add(grr.DocEntrySBO, null);
                             }
                         }
                         // Maps each item code to the warehouses its issue and receipt lines used;
@@ -201,10 +201,10 @@ namespace TorveRex
                         }
                         // The Step (3) to perform the updates to consolidate item name in Items Table and acc. date stamp in ProdOrders (end)
                         // Step (4) Begins
-                        foreach (string itcd in prodOrderstodescription.Keys)
+                        foreach (string itemCode in prodOrderstodescription.Keys)
                         {
                             // Consolidating ItemName in Items TABLE
-                            string sql = "UPDATE " + BxPPSDataSet.Me.Items.QDBTableName() + " SET " + BxPPSDataSet.Me.Items.ItemNameSBOColumn.DBColumnName() + " = " + BxPPSDataSet.Me.Items.ItemNameSBOColumn.DBColumnName() + " WHERE " + BxPPSDataSet.Me.Items.ItemCodeSBOColumn.ClauseEQ(itcd);
+                            string sql = "UPDATE " + BxPPSDataSet.Me.Items.QDBTableName() + " SET " + BxPPSDataSet.Me.Items.ItemNameSBOColumn.DBColumnName() + " = " + BxPPSDataSet.Me.Items.ItemNameSBOColumn.DBColumnName() + " WHERE " + BxPPSDataSet.Me.Items.ItemCodeSBOColumn.ClauseEQ(itemCode);
                             // These updates set each column to its own value. They change no data,
                             // but they touch the item, stock and order rows inside the write
                             // transaction before the reversal documents are added.
@@ -214,9 +214,9 @@ namespace TorveRex
                             }
                             // Final Part of Consolidating ItemName in Items TABLE
                             // Consolidating InStock in ItemWarehouseInfo TABLE
-                            foreach (string whscd in prodOrderstodescription[itcd])
+                            foreach (string warehouseCode in prodOrderstodescription[itemCode])
                             {
-                                sql = "UPDATE " + BxPPSDataSet.Me.ItemWarehouseInfo.QDBTableName() + " SET " + BxPPSDataSet.Me.ItemWarehouseInfo.InStockSBOColumn.DBColumnName() + " = " + BxPPSDataSet.Me.ItemWarehouseInfo.InStockSBOColumn.DBColumnName() + " WHERE " + BxPPSDataSet.Me.ItemWarehouseInfo.ItemCodeSBOColumn.ClauseEQ(itcd) + " AND " + BxPPSDataSet.Me.ItemWarehouseInfo.WarehouseCodeSBOColumn.ClauseEQ(whscd);
+                                sql = "UPDATE " + BxPPSDataSet.Me.ItemWarehouseInfo.QDBTableName() + " SET " + BxPPSDataSet.Me.ItemWarehouseInfo.InStockSBOColumn.DBColumnName() + " = " + BxPPSDataSet.Me.ItemWarehouseInfo.InStockSBOColumn.DBColumnName() + " WHERE " + BxPPSDataSet.Me.ItemWarehouseInfo.ItemCodeSBOColumn.ClauseEQ(itemCode) + " AND " + BxPPSDataSet.Me.ItemWarehouseInfo.WarehouseCodeSBOColumn.ClauseEQ(warehouseCode);
                                 using (IDataReader reader = transactionWrt.GetRecordset(sql))
                                 {
                                     // do nothing
@@ -276,7 +276,7 @@ namespace TorveRex
                             {
                                 // The production path uses the journal rows and order lines loaded
                                 // earlier under the same receipt key.
-                                this.UndoReceiptFromProductionInTransaction(this.DAL, transactionWrt, grr, pdwjdic[grr.DocEntrySBO], pdjedic[grr.DocEntrySBO], pdpldic[grr.DocEntrySBO], dr.ProductionOrderDocEntry, undoDateTime, out errorMessage);
+                                this.UndoReceiptFromProductionInTransaction(this.DAL, transactionWrt, grr, warehouseJournalByReceipt[grr.DocEntrySBO], journalEntriesByReceipt[grr.DocEntrySBO], orderLinesByReceipt[grr.DocEntrySBO], dr.ProductionOrderDocEntry, undoDateTime, out errorMessage);
                                 if (!errorMessage.IsEmpty())
                                 {
                                     transactionRead.Rollback();
