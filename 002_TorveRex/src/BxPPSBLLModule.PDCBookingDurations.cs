@@ -430,7 +430,7 @@ namespace TorveRex
             // Date and time are compared together: the time only decides when the date is equal.
             string rangeFilter = PPS.Me.PDCBooking.WorkCenterColumn.ClauseEQ(workCenterCode) +
                 " AND " + PPS.Me.PDCBooking.ProductionOrderOperationIDColumn.ClauseEQ(productionOrderOperationID) +
-                " AND ((NOT (" + PPS.Me.PDCBooking.PostingDateColumn.ClauseLE(lastBooking.PostingDate) + "))" +
+                " AND (" + PPS.Me.PDCBooking.PostingDateColumn.ClauseGT(lastBooking.PostingDate) +
                 " OR (" + PPS.Me.PDCBooking.PostingDateColumn.ClauseEQ(lastBooking.PostingDate) +
                 " AND " + PPS.Me.PDCBooking.PostingTimeColumn.ClauseGE(lastBooking.PostingTime) + "))" +
                 " AND (" + PPS.Me.PDCBooking.PostingDateColumn.ClauseLT(new DateTime(now.Year, now.Month, now.Day)) +
