@@ -222,11 +222,11 @@ namespace TorveRex
                     // A single item query covers the product and all its line item codes.
                     // Validation and the line building both reuse this cache instead of querying
                     // per line.
-                    System.Collections.Generic.List<string> itemsCache = ImporterUtility.createItemCodesCacheFromCSV(csvBom.BomHeader.ProdNo, csvBom.BomLines);
-                    BxPPSDataSet.ItemsDataTable itemCache = ItemsQueryByItemCodes_InTX(tx, itemsCache);
-                    if (CsvValidateCsvBoM(dal, tx, csvBom, itemCache, itemsCache, bomImportParam.contentErrorList))
+                    System.Collections.Generic.List<string> itemCodesCache = ImporterUtility.createItemCodesCacheFromCSV(csvBom.BomHeader.ProdNo, csvBom.BomLines);
+                    BxPPSDataSet.ItemsDataTable itemsCache = ItemsQueryByItemCodes_InTX(tx, itemCodesCache);
+                    if (CsvValidateCsvBoM(dal, tx, csvBom, itemsCache, itemCodesCache, bomImportParam.contentErrorList))
                     {
-                        ProductTreesAddSingleBoM_Pr(dal, tx, csvBom, itemCache, itemsCache, bomImportParam.contentErrorList);
+                        ProductTreesAddSingleBoM_Pr(dal, tx, csvBom, itemsCache, itemCodesCache, bomImportParam.contentErrorList);
                         // In validation-only mode the full add, including the delete and the line
                         // updates, is still performed and then rolled back. This way the SBO
                         // object layer checks the data as well, not just CsvValidateCsvBoM.

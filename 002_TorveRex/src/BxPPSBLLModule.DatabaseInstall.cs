@@ -41,9 +41,9 @@ namespace TorveRex
 						bool result = false;
 
 						// The result is used without a null check, so the docEntry must exist.
-						BxPPSDataObjectSet.ProductionOrdersObjectRow xpord = dal.ProdOrderQuery( tx, ClauseEQ( BxPPSDataSet.Me.ProductionOrders.AbsoluteEntrySBOColumn, docEntry ) );
+						BxPPSDataObjectSet.ProductionOrdersObjectRow prodOrder = dal.ProdOrderQuery( tx, ClauseEQ( BxPPSDataSet.Me.ProductionOrders.AbsoluteEntrySBOColumn, docEntry ) );
 
-						string headWarehouse = xpord.WarehouseSBO;
+						string headWarehouse = prodOrder.WarehouseSBO;
 						{
 							string sql = string.Format(
 								"SELECT {0} FROM {1} WHERE {2}",

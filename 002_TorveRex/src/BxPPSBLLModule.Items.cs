@@ -587,9 +587,9 @@ namespace TorveRex
                         {
                             //Carico le ProductTreeOperationResourceRequirements
                             BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductTreeOperationResourceRequirementsObjectList ptorr = new BxPPSDataObjectSet.ProductTreeOperationResourceRequirementsObjectList();
-                            BxPPSDataSets.BxPPSDataSet.ProductTreeOperationResourceRequirementsDataTable barr = tx.QueryDataTable<BxPPSDataSets.BxPPSDataSet.ProductTreeOperationResourceRequirementsDataTable>(null, null);
-                            ptorr.LoadFromDataTableWithAllProperties(barr);
-                            BxPPSDataSet.ClearDisposeNullDataTable(barr);
+                            BxPPSDataSets.BxPPSDataSet.ProductTreeOperationResourceRequirementsDataTable requirementsTable = tx.QueryDataTable<BxPPSDataSets.BxPPSDataSet.ProductTreeOperationResourceRequirementsDataTable>(null, null);
+                            ptorr.LoadFromDataTableWithAllProperties(requirementsTable);
+                            BxPPSDataSet.ClearDisposeNullDataTable(requirementsTable);
                             data.ProductTreeOperationResurceRequirementDataTable = ptorr;
                         }
                         {

@@ -226,10 +226,10 @@ namespace TorveRex
 							if (prodTreeLine!=null)
 								prodOrderLine.ProductionOrdersOperation.InHouseQuantity=prodOrder.PlannedQuantitySBO*(prodTreeLine.Operation.InHouseQuantity/prodTree.QuantitySBO);
 
-							ProductionOrderOperationObjectRow prodOrderRow=(ProductionOrderOperationObjectRow)prodOrderOperation[0];
+							ProductionOrderOperationObjectRow newOperationRow=(ProductionOrderOperationObjectRow)prodOrderOperation[0];
 							prodOrderOperationList.Add(prodOrderOperation);
 							prodOrderLine.RowType=VVBOMRowTypeEnum.ProductionOrderOperation;
-							if ((prodOrderRow.IsOutsourced)&&(prodOrderRow.InHouseQuantity==0.0M))
+							if ((newOperationRow.IsOutsourced)&&(newOperationRow.InHouseQuantity==0.0M))
 								prodOrderLine.RowImage=operationOutsourcedIcon;
 							else
 								prodOrderLine.RowImage=operationIcon;
@@ -239,7 +239,7 @@ namespace TorveRex
 							// The suppliers start as an empty list so that the quantity
 							// recalculation below always has a list to work on, even when no
 							// suppliers are created.
-							prodOrderRow.Suppliers=new ProductionOrderOperationSuppliersObjectList();
+							newOperationRow.Suppliers=new ProductionOrderOperationSuppliersObjectList();
 							
 							//Resource requirements
 							ProductionOrderOperationResourceRequirementsObjectList prodOrderOperReqs=null;
@@ -321,14 +321,14 @@ namespace TorveRex
 								);
 								if (prodOrderOperSuppliers.Count<prodTreeOperSuppliers.Count)
 								{
-									prodOrderRow.Suppliers=ProdOrderOperationSuppliersCreateForBoMSuppliers
+									newOperationRow.Suppliers=ProdOrderOperationSuppliersCreateForBoMSuppliers
 									(
 										dal,
 										tx,
 										prodTreeOperSuppliers,
 										prodOrderLine
 									);
-									prodOrderSupplierList.Add(prodOrderRow.Suppliers);
+									prodOrderSupplierList.Add(newOperationRow.Suppliers);
 									hasBeenRepaired=true;
 								}
 
@@ -341,14 +341,14 @@ namespace TorveRex
 								
 								if (prodOrderOperParams.Count<prodTreeOperParams.Count)
 								{
-									prodOrderRow.Parameters=ProdOrderOperationParametersCreateForBoMParameters
+									newOperationRow.Parameters=ProdOrderOperationParametersCreateForBoMParameters
 									(
 										dal,
 										tx.DBConnectionParams,
 										prodTreeOperParams,
 										prodOrderLine
 									);
-									prodOrderParameterList.Add(prodOrderRow.Parameters);
+									prodOrderParameterList.Add(newOperationRow.Parameters);
 									hasBeenRepaired=true;
 								}
 							}else{
@@ -381,14 +381,14 @@ namespace TorveRex
 								//Create a suppliers object
 								if (prodOrderOperSuppliers.Count==0)
 								{
-									prodOrderRow.Suppliers=ProdOrderOperationSupplierCreateDefaultIfPossible
+									newOperationRow.Suppliers=ProdOrderOperationSupplierCreateDefaultIfPossible
 									(
 										dal,
 										tx,
 										itemRow,
 										prodOrderLine
 									);
-									prodOrderSupplierList.Add(prodOrderRow.Suppliers);
+									prodOrderSupplierList.Add(newOperationRow.Suppliers);
 									hasBeenRepaired=true;
 								}
 							}
@@ -400,7 +400,7 @@ namespace TorveRex
 								throw new Exception("Cannot find main item in array: "+prodOrder.ItemNoSBO);
 							ProdOrderOperation_ReCalculateOperationSupplierQuantities
 							(
-								prodOrderRow,
+								newOperationRow,
 								prodOrder.PlannedQuantitySBO,
 								itemRowMain.ProductionMultiple
 							);
@@ -629,7 +629,7 @@ namespace TorveRex
 					}
 				}else{//if (prodOrder.MilestoneType==VVMilestoneTypeEnum.None)
 					//If milestone option was not None, but no operation had a milestone flag, then the MilestoneGroup is empty
-					ProductionOrders_LinesObjectRow firstMilestone=null;
+					ProductionOrders_LinesObjectRow lastAutoMilestone=null;
 					// Scans from the last line backwards, so the "first" milestone found is the
 					// last operation line with an Auto milestone type.
 					for (int i=prodOrderLines.Count-1; i>=0; i--)
@@ -637,13 +637,13 @@ namespace TorveRex
 						ProductionOrders_LinesObjectRow prodOrderLine=(ProductionOrders_LinesObjectRow)prodOrderLines[i];
 						if ((prodOrderLine.RowType==VVBOMRowTypeEnum.ProductionOrderOperation)&&(prodOrderLine.MilestoneType==VVMilestoneTypeEnum.Auto))
 						{
-							firstMilestone=prodOrderLine;
+							lastAutoMilestone=prodOrderLine;
 							break;
 						}
 					}
 					// The visual order is passed plus one, which suggests the group expects a
 					// one-based position.
-					string milestoneGroup=firstMilestone==null?"":GenerateMilestoneGroupForOperation(firstMilestone.ItemNoSBO,firstMilestone.VisualOrderSBO+1);
+					string milestoneGroup=lastAutoMilestone==null?"":GenerateMilestoneGroupForOperation(lastAutoMilestone.ItemNoSBO,lastAutoMilestone.VisualOrderSBO+1);
 					if (prodOrder.MilestoneGroup!=milestoneGroup)
 					{
 						// Treats null and empty as equal, so a null group is not replaced by an

@@ -200,16 +200,16 @@ namespace TorveRex
                         tx.UpdateUserTable<BxPPSDataSet.MaCCCostSchemaDataTable>(headersToSave);
                         BxPPSDataSet.ClearDisposeNullDataTable(headersToSave);
 
-                        foreach (BxPPSDataObjectSet.MaCCCostSchemaObjectRow codeSchema in rowsToAddOrUpdate)
+                        foreach (BxPPSDataObjectSet.MaCCCostSchemaObjectRow costSchema in rowsToAddOrUpdate)
                         {
-                            BxPPSDataObjectSet.MaCCCostSchemaLineObjectList poLines = codeSchema.Lines;
+                            BxPPSDataObjectSet.MaCCCostSchemaLineObjectList poLines = costSchema.Lines;
                             // A null Lines list leaves the stored lines untouched, while an empty
                             // list deletes all of them; callers that mean "no change" must pass
                             // null.
                             if (poLines != null)
                             {
                                 string unusedLinesFilter = BxCoreUtility.ClauseEQ(
-                                    BxPPSDataSet.Me.MaCCCostSchemaLine.CostSchemaColumn, codeSchema.Code);
+                                    BxPPSDataSet.Me.MaCCCostSchemaLine.CostSchemaColumn, costSchema.Code);
                                 for (int i = 0; i < poLines.Count; i++)
                                 {
                                     BxPPSDataObjectSet.MaCCCostSchemaLineObjectRow costSchemaLine =
@@ -241,21 +241,21 @@ namespace TorveRex
                                     }
                                     // Each line is tied to its header's code here, so lines always
                                     // follow the schema they were passed with.
-                                    costSchemaLine.CostSchema = codeSchema.Code;
+                                    costSchemaLine.CostSchema = costSchema.Code;
 
                                     // Line names take the form "<schema code>-<4-digit line
                                     // no>(<line code>)"; for schema "CS1", line 3 with code "57"
                                     // the name is "CS1-0003(57)".
-                                    costSchemaLine.Name = codeSchema.Code + "-" + costSchemaLine.LineNo.ToString("D04") + "(" + costSchemaLine.Code + ")";
+                                    costSchemaLine.Name = costSchema.Code + "-" + costSchemaLine.LineNo.ToString("D04") + "(" + costSchemaLine.Code + ")";
                                 }
 
                                 // Deleting the dropped lines comes before saving the list, so the
                                 // delete query sees only rows that were stored before this save,
                                 // not the lines just given new codes.
-                                BxPPSDataSet.MaCCCostSchemaLineDataTable unusedPriceSchemaLines =
+                                BxPPSDataSet.MaCCCostSchemaLineDataTable unusedCostSchemaLines =
                                     tx.QueryDataTable<BxPPSDataSet.MaCCCostSchemaLineDataTable>(unusedLinesFilter, null);
-                                tx.DeleteUserTable<BxPPSDataSet.MaCCCostSchemaLineDataTable>(unusedPriceSchemaLines);
-                                BxPPSDataSet.ClearDisposeNullDataTable(unusedPriceSchemaLines);
+                                tx.DeleteUserTable<BxPPSDataSet.MaCCCostSchemaLineDataTable>(unusedCostSchemaLines);
+                                BxPPSDataSet.ClearDisposeNullDataTable(unusedCostSchemaLines);
 
                                 BxPPSDataSet.MaCCCostSchemaLineDataTable lineDataTable = BxPPSDataSet.Me
                                     .NewMaCCCostSchemaLineDataTable();

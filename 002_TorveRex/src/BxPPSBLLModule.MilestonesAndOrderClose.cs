@@ -512,11 +512,11 @@ namespace TorveRex
             {
                 try
                 {
-                    decimal oweRet
+                    decimal componentCost
                         = this.ProductionOrderQueryComponentCostInTransaction(dalModule, tx
                                                                             , productionOrderDocEntry, includeByProducts);
                     tx.Commit();
-                    return oweRet;
+                    return componentCost;
                 }
                 catch (Exception e)
                 {

@@ -111,7 +111,7 @@ namespace TorveRex
                         tx.AuditDisable();
                         SAPbobsCOM.ProductionOrders sbo_prdord = (SAPbobsCOM.ProductionOrders)((BxSBODITransaction)tx).Company.GetBusinessObject(BoObjectTypes.oProductionOrders);
                         exists = sbo_prdord.GetByKey(prodOrder.AbsoluteEntrySBO);
-                        bool update = false;
+                        bool erpCallFailed = false;
                         bool needUpdate = false;
 
                         if (exists)
@@ -152,7 +152,7 @@ namespace TorveRex
                                     // false. A nonzero return code marks the failure.
                                     int ret = sbo_prdord.Cancel();
                                     if (ret != 0)
-                                        update = true;
+                                        erpCallFailed = true;
                                 }
                             }
 
@@ -167,12 +167,10 @@ namespace TorveRex
                                 }
 
                                 if (sbo_prdord.Update() != 0)
-                                    update = true;
+                                    erpCallFailed = true;
                             }
-                            // "update" is true only when an ERP call returned a nonzero code, so
-                            // it means failure, not a pending change. The last error from the
-                            // company connection goes into the message.
-                            if (update)
+                            // The last error from the company connection goes into the message.
+                            if (erpCallFailed)
                             {
                                 string sserr = ((BxSBODITransaction)tx).Company.GetLastErrorDescription();
                                 throw new Exception("Couldn't set Production Order state (DocNum : " + prodOrder.DocumentNumberSBO + ", Error: " + sserr + ")");
@@ -442,9 +440,9 @@ namespace TorveRex
                 var missingCapacityReportsDictionary = MissingCapacityReportByProdOrderDocEntriesToDictionaryInner(prodOrderDocEntries, true, tx);
                     
                 List<string> MissingCapacityInfoCodes = new List<string>();
-                foreach (var missingCapacityReport1 in missingCapacityReportsDictionary)
+                foreach (var reportEntry in missingCapacityReportsDictionary)
                 {
-                    MissingCapacityInfoCodes.AddRange(missingCapacityReport1.Value);
+                    MissingCapacityInfoCodes.AddRange(reportEntry.Value);
                 }
                 // Detail lines are deleted before their reports so no line is left pointing to a
                 // deleted report code.

@@ -116,8 +116,8 @@ namespace TorveRex {
 
                     // Adding back the signed amount reverses the subtraction at the start, so the
                     // step closes exactly.
-                    decimal myAmountMinus = this[GetPreviousDateTime(myTo)] + alloc.Amount;
-                    Add(myTo, myAmountMinus);
+                    decimal myAmountPlus = this[GetPreviousDateTime(myTo)] + alloc.Amount;
+                    Add(myTo, myAmountPlus);
                 }
                 else {
                     this[myTo] = this[myTo] + alloc.Amount;

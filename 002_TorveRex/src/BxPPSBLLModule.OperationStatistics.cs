@@ -131,14 +131,14 @@ namespace TorveRex
 							{
 								while (!rs.EoF)
 								{
-									int dEIContext = rs.GetFieldInt(qDocEntry);
-									if (! resultat.ContainsKey(dEIContext))
+									int docEntry = rs.GetFieldInt(qDocEntry);
+									if (! resultat.ContainsKey(docEntry))
 									{
-										resultat.Add(dEIContext, new Dictionary<string, object>());
+										resultat.Add(docEntry, new Dictionary<string, object>());
 										foreach (string udfField in udfFields)
 										{
 											object val = rs.GetFieldValue(udfField);
-											resultat[dEIContext].Add(udfField, val);
+											resultat[docEntry].Add(udfField, val);
 										}
 									}
 									rs.MoveNext();

@@ -449,11 +449,11 @@ namespace TorveRex
 
             // The first span runs from the anchor booking to the next GoToX booking in the same
             // phase.
-            PPS.PDCBookingRow brb = brGotos.FindNextRowByPostingCode(lastBooking, postingCodeGoto);
-            if (brb != null)
+            PPS.PDCBookingRow nextGoto = brGotos.FindNextRowByPostingCode(lastBooking, postingCodeGoto);
+            if (nextGoto != null)
             {
                 DateTime st = BxCoreUtility.JoinDateTimeComposite(lastBooking.PostingDate, lastBooking.PostingTime);
-                DateTime et = BxCoreUtility.JoinDateTimeComposite(brb.PostingDate, brb.PostingTime);
+                DateTime et = BxCoreUtility.JoinDateTimeComposite(nextGoto.PostingDate, nextGoto.PostingTime);
                 TimeSpan ts = et - st;
                 // A negative span is dropped, so a GoTo that sorts before the anchor adds nothing.
                 if (ts.TotalMinutes >= 0)
@@ -464,11 +464,11 @@ namespace TorveRex
             // as break time.
             foreach (PPS.PDCBookingRow br in brGotoBreaks)
             {
-                PPS.PDCBookingRow bpb = brGotos.FindNextRowByPostingCode(br, postingCodeGoto);
-                if (bpb != null)
+                PPS.PDCBookingRow nextGotoAfterBreak = brGotos.FindNextRowByPostingCode(br, postingCodeGoto);
+                if (nextGotoAfterBreak != null)
                 {
                     DateTime st = BxCoreUtility.JoinDateTimeComposite(br.PostingDate, br.PostingTime);
-                    DateTime et = BxCoreUtility.JoinDateTimeComposite(bpb.PostingDate, bpb.PostingTime);
+                    DateTime et = BxCoreUtility.JoinDateTimeComposite(nextGotoAfterBreak.PostingDate, nextGotoAfterBreak.PostingTime);
                     TimeSpan ts = et - st;
                     if (ts.TotalMinutes >= 0)
                         durationBreak = durationBreak.Add(ts);
@@ -590,7 +590,7 @@ namespace TorveRex
                     {
                         // The cutoff is split into a date part and an hour:minute part, because
                         // bookings store the background process date and time in separate columns.
-                        DateTime _maximumDateTime = maximumDateTime.Date;
+                        DateTime maximumDate = maximumDateTime.Date;
                         BxTime maximumTime = new BxTime(maximumDateTime.Hour, maximumDateTime.Minute);
                         // A booking qualifies if it is in the error-retry state, is not undone,
                         // and has a retry number that is not 0 (NULL also counts).
@@ -601,8 +601,8 @@ namespace TorveRex
                             + " )"
                             + " AND ((" + PPS.Me.PDCBooking.BackgroundProcessDateColumn.ClauseIsNull()
                             + " OR " + PPS.Me.PDCBooking.BackgroundProcessTimeColumn.ClauseIsNull()
-                            + ") OR (" + PPS.Me.PDCBooking.BackgroundProcessDateColumn.ClauseLT(_maximumDateTime)
-                            + " OR (" + PPS.Me.PDCBooking.BackgroundProcessDateColumn.ClauseEQ(_maximumDateTime)
+                            + ") OR (" + PPS.Me.PDCBooking.BackgroundProcessDateColumn.ClauseLT(maximumDate)
+                            + " OR (" + PPS.Me.PDCBooking.BackgroundProcessDateColumn.ClauseEQ(maximumDate)
                             + " AND " + PPS.Me.PDCBooking.BackgroundProcessTimeColumn.ClauseLE(maximumTime) + ")))";
                         // Oldest bookings come first, ordered by posting date and time.
                         string sort = BxModuleBase.QDBColumnName(PPS.Me.PDCBooking.PostingDateColumn) + ", " + BxModuleBase.QDBColumnName(PPS.Me.PDCBooking.PostingTimeColumn);

@@ -170,20 +170,20 @@ namespace TorveRex
             BxPPSDataObjectSet.ProductionOrders_LinesObjectList lstProductionOrderOperations = this.ProdOrderLinesQueryByBxIDsInner(dal, tx, operationIDs);
             foreach (BxPPSDataSet.PDCBookingRow pdcBookingRow in pdcBookingRows)
             {
-                BxPPSDataObjectSet.ProductionOrders_LinesObjectRow prodOrder = lstProductionOrderOperations.FindRowByBxID(pdcBookingRow.ProductionOrderOperationID);
+                BxPPSDataObjectSet.ProductionOrders_LinesObjectRow operationLine = lstProductionOrderOperations.FindRowByBxID(pdcBookingRow.ProductionOrderOperationID);
                 BxPPSDataObjectSet.ProductionOrdersObjectRow poRow = lstProductionOrders.FindByDocEntry(pdcBookingRow.ProductionOrderDocEntry);
                 // Bookings whose operation line is not found produce no quantity rows; poRow is
                 // read later without a null check, so the order must exist when the operation
                 // does.
-                if (prodOrder != null)
+                if (operationLine != null)
                 {
-                    BxPPSDataObjectSet.ProductionOrderOperationObjectRow workCenter = ProdOrderOperationGetByCodeInner(prodOrder.BxID, false, false, dal, tx);
+                    BxPPSDataObjectSet.ProductionOrderOperationObjectRow operation = ProdOrderOperationGetByCodeInner(operationLine.BxID, false, false, dal, tx);
                     BxPPSDataObjectSet.ProductionOrders_LinesObjectList listMaterials = MaterialsGetAllMilestonedForProdOrderOperationAndPDCBookingInner(dal, tx, pdcBookingRow);
                     foreach (BxPPSDataObjectSet.ProductionOrders_LinesObjectRow productionOrderMaterials in listMaterials)
                     {
                         // Only materials in the operation's milestone group with a nonzero
                         // milestone type are issued.
-                        if (productionOrderMaterials.MilestoneGroup == prodOrder.MilestoneGroup
+                        if (productionOrderMaterials.MilestoneGroup == operationLine.MilestoneGroup
                             && productionOrderMaterials.MilestoneType != 0)
                         {
                             BxPPSDataSet.PDCMaterialQuantitiesRow issuedMaterialsRow = issuedMaterials.NewPDCMaterialQuantitiesRow();
@@ -199,7 +199,7 @@ namespace TorveRex
                                 || pdcBookingRow.PostingCode == BxPPSDataSet.VVPDCPostingCodeEnum.CalculateIssuedProducts_ByStartAndCompletedQuantity)
                                 issuedMaterialsRow.UsedQuantity = (pdcBookingRow.CompletedQuantity + pdcBookingRow.RejectedQuantity) * productionOrderMaterials.BaseQuantitySBO;
                             else
-                                issuedMaterialsRow.UsedQuantity = workCenter.PlannedQuantity * productionOrderMaterials.BaseQuantitySBO;
+                                issuedMaterialsRow.UsedQuantity = operation.PlannedQuantity * productionOrderMaterials.BaseQuantitySBO;
                             // For a small-stop material on a completing booking, the completed
                             // quantity already booked for this work center and operation is added
                             // to the used quantity.
@@ -209,7 +209,7 @@ namespace TorveRex
 
                             issuedMaterialsRow.MaterialType = productionOrderMaterials.RowType;
                             issuedMaterialsRow.ProductionOrderMaterialLineID = productionOrderMaterials.BxID;
-                            issuedMaterialsRow.ProductionOrderOperationID = prodOrder.BxID;
+                            issuedMaterialsRow.ProductionOrderOperationID = operationLine.BxID;
                             issuedMaterialsRow.VisOrderTrans = productionOrderMaterials.VisualOrderSBO;
                             BxLibCore.BxCoreUtility.SetCodeAndName(issuedMaterialsRow, num++, true);
                             issuedMaterials.AddPDCMaterialQuantitiesRow(issuedMaterialsRow);
@@ -227,7 +227,7 @@ namespace TorveRex
                         {
                             // Product lines hold negative base quantities, so negating gives a
                             // positive received quantity. Example: planned 20, base -2 gives 40.
-                            receivedProductsRow.CompletedQuantity = workCenter.PlannedQuantity * -prodLinesRow.BaseQuantitySBO;
+                            receivedProductsRow.CompletedQuantity = operation.PlannedQuantity * -prodLinesRow.BaseQuantitySBO;
                             receivedProductsRow.RejectedQuantity = (decimal)0.0;
                         }
                         else
@@ -236,8 +236,8 @@ namespace TorveRex
                             // planned quantity; a divisor of zero throws a DivideByZeroException.
                             // Example: planned in-house product quantity 50, completed 10, planned
                             // 100 gives 5.
-                            receivedProductsRow.CompletedQuantity = prodLinesRow.PlannedInhouseQuantityTrans * pdcBookingRow.CompletedQuantity / (workCenter.IsOutsourced ? workCenter.InHouseQuantity : workCenter.PlannedQuantity);
-                            receivedProductsRow.RejectedQuantity = prodLinesRow.PlannedInhouseQuantityTrans * pdcBookingRow.RejectedQuantity / (workCenter.IsOutsourced ? workCenter.InHouseQuantity : workCenter.PlannedQuantity);
+                            receivedProductsRow.CompletedQuantity = prodLinesRow.PlannedInhouseQuantityTrans * pdcBookingRow.CompletedQuantity / (operation.IsOutsourced ? operation.InHouseQuantity : operation.PlannedQuantity);
+                            receivedProductsRow.RejectedQuantity = prodLinesRow.PlannedInhouseQuantityTrans * pdcBookingRow.RejectedQuantity / (operation.IsOutsourced ? operation.InHouseQuantity : operation.PlannedQuantity);
                             if (prodLinesRow.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.SmallStop)
                             {
                                 // A small stop also adds the quantities already booked for this
@@ -264,7 +264,7 @@ namespace TorveRex
                                   + prodLinesRow.DocumentAbsoluteEntrySBO + " BxID: "
                                   + prodLinesRow.BxID);
                         }
-                        receivedProductsRow.ProductionOrderOperationID = prodOrder.BxID;
+                        receivedProductsRow.ProductionOrderOperationID = operationLine.BxID;
                         BxLibCore.BxCoreUtility.SetCodeAndName(receivedProductsRow, num++, true);
                         receivedProducts.AddPDCProductQuantitiesRow(receivedProductsRow);
                     }
@@ -272,7 +272,7 @@ namespace TorveRex
                     // The order header's own item is booked as a used resource only when its
                     // milestone group matches the operation and its milestone type fits the
                     // posting code.
-                    if (poRow.MilestoneGroup == prodOrder.MilestoneGroup)
+                    if (poRow.MilestoneGroup == operationLine.MilestoneGroup)
                     {
                         if ((poRow.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.Setup
                              && pdcBookingRow.PostingCode == BxPPSDataSet.VVPDCPostingCodeEnum.Start)
@@ -294,14 +294,14 @@ namespace TorveRex
                             {
                                 // A start posting books the planned quantity times the header's
                                 // base quantity, with nothing rejected.
-                                receivedProductsRow.CompletedQuantity = workCenter.PlannedQuantity * poRow.BaseQuantity;
+                                receivedProductsRow.CompletedQuantity = operation.PlannedQuantity * poRow.BaseQuantity;
                                 receivedProductsRow.RejectedQuantity = (decimal)0.0;
                             }
                             else
                             {
                                 // Both branches currently assign the booking's own quantities
                                 // unchanged.
-                                if (workCenter.IsOutsourced)
+                                if (operation.IsOutsourced)
                                 {
                                     receivedProductsRow.CompletedQuantity = pdcBookingRow.CompletedQuantity;
                                     receivedProductsRow.RejectedQuantity = pdcBookingRow.RejectedQuantity;
@@ -319,7 +319,7 @@ namespace TorveRex
                             }
                             receivedProductsRow.ProductionOrderProductLineID = poRow.BxID;
                             receivedProductsRow.ProductType = BxPPSDataSet.VVProductTypeEnum.UsedResource;
-                            receivedProductsRow.ProductionOrderOperationID = prodOrder.BxID;
+                            receivedProductsRow.ProductionOrderOperationID = operationLine.BxID;
                             BxLibCore.BxCoreUtility.SetCodeAndName(receivedProductsRow, num++, true);
                             receivedProducts.AddPDCProductQuantitiesRow(receivedProductsRow);
                         }

@@ -189,9 +189,9 @@ namespace TorveRex {
             using (BxPPSDALModules.BxPPSDALModule dal = BxPPS_DALModulesManager.Get(session).GetDALModule())
                 using (BxIADONETTransaction tx = StartADONETReadOnlyTransaction(dal, session))
                     try {
-                        BxPPSDataSet.PDCBookingRow fillme = PDCBookingGetByCodeInner(dal, tx, code);
+                        BxPPSDataSet.PDCBookingRow booking = PDCBookingGetByCodeInner(dal, tx, code);
                         tx.Commit();
-                        return fillme;
+                        return booking;
                     } catch (Exception ex) {
                         tx.Rollback( );
                         // The rethrown exception carries the original message, and the original

@@ -657,20 +657,20 @@ namespace TorveRex
             BxPPSDataSet.PDCBookingDataTable bks = dal.PDCBookingsQuery(tx, filter);
 
             // MinValue as the starting maximum lets any real timestamp replace it.
-            DateTime prevPostingDate = DateTime.MinValue;
             DateTime prevPostingDateTime = DateTime.MinValue;
-            BxTime towldeHaitch = new BxTime();
-            foreach (BxPPSDataSet.PDCBookingRow temp_Openoffice in bks)
+            DateTime prevPostingDate = DateTime.MinValue;
+            BxTime prevPostingTime = new BxTime();
+            foreach (BxPPSDataSet.PDCBookingRow booking in bks)
             {
               // The combined date and time is compared so bookings on the same day are ordered by
               // time; the upper bound uses <=, so a booking at exactly the current timestamp is
               // included.
-              if (BxCoreUtility.JoinDateTimeComposite(temp_Openoffice.PostingDate, temp_Openoffice.PostingTime) > prevPostingDate
-              && BxCoreUtility.JoinDateTimeComposite(temp_Openoffice.PostingDate, temp_Openoffice.PostingTime) <= BxCoreUtility.JoinDateTimeComposite(currentBooking.PostingDate, currentBooking.PostingTime))
+              if (BxCoreUtility.JoinDateTimeComposite(booking.PostingDate, booking.PostingTime) > prevPostingDateTime
+              && BxCoreUtility.JoinDateTimeComposite(booking.PostingDate, booking.PostingTime) <= BxCoreUtility.JoinDateTimeComposite(currentBooking.PostingDate, currentBooking.PostingTime))
               {
-                prevPostingDate = BxCoreUtility.JoinDateTimeComposite(temp_Openoffice.PostingDate, temp_Openoffice.PostingTime);
-                prevPostingDateTime = temp_Openoffice.PostingDate;
-                towldeHaitch = temp_Openoffice.PostingTime;
+                prevPostingDateTime = BxCoreUtility.JoinDateTimeComposite(booking.PostingDate, booking.PostingTime);
+                prevPostingDate = booking.PostingDate;
+                prevPostingTime = booking.PostingTime;
               }
             }
 
@@ -679,9 +679,9 @@ namespace TorveRex
             filter =
               BxModuleBase.ClauseEQ(BxPPSDataSet.Me.PDCBooking.WorkCenterColumn, workCenterCode)
               + " AND " +
-              BxModuleBase.ClauseEQ(BxPPSDataSet.Me.PDCBooking.PostingDateColumn, prevPostingDateTime)
+              BxModuleBase.ClauseEQ(BxPPSDataSet.Me.PDCBooking.PostingDateColumn, prevPostingDate)
               + " AND " +
-              BxModuleBase.ClauseEQ(BxPPSDataSet.Me.PDCBooking.PostingTimeColumn, towldeHaitch);
+              BxModuleBase.ClauseEQ(BxPPSDataSet.Me.PDCBooking.PostingTimeColumn, prevPostingTime);
 
             bks = dal.PDCBookingsQuery(tx, filter);
 

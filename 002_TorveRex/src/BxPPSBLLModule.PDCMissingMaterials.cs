@@ -64,7 +64,7 @@ namespace TorveRex
 
                     // Only bookings still Enqueued for inventory processing are read here. These
                     // are the bookings whose batch movements have not yet reached SAP stock.
-                    PDCBookingDataTable temp = tx.QueryDataTable<PDCBookingDataTable>(
+                    PDCBookingDataTable bookingTable = tx.QueryDataTable<PDCBookingDataTable>(
                         ClauseEQ(Me.PDCBooking.InventoryProcessStateColumn, VVPDCProcessState.ToInt(VVPDCProcessStateEnum.Enqueued)), null, 0, 300);
 
                     bookingRows = new BxDictionary<string, PDCBookingRow>();
@@ -72,7 +72,7 @@ namespace TorveRex
                     // enqueued bookings it stays at tomorrow, and the later date filter then
                     // matches nothing already posted.
                     DateTime minDateWithMaterials = session.GetDateTimeNow().AddDays(1.0d);
-                    foreach (PDCBookingRow bookingRow in temp)
+                    foreach (PDCBookingRow bookingRow in bookingTable)
                     {
                         bookingRows.Add(bookingRow.Code, bookingRow);
                         if (minDateWithMaterials > bookingRow.PostingDate)
@@ -109,7 +109,7 @@ namespace TorveRex
                             batchRows.Add(batchRow.BookingCode, batchRows2 = new List<PDCSerialBatchRow>());
                         batchRows2.Add(batchRow);
                     }
-                    ClearDisposeNullDataTable(temp);
+                    ClearDisposeNullDataTable(bookingTable);
                     var pdcs = new List<string>(batchRows.Keys);
                     // Booking codes are sent in chunks of at most 1000 per IN clause. For example,
                     // 2500 codes run as three queries of 1000, 1000 and 500, and the results are
@@ -119,13 +119,13 @@ namespace TorveRex
                         int n = pdcs.Count >= 1000 ? 1000 : pdcs.Count;
                         // Bookings posted before the earliest enqueued booking are dropped. Only
                         // bookings from that date onward are reviewed with the enqueued ones.
-                        PDCBookingDataTable temp4 = tx.QueryDataTable<PDCBookingDataTable>(
+                        PDCBookingDataTable bookingChunk = tx.QueryDataTable<PDCBookingDataTable>(
                             ClauseGE(Me.PDCBooking.PostingDateColumn, minDateWithMaterials) + " AND " +
                             ClauseIN(Me.PDCBooking.CodeColumn, pdcs.GetRange(0, n)), null, 0, 300);
-                        if (temp == null)
-                            temp = temp4;
+                        if (bookingTable == null)
+                            bookingTable = bookingChunk;
                         else
-                            temp.Merge(temp4);
+                            bookingTable.Merge(bookingChunk);
                         pdcs.RemoveRange(0, n);
                     }
 
@@ -133,7 +133,7 @@ namespace TorveRex
                     // table. The batch lines of exactly those bookings are then loaded, again in
                     // chunks of 1000.
                     pdcs = new List<string>();
-                    foreach (PDCBookingRow bookingRow in temp)
+                    foreach (PDCBookingRow bookingRow in bookingTable)
                     {
                         if (!pdcs.Contains(bookingRow.Code))
                             pdcs.Add(bookingRow.Code);
@@ -143,12 +143,12 @@ namespace TorveRex
                     while (pdcs.Count > 0)
                     {
                         int n = pdcs.Count >= 1000 ? 1000 : pdcs.Count;
-                        PDCSerialBatchDataTable batchTable4 = tx.QueryDataTable<PDCSerialBatchDataTable>(
+                        PDCSerialBatchDataTable batchChunk = tx.QueryDataTable<PDCSerialBatchDataTable>(
                             ClauseIN(Me.PDCSerialBatch.BookingCodeColumn, pdcs.GetRange(0, n)), null, 0, 300);
                         if (batchTable == null)
-                            batchTable = batchTable4;
+                            batchTable = batchChunk;
                         else
-                            batchTable.Merge(batchTable4);
+                            batchTable.Merge(batchChunk);
                         pdcs.RemoveRange(0, n);
                     }
 
@@ -159,7 +159,7 @@ namespace TorveRex
                     // line loaded below belongs to one of these bookings, so the indexer lookup by
                     // BookingCode finds a row.
                     bookingRows = new BxDictionary<string, PDCBookingRow>();
-                    foreach (PDCBookingRow bookingRow in temp)
+                    foreach (PDCBookingRow bookingRow in bookingTable)
                     {
                         bookingRows.Add(bookingRow.Code, bookingRow);
                         if (!employeeIDs.Contains(bookingRow.EmployeeID))
@@ -257,7 +257,7 @@ namespace TorveRex
                                                                           deltaQuantities, itemNamesByItemCode,
                                                                           employeeNamesByID, productCodesByProdOrderDocEntry, result, i, false);
 
-                    ClearDisposeNullDataTable(temp);
+                    ClearDisposeNullDataTable(bookingTable);
                     ClearDisposeNullDataTable(batchTable);
                     ClearDisposeNullDataTable(itemTable);
                     ClearDisposeNullDataTable(employeeTable);
@@ -289,12 +289,12 @@ namespace TorveRex
             BxDictionary<int, string> productCodesByProdOrderDocEntry,
             PDCManagingRejectedBatchPDCTransactionsDataTable result, int i, bool whenDeltaQuantityNegative)
         {
-            foreach (var entry1 in bookingRows)
+            foreach (var bookingEntry in bookingRows)
             {
-                var bookingRow = entry1.Value;
-                var temp2 = new List<PDCSerialBatchRow>();
-                if (!batchRows.TryGetValue(entry1.Key, out temp2)) continue;
-                foreach (PDCSerialBatchRow batchRow in temp2)
+                var bookingRow = bookingEntry.Value;
+                var bookingBatchRows = new List<PDCSerialBatchRow>();
+                if (!batchRows.TryGetValue(bookingEntry.Key, out bookingBatchRows)) continue;
+                foreach (PDCSerialBatchRow batchRow in bookingBatchRows)
                 {
                     string itemCode = batchRow.ItemCode;
                     string batchNumber = batchRow.SerialBatchNo;
@@ -367,24 +367,24 @@ namespace TorveRex
 
 // ### Identify the inserted Prodord Materials row for PDC updating
 #region Identify the inserted Prodord Materials row for PDC updating
-                        bool proceed = false;
-                        bool proceed2 = false;
-                        // The repair runs a second time only when the first call sets proceed. It
+                        bool hasBeenRepaired = false;
+                        bool needsUpdate = false;
+                        // The repair runs a second time only when the first call sets hasBeenRepaired. It
                         // runs before the line IDs are read back, so those IDs come from the order
                         // as it stands after the repair.
-                        _ProdOrderRepairIfBrokenByDocEntry_InTX(pdcBooking.ProductionOrderDocEntry, "treeviewimg", ref proceed, ref proceed2,
+                        _ProdOrderRepairIfBrokenByDocEntry_InTX(pdcBooking.ProductionOrderDocEntry, "treeviewimg", ref hasBeenRepaired, ref needsUpdate,
                                                                 VVAllocationStrategyEnum.FIFO, DAL, tx, true);
-                        if (proceed)
-                            _ProdOrderRepairIfBrokenByDocEntry_InTX(pdcBooking.ProductionOrderDocEntry, "treeviewimg", ref proceed,
-                                                                    ref proceed2,
+                        if (hasBeenRepaired)
+                            _ProdOrderRepairIfBrokenByDocEntry_InTX(pdcBooking.ProductionOrderDocEntry, "treeviewimg", ref hasBeenRepaired,
+                                                                    ref needsUpdate,
                                                                     VVAllocationStrategyEnum.FIFO, DAL, tx, true);
                         // This reads the new lines' ID field back from the updated order. The
                         // value returned here is overwritten before it is used again.
                         affRows = PDCBooking_InsertMissingMaterials_SetMaterialLineIDs(pdcBooking, prOLinesList, prOLinesToAdd, tx, affRows);
                         // Each booking material row now carries the ID of its order line and is
                         // saved in the same transaction.
-                        foreach (var _ in prOLinesToAdd)
-                            tx.UpdateDataRow(_.Value);
+                        foreach (var lineToAdd in prOLinesToAdd)
+                            tx.UpdateDataRow(lineToAdd.Value);
 #endregion
                         // Update the sequence in the ProdOrd materials.
                         using (TxISQLRecordset recordSet = tx.GetRecordset())

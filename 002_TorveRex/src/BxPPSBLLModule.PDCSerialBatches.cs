@@ -138,9 +138,9 @@ namespace TorveRex
         /// </summary>
         public virtual bool PDCUndoForItemAndBatchNumbers(BxDBConnectionParams session, BxDictionary<string, decimal> batchNumberQuantities, List<string> bookingCodes, string itmCode, out string errorMessage, string comment)
         {
-            using (BxIADONETTransaction transaction1 = this.StartADONETReadOnlyTransaction(this.DAL, session))
+            using (BxIADONETTransaction readOnlyTx = this.StartADONETReadOnlyTransaction(this.DAL, session))
             {
-                using (BxISBODITransaction transaction2 = this.StartSBODITransaction(this.DAL, session, false))
+                using (BxISBODITransaction sboTx = this.StartSBODITransaction(this.DAL, session, false))
                 {
                     try
                     {
@@ -149,14 +149,14 @@ namespace TorveRex
                         errorMessage = null;
                         // load bookings
                         string whereClause = BxCoreUtility.ClauseIN(BxPPSDataSet.Me.PDCBooking.CodeColumn, bookingCodes);
-                        BxPPSDataSet.PDCBookingDataTable bookings = this.DAL.PDCBookingsQuery(transaction1, whereClause, null);
+                        BxPPSDataSet.PDCBookingDataTable bookings = this.DAL.PDCBookingsQuery(readOnlyTx, whereClause, null);
                         // create lookuptable for bookings
                         BxDictionary<string, BxPPSDataSet.PDCBookingRow> bookingLookupTable = new BxDictionary<string, BxPPSDataSet.PDCBookingRow>();
                         // Booking codes are the key, so each code may occur only once in the
                         // loaded bookings.
                         foreach (BxPPSDataSet.PDCBookingRow booking in bookings) { bookingLookupTable.Add(booking.Code, booking); }
                         // load material quantities
-                        BxPPSDataSet.PDCMaterialQuantitiesDataTable materialQuantitiesOld = PDCMaterialQuantitiesQueryByBookingCodesAndItemCodeInner(bookingCodes, itmCode, this.DAL, transaction1);
+                        BxPPSDataSet.PDCMaterialQuantitiesDataTable materialQuantitiesOld = PDCMaterialQuantitiesQueryByBookingCodesAndItemCodeInner(bookingCodes, itmCode, this.DAL, readOnlyTx);
                         // create lookuptable for material quantities
                             BxDictionary<string, List<BxPPSDataSet.PDCMaterialQuantitiesRow>> materialQuantitiesLookupTable = new BxDictionary<string, List<BxPPSDataSet.PDCMaterialQuantitiesRow>>();
                         foreach (BxPPSDataSet.PDCMaterialQuantitiesRow materialQuantity in materialQuantitiesOld)
@@ -165,7 +165,7 @@ namespace TorveRex
                             materialQuantitiesLookupTable[materialQuantity.BookingCode].Add(materialQuantity);
                         }
                         // load serial/batch-informations
-                        BxPPSDataSet.PDCSerialBatchDataTable serialBatchInformationsOld = PDCSerialBatchQueryForPDCBookingCodesAndItemCodeAndBatchNumberInner(bookingCodes, itmCode, null, transaction1);
+                        BxPPSDataSet.PDCSerialBatchDataTable serialBatchInformationsOld = PDCSerialBatchQueryForPDCBookingCodesAndItemCodeAndBatchNumberInner(bookingCodes, itmCode, null, readOnlyTx);
                         // Without serial/batch rows there is nothing to split and nothing is
                         // written.
                         if (serialBatchInformationsOld.Count > 0)
@@ -271,7 +271,7 @@ namespace TorveRex
                                 BxDictionary<int, bool> goodsIssueIsFromOrder = new BxDictionary<int, bool>();
                                 // load goods-issues
                                 whereClause = BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.GoodsIssue.Ref2Column, this.BXPREFIX_BXP + originalBooking.Code);
-                                BxPPSDataSet.GoodsIssueDataTable goodsIssues = transaction1.QueryDataTable<BxPPSDataSet.GoodsIssueDataTable>(whereClause, null);
+                                BxPPSDataSet.GoodsIssueDataTable goodsIssues = readOnlyTx.QueryDataTable<BxPPSDataSet.GoodsIssueDataTable>(whereClause, null);
                                 BxDictionary<int, BxPPSDataSet.IssueReceiptLineSerialBatchRequestDataTable> goodIssueSerialBatchRequests = new BxDictionary<int, BxPPSDataSet.IssueReceiptLineSerialBatchRequestDataTable>();
                                 BxDictionary<int, BxPPSDataSet.IssueReceiptLineBinLocationRequestDataTable> goodIssueBinLocationRequests = new BxDictionary<int, BxPPSDataSet.IssueReceiptLineBinLocationRequestDataTable>();
                                 foreach (BxPPSDataSet.GoodsIssueRow goodIssue in goodsIssues)
@@ -281,7 +281,7 @@ namespace TorveRex
                                     whereClause = BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.GoodsIssueLines.DocEntrySBOColumn, goodIssue.DocEntrySBO)
                                         + " AND "
                                         + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.GoodsIssueLines.ItemCodeSBOColumn, itmCode);
-                                    goodIssue.Lines = transaction1.QueryDataTable<BxPPSDataSet.GoodsIssueLinesDataTable>(whereClause, null);
+                                    goodIssue.Lines = readOnlyTx.QueryDataTable<BxPPSDataSet.GoodsIssueLinesDataTable>(whereClause, null);
 
                                     bool isProductionOrder = false;
 
@@ -309,24 +309,24 @@ namespace TorveRex
                                             whereClause = whereClause 
                                                         + " AND "
                                                         + BxCoreUtility.ClauseEQ(global::BxPPSDataSets.BxPPSDataSet.Me.ProductionOrders_Lines.ItemTypeSBOColumn, BxPPSDataSet.VVBOMItemType.ToInt(BxPPSDataSet.VVBOMItemTypeEnum.Operation)); // operation
-                                        BxPPSDataSets.BxPPSDataSet.ProductionOrders_LinesRow proOrLine = (BxPPSDataSets.BxPPSDataSet.ProductionOrders_LinesRow)transaction1.QueryDataTable<BxPPSDataSets.BxPPSDataSet.ProductionOrders_LinesDataTable>(whereClause, null).Rows[0];
+                                        BxPPSDataSets.BxPPSDataSet.ProductionOrders_LinesRow proOrLine = (BxPPSDataSets.BxPPSDataSet.ProductionOrders_LinesRow)readOnlyTx.QueryDataTable<BxPPSDataSets.BxPPSDataSet.ProductionOrders_LinesDataTable>(whereClause, null).Rows[0];
                                         // Leads from the production-order line through the new
                                         // material quantity to the new serial/batch rows of that
                                         // operation.
                                         List<BxPPSDataSet.PDCSerialBatchRow> correspondingPDCSerialBatchRows = bookingNewSerialBatchInformations[bookingMaterialQuantities[proOrLine.BxID].ProductionOrderOperationID];
 
-                                        BxPPSDataSet.IssueReceiptLineSerialBatchRequestDataTable sriforPr = BxPPSDataSet.Me.NewIssueReceiptLineSerialBatchRequestDataTable();
-                                        BxPPSDataSet.IssueReceiptLineBinLocationRequestDataTable ilVForPr = BxPPSDataSet.Me.NewIssueReceiptLineBinLocationRequestDataTable();
+                                        BxPPSDataSet.IssueReceiptLineSerialBatchRequestDataTable serialBatchRequests = BxPPSDataSet.Me.NewIssueReceiptLineSerialBatchRequestDataTable();
+                                        BxPPSDataSet.IssueReceiptLineBinLocationRequestDataTable binLocationRequests = BxPPSDataSet.Me.NewIssueReceiptLineBinLocationRequestDataTable();
 
                                         // The line quantity is rebuilt as the sum of the
                                         // quantities moved for the matching rows.
                                         goodIssueLine.QuantitySBO = decimal.Zero;
-                                        int srek = 0;
+                                        int requestCode = 0;
                                         foreach (BxPPSDataSet.PDCSerialBatchRow serialBatch in correspondingPDCSerialBatchRows)
                                         {
-                                            BxPPSDataSet.IssueReceiptLineSerialBatchRequestRow serialBatchRequestRow = sriforPr.NewIssueReceiptLineSerialBatchRequestRow();
+                                            BxPPSDataSet.IssueReceiptLineSerialBatchRequestRow serialBatchRequestRow = serialBatchRequests.NewIssueReceiptLineSerialBatchRequestRow();
                                             // Request codes start again at 0 for each issue line.
-                                            serialBatchRequestRow.Name = serialBatchRequestRow.Code = srek.ToString();
+                                            serialBatchRequestRow.Name = serialBatchRequestRow.Code = requestCode.ToString();
                                             serialBatchRequestRow.ItemCodeTrans = itmCode;
                                             serialBatchRequestRow.QuantityTrans = serialBatch.Quantity;
                                             goodIssueLine.QuantitySBO += serialBatch.Quantity;
@@ -340,14 +340,14 @@ namespace TorveRex
                                             // are saved only for issues based on a production
                                             // order.
                                             newSerialBatchInformations.AddPDCSerialBatchRow(serialBatch);
-                                            sriforPr.AddIssueReceiptLineSerialBatchRequestRow(serialBatchRequestRow);
-                                            ++srek;
+                                            serialBatchRequests.AddIssueReceiptLineSerialBatchRequestRow(serialBatchRequestRow);
+                                            ++requestCode;
                                         }
                                         ++newLineNum;
                                         // Keyed by DocEntry, so each goods issue gets exactly one
                                         // request table.
-                                        goodIssueSerialBatchRequests.Add(goodIssue.DocEntrySBO, sriforPr);
-                                        goodIssueBinLocationRequests.Add(goodIssue.DocEntrySBO, ilVForPr);
+                                        goodIssueSerialBatchRequests.Add(goodIssue.DocEntrySBO, serialBatchRequests);
+                                        goodIssueBinLocationRequests.Add(goodIssue.DocEntrySBO, binLocationRequests);
                                     }
                                     }
 
@@ -373,7 +373,7 @@ namespace TorveRex
                                     string commandText = "UPDATE " + BxCoreUtility.QDBTableName(global::BxPPSDataSets.BxPPSDataSet.Me.Items)
                                                        + " SET " + BxCoreUtility.DBColumnName(global::BxPPSDataSets.BxPPSDataSet.Me.Items.ItemNameSBOColumn) + " = " + BxCoreUtility.DBColumnName(global::BxPPSDataSets.BxPPSDataSet.Me.Items.ItemNameSBOColumn)
                                                        + " WHERE " + BxCoreUtility.ClauseEQ(global::BxPPSDataSets.BxPPSDataSet.Me.Items.ItemCodeSBOColumn, itemCode);
-                                    using (transaction2.GetRecordset(commandText)) { }
+                                    using (sboTx.GetRecordset(commandText)) { }
                                     foreach (string warehouse in itemCodeWithWarehouse[itemCode])
                                     {
                                         commandText = "UPDATE " + BxCoreUtility.QDBTableName(global::BxPPSDataSets.BxPPSDataSet.Me.ItemWarehouseInfo)
@@ -382,7 +382,7 @@ namespace TorveRex
                                                     + " AND " + BxCoreUtility.ClauseEQ(global::BxPPSDataSets.BxPPSDataSet.Me.ItemWarehouseInfo.WarehouseCodeSBOColumn, warehouse);
                                         // Does the same for the stock row of each item and
                                         // warehouse pair.
-                                        using (transaction2.GetRecordset(commandText)) { }
+                                        using (sboTx.GetRecordset(commandText)) { }
                                     }
                                 }
 
@@ -409,19 +409,19 @@ namespace TorveRex
                                     // reversed.
                                     if (((BxDictionary<int, bool>)parameter[4])[goodIssue.DocEntrySBO])
                                     {
-                                        PDCUndoForItemAndBatchNumbers_UndoIssueForProductionInTransaction(this.DAL, transaction2, goodIssue,
+                                        PDCUndoForItemAndBatchNumbers_UndoIssueForProductionInTransaction(this.DAL, sboTx, goodIssue,
                                                                                                                                 ((BxDictionary<int, BxPPSDataSet.IssueReceiptLineSerialBatchRequestDataTable>)parameter[1])[goodIssue.DocEntrySBO],
                                                                                                                                 ((BxDictionary<int, BxPPSDataSet.IssueReceiptLineBinLocationRequestDataTable>)parameter[2])[goodIssue.DocEntrySBO],
                                                                                                                                 (int)parameter[3],
-                                                                                                                                transaction2.DBConnectionParams.GetDateTimeNow(),
+                                                                                                                                sboTx.DBConnectionParams.GetDateTimeNow(),
                                                                                                                                 out errorMessage,
                                                                                                                                 comment);
                                         // The first reversal error rolls back both transactions,
                                         // so no booking stays half split.
                                         if (!BxCoreUtility.IsEmpty(errorMessage))
                                         {
-                                            transaction1.Rollback();
-                                            transaction2.Rollback();
+                                            readOnlyTx.Rollback();
+                                            sboTx.Rollback();
                                             return false;
                                         }
                                     }
@@ -429,32 +429,32 @@ namespace TorveRex
                             }
                             // Bookings and quantities are saved after all reversals succeed, in
                             // the same DI transaction, so documents and bookings commit together.
-                            transaction2.UpdateUserTable<BxPPSDataSet.PDCBookingDataTable>(newUnderDeliveryBookings);
-                            transaction2.UpdateUserTable<BxPPSDataSet.PDCBookingDataTable>(bookings);
-                            transaction2.UpdateUserTable<BxPPSDataSet.PDCMaterialQuantitiesDataTable>(newMaterialQuantities);
-                            transaction2.UpdateUserTable<BxPPSDataSet.PDCMaterialQuantitiesDataTable>(materialQuantitiesOld);
-                            transaction2.UpdateUserTable<BxPPSDataSet.PDCSerialBatchDataTable>(newSerialBatchInformations);
-                            transaction2.UpdateUserTable<BxPPSDataSet.PDCSerialBatchDataTable>(serialBatchInformationsOld);
+                            sboTx.UpdateUserTable<BxPPSDataSet.PDCBookingDataTable>(newUnderDeliveryBookings);
+                            sboTx.UpdateUserTable<BxPPSDataSet.PDCBookingDataTable>(bookings);
+                            sboTx.UpdateUserTable<BxPPSDataSet.PDCMaterialQuantitiesDataTable>(newMaterialQuantities);
+                            sboTx.UpdateUserTable<BxPPSDataSet.PDCMaterialQuantitiesDataTable>(materialQuantitiesOld);
+                            sboTx.UpdateUserTable<BxPPSDataSet.PDCSerialBatchDataTable>(newSerialBatchInformations);
+                            sboTx.UpdateUserTable<BxPPSDataSet.PDCSerialBatchDataTable>(serialBatchInformationsOld);
                         }
 
                         if (BxCoreUtility.IsEmpty(errorMessage))
                         {
-                            transaction1.Commit();
-                            transaction2.Commit();
+                            readOnlyTx.Commit();
+                            sboTx.Commit();
                             return true;
                         }
                         // Reached only when errorMessage is set without the early return; open
                         // transactions are rolled back.
-                        if (transaction1.InTransaction) transaction1.Rollback();
-                        if (transaction2.InTransaction) transaction2.Rollback();
+                        if (readOnlyTx.InTransaction) readOnlyTx.Rollback();
+                        if (sboTx.InTransaction) sboTx.Rollback();
                         return false;
                     }
                     catch (Exception exception)
                     {
                         // Rolls back whatever is still open and wraps the error in a localized
                         // message.
-                        if (transaction1.InTransaction) transaction1.Rollback();
-                        if (transaction2.InTransaction) transaction2.Rollback();
+                        if (readOnlyTx.InTransaction) readOnlyTx.Rollback();
+                        if (sboTx.InTransaction) sboTx.Rollback();
                         throw new Exception(global::BxPPSLocalization.L.CouldntUndoPDCBooking, exception);
                     }
                 }

@@ -49,17 +49,17 @@ namespace TorveRex
                     {
                         // The work centre codes are joined into a quoted, comma-separated SQL
                         // list.
-                        String productionOrderCodesString = "";
-                        foreach (String productionOrderCode in workCenterCodes)
+                        String workCenterCodesString = "";
+                        foreach (String workCenterCode in workCenterCodes)
                         {
-                            if (productionOrderCodesString != "") productionOrderCodesString += ", ";
-                            productionOrderCodesString += productionOrderCode.ToSQLString();
+                            if (workCenterCodesString != "") workCenterCodesString += ", ";
+                            workCenterCodesString += workCenterCode.ToSQLString();
                         }
                         String validStates = "" + BxPPSDataSet.VVAllocationType.ToInt(BxPPSDataSet.VVAllocationTypeEnum.DoubleAllocation) + ", " + BxPPSDataSet.VVAllocationType.ToInt(BxPPSDataSet.VVAllocationTypeEnum.Reserved);
                         // Only released orders are selected that have a double-allocated or
                         // reserved allocation on one of the given work centres and end on or after
                         // fromTime. The results are ordered by document number.
-                        String where = BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.ProductionOrders.DocEntryColumn) + " IN (SELECT DISTINCT " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.ResourceAllocation.ProductionOrderDocEntryColumn) + " FROM " + BxCoreUtility.QDBTableName(BxPPSDataSet.Me.ResourceAllocation) + "  WHERE " + ClauseGE(BxPPSDataSet.Me.ResourceAllocation.DateToColumn, fromTime) + " AND " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.ResourceAllocation.WorkCenterCodeColumn) + " IN (" + productionOrderCodesString + ")" + "  AND " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.ResourceAllocation.AllocationTypeColumn) + " IN (" + validStates + ") )" + " AND " + ClauseEQ(BxPPSDataSet.Me.ProductionOrders.ProductionOrderStatusSBOColumn, BxPPSDataSet.VVProductionOrderStatus.ToString(BxPPSDataSet.VVProductionOrderStatusEnum.Released));
+                        String where = BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.ProductionOrders.DocEntryColumn) + " IN (SELECT DISTINCT " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.ResourceAllocation.ProductionOrderDocEntryColumn) + " FROM " + BxCoreUtility.QDBTableName(BxPPSDataSet.Me.ResourceAllocation) + "  WHERE " + ClauseGE(BxPPSDataSet.Me.ResourceAllocation.DateToColumn, fromTime) + " AND " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.ResourceAllocation.WorkCenterCodeColumn) + " IN (" + workCenterCodesString + ")" + "  AND " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.ResourceAllocation.AllocationTypeColumn) + " IN (" + validStates + ") )" + " AND " + ClauseEQ(BxPPSDataSet.Me.ProductionOrders.ProductionOrderStatusSBOColumn, BxPPSDataSet.VVProductionOrderStatus.ToString(BxPPSDataSet.VVProductionOrderStatusEnum.Released));
                         String orderBy = BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.ProductionOrders.DocNumColumn);
                         BxPPSDataSet.ProductionOrdersDataTable prodOrdersDataTable = tx.QueryDataTable<BxPPSDataSet.ProductionOrdersDataTable>(where, orderBy);
                         BxPPSDataObjectSet.ProductionOrdersObjectList result = new BxPPSDataSets.DataObjects.BxPPSDataObjectSet.ProductionOrdersObjectList();

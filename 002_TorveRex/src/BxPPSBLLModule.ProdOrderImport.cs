@@ -275,13 +275,13 @@ namespace TorveRex
 
                 SAPbobsCOM.ProductionOrders_Lines prodOrder_Lines = null;
 
-                bool isProdOrderLinesRowsUsed = true;
+                bool isFirstLine = true;
                 foreach (CSVGeneralLine c in csvProdOrder.ProdOrderLines)
                 {
                     // According to SAP documentation the Add of the first line should not be used.
-                    if (isProdOrderLinesRowsUsed)
+                    if (isFirstLine)
                     {
-                        isProdOrderLinesRowsUsed = false;
+                        isFirstLine = false;
                     }
                     else
                     {

@@ -45,10 +45,10 @@ namespace TorveRex
                         {
                             throw new Exception("It shouldn't be happened: CSV item for actual BomLine could not be found " + prodOrderLine.ItemNoSBO);
                         }
-                        var prodOrderOperations1 = this.ProdOrderOperationCreateForProdOrderLine(dal, tx, prodOrder, prodOrderLine, null);
+                        var createdOperations = this.ProdOrderOperationCreateForProdOrderLine(dal, tx, prodOrder, prodOrderLine, null);
                         // Only the first operation row returned for the line is filled from the
                         // CSV; the whole returned list is still saved below.
-                        var prodOrderOperation = (ProductionOrderOperationObjectRow)prodOrderOperations1[0];
+                        var prodOrderOperation = (ProductionOrderOperationObjectRow)createdOperations[0];
                         // Code and Name both take the line's BxID, which is what
                         // SetOperationReferencesInProductionOrderLines writes into
                         // OperationReference of the lines it links.
@@ -91,7 +91,7 @@ namespace TorveRex
                         ProductionOrderOperationSuppliersObjectList operationSupplier = this.CreateProdOrderOperationSupplier(tx.DBConnectionParams, csvItemLine, prodOrderLine, prodOrder);
                         prodOrderOperationSuppliersList.Add(operationSupplier);
 
-                        prodOrderOperations.Add(prodOrderOperations1);
+                        prodOrderOperations.Add(createdOperations);
 
 
                         string whereClauseRequirements = BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.OperationResourceRequirements.OperationCodeColumn, prodOrderLine.ItemNoSBO);
@@ -297,17 +297,17 @@ namespace TorveRex
             }
             else
             {
-                ProductionOrders_LinesObjectRow firstMileStone = null;
+                ProductionOrders_LinesObjectRow lastMandatoryMilestone = null;
                 // Walking backwards means the mandatory operation found is the last one in the
                 // list, not the first.
                 for (int currentOrder = prodOrderLines.Count - 1; currentOrder >= 0; currentOrder += -1)
                 {
-                    var prodOrderLine1 = (ProductionOrders_LinesObjectRow)prodOrderLines[currentOrder];
-                    if (prodOrderLine1.RowType == BxPPSDataSet.VVBOMRowTypeEnum.vvb_Operation)
+                    var prodOrderLine = (ProductionOrders_LinesObjectRow)prodOrderLines[currentOrder];
+                    if (prodOrderLine.RowType == BxPPSDataSet.VVBOMRowTypeEnum.vvb_Operation)
                     {
-                        if (prodOrderLine1.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.vvmt_mandatory)
+                        if (prodOrderLine.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.vvmt_mandatory)
                         {
-                            firstMileStone = prodOrderLine1;
+                            lastMandatoryMilestone = prodOrderLine;
                             break;
                         }
 
@@ -316,7 +316,7 @@ namespace TorveRex
                 string newMilestoneGroup = null;
                 // The visual order is passed plus one; with VisualOrderSBO 3 the group is
                 // generated for position 4. No mandatory operation gives an empty group.
-                newMilestoneGroup =  firstMileStone == null ? "" : this.GenerateMilestoneGroupForOperation(firstMileStone.ItemNoSBO, firstMileStone.VisualOrderSBO + 1);
+                newMilestoneGroup =  lastMandatoryMilestone == null ? "" : this.GenerateMilestoneGroupForOperation(lastMandatoryMilestone.ItemNoSBO, lastMandatoryMilestone.VisualOrderSBO + 1);
 
 
                 // Writes only on a real change and never swaps one empty value for another, so a

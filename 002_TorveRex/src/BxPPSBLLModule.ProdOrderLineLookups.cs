@@ -29,7 +29,7 @@ namespace TorveRex
 			// This flag is true when a current row is passed in. That branch synchronizes the
 			// child rows already stored for the operation, and the other branch creates the
 			// operation with its children.
-			bool isNew = (current != null);
+			bool isExisting = (current != null);
 
 			// Empty strings become nulls on the operation and on every child row before anything
 			// is written or compared.
@@ -50,7 +50,7 @@ namespace TorveRex
 					BxCoreUtility.NullifyEmptyStrings(paramRow);
 			}
 
-			if (isNew)
+			if (isExisting)
 			{
 				tx.UpdateDataRow(operRow);
 
@@ -62,15 +62,15 @@ namespace TorveRex
 				string resReqWhere = BxModuleBase.ClauseEQ(BxPPSDataSet.Me.ProductionOrderOperationResourceRequirements.ProductionOrderOperationIDColumn, operRow.Code)
 					+ " AND " + BxModuleBase.ClauseNE(BxPPSDataSet.Me.ProductionOrderOperationResourceRequirements.ResourceTypeColumn, BxPPSDataSet.VVOperationResourceType.ToInt(BxPPSDataSet.VVOperationResourceTypeEnum.ONLY_NECESSARY));
 				BxPPSDataObjectSet.ProductionOrderOperationResourceRequirementsObjectList resReqs = dal.ProdOrderOperationsRequirementsQuery(tx, resReqWhere, null);
-				BxPPSDataSet.ProductionOrderOperationResourceRequirementsDataTable tax = BxPPSDataSet.Me.NewProductionOrderOperationResourceRequirementsDataTable();
-				resReqs.SaveToDataTableWithAllProperties(tax);
+				BxPPSDataSet.ProductionOrderOperationResourceRequirementsDataTable storedRequirements = BxPPSDataSet.Me.NewProductionOrderOperationResourceRequirementsDataTable();
+				resReqs.SaveToDataTableWithAllProperties(storedRequirements);
 
 				foreach (BxPPSDataSet.ProductionOrderOperationResourceRequirementsRow rowResReq in operRow.ResourceRequirements)
 				{
 					if (rowResReq.ResourceType == BxPPSDataSet.VVOperationResourceTypeEnum.ONLY_NECESSARY) continue;
 					// Incoming requirements are matched to stored ones by Code. A row with no
 					// stored match is new and gets a fresh sequence number as both Code and Name.
-					BxPPSDataSet.ProductionOrderOperationResourceRequirementsRow found = tax.FindByCode(rowResReq.Code);
+					BxPPSDataSet.ProductionOrderOperationResourceRequirementsRow found = storedRequirements.FindByCode(rowResReq.Code);
 					if (found == null)
 					{
 						// A row flagged as deleted that was never stored has nothing to remove, so
@@ -97,7 +97,7 @@ namespace TorveRex
 				// A stored requirement whose code no longer appears in the operation is removed.
 				// The removals are collected first so the table being enumerated is not changed
 				// during the loop.
-				foreach (BxPPSDataSet.ProductionOrderOperationResourceRequirementsRow previous in tax)
+				foreach (BxPPSDataSet.ProductionOrderOperationResourceRequirementsRow previous in storedRequirements)
 				{
 					if (operRow.ResourceRequirements.FindByCode(previous.Code) == null)
 					{
@@ -363,8 +363,8 @@ namespace TorveRex
 						// 20 outsourced of a line planned at 100 gives 0.2, and an order planned
 						// at 50 then yields 10. A zero line planned quantity makes the decimal
 						// division throw, and the catch below rethrows it.
-						decimal prev = prodordLine.PlannedOutsourcedQuantity / prodordLine.PlannedQuantitySBO;
-						plannedOutsourcedQuantity = prev * prodord.PlannedQuantitySBO;
+						decimal outsourcedRatio = prodordLine.PlannedOutsourcedQuantity / prodordLine.PlannedQuantitySBO;
+						plannedOutsourcedQuantity = outsourcedRatio * prodord.PlannedQuantitySBO;
 
 						tx.Commit();
 					}
@@ -434,17 +434,17 @@ namespace TorveRex
 							// other.
 							if (BxCoreUtility.IsEmpty(completedWarehouse))
 							{
-								string prodordLinesFilter = BxModuleBase.ClauseEQ(BxPPSDataSet.Me.ProductionOrders.AbsoluteEntrySBOColumn, prodordLine.DocumentAbsoluteEntrySBO);
+								string parentOrderFilter = BxModuleBase.ClauseEQ(BxPPSDataSet.Me.ProductionOrders.AbsoluteEntrySBOColumn, prodordLine.DocumentAbsoluteEntrySBO);
 								// This assumes the parent order exists. A null result would fail
 								// on the property read and be rethrown by the catch.
-								BxPPSDataObjectSet.ProductionOrdersObjectRow prodordLines = dal.ProdOrderQuery(tx, prodordLinesFilter, null);
-								completedWarehouse = prodordLines.WarehouseSBO;
+								BxPPSDataObjectSet.ProductionOrdersObjectRow parentOrder = dal.ProdOrderQuery(tx, parentOrderFilter, null);
+								completedWarehouse = parentOrder.WarehouseSBO;
 							}
 							if (BxCoreUtility.IsEmpty(rejectedWarehouse))
 							{
-								string prodordLinesFilter = BxModuleBase.ClauseEQ(BxPPSDataSet.Me.ProductionOrders.AbsoluteEntrySBOColumn, prodordLine.DocumentAbsoluteEntrySBO);
-								BxPPSDataObjectSet.ProductionOrdersObjectRow prodordLines = dal.ProdOrderQuery(tx, prodordLinesFilter, null);
-								rejectedWarehouse = prodordLines.RejectedWarehouse;
+								string parentOrderFilter = BxModuleBase.ClauseEQ(BxPPSDataSet.Me.ProductionOrders.AbsoluteEntrySBOColumn, prodordLine.DocumentAbsoluteEntrySBO);
+								BxPPSDataObjectSet.ProductionOrdersObjectRow parentOrder = dal.ProdOrderQuery(tx, parentOrderFilter, null);
+								rejectedWarehouse = parentOrder.RejectedWarehouse;
 							}
 						}
 						else
