@@ -306,7 +306,7 @@ namespace TorveRex {
     /// <returns></returns>
     public virtual string GetSAPExtensionPath(BxDBConnectionParams session) {
       using (BxSBODITransaction trans = StartSBODITransaction(true)) {
-        ICompany comp = (ICompany)trans.Company;
+        ICompany comp = trans.Company;
         IPathAdmin adm = comp.GetCompanyService().GetPathAdmin();
         return adm.ExtensionsFolderPath;
       }

@@ -42,7 +42,7 @@ namespace TorveRex
                                 // The planned quantity is negated before scaling. With a factor of
                                 // 0.25, a line planned at -4 gets 1 to receive, and a line planned
                                 // at 4 gets -1.
-                                newPLProd.QuantityToReceive = prodQtyFactored * (decimal)(-prod.PlannedQuantitySBO);
+                                newPLProd.QuantityToReceive = prodQtyFactored * -prod.PlannedQuantitySBO;
 
                                 // Each row draws its own number from the sequence service, and
                                 // Name and Code get the same value. A loop of n lines plus the
@@ -129,7 +129,7 @@ namespace TorveRex
                                 newPLProd.QuantityReceived = quantityReceived;
                                 // The negated planned quantity is scaled. A line planned at -4
                                 // with factor 0.25 gives 1.
-                                newPLProd.QuantityToReceive = prodQtyFactored * (decimal)(-prod.PlannedQuantitySBO);
+                                newPLProd.QuantityToReceive = prodQtyFactored * -prod.PlannedQuantitySBO;
 
                                 newPLProd.Name = newPLProd.Code = BxPPS_BLL.BxPPS_BLLModulesManager.Get(session).GetSequenceService().GetNextNumber();
 
@@ -388,7 +388,7 @@ namespace TorveRex
                         // Code is expected to be unique. More than one match throws with the
                         // filter in the message, and no match returns null.
                         if (proReqRequirementsSet.Count > 1) throw new Exception(BxPPSLocalization.C.ExceptionMoreThanOnePrOOpResReqFoundForFilter(filter));
-                        if (proReqRequirementsSet.Count == 1) result = (BxPPSDataObjectSet.ProductionOrderOperationResourceRequirementsObjectRow)proReqRequirementsSet[0]; else result = null;
+                        if (proReqRequirementsSet.Count == 1) result = proReqRequirementsSet[0]; else result = null;
 
                         dalTx.Commit();
                         return result;

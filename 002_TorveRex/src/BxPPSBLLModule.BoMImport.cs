@@ -262,7 +262,7 @@ namespace TorveRex
         protected virtual void ProductTreesAddSingleBoM_Pr(BxPPSDALModule dal, BxISBODITransaction tx, CSVBoM csvBom, BxPPSDataSet.ItemsDataTable itemsCache, List<String> itemCodesCache, List<ImportResultItem> errorList)
         {
             BxDebugValueTrace t = new BxDebugValueTrace();
-            using (SBODIBOProductTrees bomProductTrees = new SBODIBOProductTrees(((BxDALforSBODIAPI.BxSBODITransaction)tx).Company))
+            using (SBODIBOProductTrees bomProductTrees = new SBODIBOProductTrees(tx.Company))
             {
                 BxCoreUtility.LogInformation("*****Adding Bom: " + csvBom.BomHeader.ProdNo);
                 bomProductTrees.TreeCode = csvBom.BomHeader.ProdNo;
@@ -345,7 +345,7 @@ namespace TorveRex
                             // CsvUpdateBomLinesForManufactoring can use it to find each stored
                             // line again and write the fields the SDK cannot set. A duplicate
                             // number would make Dictionary.Add throw.
-                            String bxId = BxPPS_DALModulesManager.Get(((BxIDALTransaction)tx).DBConnectionParams).GetSequenceService().GetNextNumber();
+                            String bxId = BxPPS_DALModulesManager.Get(tx.DBConnectionParams).GetSequenceService().GetNextNumber();
                             bomProductTrees.ProductTree_Lines_SetUserFieldValue(BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ProductTrees_Lines.BxIDColumn), bxId);
                             bomProductTrees.ProductTree_Lines_SetUserFieldValue(BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ProductTrees_Lines.ConsignationSizeColumn), itemLine.ConsigSize);
                             bomProductTrees.ProductTree_Lines_SetUserFieldValue(BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ProductTrees_Lines.DrawingPosNumberColumn), itemLine.DrawingPosNumber);
@@ -408,7 +408,7 @@ namespace TorveRex
                 if (!BxCoreUtility.IsEmpty(item.MainsupplierSBO) && !cardcodes.Contains(item.MainsupplierSBO))
                     cardcodes.Add(item.MainsupplierSBO);
             }
-            BxPPSDataSet.BusinessPartnersDataTable bpData = dal.BusinessPartnersQueryByCardCodes((BxDALInterfaces.BxIDALTransaction)tx, cardcodes);
+            BxPPSDataSet.BusinessPartnersDataTable bpData = dal.BusinessPartnersQueryByCardCodes(tx, cardcodes);
             return bpData;
         }
 

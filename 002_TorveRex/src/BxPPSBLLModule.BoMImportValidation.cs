@@ -341,14 +341,14 @@ namespace TorveRex
 				// They are not restored if the removal fails.
 				ProductTreeOperationsDeleteForProductTreeCode(tx.DBConnectionParams, prodNo);
 				// remove BoM
-				BxPPSDALModules.SBODIBOProductTrees boM = new BxPPSDALModules.SBODIBOProductTrees(((BxSBODITransaction)tx).Company);
+				BxPPSDALModules.SBODIBOProductTrees boM = new BxPPSDALModules.SBODIBOProductTrees(tx.Company);
 				boM.GetByKey(prodNo);
 				boM.Remove();
 				// check if really deleted
 				pt = ProductTreeGetByProductCodeInsideTransaction(dal, tx, prodNo);
 				if (pt != null)
 				{
-					throw new Exception("Deleting BoM: " + prodNo + " failed. " + ((BxSBODITransaction)tx).Company.GetLastErrorDescription() + " (" + ((BxSBODITransaction)tx).Company.GetLastErrorCode() + ")");
+					throw new Exception("Deleting BoM: " + prodNo + " failed. " + tx.Company.GetLastErrorDescription() + " (" + tx.Company.GetLastErrorCode() + ")");
 				}
 				BxCoreUtility.LogWarning("BoM has been deleted: " + prodNo);
 			}

@@ -474,7 +474,7 @@ namespace TorveRex
 				BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.MaCCCostType.CodeColumn, code));
 			result.LoadFromDataTable(dt);
 			BxPPSDataSet.ClearDisposeNullDataTable(dt);
-			if (result.Count > 0) return result[0] as BxPPSDataObjectSet.MaCCCostTypeObjectRow;
+			if (result.Count > 0) return result[0];
 			return null;
 		}
 

@@ -66,7 +66,7 @@ namespace TorveRex
             for (int i = 0; i < rowsToAddOrUpdate.Count; i++)
             {
                 string reason;
-                if (!MaCCPriceSchemaCheckUpdate(session, (BxPPSDataObjectSet.MaCCPriceSchemaObjectRow)rowsToAddOrUpdate[i], out reason))
+                if (!MaCCPriceSchemaCheckUpdate(session, rowsToAddOrUpdate[i], out reason))
                 {
                     throw new BxUserException(reason);
                 }
@@ -88,7 +88,7 @@ namespace TorveRex
                         //per ogni schema di prezzo, vediamo di aggiornare le righe
                         for (int i = 0; i < rowsToAddOrUpdate.Count; i++)
                         {
-                            BxPPSDataObjectSet.MaCCPriceSchemaObjectRow aPriceSchemaObject = (BxPPSDataObjectSet.MaCCPriceSchemaObjectRow)rowsToAddOrUpdate[i];
+                            BxPPSDataObjectSet.MaCCPriceSchemaObjectRow aPriceSchemaObject = rowsToAddOrUpdate[i];
                             BxPPSDataObjectSet.MaCCPriceSchemaLineObjectList linesList = aPriceSchemaObject.Lines;
                             // If Lines is null, the stored lines of this schema are left
                             // untouched. An empty list, by contrast, deletes all of them.
@@ -101,7 +101,7 @@ namespace TorveRex
                                 //filtro dove non sono queste righe
                                 for (int j = 0; j < linesList.Count; j++)
                                 {
-                                    BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow aPriceSchemaLineObject = (BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow)linesList[j];
+                                    BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow aPriceSchemaLineObject = linesList[j];
                                     // Line numbers are rewritten from the list order, starting at
                                     // 1. Any earlier LineNo value is discarded.
                                     aPriceSchemaLineObject.LineNo = j + 1;

@@ -186,7 +186,7 @@ namespace TorveRex
                 //init 
                 decimal openQty = 0;
 
-                ProductionOrders_LinesObjectRow prOL = (ProductionOrders_LinesObjectRow)prOLList[i];
+                ProductionOrders_LinesObjectRow prOL = prOLList[i];
                 // Throws if a line has no matching operation. The posting-code lookups below
                 // likewise need every line BxID to be present in postingCodesByLineBXID.
                 ProductionOrderOperationObjectRow prOO = prOOpsByLineBXID[prOL.BxID];
@@ -206,7 +206,7 @@ namespace TorveRex
                     // significant.
                     for (int j = i + 1; j < prOLList.Count; j++)
                     {
-                        ProductionOrders_LinesObjectRow nextRow = (ProductionOrders_LinesObjectRow)prOLList[j];
+                        ProductionOrders_LinesObjectRow nextRow = prOLList[j];
                         if (nextRow.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.ProdStep)
                         {
                             nextPrOL = nextRow;
@@ -340,7 +340,7 @@ namespace TorveRex
                         BxPPSDataSet.InventoryTransferDataTable retval = tx.QueryDataTable<BxPPSDataSet.InventoryTransferDataTable>(filter, orderBy);
                         // Returns null when no transfer has this DocEntry. If several match, the
                         // one with the lowest document number is returned.
-                        BxPPSDataSet.InventoryTransferRow result = retval.Count > 0 ? (BxPPSDataSet.InventoryTransferRow)retval[0] : null;
+                        BxPPSDataSet.InventoryTransferRow result = retval.Count > 0 ? retval[0] : null;
 
                         #endregion
                         tx.Commit();

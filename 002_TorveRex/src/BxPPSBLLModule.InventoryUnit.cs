@@ -36,11 +36,9 @@ namespace TorveRex
             decimal purchaseItemsPerUnit;
             decimal itemsPerProductionUnit;
 
-            // Convert.ToDecimal on a DBNull column value throws InvalidCastException, so the item
-            // row must carry all three factors even when only one unit is converted.
-            salesItemsPerUnit = Convert.ToDecimal(item.SalesItemsPerUnitSBO);
-            purchaseItemsPerUnit = Convert.ToDecimal(item.PurchaseItemsPerUnitSBO);
-            itemsPerProductionUnit = Convert.ToDecimal(item.ItemsPerProductionUnit);
+            salesItemsPerUnit = item.SalesItemsPerUnitSBO;
+            purchaseItemsPerUnit = item.PurchaseItemsPerUnitSBO;
+            itemsPerProductionUnit = item.ItemsPerProductionUnit;
 
             return BxBLLUtilities.UoMConvertToInventoryUnit(qty, fromUnit, salesItemsPerUnit, purchaseItemsPerUnit, itemsPerProductionUnit);
         }
@@ -51,9 +49,9 @@ namespace TorveRex
             decimal purchaseItemsPerUnit;
             decimal itemsPerProductionUnit;
 
-            salesItemsPerUnit = Convert.ToDecimal(item.SalesItemsPerUnitSBO);
-            purchaseItemsPerUnit = Convert.ToDecimal(item.PurchaseItemsPerUnitSBO);
-            itemsPerProductionUnit = Convert.ToDecimal(item.ItemsPerProductionUnit);
+            salesItemsPerUnit = item.SalesItemsPerUnitSBO;
+            purchaseItemsPerUnit = item.PurchaseItemsPerUnitSBO;
+            itemsPerProductionUnit = item.ItemsPerProductionUnit;
 
             return BxBLLUtilities.UoMConvertToInventoryUnit(qty, fromUnit, salesItemsPerUnit, purchaseItemsPerUnit, itemsPerProductionUnit);
         }
@@ -73,9 +71,9 @@ namespace TorveRex
             decimal purchaseItemsPerUnit;
             decimal itemsPerProductionUnit;
 
-            salesItemsPerUnit = Convert.ToDecimal(item.SalesItemsPerUnitSBO);
-            purchaseItemsPerUnit = Convert.ToDecimal(item.PurchaseItemsPerUnitSBO);
-            itemsPerProductionUnit = Convert.ToDecimal(item.ItemsPerProductionUnit);
+            salesItemsPerUnit = item.SalesItemsPerUnitSBO;
+            purchaseItemsPerUnit = item.PurchaseItemsPerUnitSBO;
+            itemsPerProductionUnit = item.ItemsPerProductionUnit;
 
             return BxBLLUtilities.UoMConvertFromInventoryUnit(qty, toUnit, salesItemsPerUnit, purchaseItemsPerUnit, itemsPerProductionUnit);
         }

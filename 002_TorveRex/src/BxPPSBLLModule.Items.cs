@@ -567,7 +567,7 @@ namespace TorveRex
                                     dictLines.Add(o.ParentItemSBO, linesArray);
                                 }
 
-                                linesArray.Add((BxPPSDataObjectSet.ProductTrees_LinesObjectRow)o);
+                                linesArray.Add(o);
                             }
 
                             // Aggiungo le righe alle distinte

@@ -130,7 +130,7 @@ namespace TorveRex
 				// this order's lines remain.
 				for (int i=count-1; i>=0; i--)
 				{
-					ProductionOrders_LinesObjectRow row=(ProductionOrders_LinesObjectRow)lowerMilestones[i];
+					ProductionOrders_LinesObjectRow row=lowerMilestones[i];
 					if (row.DocumentAbsoluteEntrySBO==prodOrder.AbsoluteEntrySBO)
 						lowerMilestones.RemoveAt(i);
 				}
@@ -226,7 +226,7 @@ namespace TorveRex
 							if (prodTreeLine!=null)
 								prodOrderLine.ProductionOrdersOperation.InHouseQuantity=prodOrder.PlannedQuantitySBO*(prodTreeLine.Operation.InHouseQuantity/prodTree.QuantitySBO);
 
-							ProductionOrderOperationObjectRow newOperationRow=(ProductionOrderOperationObjectRow)prodOrderOperation[0];
+							ProductionOrderOperationObjectRow newOperationRow=prodOrderOperation[0];
 							prodOrderOperationList.Add(prodOrderOperation);
 							prodOrderLine.RowType=VVBOMRowTypeEnum.ProductionOrderOperation;
 							if ((newOperationRow.IsOutsourced)&&(newOperationRow.InHouseQuantity==0.0M))
@@ -356,8 +356,7 @@ namespace TorveRex
 								//If we don't have resource requirements, create them from the operation itself
 								string clause1=BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.OperationResourceRequirements.OperationCodeColumn,prodOrderLine.ItemNoSBO);
 								OperationResourceRequirementsDataTable opreqTable=
-								(
-									OperationResourceRequirementsDataTable)OperationResourceRequirementsQueryInTransaction
+									OperationResourceRequirementsQueryInTransaction
 									(
 										dal,
 										tx,clause1,null
@@ -634,7 +633,7 @@ namespace TorveRex
 					// last operation line with an Auto milestone type.
 					for (int i=prodOrderLines.Count-1; i>=0; i--)
 					{
-						ProductionOrders_LinesObjectRow prodOrderLine=(ProductionOrders_LinesObjectRow)prodOrderLines[i];
+						ProductionOrders_LinesObjectRow prodOrderLine=prodOrderLines[i];
 						if ((prodOrderLine.RowType==VVBOMRowTypeEnum.ProductionOrderOperation)&&(prodOrderLine.MilestoneType==VVMilestoneTypeEnum.Auto))
 						{
 							lastAutoMilestone=prodOrderLine;

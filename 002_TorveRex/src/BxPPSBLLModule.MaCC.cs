@@ -178,7 +178,7 @@ namespace TorveRex
             for (int i = 0; i < rowsToAddOrUpdate.Count; i++)
             {
                 string reason;
-                if (!MaCCCostSchemaCheckUpdate(session, (BxPPSDataObjectSet.MaCCCostSchemaObjectRow)rowsToAddOrUpdate[i], out reason))
+                if (!MaCCCostSchemaCheckUpdate(session, rowsToAddOrUpdate[i], out reason))
                 {
                     throw new BxUserException(reason);
                 }
@@ -213,7 +213,7 @@ namespace TorveRex
                                 for (int i = 0; i < poLines.Count; i++)
                                 {
                                     BxPPSDataObjectSet.MaCCCostSchemaLineObjectRow costSchemaLine =
-                                        (BxPPSDataObjectSet.MaCCCostSchemaLineObjectRow)poLines[i];
+                                        poLines[i];
 
                                     // Line numbers are always renumbered 1..n from the list order,
                                     // so the order of poLines is what gets stored, whatever LineNo
@@ -490,7 +490,7 @@ namespace TorveRex
             BxPPSDataSet.ClearDisposeNullDataTable(poHeader);
             if (result.Count > 0)
             {
-                BxPPSDataObjectSet.MaCCPriceSchemaObjectRow resultRow = result[0] as BxPPSDataObjectSet.MaCCPriceSchemaObjectRow;
+                BxPPSDataObjectSet.MaCCPriceSchemaObjectRow resultRow = result[0];
                 if (loadLines) resultRow.Lines = MaCCPriceSchemaLineQueryInsideTransaction(dal, tx, code);
                 return resultRow;
             }
@@ -656,7 +656,7 @@ namespace TorveRex
                         BxPPSDataSet.ClearDisposeNullDataTable(poHeaders);
                         if (loadSet.Count > 0)
                         {
-                            result = (BxPPSDataObjectSet.MaCCPriceSchemaObjectRow)loadSet[0];
+                            result = loadSet[0];
                             result.Lines = MaCCPriceSchemaLineQueryInsideTransaction(dal, tx, result.Code);
                         }
                         tx.Commit();

@@ -129,7 +129,7 @@ namespace TorveRex
 
       for (int i = 0; i < rowsToAddOrUpdate.Count; i++)
       {
-        var row = (BxPPSDataObjectSet.MaCCCostAmountObjectRow)rowsToAddOrUpdate[i];
+        var row = rowsToAddOrUpdate[i];
         string kCode = row.CostType;
 
         if (BxCoreUtility.IsEmpty(kCode))
@@ -218,7 +218,7 @@ namespace TorveRex
         for (int i = 0; i < rowsToAddOrUpdate.Count; i++)
         {
           BxPPSDataObjectSet.MaCCCostAmountObjectRow row =
-            (BxPPSDataObjectSet.MaCCCostAmountObjectRow)rowsToAddOrUpdate[i];
+            rowsToAddOrUpdate[i];
 
           // An empty or temporary code marks a new row. It gets the next sequence number as its
           // code and is stored as an insert. Its new code is not added to kCodesList, because no
@@ -259,7 +259,7 @@ namespace TorveRex
       // Iterates backwards so RemoveAt does not shift the rows still to be visited.
       for (int j = all.Count - 1; j >= 0; j--)
       {
-        var row = (BxPPSDataObjectSet.MaCCCostAmountObjectRow)all[j];
+        var row = all[j];
 
         if (kCodesList.ContainsKey(row.Code))
         {
@@ -372,7 +372,7 @@ namespace TorveRex
       {
         for (int i = 0; i < rowsToAddOrUpdate.Count; i++)
         {
-          var row = (BxPPSDataObjectSet.MaCCCostAmountObjectRow)rowsToAddOrUpdate[i];
+          var row = rowsToAddOrUpdate[i];
 
           if (!IsEmptyOrTempCode(row.Code))
             row.Code = this.TempCode;

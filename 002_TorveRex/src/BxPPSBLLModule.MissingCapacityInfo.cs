@@ -65,9 +65,7 @@ namespace TorveRex {
         /// </summary>
         public virtual BxPPSDataSet.MissingCapacityReportDataTable MissingCapacityReportByProdOrderDocEntry(BxDBConnectionParams session, int prodOrderDocEntry, bool withInfo) {
             using (BxPPSDALModule dal = BxPPS_DALModulesManager.Get(session).GetDALModule()) {
-                // The cast yields null if the read-only transaction is not a BxIADONETTransaction,
-                // and the first call on tx would then throw.
-                using (BxIADONETTransaction tx = StartADONETReadOnlyTransaction(dal, session) as BxIADONETTransaction) {
+                using (BxIADONETTransaction tx = StartADONETReadOnlyTransaction(dal, session)) {
                     try {
                         BxPPSDataSet.MissingCapacityReportDataTable result = MissingCapacityReportByProdOrderDocEntryInner(prodOrderDocEntry, withInfo, tx);
                         tx.Commit();

@@ -109,7 +109,7 @@ namespace TorveRex
                     try
                     {
                         tx.AuditDisable();
-                        SAPbobsCOM.ProductionOrders sbo_prdord = (SAPbobsCOM.ProductionOrders)((BxSBODITransaction)tx).Company.GetBusinessObject(BoObjectTypes.oProductionOrders);
+                        SAPbobsCOM.ProductionOrders sbo_prdord = (SAPbobsCOM.ProductionOrders)tx.Company.GetBusinessObject(BoObjectTypes.oProductionOrders);
                         exists = sbo_prdord.GetByKey(prodOrder.AbsoluteEntrySBO);
                         bool erpCallFailed = false;
                         bool needUpdate = false;
@@ -172,7 +172,7 @@ namespace TorveRex
                             // The last error from the company connection goes into the message.
                             if (erpCallFailed)
                             {
-                                string sserr = ((BxSBODITransaction)tx).Company.GetLastErrorDescription();
+                                string sserr = tx.Company.GetLastErrorDescription();
                                 throw new Exception("Couldn't set Production Order state (DocNum : " + prodOrder.DocumentNumberSBO + ", Error: " + sserr + ")");
                             }
                         }

@@ -428,7 +428,7 @@ namespace TorveRex
         {
             // The COM wrapper is disposed at the end of the using block, so the order object is
             // released even when reading a line throws.
-            using (var prOrderContext = new COMObjRef<ProductionOrders>(((BxSBODITransaction)tx).Company, BoObjectTypes.oProductionOrders))
+            using (var prOrderContext = new COMObjRef<ProductionOrders>(tx.Company, BoObjectTypes.oProductionOrders))
             {
                 ((IProductionOrders)prOrderContext.Obj).GetByKey(pdcBooking.ProductionOrderDocEntry);
                 // The loop runs to the order's current line count. If the order holds more lines
@@ -463,7 +463,7 @@ namespace TorveRex
         private static int PDCBooking_InsertMissingMaterials_AddProdOrderLines(PDCBookingRow pdcBooking, List<KeyValuePair<ProductionOrders_LinesObjectRow, PDCMaterialQuantitiesRow>> prOLinesToAdd, BxISBODITransaction tx)
         {
             int i;
-            using (var prOrderContext = new COMObjRef<ProductionOrders>(((BxSBODITransaction)tx).Company, BoObjectTypes.oProductionOrders))
+            using (var prOrderContext = new COMObjRef<ProductionOrders>(tx.Company, BoObjectTypes.oProductionOrders))
             {
                 ((IProductionOrders)prOrderContext.Obj).GetByKey(pdcBooking.ProductionOrderDocEntry);
                 i = 0;
@@ -482,7 +482,7 @@ namespace TorveRex
                 // exception that carries the company's last error code and description, so the
                 // caller rolls back.
                 i = ((IProductionOrders)prOrderContext.Obj).Update();
-                if (i != 0) throw new Exception(((ICompany)((BxSBODITransaction)tx).Company).GetLastErrorCode() + ": " + ((ICompany)((BxSBODITransaction)tx).Company).GetLastErrorDescription());
+                if (i != 0) throw new Exception(((ICompany)tx.Company).GetLastErrorCode() + ": " + ((ICompany)tx.Company).GetLastErrorDescription());
             }
             return i;
         }

@@ -264,7 +264,7 @@ namespace TorveRex
                                         {
                                             addedQty = invRow.QuantityTrans;
                                             line.PmxQuantityTrans += separatorTrans + BxCoreUtility.DecimalToString(addedQty);
-                                            curQty += (decimal)invRow.QuantityTrans;
+                                            curQty += invRow.QuantityTrans;
                                             invRow.QuantityTrans = 0.0M;
                                             separatorTrans = "|";
                                         }

@@ -74,8 +74,7 @@ namespace TorveRex
                         tx.Rollback();
                         // Any failure rolls back the transaction and is thrown again, wrapped with
                         // the same message.
-                        Exception newEx = new Exception(exp.Message, exp);
-                        throw newEx;
+                        throw new Exception(exp.Message, exp);
                     }
                 }
             }

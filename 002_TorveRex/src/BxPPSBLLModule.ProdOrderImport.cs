@@ -238,7 +238,7 @@ namespace TorveRex
             try
             {
                 // Create a new production order
-                prodOrder = ((BxSBODITransaction)tx).Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oProductionOrders) as SAPbobsCOM.ProductionOrders;
+                prodOrder = tx.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oProductionOrders) as SAPbobsCOM.ProductionOrders;
 
                 // Set the header fields
                 prodOrder.ProductionOrderType = SAPbobsCOM.BoProductionOrderTypeEnum.bopotSpecial;
@@ -356,13 +356,13 @@ namespace TorveRex
                 {
                     int sboErrCode;
                     string sboMesg;
-                    ((BxSBODITransaction)tx).Company.GetLastError(out sboErrCode, out sboMesg);
+                    tx.Company.GetLastError(out sboErrCode, out sboMesg);
                     throw new Exception("Error code: " + BxCoreUtility.IntToString(sboErrCode) + "- error message: " + sboMesg);
                 }
 
                 // The key of the order just added is read right after Add() on the same company
                 // object, before any other object is added.
-                csvProdOrder.DocEntry = ((BxSBODITransaction)tx).Company.GetNewObjectKey();
+                csvProdOrder.DocEntry = tx.Company.GetNewObjectKey();
 
                 // The order is read back inside the same transaction, because it is not committed
                 // yet and must be visible to get its document number.
@@ -371,7 +371,7 @@ namespace TorveRex
                 {
                     int sboErrCode;
                     string sboMesg;
-                    ((BxSBODITransaction)tx).Company.GetLastError(out sboErrCode, out sboMesg);
+                    tx.Company.GetLastError(out sboErrCode, out sboMesg);
                     throw new Exception("It shouldn't be happened. Production order can't be re-read. Error code: " + BxCoreUtility.IntToString(sboErrCode) + "- error message: " + sboMesg);
                 }
                 csvProdOrder.DocNumber = prodOrderRow.DocumentNumberSBO;

@@ -48,7 +48,7 @@ namespace TorveRex
                         var createdOperations = this.ProdOrderOperationCreateForProdOrderLine(dal, tx, prodOrder, prodOrderLine, null);
                         // Only the first operation row returned for the line is filled from the
                         // CSV; the whole returned list is still saved below.
-                        var prodOrderOperation = (ProductionOrderOperationObjectRow)createdOperations[0];
+                        var prodOrderOperation = createdOperations[0];
                         // Code and Name both take the line's BxID, which is what
                         // SetOperationReferencesInProductionOrderLines writes into
                         // OperationReference of the lines it links.
@@ -302,7 +302,7 @@ namespace TorveRex
                 // list, not the first.
                 for (int currentOrder = prodOrderLines.Count - 1; currentOrder >= 0; currentOrder += -1)
                 {
-                    var prodOrderLine = (ProductionOrders_LinesObjectRow)prodOrderLines[currentOrder];
+                    var prodOrderLine = prodOrderLines[currentOrder];
                     if (prodOrderLine.RowType == BxPPSDataSet.VVBOMRowTypeEnum.vvb_Operation)
                     {
                         if (prodOrderLine.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.vvmt_mandatory)

@@ -134,7 +134,7 @@ namespace TorveRex
 						// Only one ONLY_NECESSARY requirement is kept per operation. Every
 						// incoming row of that type reuses the code of the first stored one, so
 						// several such rows all update the same record.
-						onlyNeed.Name = onlyNeed.Code = ((BxPPSDataObjectSet.ProductionOrderOperationResourceRequirementsObjectRow)resReqs[0]).Code;
+						onlyNeed.Name = onlyNeed.Code = resReqs[0].Code;
 						tx.UpdateDataRow(onlyNeed);
 					}
 				}
@@ -306,7 +306,7 @@ namespace TorveRex
 						// disposes the transaction.
 						if (prodordLines == null || prodordLines.Count == 0) return 0;
 
-						return (int)(prodordLines[0].VisualOrderSBO + 1);
+						return prodordLines[0].VisualOrderSBO + 1;
 					}
 					catch (Exception exc)
 					{

@@ -196,7 +196,7 @@ namespace TorveRex
                         tx.Commit();
                         // Returns null when the document entry and line match nothing. Only the
                         // first row is used if there are several.
-                        return lines.Count > 0 ? (BxPPSDataObjectSet.ProductionOrders_LinesObjectRow)lines[0] : null;
+                        return lines.Count > 0 ? lines[0] : null;
                     }
                     catch (Exception ex)
                     {
@@ -496,7 +496,7 @@ namespace TorveRex
             newPrice = GetItemPriceWithCurrencyInTX(supplier.SupplierCode, operation.OperationCode, BxCoreUtility.ToDouble(quantity * itemsPerUnit), operationMilestone.DueDate, sboTx).Key;
 
 
-            using (SBODIBOPurchaseQuotation purchaseQuotation = new SBODIBOPurchaseQuotation(((BxSBODITransaction)sboTx).Company))
+            using (SBODIBOPurchaseQuotation purchaseQuotation = new SBODIBOPurchaseQuotation(sboTx.Company))
             {
                 purchaseQuotation.CardCode = supplier.SupplierCode;
 
