@@ -200,7 +200,7 @@ namespace TorveRex
 						}
 						ImporterUtility.AddResultToList(errorList, 'C', lineCache.Row, prodNo, errStr);
 					}
-					if (lineCache.IssueMethod != 0) {
+					if (lineCache.IssueMethod != BxPPSDataSet.VVIssueMethodEnum.BackFlush) {
 						errStr = L.RowCostIssueMethodMustBeBackflushFormat(lineCache.Row);
 						if (isStopAtFirstError) {
 							return errStr;//'Cost row issue method must be BackFlush !',

@@ -474,7 +474,7 @@ namespace TorveRex
                     continue;
 
                 // prima windowsTrans (WOR) - adesso è withoutOrderRows
-                string whereClause = BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.WarehouseJournal.AppliedObjectSBOColumn, 202) //ordine di produzione
+                string whereClause = BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.WarehouseJournal.AppliedObjectSBOColumn, (int)SAPbobsCOM.BoObjectTypes.oProductionOrders) //ordine di produzione
                        + " AND " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.WarehouseJournal.AppliedObjectTypeSBOColumn, "C")//solo componenti
                        + " AND " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.WarehouseJournal.ItemCodeSBOColumn, oweBomRow.ItemNoSBO);
 

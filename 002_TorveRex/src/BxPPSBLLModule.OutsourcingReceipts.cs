@@ -51,7 +51,7 @@ namespace TorveRex {
                         if(carryingLines.Count > 0) {
                             filter = BxCoreUtility.ClauseIN(BxPPSDataSet.Me.PurchaseDeliveryNotesLines.DocEntrySBOColumn, carryingLineDocEntries) +
                                 " AND " + BxCoreUtility.ClauseIsNotNull(BxPPSDataSet.Me.PurchaseDeliveryNotesLines.BaseDocumentKeySBOColumn) +
-                                " AND " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PurchaseDeliveryNotesLines.BaseDocumentTypeSBOColumn, 22);
+                                " AND " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PurchaseDeliveryNotesLines.BaseDocumentTypeSBOColumn, (int)SAPbobsCOM.BoObjectTypes.oPurchaseOrders);
                             BxPPSDataSet.PurchaseDeliveryNotesLinesDataTable goodsReceiptPOlinesDT = tx.QueryDataTable<BxPPSDataSet.PurchaseDeliveryNotesLinesDataTable>(filter, null);
                             List<int> poDocEntries = new List<int>();
                             Dictionary<int, List<int>> poLines = new Dictionary<int, List<int>>();
@@ -60,7 +60,7 @@ namespace TorveRex {
                                 // A receipt line counts only if its own document and line are
                                 // among those the return referenced. Other lines of the same
                                 // receipt are skipped.
-                                if (!BxCoreUtility.IsEmpty(goodsReceiptPOlinesRow.BaseDocumentKeySBO) && goodsReceiptPOlinesRow.BaseDocumentTypeSBO == 22 &&
+                                if (!BxCoreUtility.IsEmpty(goodsReceiptPOlinesRow.BaseDocumentKeySBO) && goodsReceiptPOlinesRow.BaseDocumentTypeSBO == (int)SAPbobsCOM.BoObjectTypes.oPurchaseOrders &&
                                     carryingLines.ContainsKey(goodsReceiptPOlinesRow.DocEntrySBO) && carryingLines[goodsReceiptPOlinesRow.DocEntrySBO].Contains(goodsReceiptPOlinesRow.LineNumSBO)) {
                                     if (!poDocEntries.Contains(goodsReceiptPOlinesRow.BaseDocumentKeySBO))
                                         poDocEntries.Add(goodsReceiptPOlinesRow.BaseDocumentKeySBO);
@@ -196,7 +196,7 @@ namespace TorveRex {
                         List<int> poDocEntries = new List<int>();
 
                         foreach (BxPPSDataSet.PurchaseDeliveryNotesLinesRow goodsReceiptPOlinesRow in goodsReceiptPOlinesDT) {
-                            if (!BxCoreUtility.IsEmpty(goodsReceiptPOlinesRow.BaseDocumentKeySBO) && goodsReceiptPOlinesRow.BaseDocumentTypeSBO == 22 &&
+                            if (!BxCoreUtility.IsEmpty(goodsReceiptPOlinesRow.BaseDocumentKeySBO) && goodsReceiptPOlinesRow.BaseDocumentTypeSBO == (int)SAPbobsCOM.BoObjectTypes.oPurchaseOrders &&
                                 !poDocEntries.Contains(goodsReceiptPOlinesRow.BaseDocumentKeySBO))
                                 poDocEntries.Add(goodsReceiptPOlinesRow.BaseDocumentKeySBO);
                         }
@@ -250,7 +250,7 @@ namespace TorveRex {
                         List<int> puQuotationDocEntries = new List<int>();
 
                         foreach (BxPPSDataSet.PurchaseDeliveryNotesLinesRow goodsReceiptPOlinesRow in goodsReceiptPOlinesDT) {
-                            if (!BxCoreUtility.IsEmpty(goodsReceiptPOlinesRow.BaseDocumentKeySBO) && goodsReceiptPOlinesRow.BaseDocumentTypeSBO == 540000006 &&
+                            if (!BxCoreUtility.IsEmpty(goodsReceiptPOlinesRow.BaseDocumentKeySBO) && goodsReceiptPOlinesRow.BaseDocumentTypeSBO == (int)SAPbobsCOM.BoObjectTypes.oPurchaseQuotations &&
                                 !puQuotationDocEntries.Contains(goodsReceiptPOlinesRow.BaseDocumentKeySBO))
                                 puQuotationDocEntries.Add(goodsReceiptPOlinesRow.BaseDocumentKeySBO);
                         }
@@ -340,7 +340,7 @@ namespace TorveRex {
                         foreach (BxPPSDataSet.PurchaseOrders_LinesRow poLinesRow in poLinesDT) {
                             quantity += poLinesRow.QuantitySBO;
 
-                            if (!BxCoreUtility.IsEmpty(poLinesRow.BaseDocumentEntrySBO) && poLinesRow.BaseDocumentTypeSBO == 540000006 && !purchQuotDocEntries.Contains(poLinesRow.BaseDocumentEntrySBO))
+                            if (!BxCoreUtility.IsEmpty(poLinesRow.BaseDocumentEntrySBO) && poLinesRow.BaseDocumentTypeSBO == (int)SAPbobsCOM.BoObjectTypes.oPurchaseQuotations && !purchQuotDocEntries.Contains(poLinesRow.BaseDocumentEntrySBO))
                                 purchQuotDocEntries.Add(poLinesRow.BaseDocumentEntrySBO);
                         }
 

@@ -19,7 +19,7 @@ namespace TorveRex {
         /// </summary>
         public virtual System.Collections.Generic.List<BxPPSDataSet.VVPDCPostingCodeEnum> PostingCodesGetAllowed(BxDALInterfaces.BxDBConnectionParams session, decimal operationSetupTime, decimal operationTeardownTime, BxPPSDataSets.BxPPSDataSet.PDCBookingRow lastBooking) {
             List<BxPPSDataSet.VVPDCPostingCodeEnum> allwdCodeLst = new List<BxPPSDataSet.VVPDCPostingCodeEnum>();
-            BxPPSDataSet.VVPDCPostingCodeEnum lastPostingCode = 0;
+            BxPPSDataSet.VVPDCPostingCodeEnum lastPostingCode = BxPPSDataSet.VVPDCPostingCodeEnum.None;
             #region lastPostingCode
             // With no last booking, the posting code stays at the enum's zero value and the switch
             // takes that branch.

@@ -288,7 +288,7 @@ namespace TorveRex
                                     foreach (BxPPSDataSet.GoodsIssueLinesRow goodIssueLine in goodIssue.Lines)
                                     {
                                         // goodsIssueLine.BaseDocumenTypeSBO == 202: ProductionOrder
-                                        isProductionOrder |= goodIssueLine.BaseDocumentTypeSBO == 202;
+                                        isProductionOrder |= goodIssueLine.BaseDocumentTypeSBO == (int)SAPbobsCOM.BoObjectTypes.oProductionOrders;
                                     }
 
                                     // Serial/batch and bin requests are built only for issues

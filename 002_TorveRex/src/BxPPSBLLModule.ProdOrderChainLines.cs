@@ -312,7 +312,7 @@ namespace TorveRex {
                             sqlStr = "SELECT " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.PurchaseDeliveryNotes.DocEntrySBOColumn) + ", " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.PurchaseDeliveryNotes.DocNumSBOColumn) + ", " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.PurchaseDeliveryNotes.DocDueDateSBOColumn) + ", " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.PurchaseDeliveryNotes.DocDateSBOColumn) + ", " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.PurchaseDeliveryNotesLines.QuantitySBOColumn) + ", " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.PurchaseDeliveryNotes.CardCodeSBOColumn) +
                                       " FROM " + BxCoreUtility.QDBTableName(BxPPSDataSet.Me.PurchaseDeliveryNotes) + ", " + BxCoreUtility.QDBTableName(BxPPSDataSet.Me.PurchaseDeliveryNotesLines) + 
                                       " WHERE " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PurchaseDeliveryNotes.DocEntrySBOColumn, BxPPSDataSet.Me.PurchaseDeliveryNotesLines.DocEntrySBOColumn) +
-                                         " AND " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PurchaseDeliveryNotesLines.BaseDocumentTypeSBOColumn, 22) +
+                                         " AND " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PurchaseDeliveryNotesLines.BaseDocumentTypeSBOColumn, (int)SAPbobsCOM.BoObjectTypes.oPurchaseOrders) +
                                          " AND " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PurchaseDeliveryNotesLines.BaseDocumentKeySBOColumn, issue.Key)
                                          + " AND " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PurchaseDeliveryNotesLines.ItemCodeSBOColumn, issue.Value);
                             using (TxISQLRecordset recordset = tx.GetRecordset(sqlStr)) {
