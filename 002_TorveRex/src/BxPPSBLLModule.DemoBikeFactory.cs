@@ -303,7 +303,7 @@ namespace TorveRex {
    ProductTreesCreateOrAppendProductionBoMSimple(cp, @"BM derare (5pos)", @"BB bowdsh (80)", 1.0M);
    ProductTreesCreateOrAppendProductionBoMSimple(cp, @"BM derare (7pos)", @"BB bowdsh (100)", 1.0M);
    ProductTreesCreateOrAppendProductionBoMSimple(cp, @"BM derare (8pos)", @"BB bowdsh (120)", 1.0M);
-   // "BB scrw (6)" is added to the same parent by both this block and the one at 268, with
+   // "BB scrw (6)" is added to the same parent by both this block and the one below, with
    // different quantities (2 and 6). Whether these become separate lines or add together depends
    // on the helper.
    ProductTreesCreateOrAppendProductionBoMSimple(cp, @"BM derare (5pos)", @"BB scrw (6)", 2.0M);

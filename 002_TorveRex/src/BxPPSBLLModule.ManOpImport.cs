@@ -488,7 +488,7 @@ namespace TorveRex
 
 			table.AddManufacturingOperationRow(row);
 
-			// Passes the DTUOM warehouse from ITMOPWH. This throws when that warehouse does not
+			// Passes the warehouse from ITMOPWH. This throws when that warehouse does not
 			// exist.
 			ManufacturingOperationItemsCreateOrUpdateInTransaction(dal,
 				tx,

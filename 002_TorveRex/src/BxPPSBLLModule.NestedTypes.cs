@@ -19,7 +19,7 @@ namespace TorveRex {
             /// <summary>
             /// Returns dates where negative amounts are allocated.
             /// </summary>
-            /// <returns>BxDictionary with all negative dates as key and the start of the negative allocation as value.</returns>
+            /// <returns>BxDictionary with the start of each negative period as key and its end (the next date) as value.</returns>
             public virtual BxDictionary<DateTime, DateTime> GetNegativeAmountDates() {
                 
                 // Each key in the result is the start of a period whose amount is negative, mapped

@@ -550,7 +550,7 @@ namespace TorveRex
         public void QualityAssuranceJournalAdd(BxDBConnectionParams session,
             BxPPSDataSet.QualityAssuranceJournalDataTable qaJournalTable)
         {
-            // This overload passes a null transaction together with the session.
+            // This overload passes no head table, so only the journal rows are written.
             QualityAssuranceJournalAdd(session, null, qaJournalTable);
         }
     }

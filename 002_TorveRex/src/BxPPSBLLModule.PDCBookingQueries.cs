@@ -179,7 +179,7 @@ namespace TorveRex {
 
             return allwdCodeLst;
         }
-        #region PA-18-01-PDCEX Module von BxPPSPDCExtModule nach BxPPSBLL verschoben
+        #region PDC booking queries
 
         [InterfaceForPDCImporter]
         public virtual BxPPSDataSet.PDCBookingRow PDCBookingGetByCode(BxDALInterfaces.BxDBConnectionParams session, string code) {
@@ -473,6 +473,6 @@ namespace TorveRex {
             dal.PDCBookingsLoadTransientFields(tx, ret);
             return ret;
         }
-        #endregion // PA-18-01-PDCEX Module von BxPPSPDCExtModule nach BxPPSBLL verschoben
+        #endregion // PDC booking queries
      }
 }

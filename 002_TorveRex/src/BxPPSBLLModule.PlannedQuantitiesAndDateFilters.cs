@@ -243,7 +243,7 @@ namespace TorveRex
             {
                 // An outsourced operation does only part of the work in-house, so the material
                 // need is scaled by the in-house ratio. For example, base quantity 2 × planned
-                // quantity 50 × ratio 0.4 gives 80 × ... wait, gives 40.
+                // quantity 50 × ratio 0.4 gives 40.
                 plannedQty = prodOrderLine.BaseQuantitySBO *
                     prodOrder.PlannedQuantitySBO * operation.InHouseRatio;
             }

@@ -173,9 +173,9 @@ namespace TorveRex
 
             switch (prodOrderLine.RowType)
             {
-                // A Normal row (value 0) is stored on the order as a StockItem. It then goes on to
+                // A Normal row (value 24) is stored on the order as a StockItem. It then goes on to
                 // the StockItem case below, so its quantities are scaled in the same way.
-                case BxPPSDataSet.VVBOMRowTypeEnum.Normal: // value = 0
+                case BxPPSDataSet.VVBOMRowTypeEnum.Normal: // value = 24
                     prodOrderLine.RowType = BxPPSDataSet.VVBOMRowTypeEnum.StockItem;
                     goto case BxPPSDataSet.VVBOMRowTypeEnum.StockItem;
 

@@ -266,7 +266,7 @@ namespace TorveRex
                 // These calls are outside the transaction rollback, so a rolled back order still
                 // uses up its numbers.
                 prodOrder.UserFields.Fields.Item(BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ProductionOrders.BxIDColumn)).Value = BxPPS_DALModulesManager.Get(tx.DBConnectionParams).GetSequenceService().GetNextNumber();
-                // LA-1185
+                // The order's base quantity is set to 1.
                 prodOrder.UserFields.Fields.Item(BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ProductionOrders.BaseQuantityColumn)).Value = 1;
                 prodOrder.UserFields.Fields.Item(BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ProductionOrders.CustomCodeColumn)).Value = csvProdOrder.ProdOrderHeader.CustomCode;
                 // Set the line fields
