@@ -518,10 +518,10 @@ namespace TorveRex
             {
                 try
                 {
-                    var objList = this.ProdOrderOperationParametersQueryByObjEntryInsideTransaction(dal, tx, objEntry);
+                    var parameters = this.ProdOrderOperationParametersQueryByObjEntryInsideTransaction(dal, tx, objEntry);
 
                     tx.Commit();
-                    return objList;
+                    return parameters;
 
                 }
                 catch (Exception ex)

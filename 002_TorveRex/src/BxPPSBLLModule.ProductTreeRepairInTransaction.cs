@@ -54,9 +54,9 @@ namespace TorveRex
                 tmp.Delete();
                 tmp=null;
 
-				// res4 holds every line of this tree. It is the set that is repaired and, when
+				// treeLines holds every line of this tree. It is the set that is repaired and, when
 				// anything changed, written back as a whole.
-				BxPPSDataObjectSet.ProductTrees_LinesObjectList res4 = ProductTreesLineQueryByProductCodeInTransaction(DAL, tx, productTree.TreeCodeSBO); 
+				BxPPSDataObjectSet.ProductTrees_LinesObjectList treeLines = ProductTreesLineQueryByProductCodeInTransaction(DAL, tx, productTree.TreeCodeSBO); 
 				var prodTreeOperationObjList = new List<BxPPSDataObjectSet.ProductTreeOperationObjectList>();
                 var prodTreeOperationObj = new BxPPSDataObjectSet.ProductTreeOperationObjectList();
                 var prodTreeOperationResourceRequirementObjList = new List<BxPPSDataObjectSet.ProductTreeOperationResourceRequirementsObjectList>();
@@ -84,7 +84,7 @@ namespace TorveRex
 					hasBeenRepaired = true;
 				}
 
-                if (res4.Count>0)
+                if (treeLines.Count>0)
                 {
                     // Prepare variables.
 
@@ -94,7 +94,7 @@ namespace TorveRex
                     operationParentCodeList.Add(productTree.TreeCodeSBO);
                     List<string> supplierCodeList = new List<string>();
                     List<string> bomLineList = new List<string>();
-                    foreach (BxPPSDataObjectSet.ProductTrees_LinesObjectRow row in res4)
+                    foreach (BxPPSDataObjectSet.ProductTrees_LinesObjectRow row in treeLines)
                     {
                         // Only lines that already have an identifier can be looked up elsewhere.
                         // Blank ones get a new number further down.
@@ -142,7 +142,7 @@ namespace TorveRex
                     // Collect the item codes and the operation codes
                     // of the Bill Of Materials lines.
 
-                    foreach (BxPPSDataObjectSet.ProductTrees_LinesObjectRow row in res4)
+                    foreach (BxPPSDataObjectSet.ProductTrees_LinesObjectRow row in treeLines)
                     {
                         // Each item code is listed once, so the item and manufacturing-operation
                         // queries get no duplicates.
@@ -194,7 +194,7 @@ namespace TorveRex
                     // Start Repairing Bill of materials lines
                     // (e.g.: no operation for a row of type
                     // "Operation", duplicated operations, etc.).
-                    foreach (BxPPSDataObjectSet.ProductTrees_LinesObjectRow rowLineList in res4)
+                    foreach (BxPPSDataObjectSet.ProductTrees_LinesObjectRow rowLineList in treeLines)
                     {
                         if (rowLineList.RowType == BxPPSDataSet.VVBOMRowTypeEnum.Operation)
                         {
@@ -232,22 +232,22 @@ namespace TorveRex
                     // Icon paths are built once, up front. Every row compares against the same
                     // strings, so any difference in the path, including case, counts as a wrong
                     // icon.
-                    string bimathByProductIcon = Path.Combine(bxImagesDir, PICPATH_ByProductIcon),
-                          bimathCostIcon = Path.Combine(bxImagesDir, PICPATH_CostIcon),
-                          bimathMaterialIcon = Path.Combine(bxImagesDir, PICPATH_MaterialIcon),
-                          bimathMaterialMakeIcon = Path.Combine(bxImagesDir, PICPATH_MaterialMakeIcon),
-                          bimathOperationIcon = Path.Combine(bxImagesDir, PICPATH_OperationIcon),
-                          bimathOperationOutsourcedIcon = Path.Combine(bxImagesDir, PICPATH_OperationOutsourcedIcon),
-                          bimathPhantomIcon = Path.Combine(bxImagesDir, PICPATH_PhantomIcon),
-                          bimathUnfinishedMaterialIcon = Path.Combine(bxImagesDir, PICPATH_UnfinishedMaterialIcon),
-                          bimathUnfinishedProductIcon = Path.Combine(bxImagesDir, PICPATH_UnfinishedProductIcon);
+                    string pathByProductIcon = Path.Combine(bxImagesDir, PICPATH_ByProductIcon),
+                          pathCostIcon = Path.Combine(bxImagesDir, PICPATH_CostIcon),
+                          pathMaterialIcon = Path.Combine(bxImagesDir, PICPATH_MaterialIcon),
+                          pathMaterialMakeIcon = Path.Combine(bxImagesDir, PICPATH_MaterialMakeIcon),
+                          pathOperationIcon = Path.Combine(bxImagesDir, PICPATH_OperationIcon),
+                          pathOperationOutsourcedIcon = Path.Combine(bxImagesDir, PICPATH_OperationOutsourcedIcon),
+                          pathPhantomIcon = Path.Combine(bxImagesDir, PICPATH_PhantomIcon),
+                          pathUnfinishedMaterialIcon = Path.Combine(bxImagesDir, PICPATH_UnfinishedMaterialIcon),
+                          pathUnfinishedProductIcon = Path.Combine(bxImagesDir, PICPATH_UnfinishedProductIcon);
 
 
                     #endregion
 
                     // Each line's type and icon follow from its item. The identifier is checked
                     // next, then the linked operation.
-                    foreach (BxPPSDataObjectSet.ProductTrees_LinesObjectRow rowLinesList in res4)
+                    foreach (BxPPSDataObjectSet.ProductTrees_LinesObjectRow rowLinesList in treeLines)
                     {                    
                         BxPPSDataSet.ItemsRow rowItem = itemTable.FindByItemCode(rowLinesList.ItemCodeSBO);
 
@@ -256,10 +256,10 @@ namespace TorveRex
                         if (rowItem.ItemRole == BxPPSDataSet.VVItemRoleEnum.Optional)
                         {
                             if (rowLinesList.RowType != BxPPSDataSet.VVBOMRowTypeEnum.Operation 
-                                || (rowLinesList.RowImage != bimathOperationIcon && rowLinesList.RowImage != bimathOperationOutsourcedIcon))
+                                || (rowLinesList.RowImage != pathOperationIcon && rowLinesList.RowImage != pathOperationOutsourcedIcon))
                             {
                                 rowLinesList.RowType = BxPPSDataSet.VVBOMRowTypeEnum.Operation;
-                                rowLinesList.RowImage = bimathOperationIcon;
+                                rowLinesList.RowImage = pathOperationIcon;
                                 hasBeenRepaired = true;
                             }
                         }
@@ -276,20 +276,20 @@ namespace TorveRex
                                     if (rowLinesList.QuantitySBO > 0.0M)
                                     {
                                         if (rowLinesList.RowType != BxPPSDataSet.VVBOMRowTypeEnum.UnfinishedProduct
-                                            || rowLinesList.RowImage != bimathUnfinishedMaterialIcon)
+                                            || rowLinesList.RowImage != pathUnfinishedMaterialIcon)
                                         {
                                             rowLinesList.RowType = BxPPSDataSet.VVBOMRowTypeEnum.UnfinishedProduct;
-                                            rowLinesList.RowImage = bimathUnfinishedMaterialIcon;
+                                            rowLinesList.RowImage = pathUnfinishedMaterialIcon;
                                             hasBeenRepaired = true;
                                         }
                                     }
                                     else
                                     {
                                         if (rowLinesList.RowType != BxPPSDataSet.VVBOMRowTypeEnum.NotIssued
-                                            || rowLinesList.RowImage != bimathUnfinishedProductIcon)
+                                            || rowLinesList.RowImage != pathUnfinishedProductIcon)
                                         {
                                             rowLinesList.RowType = BxPPSDataSet.VVBOMRowTypeEnum.NotIssued;
-                                            rowLinesList.RowImage = bimathUnfinishedProductIcon;
+                                            rowLinesList.RowImage = pathUnfinishedProductIcon;
                                             hasBeenRepaired = true;
                                         }
                                     }
@@ -302,10 +302,10 @@ namespace TorveRex
                                     if (rowLinesList.QuantitySBO < 0.0M)
                                     {
                                         if (rowLinesList.RowType != BxPPSDataSet.VVBOMRowTypeEnum.ByProduct
-                                           || rowLinesList.RowImage != bimathByProductIcon)
+                                           || rowLinesList.RowImage != pathByProductIcon)
                                         {
                                             rowLinesList.RowType = BxPPSDataSet.VVBOMRowTypeEnum.ByProduct;
-                                            rowLinesList.RowImage = bimathByProductIcon;
+                                            rowLinesList.RowImage = pathByProductIcon;
                                             hasBeenRepaired = true;
                                         }
                                     }
@@ -313,7 +313,7 @@ namespace TorveRex
                                     else if (rowLinesList.RowType == BxPPSDataSet.VVBOMRowTypeEnum.Unset)
                                     {
                                         rowLinesList.RowType = BxPPSDataSet.VVBOMRowTypeEnum.Material;
-                                        rowLinesList.RowImage = bimathMaterialIcon;
+                                        rowLinesList.RowImage = pathMaterialIcon;
                                         hasBeenRepaired = true;
                                     }
                                 }
@@ -323,15 +323,15 @@ namespace TorveRex
                                 if (rowLinesList.RowType == BxPPSDataSet.VVBOMRowTypeEnum.Material)
                                 {
                                     // if the item is a MAKE/Productive one
-                                    if (rowItem.ProcurementMethodSBO == BxPPSDataSet.VVProcurementMethodEnum.Productive && rowLinesList.RowImage != bimathMaterialMakeIcon)
+                                    if (rowItem.ProcurementMethodSBO == BxPPSDataSet.VVProcurementMethodEnum.Productive && rowLinesList.RowImage != pathMaterialMakeIcon)
                                     {
-                                        rowLinesList.RowImage = bimathMaterialMakeIcon;
+                                        rowLinesList.RowImage = pathMaterialMakeIcon;
                                         hasBeenRepaired = true;
                                     }
                                     // if the item is a BUY/Purchase one
-                                    else if (rowItem.ProcurementMethodSBO == BxPPSDataSet.VVProcurementMethodEnum.Purchase && rowLinesList.RowImage != bimathMaterialIcon)
+                                    else if (rowItem.ProcurementMethodSBO == BxPPSDataSet.VVProcurementMethodEnum.Purchase && rowLinesList.RowImage != pathMaterialIcon)
                                     {
-                                        rowLinesList.RowImage = bimathMaterialIcon;
+                                        rowLinesList.RowImage = pathMaterialIcon;
                                         hasBeenRepaired = true;
                                     }
                                 }
@@ -345,10 +345,10 @@ namespace TorveRex
                                     // Phantom items become phantom bills. These are never
                                     // milestones and are always backflushed.
                                     if (rowLinesList.RowType != BxPPSDataSet.VVBOMRowTypeEnum.PhantomBill
-                                        || rowLinesList.RowImage != bimathPhantomIcon)
+                                        || rowLinesList.RowImage != pathPhantomIcon)
                                     {
                                         rowLinesList.RowType = BxPPSDataSet.VVBOMRowTypeEnum.PhantomBill;
-                                        rowLinesList.RowImage = bimathPhantomIcon;
+                                        rowLinesList.RowImage = pathPhantomIcon;
                                         rowLinesList.MilestoneType = BxPPSDataSet.VVMilestoneTypeEnum.NotAMilestone;
                                         rowLinesList.IssueMethodSBO = BxPPSDataSet.VVIssueMethodEnum.Backflush;
                                         // The line number is kept so that the issue method can
@@ -363,10 +363,10 @@ namespace TorveRex
                                     // Any other non-stock item is treated as a cost account line,
                                     // with the same milestone and backflush rules as a phantom.
                                     if (rowLinesList.RowType != BxPPSDataSet.VVBOMRowTypeEnum.CostAccount
-                                        || rowLinesList.RowImage != bimathCostIcon)
+                                        || rowLinesList.RowImage != pathCostIcon)
                                     {
                                         rowLinesList.RowType = BxPPSDataSet.VVBOMRowTypeEnum.CostAccount;
-                                        rowLinesList.RowImage = bimathCostIcon;
+                                        rowLinesList.RowImage = pathCostIcon;
                                         rowLinesList.MilestoneType = BxPPSDataSet.VVMilestoneTypeEnum.NotAMilestone;
                                         rowLinesList.IssueMethodSBO = BxPPSDataSet.VVIssueMethodEnum.Backflush;
                                         issueToBackflushForLinesWithBadNumbers.Add(rowLinesList.LineNumberSBO);
@@ -589,7 +589,7 @@ namespace TorveRex
                                 // The rounding precision comes from the company's quantity
                                 // accuracy setting. The cast requires tx to be the DI API
                                 // transaction, and any other type throws InvalidCastException.
-                                int Qtd = ((SAPbobsCOM.IAdminInfo)((SAPbobsCOM.ICompanyService)((SAPbobsCOM.ICompany)((BxDALforSBODIAPI.BxSBODITransaction)tx).Company).GetCompanyService()).GetAdminInfo()).AccuracyofQuantities;
+                                int quantityDecimals = ((SAPbobsCOM.IAdminInfo)((SAPbobsCOM.ICompanyService)((SAPbobsCOM.ICompany)((BxDALforSBODIAPI.BxSBODITransaction)tx).Company).GetCompanyService()).GetAdminInfo()).AccuracyofQuantities;
 
 
 
@@ -598,7 +598,7 @@ namespace TorveRex
                                 // Values are compared after rounding, so differences below the
                                 // shown precision are not counted as repairs. The stored value is
                                 // the unrounded base time.
-                                if (BxCoreUtility.Round(_jobTimeInSeconds_conv, Qtd) != BxCoreUtility.Round(_calculatedTime_converted, Qtd))
+                                if (BxCoreUtility.Round(_jobTimeInSeconds_conv, quantityDecimals) != BxCoreUtility.Round(_calculatedTime_converted, quantityDecimals))
                                 {
                                     _opTreeRow.JobTimeInSeconds = _calculatedTime_fromTimeBase;
 
@@ -643,7 +643,7 @@ namespace TorveRex
 
                     // Save changes to the BOM lines.
                     BxPPSDataSet.ProductTrees_LinesDataTable proTreeLinesTab = BxPPSDataSet.Me.NewProductTrees_LinesDataTable();
-                    res4.SaveToDataTableWithAllProperties(proTreeLinesTab);
+                    treeLines.SaveToDataTableWithAllProperties(proTreeLinesTab);
                     // Lines are matched on parent item and line number, so these two must be
                     // unchanged for the update to hit the same rows.
                     tx.UpdateUserFieldsInSBOTable<BxPPSDataSet.ProductTrees_LinesDataTable>(proTreeLinesTab, new DataColumn[] { BxPPSDataSet.Me.ProductTrees_Lines.ParentItemSBOColumn, BxPPSDataSet.Me.ProductTrees_Lines.LineNumberSBOColumn });

@@ -473,7 +473,7 @@ namespace TorveRex
 
             // Create a GR
             var docNumber = oigeRow.DocumentNumberSBO;
-            var undoDocNum = BxPPSLocalization.L.GoodsIssueUndoFormat(docNumber.ToString());
+            var undoRemark = BxPPSLocalization.L.GoodsIssueUndoFormat(docNumber.ToString());
             var lineNumber = 0;
 
             var ndt = BxPPSDataSet.Me.NewReceiptFromProductionLineRequestDataTable();
@@ -511,7 +511,7 @@ namespace TorveRex
                     BxCoreUtility.NULL_Int, // docEntry
                     now,
                     null,
-                    BXPREFIX_GoodsIssueUndo + undoDocNum, // Ref. 2
+                    BXPREFIX_GoodsIssueUndo + undoRemark, // Ref. 2
                     null,
                     false,
                     out errMsg,

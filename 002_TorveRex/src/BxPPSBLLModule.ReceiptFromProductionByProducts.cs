@@ -47,11 +47,11 @@ namespace TorveRex
 								{
 									// Get Purchase order document number.
 									string where = ClauseEQ(BxPPSDataSet.Me.PurchaseOrderLineExtension.CodeColumn, purchaseOrderLineExtCode);
-									PurchaseOrderLineExtensionRow purchaseOrderExtTable = dalModule.PurchaseOrderLineExtensionQuery(atx, where, null);
+									PurchaseOrderLineExtensionRow purchaseOrderExtRow = dalModule.PurchaseOrderLineExtensionQuery(atx, where, null);
 									// When no extension row matches, the document number stays
 									// NULL_Int and is passed on as such.
-									if (purchaseOrderExtTable != null)
-										purchaseOrderDocNum = purchaseOrderExtTable.PurchaseOrderDocNum;
+									if (purchaseOrderExtRow != null)
+										purchaseOrderDocNum = purchaseOrderExtRow.PurchaseOrderDocNum;
 								}
 
 								// Go through given lines and decide which of them are from outsourcing and which are regular receipts from production.
@@ -245,9 +245,9 @@ namespace TorveRex
 								{
 									// Get Purchase order document number.
 									string where = ClauseEQ(BxPPSDataSet.Me.PurchaseOrderLineExtension.CodeColumn, purchaseOrderLineExtCode);
-									PurchaseOrderLineExtensionRow purchaseOrderExtTable = dalModule.PurchaseOrderLineExtensionQuery(atx, where, null);
-									if (purchaseOrderExtTable != null)
-										purchaseOrderDocNum = purchaseOrderExtTable.PurchaseOrderDocNum;
+									PurchaseOrderLineExtensionRow purchaseOrderExtRow = dalModule.PurchaseOrderLineExtensionQuery(atx, where, null);
+									if (purchaseOrderExtRow != null)
+										purchaseOrderDocNum = purchaseOrderExtRow.PurchaseOrderDocNum;
 								}
 
 								// Go through given lines and decide which of them are from outsourcing and which are regular receipts from production.

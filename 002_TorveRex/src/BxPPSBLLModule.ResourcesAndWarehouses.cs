@@ -540,22 +540,22 @@ namespace TorveRex
 
             // The first pass only gathers codes. Features and preferred resources are collected
             // without duplicates, and empty codes are skipped so they never reach an IN clause.
-            foreach (ProductTreeOperationResourceRequirementsObjectRow requirements in result)
+            foreach (ProductTreeOperationResourceRequirementsObjectRow requirement in result)
             {
-                if (!BxCoreUtility.IsEmpty(requirements.Feature) && !featureCodes.Contains(requirements.Feature))
-                    featureCodes.Add(requirements.Feature);
+                if (!BxCoreUtility.IsEmpty(requirement.Feature) && !featureCodes.Contains(requirement.Feature))
+                    featureCodes.Add(requirement.Feature);
                 // A key is added for every resource type that appears, even when no row of that
                 // type has a preferred resource. The later switch then sees that type and skips
                 // the query because its list is empty.
-                if (!resourceCodes.ContainsKey(requirements.ResourceType))
-                    resourceCodes.Add(requirements.ResourceType, new List<string>());
+                if (!resourceCodes.ContainsKey(requirement.ResourceType))
+                    resourceCodes.Add(requirement.ResourceType, new List<string>());
                 // The preferred code of every resource type is held in PreferredWorkCenter, and it
                 // is grouped by ResourceType so each type is looked up in its own table. For
                 // example, two tool rows with "T1" and one work-center row with "W1" give
                 // {Tools:[T1], WorkCenters:[W1]}.
-                if (!resourceCodes[requirements.ResourceType].Contains(requirements.PreferredWorkCenter) 
-                    && !BxCoreUtility.IsEmpty(requirements.PreferredWorkCenter))
-                    resourceCodes[requirements.ResourceType].Add(requirements.PreferredWorkCenter);
+                if (!resourceCodes[requirement.ResourceType].Contains(requirement.PreferredWorkCenter) 
+                    && !BxCoreUtility.IsEmpty(requirement.PreferredWorkCenter))
+                    resourceCodes[requirement.ResourceType].Add(requirement.PreferredWorkCenter);
             }
 
             //feature name

@@ -26,7 +26,7 @@ namespace TorveRex
         {
             using (BxPPSDALModule dalModule = BxPPS_DALModulesManager.Get(session).GetDALModule())
             {
-                using (BxIADONETTransaction txRO = StartADONETTransaction(dalModule, session))
+                using (BxIADONETTransaction tx = StartADONETTransaction(dalModule, session))
                 {
                     try
                     {
@@ -40,16 +40,16 @@ namespace TorveRex
 
                         // The recordset is opened only to run the DELETE and is then disposed at
                         // once. Nothing is read from it.
-                        using (txRO.GetRecordset(sql))
+                        using (tx.GetRecordset(sql))
                         {
                         }
                         // The delete takes effect only at this commit. Any exception rolls it back
                         // and rethrows with the original exception as the inner one.
-                        txRO.Commit();
+                        tx.Commit();
                     }
                     catch (Exception ex)
                     {
-                        txRO.Rollback();
+                        tx.Rollback();
                         throw new Exception(ex.Message, ex);
                     }
                 }

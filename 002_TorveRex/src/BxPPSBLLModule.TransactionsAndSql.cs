@@ -500,17 +500,17 @@ namespace TorveRex
 		{
 			using (BxPPSDALModule dal = BxPPS_DALModulesManager.Get(session).GetDALModule())
 			{
-				using (BxIADONETTransaction rot = StartADONETTransaction(dal, session))
+				using (BxIADONETTransaction tx = StartADONETTransaction(dal, session))
 				{
 					try
 					{
-						List<string> result = dal.GetUserDefinedColumnsForTable(rot, tableName);
-						rot.Commit();
+						List<string> result = dal.GetUserDefinedColumnsForTable(tx, tableName);
+						tx.Commit();
 						return result;
 					}
 					catch (Exception ex)
 					{
-						rot.Rollback();
+						tx.Rollback();
 						throw new Exception(ex.Message, ex);
 					}
 				}
@@ -1239,16 +1239,16 @@ namespace TorveRex
 		{
 			using (BxPPSDALModule dal = BxPPS_DALModulesManager.Get(session).GetDALModule())
 			{
-				using (BxIADONETTransaction rot = StartADONETTransaction(dal, session))
+				using (BxIADONETTransaction tx = StartADONETTransaction(dal, session))
 				{
 					try
 					{
-						int r = dal.SetupFKConstraints(rot);
-						rot.Commit();
+						int r = dal.SetupFKConstraints(tx);
+						tx.Commit();
 					}
 					catch (Exception ex)
 					{
-						rot.Rollback();
+						tx.Rollback();
 						throw new Exception(ex.Message, ex);
 					}
 				}
@@ -1264,14 +1264,14 @@ namespace TorveRex
 		{
 			using (BxPPSDALModule dal = BxPPS_DALModulesManager.Get(session).GetDALModule())
 			{
-				using (BxADONETTransaction rot = StartADONETTransaction(dal, session))
+				using (BxADONETTransaction tx = StartADONETTransaction(dal, session))
 				{
 					try
 					{
-						string strResult = dal.ValidateFKConstraints(rot);
+						string strResult = dal.ValidateFKConstraints(tx);
 						// The commit happens before the report is parsed, so a failure while
 						// parsing can no longer roll the transaction back.
-						rot.Commit();
+						tx.Commit();
 						string[] arr = strResult.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
 						string strError = "";
 						foreach (string st in arr)
@@ -1285,7 +1285,7 @@ namespace TorveRex
 					}
 					catch (Exception ex)
 					{
-						rot.Rollback();
+						tx.Rollback();
 						throw new Exception(ex.Message, ex);
 					}
 				}
@@ -1301,14 +1301,14 @@ namespace TorveRex
 		{
 			using (BxPPSDALModule dal = BxPPS_DALModulesManager.Get(session).GetDALModule())
 			{
-				using (BxADONETTransaction rot = StartADONETTransaction(dal, session))
+				using (BxADONETTransaction tx = StartADONETTransaction(dal, session))
 				{
 					try
 					{
 						string tb = "";
 						foreach (string tableName in tableNames)
 						{
-							int found = dal.ValidateBxIDColumn(rot, tableName);
+							int found = dal.ValidateBxIDColumn(tx, tableName);
 							// A result of -1 aborts the whole check and rolls the transaction
 							// back, so no partial list is returned.
 							if (found == -1)
@@ -1323,12 +1323,12 @@ namespace TorveRex
 						// Removes the comma that comes before the first name, because each name is
 						// appended with a comma in front of it.
 						tb = tb.TrimStart(',');
-						rot.Commit();
+						tx.Commit();
 						return tb;
 					}
 					catch (Exception ex)
 					{
-						rot.Rollback();
+						tx.Rollback();
 						throw new Exception(ex.Message, ex);
 					}
 				}

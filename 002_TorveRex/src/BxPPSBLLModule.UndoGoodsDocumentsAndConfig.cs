@@ -66,14 +66,14 @@ namespace TorveRex
             }
 
             // create document
-            string ignoredErrorMessage;
-            string sboReceiptDocNumberString = "";
+            string postingErrorMessage;
+            string sboReceiptDocEntryString = "";
             if (inLines.Count > 0)
             {
                 // The opposite posting of an issue is a goods receipt with the same items,
                 // quantities, warehouses, accounts and stock prices, numbered by the series
                 // configured under BXPPS005.
-                sboReceiptDocNumberString = dal.GoodsReceipt(
+                sboReceiptDocEntryString = dal.GoodsReceipt(
                     sboTx,
                     inLines,
                     serialsBatches,
@@ -85,14 +85,14 @@ namespace TorveRex
                     internalComments: null,
                     isFromProductionOrder: false,
                     sboDocNum: GetDocumentNumberingSeries_GoodsReceipt(sboTx),
-                    errorMessage: out ignoredErrorMessage
+                    errorMessage: out postingErrorMessage
                 );
 
                 // errorMessage is still null here, so the DAL's message always becomes the result;
                 // the caller commits only when it stays empty.
                 if (errorMessage == null)
                 {
-                    errorMessage = ignoredErrorMessage;
+                    errorMessage = postingErrorMessage;
                 }
             }
 
@@ -225,14 +225,14 @@ namespace TorveRex
             }
 
             // create document
-            string ignoredErrorMessage;
-            string sboIssueDocNumberString = "";
+            string postingErrorMessage;
+            string sboIssueDocEntryString = "";
             if (inLines.Count > 0)
             {
                 // The opposite posting of a receipt is a goods issue with the same items,
                 // quantities, warehouses, accounts and prices, numbered by the series configured
                 // under BXPPS002.
-                sboIssueDocNumberString = dal.GoodsIssue(
+                sboIssueDocEntryString = dal.GoodsIssue(
                     sboTx,
                     inLines,
                     null,
@@ -242,7 +242,7 @@ namespace TorveRex
                     remarks: BXPREFIX_GoodsIssueUndo + docRemarks,
                     internalComments: null,
                     isToProductionOrder: false,
-                    errorMessage: out ignoredErrorMessage,
+                    errorMessage: out postingErrorMessage,
                     sboDocNum: GetDocumentNumberingSeries_GoodsIssue(sboTx)
                 );
 
@@ -250,7 +250,7 @@ namespace TorveRex
                 // result; UndoGoodsReceipt rolls back whenever it is not empty.
                 if (errorMessage == null)
                 {
-                    errorMessage = ignoredErrorMessage;
+                    errorMessage = postingErrorMessage;
                 }
             }
 

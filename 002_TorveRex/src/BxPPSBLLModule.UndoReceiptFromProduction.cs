@@ -64,25 +64,25 @@ namespace TorveRex
                 }
             }
 
-            string docNum_ReceiptFromIssueUndoAsInventoryMovement = "";
-            string docNum_ReceiptFromProductionUndo = "";
+            string issueUndoDocEntryText = "";
+            string receiptUndoDocEntryText = "";
             // A document is posted only when it has lines, so either document number may stay
             // empty.
             if (rfplrTable.Count > 0)
             {
-                string docNum;
+                string postingError;
                 // The out value is treated as the error text. Only the first non-null one is kept,
                 // so the issue below cannot overwrite an error from this receipt.
-                docNum_ReceiptFromProductionUndo = dal.GoodsReceipt(sboTx, rfplrTable, null, null, BxCoreUtility.NULL_Int, now, wrightOffRecords_DocInfoMemoDetailContains, BXPREFIX_ReceiptFromProductionUndo + receiptUndoJournalMemo, null, false, out docNum, GetDocumentNumberingSeries_GoodsReceipt(sboTx));
+                receiptUndoDocEntryText = dal.GoodsReceipt(sboTx, rfplrTable, null, null, BxCoreUtility.NULL_Int, now, wrightOffRecords_DocInfoMemoDetailContains, BXPREFIX_ReceiptFromProductionUndo + receiptUndoJournalMemo, null, false, out postingError, GetDocumentNumberingSeries_GoodsReceipt(sboTx));
                 if (errorMessage == null)
-                    errorMessage = docNum;
+                    errorMessage = postingError;
             }
             if (gilrTable.Count > 0)
             {
-                string docNum;
-                docNum_ReceiptFromIssueUndoAsInventoryMovement = dal.GoodsIssue(sboTx, gilrTable, null, null, now, wrightOffRecords_DocInfoMemoDetailContains, BXPREFIX_ReceiptFromProductionUndo + receiptUndoJournalMemo, null, false, out docNum, GetDocumentNumberingSeries_GoodsIssue(sboTx));
+                string postingError;
+                issueUndoDocEntryText = dal.GoodsIssue(sboTx, gilrTable, null, null, now, wrightOffRecords_DocInfoMemoDetailContains, BXPREFIX_ReceiptFromProductionUndo + receiptUndoJournalMemo, null, false, out postingError, GetDocumentNumberingSeries_GoodsIssue(sboTx));
                 if (errorMessage == null)
-                    errorMessage = docNum;
+                    errorMessage = postingError;
             }
 
             // Any error stops the work before journal entries or quantities are touched.
@@ -91,18 +91,18 @@ namespace TorveRex
                 return;
             }
 
-            int transNumOfReceiptFromProductionUndo = BxCoreUtility.IntParse(docNum_ReceiptFromProductionUndo);
-            int transNumOfReceiptFromIssueUndoAsInventoryMovement = BxCoreUtility.IntParse(docNum_ReceiptFromIssueUndoAsInventoryMovement);
+            int receiptUndoDocEntry = BxCoreUtility.IntParse(receiptUndoDocEntryText);
+            int issueUndoDocEntry = BxCoreUtility.IntParse(issueUndoDocEntryText);
 
-            string subDocumentNumbers;
+            string journalError;
             // Counter journal entries are linked to the two new stock documents by their numbers
             // parsed above.
-            UndoJournalEntriesInTransaction(dal, sboTx, oignRow.DocEntrySBO, transNumOfReceiptFromProductionUndo, transNumOfReceiptFromIssueUndoAsInventoryMovement, null, wrightOffRecords_DocInfoMemoDetailContains, L.ReceiptFromProductionUndoFormat(BxCoreUtility.IntToString(oignRow.DocNumSBO)), out subDocumentNumbers);
+            UndoJournalEntriesInTransaction(dal, sboTx, oignRow.DocEntrySBO, receiptUndoDocEntry, issueUndoDocEntry, null, wrightOffRecords_DocInfoMemoDetailContains, L.ReceiptFromProductionUndoFormat(BxCoreUtility.IntToString(oignRow.DocNumSBO)), out journalError);
 
-            if (!BxCoreUtility.IsEmpty(subDocumentNumbers))
+            if (!BxCoreUtility.IsEmpty(journalError))
             {
                 if (errorMessage == null)
-                    errorMessage = subDocumentNumbers;
+                    errorMessage = journalError;
                 return;
             }
 

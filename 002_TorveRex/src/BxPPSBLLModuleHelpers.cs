@@ -97,8 +97,8 @@ namespace TorveRex {
 			resultMaterials = MaterialsGetAllMilestonedForProdOrderOperationAndPDCBooking(session, bookingRow);
 
 			// now get all the milestoned product lines for the production order lines (for this operation)
-			BxPPSDataObjectSet.ProductionOrders_LinesObjectList _projectionOrderLinesOfProducts = ProductsGetAllMilestonedForProdOrderOperationAndPDCBooking(session, bookingRow);
-			foreach (BxPPSDataObjectSet.ProductionOrders_LinesObjectRow _productsLine in _projectionOrderLinesOfProducts) {
+			BxPPSDataObjectSet.ProductionOrders_LinesObjectList _productionOrderLinesOfProducts = ProductsGetAllMilestonedForProdOrderOperationAndPDCBooking(session, bookingRow);
+			foreach (BxPPSDataObjectSet.ProductionOrders_LinesObjectRow _productsLine in _productionOrderLinesOfProducts) {
 				if ((_productsLine.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.Products && processproducts) || (_productsLine.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.Subproducts && processSubproducts) || (_productsLine.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.Materials && postingCodeWithNoMaterials)) {
 
 					// filter result: we are only reporting completely final feedback, including the final yield and scrap of the main product!
@@ -106,17 +106,17 @@ namespace TorveRex {
 				}
 			}
 
-			BxPPSDataObjectSet.ProductionOrdersObjectRow _productSOLine = ProdOrderGetByDocEntry(session, bookingRow.ProductionOrderDocEntry);
+			BxPPSDataObjectSet.ProductionOrdersObjectRow _prodOrder = ProdOrderGetByDocEntry(session, bookingRow.ProductionOrderDocEntry);
 			// The production order header is added as main product only when it is in the same
 			// milestone group as the operation line, and then only under the same milestone and
 			// posting-code rule as the lines.
-			if (_productSOLine.MilestoneGroup == prodOrderLineForOper.MilestoneGroup) {
+			if (_prodOrder.MilestoneGroup == prodOrderLineForOper.MilestoneGroup) {
 				// we are going to book documentos to the same production order that this milestone group belongs. 
-				// therefore, we need to populate the collection resultMainProduct from the row _productSOLine (we are going to report the documento to it!)
-				if ((_productSOLine.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.Products && processproducts) || (_productSOLine.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.Subproducts && processSubproducts) || (_productSOLine.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.Materials && postingCodeWithNoMaterials)) {
+				// therefore, we need to populate the collection resultMainProduct from the row _prodOrder (we are going to report the documento to it!)
+				if ((_prodOrder.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.Products && processproducts) || (_prodOrder.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.Subproducts && processSubproducts) || (_prodOrder.MilestoneType == BxPPSDataSet.VVMilestoneTypeEnum.Materials && postingCodeWithNoMaterials)) {
 
 					// filter result: we are only reporting completely final feedback, including the final yield and scrap of the main product!
-					resultMainProduct.Add(_productSOLine);
+					resultMainProduct.Add(_prodOrder);
 				}
 			}
 
@@ -393,9 +393,9 @@ namespace TorveRex {
 			// Only process feedback bookings count as job bookings, not setup or teardown ones.
 			// There is no employee filter and undone bookings are excluded. A null result makes
 			// the next line throw.
-			BxPPSDataSet.PDCBookingRow _lastSetupTeardownBooking = PDCBookingGetLast(session, workcenterCode, productionOrderOperationID, false, BxCoreUtility.NULL_Int, _postingCodes);
+			BxPPSDataSet.PDCBookingRow _lastJobBooking = PDCBookingGetLast(session, workcenterCode, productionOrderOperationID, false, BxCoreUtility.NULL_Int, _postingCodes);
 
-			DateTime _lastPostingDateAndTime = BxCoreUtility.JoinDateTimeComposite(_lastSetupTeardownBooking.PostingDate, _lastSetupTeardownBooking.PostingTime);
+			DateTime _lastPostingDateAndTime = BxCoreUtility.JoinDateTimeComposite(_lastJobBooking.PostingDate, _lastJobBooking.PostingTime);
 			return BxCoreUtility.DoubleToDecimal((currentDateAndTime - _lastPostingDateAndTime).TotalSeconds);
 		} // PDCBookingGetTimeSinceLastJobBooking
 	}

@@ -32,34 +32,34 @@ namespace TorveRex
             // The overlap test keeps every allocation that ends on or after fromDay and starts on
             // or before toDay, so bookings that only partly cover the range are included. For
             // example, a booking from the 3rd to the 9th matches a range from the 5th to the 6th.
-            string f = "(" + ClauseGE(BxPPSDataSet.Me.ResourceAllocation.DateToColumn, fromDay);
-            f += " AND " + ClauseLE(BxPPSDataSet.Me.ResourceAllocation.DateFromColumn, toDay) + ")";
+            string filter = "(" + ClauseGE(BxPPSDataSet.Me.ResourceAllocation.DateToColumn, fromDay);
+            filter += " AND " + ClauseLE(BxPPSDataSet.Me.ResourceAllocation.DateFromColumn, toDay) + ")";
             // An allocation counts as an unavailability when it has a reason code. Excluding null
             // reason codes leaves only those rows.
             if (onlyUnavs)
-                f += " AND NOT " + ClauseIsNull(BxPPSDataSet.Me.ResourceAllocation.ReasonCodeColumn);
+                filter += " AND NOT " + ClauseIsNull(BxPPSDataSet.Me.ResourceAllocation.ReasonCodeColumn);
             // Each code is quoted by ToSQLString and joined with ", ". For example, ["WC1","WC2"]
             // produces IN ('WC1', 'WC2').
-            f += " AND " + DBColumnName(BxPPSDataSet.Me.ResourceAllocation.WorkCenterCodeColumn) + " IN (";
+            filter += " AND " + DBColumnName(BxPPSDataSet.Me.ResourceAllocation.WorkCenterCodeColumn) + " IN (";
             if (workCenters.Count > 0)
             {
-                f += workCenters[0].ToSQLString();
+                filter += workCenters[0].ToSQLString();
                 for (int i = 1; i < workCenters.Count; i++)
                 {
                     {
-                        f += ", ";
-                        f += workCenters[i].ToSQLString();
+                        filter += ", ";
+                        filter += workCenters[i].ToSQLString();
                     }
                 }
             }
-            f += ")";
+            filter += ")";
             // With orderByResourceCodes set, rows are grouped by work centre first. Within each
             // group they are sorted by start date and then start time. Without it, only the date
             // and time order applies across all work centres.
-            string o = (orderByResourceCodes ? BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ResourceAllocation.WorkCenterCodeColumn) + ", " : "");
-            o += BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ResourceAllocation.DateFromColumn);
-            o += ", " + BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ResourceAllocation.TimeFromColumn);
-            return ResourceAllocationQuery(session, f, o);
+            string orderBy = (orderByResourceCodes ? BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ResourceAllocation.WorkCenterCodeColumn) + ", " : "");
+            orderBy += BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ResourceAllocation.DateFromColumn);
+            orderBy += ", " + BxCoreUtility.DBColumnName(BxPPSDataSet.Me.ResourceAllocation.TimeFromColumn);
+            return ResourceAllocationQuery(session, filter, orderBy);
         }
 
         /// <summary>

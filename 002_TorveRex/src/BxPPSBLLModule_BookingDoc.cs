@@ -179,29 +179,29 @@ namespace TorveRex
                         }
                         // Maps each item code to the warehouses its issue and receipt lines used;
                         // a warehouse can appear more than once when several lines share it.
-                        BxDictionary<string, List<string>> prodOrderstodescription = new BxDictionary<string, List<string>>();
+                        BxDictionary<string, List<string>> warehousesByItemCode = new BxDictionary<string, List<string>>();
                         // Use in Step 4 to perform the updates to consolidate item name in Items Table and acc. date stamp in ProdOrders
                         foreach (BxPPSDataSet.GoodsIssueRow gir in giTable)
                         {
                             foreach (BxPPSDataSet.GoodsIssueLinesRow girl in gir.Lines)
                             {
-                                if (!(prodOrderstodescription.ContainsKey(girl.ItemCodeSBO)))
-                                    prodOrderstodescription.Add(girl.ItemCodeSBO, new List<string>());
-                                prodOrderstodescription[girl.ItemCodeSBO].Add(girl.WarehouseCodeSBO);
+                                if (!(warehousesByItemCode.ContainsKey(girl.ItemCodeSBO)))
+                                    warehousesByItemCode.Add(girl.ItemCodeSBO, new List<string>());
+                                warehousesByItemCode[girl.ItemCodeSBO].Add(girl.WarehouseCodeSBO);
                             }
                         }
                         foreach (BxPPSDataSet.GoodsReceiptRow grr in grTable)
                         {
                             foreach (BxPPSDataSet.GoodsReceiptLinesRow grlr in grr.Lines)
                             {
-                                if (!(prodOrderstodescription.ContainsKey(grlr.ItemCodeSBO)))
-                                    prodOrderstodescription.Add(grlr.ItemCodeSBO, new List<string>());
-                                prodOrderstodescription[grlr.ItemCodeSBO].Add(grlr.WarehouseCodeSBO);
+                                if (!(warehousesByItemCode.ContainsKey(grlr.ItemCodeSBO)))
+                                    warehousesByItemCode.Add(grlr.ItemCodeSBO, new List<string>());
+                                warehousesByItemCode[grlr.ItemCodeSBO].Add(grlr.WarehouseCodeSBO);
                             }
                         }
                         // The Step (3) to perform the updates to consolidate item name in Items Table and acc. date stamp in ProdOrders (end)
                         // Step (4) Begins
-                        foreach (string itemCode in prodOrderstodescription.Keys)
+                        foreach (string itemCode in warehousesByItemCode.Keys)
                         {
                             // Consolidating ItemName in Items TABLE
                             string sql = "UPDATE " + BxPPSDataSet.Me.Items.QDBTableName() + " SET " + BxPPSDataSet.Me.Items.ItemNameSBOColumn.DBColumnName() + " = " + BxPPSDataSet.Me.Items.ItemNameSBOColumn.DBColumnName() + " WHERE " + BxPPSDataSet.Me.Items.ItemCodeSBOColumn.ClauseEQ(itemCode);
@@ -214,7 +214,7 @@ namespace TorveRex
                             }
                             // Final Part of Consolidating ItemName in Items TABLE
                             // Consolidating InStock in ItemWarehouseInfo TABLE
-                            foreach (string warehouseCode in prodOrderstodescription[itemCode])
+                            foreach (string warehouseCode in warehousesByItemCode[itemCode])
                             {
                                 sql = "UPDATE " + BxPPSDataSet.Me.ItemWarehouseInfo.QDBTableName() + " SET " + BxPPSDataSet.Me.ItemWarehouseInfo.InStockSBOColumn.DBColumnName() + " = " + BxPPSDataSet.Me.ItemWarehouseInfo.InStockSBOColumn.DBColumnName() + " WHERE " + BxPPSDataSet.Me.ItemWarehouseInfo.ItemCodeSBOColumn.ClauseEQ(itemCode) + " AND " + BxPPSDataSet.Me.ItemWarehouseInfo.WarehouseCodeSBOColumn.ClauseEQ(warehouseCode);
                                 using (IDataReader reader = transactionWrt.GetRecordset(sql))

@@ -285,9 +285,9 @@ namespace TorveRex
             BxIADONETTransaction tx,
             BxPPSDataObjectSet.ProductionOrdersObjectRow prodOrder)
         {
-            bool _1 = false, _2 = false;
-            ProdOrderRepairIfBrokenInner(prodOrder, bxImagesDir, ref _1,
-                                           ref _2, dal, tx, defaultAllocationStrategy);
+            bool hasBeenRepaired = false, needsUpdate = false;
+            ProdOrderRepairIfBrokenInner(prodOrder, bxImagesDir, ref hasBeenRepaired,
+                                           ref needsUpdate, dal, tx, defaultAllocationStrategy);
         }
 
         /// <summary>
