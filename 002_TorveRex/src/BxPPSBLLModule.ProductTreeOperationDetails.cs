@@ -49,7 +49,7 @@ namespace TorveRex
                         // for the code both give null, so callers cannot tell "not found" from
                         // "ambiguous".
                         if (opResReqs.Count == 1)
-                            return (ProductTreeOperationResourceRequirementsObjectRow)opResReqs[0];
+                            return opResReqs[0];
                         return null;
                     }
                     catch (Exception x) { tx.Rollback(); throw new Exception(x.Message, x); }

@@ -447,7 +447,7 @@ namespace TorveRex
                     MaCCCostAmountSetAllAdded(operation.CostAmounts);
             }
 
-            (rOp as DataRow).Delete();
+            rOp.Delete();
             // The head scratch row is discarded only after both branches have written it.
             rOp = null;
 

@@ -570,8 +570,7 @@ namespace TorveRex
                             ItemsGetByItemCodeInner(operation.OperationCode, dl, tx).PurchaseUnitSBO;
                         // A zero items-per-unit value is replaced by one, so the stored ratio is
                         // never zero. For example, 0 becomes 1 and 12 stays 12.
-                        decimal ItemsPerOutsourcingUoM = (operation.ItemsPerOutsourcingUnit == decimal.Zero ? decimal.One : operation.ItemsPerOutsourcingUnit);
-                        pLiExRow.ItemsPerOutsourcingUoM = ItemsPerOutsourcingUoM;
+                        pLiExRow.ItemsPerOutsourcingUoM = (operation.ItemsPerOutsourcingUnit == decimal.Zero ? decimal.One : operation.ItemsPerOutsourcingUnit);
                         // The outsourcing quantity comes from the PO line quantity, while
                         // QuantityOnOrder holds the inventory quantity passed in. The two are kept
                         // as separate figures.
@@ -639,8 +638,7 @@ namespace TorveRex
                             ItemsGetByItemCodeInner(operation.OperationCode, dl, tx).PurchaseUnitSBO;
                         // A zero items-per-unit value is replaced by one, as for purchase orders.
                         // For example, 0 becomes 1 and 5 stays 5.
-                        decimal ItemsPerOutsourcingUoM = (operation.ItemsPerOutsourcingUnit == decimal.Zero ? decimal.One : operation.ItemsPerOutsourcingUnit);
-                        quoteLiExRow.ItemsPerOutsourcingUoM = ItemsPerOutsourcingUoM;
+                        quoteLiExRow.ItemsPerOutsourcingUoM = (operation.ItemsPerOutsourcingUnit == decimal.Zero ? decimal.One : operation.ItemsPerOutsourcingUnit);
                         quoteLiExRow.OutsourcingQuantityQuoted = quoteLiRow.QuantitySBO;
                         // Code and Name share one sequence number.
                         quoteLiExRow.Code = quoteLiExRow.Name = BxPPS_BLLModulesManager.Get(session).GetSequenceService().GetNextNumber();

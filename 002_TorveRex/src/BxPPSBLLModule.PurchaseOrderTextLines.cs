@@ -34,7 +34,7 @@ namespace TorveRex
 			// The DAL module and the transaction are disposed in reverse order on exit. All the
 			// text lines are written in a single transaction, so either all of them or none of
 			// them are stored.
-			using ( BxPPSDALModule dalModule = (BxPPSDALModule)BxPPS_DAL.BxPPS_DALModulesManager.Get( session ).GetDALModule() )
+			using ( BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get( session ).GetDALModule() )
 			using ( BxIADONETTransaction transaction = StartADONETTransaction( dalModule, session ) )
 			{
 				try
@@ -135,15 +135,15 @@ namespace TorveRex
 						transaction, 
 						dTable );
 
-					( ( BxIDALTransaction )transaction ).Commit();
+					transaction.Commit();
 				}
 				catch( Exception exc )
 				{
 					// Rollback is attempted only while the transaction is still open, because a
 					// failure after Commit must not roll back again. The original exception is
 					// kept as the inner exception.
-					if ( ( ( BxIDALTransaction )transaction ).InTransaction )
-						( ( BxIDALTransaction )transaction ).Rollback();
+					if ( transaction.InTransaction )
+						transaction.Rollback();
 					throw new Exception( exc.Message, exc );
 				}
 			}
@@ -164,7 +164,7 @@ namespace TorveRex
 			decimal quantity, 
 			BxPPSDataObjectSet.ProductionOrderOperationObjectRow operation )
 		{
-			using ( BxPPSDALModule dalModule = (BxPPSDALModule)BxPPS_DAL.BxPPS_DALModulesManager.Get( session ).GetDALModule() )
+			using ( BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get( session ).GetDALModule() )
 			using ( BxIADONETTransaction transaction = StartADONETTransaction( dalModule, session ) )
 			{
 				try
@@ -251,12 +251,12 @@ namespace TorveRex
 						transaction, 
 						dTable );
 
-					( ( BxIDALTransaction )transaction ).Commit();
+					transaction.Commit();
 				}
 				catch( Exception exc )
 				{
-					if ( ( ( BxIDALTransaction )transaction ).InTransaction )
-						( ( BxIDALTransaction )transaction ).Rollback();
+					if ( transaction.InTransaction )
+						transaction.Rollback();
 					throw new Exception( exc.Message, exc );
 				}
 			}
@@ -569,7 +569,7 @@ namespace TorveRex
             decimal quantityDelivered,
             decimal quantityPlanned )
         {
-            using ( BxPPSDALModule dalModule = (BxPPSDALModule)BxPPS_DAL.BxPPS_DALModulesManager.Get( session ).GetDALModule() )
+            using ( BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get( session ).GetDALModule() )
             using ( BxISBODITransaction transaction = StartSBODITransaction( dalModule, session, false ) )
             {
                 try
@@ -595,14 +595,14 @@ namespace TorveRex
                         dTable.AddPurchaseOrderLineMaterialsRow( matRow );
                     }
 
-                    (( BxIDALTransaction )transaction).UpdateUserTable( dTable );
+                    transaction.UpdateUserTable( dTable );
 
-                    (( BxIDALTransaction )transaction).Commit();
+                    transaction.Commit();
                 }
                 catch ( Exception exc )
                 {
-                    if ( (( BxIDALTransaction )transaction).InTransaction )
-                        (( BxIDALTransaction )transaction).Rollback();
+                    if ( transaction.InTransaction )
+                        transaction.Rollback();
                     throw new Exception( exc.Message, exc );
                 }
             }
@@ -621,7 +621,7 @@ namespace TorveRex
             decimal quantityDelivered,
             decimal quantityPlanned )
         {
-            using ( BxPPSDALModule dalModule = (BxPPSDALModule)BxPPS_DAL.BxPPS_DALModulesManager.Get( session ).GetDALModule() )
+            using ( BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get( session ).GetDALModule() )
             using ( BxISBODITransaction transaction = StartSBODITransaction( dalModule, session, false ) )
             {
                 try
@@ -645,14 +645,14 @@ namespace TorveRex
                         dTable.AddPurchaseQuotationLineMaterialsRow( matRow );
                     }
 
-                    (( BxIDALTransaction )transaction).UpdateUserTable( dTable );
+                    transaction.UpdateUserTable( dTable );
 
-                    (( BxIDALTransaction )transaction).Commit();
+                    transaction.Commit();
                 }
                 catch ( Exception exc )
                 {
-                    if ( (( BxIDALTransaction )transaction).InTransaction )
-                        (( BxIDALTransaction )transaction).Rollback();
+                    if ( transaction.InTransaction )
+                        transaction.Rollback();
                     throw new Exception( exc.Message, exc );
                 }
             }
@@ -664,18 +664,18 @@ namespace TorveRex
         /// </summary>
         public virtual void PurchaseOrderLineMaterialsUpdate( BxDBConnectionParams session, BxPPSDataSet.PurchaseOrderLineMaterialsDataTable materials )
         {
-            using ( BxPPSDALModule dalModule = (BxPPSDALModule)BxPPS_DAL.BxPPS_DALModulesManager.Get( session ).GetDALModule() )
+            using ( BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get( session ).GetDALModule() )
             using ( BxISBODITransaction transaction = StartSBODITransaction( dalModule, session, false ) )
             {
                 try
                 {
-                    (( BxIDALTransaction )transaction).UpdateUserTable( materials );
-                    (( BxIDALTransaction )transaction).Commit();
+                    transaction.UpdateUserTable( materials );
+                    transaction.Commit();
                 }
                 catch ( Exception exc )
                 {
-                    if ( (( BxIDALTransaction )transaction).InTransaction )
-                        (( BxIDALTransaction )transaction).Rollback();
+                    if ( transaction.InTransaction )
+                        transaction.Rollback();
                     throw new Exception( exc.Message, exc );
                 }
             }

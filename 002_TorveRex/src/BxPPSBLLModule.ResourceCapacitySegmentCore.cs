@@ -503,8 +503,8 @@ namespace TorveRex
                             else newRow.PrevSegmentDate = BxCoreUtility.NULL_Date;
                         }
 
-                        newRow.Code = frstCode.ToString();
-                        newRow.Name = frstCode.ToString();
+                        newRow.Code = frstCode;
+                        newRow.Name = frstCode;
 
                         newRow.ShiftCode = shift.Code;
                         newRow.Shift = shift.Shift;

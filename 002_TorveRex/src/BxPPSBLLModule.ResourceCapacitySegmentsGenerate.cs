@@ -40,10 +40,10 @@ namespace TorveRex {
           filter = BxModuleBase.ClauseEQ(capSegTable.EmployeeResCodeColumn, resourceRow.Code) + " AND ";
           break;
         case BxPPSDataSet.VVOperationResourceTypeEnum.Tool:
-          filter = BxModuleBase.ClauseEQ(capSegTable.ToolCodeColumn, resourceRow.Code).ToString() + " AND ";
+          filter = BxModuleBase.ClauseEQ(capSegTable.ToolCodeColumn, resourceRow.Code) + " AND ";
           break;
         case BxPPSDataSet.VVOperationResourceTypeEnum.Constraint:
-          filter = BxModuleBase.ClauseEQ(capSegTable.ConstraintCodeColumn, resourceRow.Code).ToString() + " AND ";
+          filter = BxModuleBase.ClauseEQ(capSegTable.ConstraintCodeColumn, resourceRow.Code) + " AND ";
           break;
         default:
           throw new Exception(BxPPSLocalization.C.ExceptionUnhandledResourceType(resourceRow.ResourceType.ToString()));

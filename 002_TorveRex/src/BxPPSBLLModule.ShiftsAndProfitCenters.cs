@@ -120,10 +120,8 @@ namespace TorveRex
 					{
 						var newShftDayTypes = BxPPSDataSet.Me.NewShiftDayTypeDataTable();
 						var newShiftDayType = newShftDayTypes.NewShiftDayTypeRow();
-						var code1 = code;
-						var name1 = name;
-						newShiftDayType.Code = code1;
-						newShiftDayType.Name = name1;
+						newShiftDayType.Code = code;
+						newShiftDayType.Name = name;
 						newShftDayTypes.AddShiftDayTypeRow(newShiftDayType);
 						// One row with the given code and name is written; a code that already
 						// exists fails in the DI update and is rolled back.

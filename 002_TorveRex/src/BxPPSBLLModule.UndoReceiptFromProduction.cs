@@ -339,8 +339,7 @@ namespace TorveRex
                     if (prodOrderDocEntry == BxCoreUtility.NULL_Int)
                         throw new Exception("No prodOrderDocNumOrEntry found for receipt from production: " + oignRow.DocNumSBO);
 
-                    int prodOrderDocEntry2 = prodOrderDocEntry;
-                    UndoReceiptFromProductionInTransaction(DAL, sboTx, oignRow, oinmTable, ojdtTable, lines, prodOrderDocEntry2, now, out errorMessage);
+                    UndoReceiptFromProductionInTransaction(DAL, sboTx, oignRow, oinmTable, ojdtTable, lines, prodOrderDocEntry, now, out errorMessage);
 
                     if (BxCoreUtility.IsEmpty(errorMessage))
                     {

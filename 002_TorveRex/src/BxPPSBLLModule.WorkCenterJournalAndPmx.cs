@@ -411,7 +411,7 @@ namespace TorveRex
 
             BxDBConnectionParams newSession = new BxDBConnectionParams(session.Server, PMXExtraDbName, session.UserName, session.Password, session.Language, session.SAUser, session.SAPassword);
 
-            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(newSession).GetDALModule() as BxPPSDALModule)
+            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(newSession).GetDALModule())
             {
                 using (BxIADONETTransaction tx = StartADONETTransaction(dalModule, newSession))
                 {
@@ -483,7 +483,7 @@ namespace TorveRex
             string sql = String.Format("SELECT {0}, {1} FROM {2} WHERE {1} = {3};",
                 "InternalKey", "SSCC", "PMX_LUID", BxCoreUtility.ToSQLString(sscc));
 
-            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule() as BxPPSDALModule)
+            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule())
             {
                 using (BxIADONETTransaction tx = StartADONETReadOnlyTransaction(dalModule, session))
                 {
@@ -522,7 +522,7 @@ namespace TorveRex
             if (!BxCoreUtility.IsEmpty(storeLocationCode))
                 sql += String.Format(" WHERE {0} = {1};", "StorLocCode", BxCoreUtility.ToSQLString(storeLocationCode));
 
-            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule() as BxPPSDALModule)
+            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule())
             {
                 using (BxIADONETTransaction tx = StartADONETReadOnlyTransaction(dalModule, session))
                 {
@@ -566,7 +566,7 @@ namespace TorveRex
 
             string sql = string.Format(@"SELECT {0} FROM {1};", "DefaultQSCodeProduction", "PMX_OSCO");
 
-            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule() as BxPPSDALModule)
+            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule())
             {
                 using (BxIADONETTransaction tx = StartADONETReadOnlyTransaction(dalModule, session))
                 {
@@ -627,7 +627,7 @@ namespace TorveRex
         /// <returns>the item in question with the UDF fields filled in, if the PMX interface should apply to the given item.</returns>
         public BxPPSDataSet.ItemsRow PMX_ItemsGetByItemCode(BxDBConnectionParams session, string itemCode)
         {
-            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule() as BxPPSDALModule)
+            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule())
             {
                 using (BxIADONETTransaction tx = StartADONETReadOnlyTransaction(dalModule, session))
                 {
@@ -707,7 +707,7 @@ namespace TorveRex
         /// <param name="toAdd">rows to add</param>
         public virtual void BatchReplaceHistory_Add(BxDBConnectionParams session, BxPPSDataSet.BatchReplaceHistoryDataTable toAdd)
         {
-            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule() as BxPPSDALModule)
+            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule())
             {
                 using (BxIADONETTransaction tx = StartADONETTransaction(dalModule, session))
                 {
@@ -736,7 +736,7 @@ namespace TorveRex
         /// <returns>the results</returns>
         public virtual BxPPSDataSet.PDCSerialBatchDataTable PDCSerialBatchQueryForPDCBookingCode(BxDBConnectionParams session, string pdcBookingCode, bool includeMaterials, bool includeProducts, string lineID)
         {
-            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule() as BxPPSDALModule)
+            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule())
             {
                 using (BxIADONETTransaction tx = StartADONETReadOnlyTransaction(dalModule, session))
                 {
@@ -774,7 +774,7 @@ namespace TorveRex
         /// <returns>the results</returns>
         public virtual BxPPSDataSet.PDCBinLocationDataTable PDCBinLocationQueryForPDCBookingCode(BxDBConnectionParams session, string pdcBookingCode, bool includeMaterials, bool includeProducts, string lineID)
         {
-            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule() as BxPPSDALModule)
+            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule())
             {
                 using (BxIADONETTransaction tx = StartADONETReadOnlyTransaction(dalModule, session))
                 {
@@ -811,7 +811,7 @@ namespace TorveRex
         /// <returns>the results</returns>
         public virtual BxPPSDataSet.PDCSerialBatchDataTable PDCSerialBatchQueryForPDCBookingCodesAndItemCodeAndBatchNumber(BxDBConnectionParams session, List<string> pdcBookingCodes, string itemCode, string batchNumber)
         {
-            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule() as BxPPSDALModule)
+            using (BxPPSDALModule dalModule = BxPPS_DAL.BxPPS_DALModulesManager.Get(session).GetDALModule())
             {
                 using (BxIADONETTransaction tx = StartADONETReadOnlyTransaction(dalModule, session))
                 {

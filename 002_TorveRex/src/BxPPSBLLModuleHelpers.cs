@@ -250,7 +250,7 @@ namespace TorveRex {
 
 								// A null is added for a pair with no match, so the result has one
 								// entry per input pair in the same order, duplicates included.
-								_result.Add(null as BxPPSDataSet.PDCBookingRow);
+								_result.Add(null);
 							}
 						}
 

@@ -435,7 +435,7 @@ namespace TorveRex {
                                     if (allocationExists) stx.UpdateUserTable<ResourceAllocationDataTable>(allocations2update);
 								
                                     // Actualiza el estado de la línea del operation
-                                    ProductionOrderOperationObjectRow operation0 = operations[0] as ProductionOrderOperationObjectRow;
+                                    ProductionOrderOperationObjectRow operation0 = operations[0];
                                     // processed becomes true once any allocation has started or
                                     // completed. notprocessed stays true only while no allocation
                                     // is NotStarted, Paused, Interrupted, InProgress or

@@ -79,7 +79,7 @@ namespace TorveRex
                         BxPPSDataObjectSet.ProductionOrderOperationObjectList pdpoolist = DAL.ProdOrderOperationsQuery(transactionRead, BxPPSDataSet.Me.ProductionOrderOperation.CodeColumn.ClauseEQ(dr.ProductionOrderOperationID), null);
                         // Takes the first operation returned for the booking's operation code; an
                         // empty result throws here and ends in the wrapped exception.
-                        BxPPSDataObjectSet.ProductionOrderOperationObjectRow poo = (BxPPSDataObjectSet.ProductionOrderOperationObjectRow)pdpoolist[0];
+                        BxPPSDataObjectSet.ProductionOrderOperationObjectRow poo = pdpoolist[0];
                         BxPPSDataObjectSet.ProductionOrders_LinesObjectList pdpollist;
                         // The booking counts as having a machine allocation only if it has an
                         // allocation code and that allocation row still exists; otherwise the

@@ -115,7 +115,7 @@ namespace TorveRex
 
             // This is the sum over all open purchase orders of the operation. Each supplier's
             // planned quantity is kept at no less than this sum.
-            var quantitiesOnOrder = (decimal)0.0M;
+            var quantitiesOnOrder = 0.0M;
             if (bo.PurchaseOrders != null)
             {
                 foreach (var purchaseOrder in bo.PurchaseOrders)
