@@ -112,7 +112,7 @@ namespace TorveRex
                                 // A document is reversed through the production path when any of
                                 // its lines has base type 202; one such line is enough to switch
                                 // the whole document.
-                                isIssueForProduction |= (girl.BaseDocumentTypeSBO == 202); // Production Order Document documents 
+                                isIssueForProduction |= (girl.BaseDocumentTypeSBO == (int)BoObjectTypes.oProductionOrders); // Production Order Document documents 
                             }
                             goodsissuereversal.Add(gir.DocEntrySBO, isIssueForProduction);
                         }
@@ -136,7 +136,7 @@ namespace TorveRex
                             bool isReceiptFromProduction = false;
                             foreach (BxPPSDataSet.GoodsReceiptLinesRow grrl in grr.Lines)
                             {
-                                isReceiptFromProduction |= (grrl.BaseDocumentTypeSBO == 202); // Production Order Document documents
+                                isReceiptFromProduction |= (grrl.BaseDocumentTypeSBO == (int)BoObjectTypes.oProductionOrders); // Production Order Document documents
                             }
                             goodsreceiptreversal.Add(grr.DocEntrySBO, isReceiptFromProduction);
                             if (isReceiptFromProduction)
