@@ -135,7 +135,7 @@ namespace TorveRex
             return productTreeOperationResourceRequirementsCollection;
         }
 
-        #endregion ProductTreeOperationResourceRequirements
+        #endregion ProductTreeOperationParameters
 
         #region ProductTreeOperationSuppliers
 
@@ -498,7 +498,7 @@ namespace TorveRex
             }
         }
 
-        #endregion ProductTreesLines
+        #endregion ProductTreesOperation
 
         #region ProductTreesLines
 

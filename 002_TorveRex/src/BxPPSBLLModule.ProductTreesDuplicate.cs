@@ -16,7 +16,6 @@ namespace TorveRex
 
         #region ArticleRO
 
-        // BU40: LIVE
         public virtual BxPPSDataSet.WarehouseJournalDataTable WarehouseJournal_QueryByProdOrder(BxDBConnectionParams session, int prodOrderDocEntry)
         {
             using (var dal = BxPPS_DALModulesManager.Get(session).GetDALModule())
@@ -118,7 +117,6 @@ namespace TorveRex
             }
         }
 
-        // BU40: LIVE
         public virtual decimal ItemGetCostForWarehouse(BxDBConnectionParams session, BxPPSDataSet.ItemsRow item, string warehouseCode)
         {
             // A non-empty item-level average/standard price takes priority, and in that case the
@@ -173,7 +171,6 @@ namespace TorveRex
         //evidentally, it deletes and then copies to replace the old tree
         //the main problem is that it doesn't copy any operations at the first branch of the tree it explores.
         //if we had access to the source, we could modify this procedure...but since we don't have access to it, we have to do the recipe process manually
-        // BU40: LIVE
         public virtual void ProductTreesDuplicate(BxDBConnectionParams session, string destinationItemCode, string sourceItemCode)
         {
             // The order matters. The first step creates the destination tree and its lines through
@@ -183,7 +180,6 @@ namespace TorveRex
             ProductTreesDuplicateAfterSBO(session, destinationItemCode, sourceItemCode);
         }
 
-        // BU40: LIVE
         protected virtual void ProductTreesDuplicateNotExistingSBOAPI(BxDBConnectionParams session, string destinationItemCode, string sourceItemCode)
         {
             using (var dal = BxPPS_DALModulesManager.Get(session).GetDALModule())
@@ -209,7 +205,6 @@ namespace TorveRex
             }
         }
 
-        // BU40: LIVE
         protected virtual void ProductTreesDuplicateAfterSBO(BxDBConnectionParams session, string destinationItemCode, string sourceItemCode)
         {
             // To collect the data
@@ -463,7 +458,6 @@ namespace TorveRex
             }
         }
 
-        // BU40: LIVE
         public virtual void UndoGoodsIssueInTransaction(BxPPSDALModule dal, BxISBODITransaction sboTx, BxPPSDataSet.GoodsIssueRow oigeRow, DateTime now, out string errorMessage)
         {
             // Undoing a goods issue posts a goods receipt that mirrors every line's item,
@@ -508,10 +502,10 @@ namespace TorveRex
                     ndt,
                     null, // serial/batch
                     null, // bin location
-                    BxCoreUtility.NULL_Int, // docEntry
+                    BxCoreUtility.NULL_Int, // puODocNum
                     now,
                     null,
-                    BXPREFIX_GoodsIssueUndo + undoRemark, // Ref. 2
+                    BXPREFIX_GoodsIssueUndo + undoRemark, // remarks
                     null,
                     false,
                     out errMsg,

@@ -519,7 +519,7 @@ namespace TorveRex
             }
         }
 
-        #endregion  // Product Tree Operation Resource Requirements
+        #endregion  // Product Tree Operation
 
         #region Purchase Order Line Extension
 

@@ -209,7 +209,7 @@ namespace TorveRex
             return resList;
         }
 
-        /// <summary>Query all production orders with statuses Released, Planned and Confirmed ordered by level of priority and due date.</summary>
+        /// <summary>Query the given production orders ordered by level of priority and due date.</summary>
         /// <param name="priorityByDocEntry">a dictionary that maps a prod order docentry to its priority</param>
         /// <returns>list of prod orders</returns>
         /// <remarks>

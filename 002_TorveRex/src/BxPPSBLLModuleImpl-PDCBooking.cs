@@ -487,7 +487,6 @@ namespace TorveRex {
 								
                                     // Actualiza el estado de los operations, de forma explícita y no por la vía del stored procedure, para garantizar 
                                     // que los FILLERS de actividades no se mantuviesen en No Iniciado si había sido Ignorado el producir el final del OF.
-                                    // Incidencia 163839
                                     SetOperationRowPropertiesByPostingCode(booking, operation0);
                                 
                                     ProductionOrderOperationDataTable allOpsToUpdate = BxPPSDataSet.Me.NewProductionOrderOperationDataTable();

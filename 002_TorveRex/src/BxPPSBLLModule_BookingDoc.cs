@@ -327,7 +327,7 @@ namespace TorveRex
                                     break;
                                 }
                             }
-                            // sampleproductline == null doesn´t mean that we have an error. It indicates that the pool row was removed and it doesn't exist anymore
+                            // pol == null doesn´t mean that we have an error. It indicates that the pool row was removed and it doesn't exist anymore
                             if (pol != null)
                             {
                                 if (pqr.CompletedQuantity > 0)
