@@ -981,7 +981,7 @@ namespace TorveRex
                         // with a new object through its out parameter.
                         CSVBoM currentBom = new CSVBoM();
                         CSVBomItemLine currentBomLine = new CSVBomItemLine();
-                        CSVTextLine logTextLine = new CSVTextLine();
+                        CSVTextLine currentTextLine = new CSVTextLine();
                         CSVResourceLine currentBomResourceLine = new CSVResourceLine();
                         CSVOutsourcePartner currentSupplier = new CSVOutsourcePartner();
                         while (!fileReaderCSVParser.EndOfData)
@@ -1039,7 +1039,7 @@ namespace TorveRex
                                             break;
 
                                         case 'T':
-                                            AddBoMLine(logTextLine, currentBom, isCurrentItemOk);
+                                            AddBoMLine(currentTextLine, currentBom, isCurrentItemOk);
                                             break;
 
                                         case 'R':
@@ -1111,7 +1111,7 @@ namespace TorveRex
                                         break;
 
                                     case 'T':
-                                        isCurrentItemOk = ProcessTextRow(values, out logTextLine, fileReaderCSVParser.LineNumber - 1L, errorList, headerProdNo);
+                                        isCurrentItemOk = ProcessTextRow(values, out currentTextLine, fileReaderCSVParser.LineNumber - 1L, errorList, headerProdNo);
                                         isBomCorrect &= isCurrentItemOk;
                                         previousRowType = 'T';
                                         isActivityLine = false;
@@ -1150,7 +1150,7 @@ namespace TorveRex
                                 break;
 
                             case 'T':
-                                AddBoMLine(logTextLine, currentBom, isCurrentItemOk);
+                                AddBoMLine(currentTextLine, currentBom, isCurrentItemOk);
                                 break;
 
                             case 'R':

@@ -774,7 +774,7 @@ namespace TorveRex
 					    parser.HasFieldsEnclosedInQuotes = true;
 
 					    char prevLineType = ' ';
-					    bool forceDetailAdd = false;
+					    bool suppliersAllowed = false;
 					    bool oProdOrderCorrect = true;
 					    bool currentLineCorrect = true;
 					    bool currentSupplierCorrect = true;
@@ -845,7 +845,7 @@ namespace TorveRex
 											    AddProdOrder(currentProdOrder, prodOrders, oProdOrderCorrect, errorList);
 										    }
 										    prevLineType = 'H';
-										    forceDetailAdd = false;
+										    suppliersAllowed = false;
 										    // Reset the state for each order. An error in one
 										    // order must not mark the next one as incorrect, and a
 										    // supplier must not follow a new header.
@@ -866,14 +866,14 @@ namespace TorveRex
 										    // followed by 'S' rows. An item row that fails to
 										    // parse leaves RowType at its default value and so
 										    // does not allow suppliers either.
-										    forceDetailAdd = currentLine.RowType == BxPPSDataSet.VVBOMRowType.ToInt(BxPPSDataSet.VVBOMRowTypeEnum.Operation);
+										    suppliersAllowed = currentLine.RowType == BxPPSDataSet.VVBOMRowType.ToInt(BxPPSDataSet.VVBOMRowTypeEnum.Operation);
 										    break;								
 									    case 'S':
 										    // A supplier is accepted after an operation item or
-										    // after another supplier. forceDetailAdd stays true
+										    // after another supplier. suppliersAllowed stays true
 										    // across consecutive 'S' rows. 'H', 'T' and 'R' rows
 										    // clear it.
-										    if (forceDetailAdd) {
+										    if (suppliersAllowed) {
 											    // When a second supplier follows a first one, the
 											    // earlier supplier is attached now, because
 											    // currentSupplier is about to be replaced. The
@@ -903,13 +903,13 @@ namespace TorveRex
 										    currentLineCorrect = ProcessTextRow(currentRow, out csvTextLine, parser.LineNumber - 1, errorList, (!BxCoreUtility.IsEmpty(currentProdOrder.ProdOrderHeader) ? currentProdOrder.ProdOrderHeader.ProdNo : L.ImporterObjectHeaderEmptyFormat(L.ProductionOrder)));				
 										    oProdOrderCorrect &= currentLineCorrect;
 										    prevLineType = 'T';
-										    forceDetailAdd = false;
+										    suppliersAllowed = false;
 										    break;
 									    case 'R':
 										    currentLineCorrect = ProcessResourceRow(currentRow, out oResourceLine, parser.LineNumber - 1, errorList, (!BxCoreUtility.IsEmpty(currentProdOrder.ProdOrderHeader) ? currentProdOrder.ProdOrderHeader.ProdNo : L.ImporterObjectHeaderEmptyFormat(L.ProductionOrder)));
 										    oProdOrderCorrect &= currentLineCorrect;
 										    prevLineType = 'R';
-										    forceDetailAdd = false;
+										    suppliersAllowed = false;
 										    break;
 									    // An unknown record type does not flush or change
 									    // prevLineType, so the pending line survives. The order is

@@ -19,8 +19,8 @@ namespace TorveRex
 		private decimal GetCompletedQuantityForProduct(string queryName, string productCode, int dailySequence, DateTime dateTime) {
 			using (BxIADONETTransaction adonetTransaction = this.StartADONETReadOnlyTransaction()) {
 				try {
-					List<string> pros = new List<string>();
-					pros.Add("Quantity");
+					List<string> columnNames = new List<string>();
+					columnNames.Add("Quantity");
 
 					Dictionary<string, string> parameters = (new Dictionary<string, string>());
 					parameters.Add("[%1]", dateTime.ToString("yyyyMMdd"));
@@ -30,7 +30,7 @@ namespace TorveRex
 					parameters.Add("[%3]", productCode);
 					parameters.Add("[%4]", dailySequence.ToString());
 
-					List<Dictionary<string, object>> result = this.BLL.UserQueryExecute(adonetTransaction, queryName, null, pros, parameters);
+					List<Dictionary<string, object>> result = this.BLL.UserQueryExecute(adonetTransaction, queryName, null, columnNames, parameters);
 
 					decimal completedQuantity = 0;
 					// Zero is returned when the query gives no row or more than one row. Extra

@@ -20,7 +20,7 @@ namespace TorveRex
     public partial class FlexProd
     {
         #region Get Landscape data (production, PDC, deliveries, etc)
-        #region Merge component eodr
+        #region Merge component production orders
 
         private void MergeComponentProductionOrder(FPProductionOrder prodOrder, FPProductionOrder mainProdOrder)
         {

@@ -347,12 +347,12 @@ namespace TorveRex
             // empty.
             if (BxCoreUtility.IsEmpty(prodOrderLine.PreferredWorkCenter))
             {
-                string str = GetWorkCenterFeatureForOperationLine(line);
-                string analyzedLine = null;
-                if (!String.IsNullOrEmpty(str) &&
-                    workCentersByFeatures.TryGetValue(str, out analyzedLine))
+                string feature = GetWorkCenterFeatureForOperationLine(line);
+                string workCenterCode = null;
+                if (!String.IsNullOrEmpty(feature) &&
+                    workCentersByFeatures.TryGetValue(feature, out workCenterCode))
                 {
-                    prodOrderLine.PreferredWorkCenter = analyzedLine;
+                    prodOrderLine.PreferredWorkCenter = workCenterCode;
                 }
             }
 

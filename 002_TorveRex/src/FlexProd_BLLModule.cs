@@ -142,7 +142,7 @@ namespace TorveRex
 					BxDictionary<string, SortedList<int, string>> lastVersionSequence = new BxDictionary<string, SortedList<int, string>>();
 					BxDictionary<string, SortedList<int, string>> currentSequence = new BxDictionary<string, SortedList<int, string>>();
 
-					BxDictionary<string, bool> mapMajorChangesOnly_Item = new BxDictionary<string, bool>();
+					BxDictionary<string, bool> itemCodesOfBothVersions = new BxDictionary<string, bool>();
 					List<BxPPSDataSet.FPDailyPlansRow> rowsForDay = new List<BxPPSDataSet.FPDailyPlansRow>();
 					foreach (BxPPSDataSet.FPDailyPlansRow row in table)
 						if (row.Day == day)
@@ -161,7 +161,7 @@ namespace TorveRex
 						// SortedList throws on a duplicate key, so two rows of one work center
 						// with the same OrderingSequence make this method fail.
 						awSeq.Add(row.OrderingSequence, row.ItemCode);
-						mapMajorChangesOnly_Item[row.ItemCode] = true;
+						itemCodesOfBothVersions[row.ItemCode] = true;
 					}
 
 					foreach (BxPPSDataSet.FPDailyPlansRow row in rowsForDay)
@@ -172,7 +172,7 @@ namespace TorveRex
 							currentSequence.Add(row.AssemblyWorkCenter, awSeq = new SortedList<int, string>());
 						}
 						awSeq.Add(row.OrderingSequence, row.ItemCode);
-						mapMajorChangesOnly_Item[row.ItemCode] = true;
+						itemCodesOfBothVersions[row.ItemCode] = true;
 
 					}
 
@@ -189,7 +189,7 @@ namespace TorveRex
 								// All items from both versions are checked, not only those of this
 								// work center. An item absent from both sequences gets MaxValue on
 								// both sides, is equal, and is skipped.
-								foreach (string itemCode in mapMajorChangesOnly_Item.Keys)
+								foreach (string itemCode in itemCodesOfBothVersions.Keys)
 								{
 									int lastVersionIdx = awPairLastVersion.Value.Values.IndexOf(itemCode);
 									int currentIdx = awPairCurrent.Value.Values.IndexOf(itemCode);
@@ -538,14 +538,14 @@ namespace TorveRex
 
 
 					List<int> productionOrders = new List<int>();
-					BxDictionary<int, bool> majorChangesOnly = new BxDictionary<int, bool>();
+					BxDictionary<int, bool> hasPDCBookingsByDocEntry = new BxDictionary<int, bool>();
 
 					foreach (BxPPSDataSet.ProductionOrderChainLinesRow row in table)
 					{
 						if (!productionOrders.Contains(row.ProductionOrderDocEntry))
 						{
 							productionOrders.Add(row.ProductionOrderDocEntry);
-							majorChangesOnly[row.ProductionOrderDocEntry] = false;
+							hasPDCBookingsByDocEntry[row.ProductionOrderDocEntry] = false;
 						}
 					}
 
@@ -557,7 +557,7 @@ namespace TorveRex
 
 					foreach (BxPPSDataSet.PDCBookingRow pdcBookingRow in pdcBookings)
 					{
-						majorChangesOnly[pdcBookingRow.ProductionOrderDocEntry] = true;
+						hasPDCBookingsByDocEntry[pdcBookingRow.ProductionOrderDocEntry] = true;
 					}
 
 
@@ -613,7 +613,7 @@ namespace TorveRex
 						// Drops every line whose production order has at least one PDCBooking row.
 						// The indexer is safe here because tableToReturn only holds rows copied
 						// from table, and each of their DocEntries was seeded false above.
-						if (majorChangesOnly[row.ProductionOrderDocEntry])
+						if (hasPDCBookingsByDocEntry[row.ProductionOrderDocEntry])
 							tableToReturn.RemoveProductionOrderChainLinesRow(row);
 					}
 

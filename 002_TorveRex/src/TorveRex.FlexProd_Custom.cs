@@ -199,8 +199,8 @@ namespace TorveRex
 
 						using (BxDALInterfaces.TxISQLRecordset rs = tx.GetRecordset(sql)) {
 							while (!rs.EoF) {
-								int doce = rs.GetFieldInt("DocEntry");
-								string tabl = rs.GetFieldString("U_XXCsTabla");
+								int docEntry = rs.GetFieldInt("DocEntry");
+								string identifierTableCode = rs.GetFieldString("U_XXCsTabla");
 								string oldChainID = rs.GetFieldString(this.OldChainIDColumn);
 
 								int orderingSequence = rs.GetFieldInt(BxPPSDataSet.Me.ProductionOrders.OrderingSequenceColumn.DBColumnName());
@@ -208,12 +208,12 @@ namespace TorveRex
 								DateTime planDay = rs.GetFieldDate("U_XXPlDay");
 
 								FPProductionOrder prodOrder = productionOrders.Find(delegate(FPProductionOrder f) {
-									return f.DocEntry == doce;
+									return f.DocEntry == docEntry;
 								});
 
 								// Find returns null if an OWOR row matches no order in the list;
 								// each row is expected to match one.
-								prodOrder.IdentifierTableCode = tabl;
+								prodOrder.IdentifierTableCode = identifierTableCode;
 								prodOrder.PlanDay = planDay;
 								prodOrder.DailySequence = 0;
 								// Orders with no ordering sequence sort after all ordered ones.

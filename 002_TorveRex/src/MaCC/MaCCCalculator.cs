@@ -282,7 +282,7 @@ namespace TorveRex.MaCC
 
       decimal inHouse = 1.0m;
 
-      BxDictionary<string, BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow> linesByItemCode = new BxDictionary<string, BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow>();
+      BxDictionary<string, BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow> linesByBxID = new BxDictionary<string, BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow>();
 
       BxPPSDataSets.BxPPSDataSet.WarehouseJournalDataTable prodOrderWhsJournal = null;
       if (myCalculationType == BxPPSDataSets.BxPPSDataSet.VVProductionOrderCalculationTypeEnum.Actual)
@@ -297,7 +297,7 @@ namespace TorveRex.MaCC
           var calculatedLine = InitializeProdOrderLinesCalculatedLine(calculatedObject, productionOrderRow, costSchemaCode, hierarchy, lineRow, inHouse, prodOrderWhsJournal, usePerpetualInventory);
 
           calculatedObject.Lines.Add(calculatedLine);
-          linesByItemCode.Add(lineRow.BxID, calculatedLine);
+          linesByBxID.Add(lineRow.BxID, calculatedLine);
 
           // In Actual mode the issued quantity replaces the planned one. For labor cost it becomes
           // Quantity; for material it becomes QuantityProduced.
@@ -448,9 +448,9 @@ namespace TorveRex.MaCC
       inHouse = 1.0m;
       // Same backward pass as for trees. Resource lines of this level take the in-house ratio of
       // the next operation line that follows them.
-      for (int tmpI = calculatedObject.Lines.Count - 1; tmpI >= oldLinesCount; tmpI--)
+      for (int i = calculatedObject.Lines.Count - 1; i >= oldLinesCount; i--)
       {
-        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow calculatedLine = (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow)calculatedObject.Lines[tmpI];
+        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow calculatedLine = (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow)calculatedObject.Lines[i];
         if (calculatedLine.HierarchyTrans == hierarchy)
         {
           if (calculatedLine.RowTypeTrans == BxPPSDataSets.BxPPSDataSet.VVBOMRowTypeEnum.Operation)
@@ -556,10 +556,10 @@ namespace TorveRex.MaCC
             {
               decimal priceSum = 0.0m;
               decimal quantitySum = 0.0m;
-              // inHouse here is the outsourced share, 1 minus the in-house ratio. Supplier prices
+              // outsourcedRatio is 1 minus the in-house ratio. Supplier prices
               // are divided by it. A fully in-house outsourced operation therefore makes these
               // divisions throw DivideByZeroException.
-              decimal inHouse = 1.0m - lineRow.ProductionOrdersOperation.InHouseRatio;
+              decimal outsourcedRatio = 1.0m - lineRow.ProductionOrdersOperation.InHouseRatio;
 
               switch (myCalculationType)
               {
@@ -576,7 +576,7 @@ namespace TorveRex.MaCC
 
                     // Planned and general calculations weight each supplier's list price by its
                     // supplier ratio.
-                    priceSum += price.Key * supplierRow.SupplierRatio / inHouse;
+                    priceSum += price.Key * supplierRow.SupplierRatio / outsourcedRatio;
                     quantitySum += supplierRow.PlannedQuantity * lineRow.ProductionOrdersOperation.ItemsPerOutsourcingUnit;
                   }
                   break;
@@ -599,7 +599,7 @@ namespace TorveRex.MaCC
                         // order's unit price, and the rest at the list price. With a planned 100,
                         // 60 ordered at 2 and the rest listed at 2.5, the share is 2·60/100 +
                         // 2.5·40/100 = 2.2, before the ratio and the division.
-                        priceSum += purchaseOrderLine.UnitPriceSBO * purchaseOrderLineExtensionRow.QuantityOnOrder / supplierRow.PlannedQuantity * supplierRow.SupplierRatio / inHouse;
+                        priceSum += purchaseOrderLine.UnitPriceSBO * purchaseOrderLineExtensionRow.QuantityOnOrder / supplierRow.PlannedQuantity * supplierRow.SupplierRatio / outsourcedRatio;
                       }
                     }
 
@@ -609,7 +609,7 @@ namespace TorveRex.MaCC
                       supplierRow.PlannedQuantity,
                       lineRow.DueDate);
 
-                    priceSum += price.Key * (supplierRow.PlannedQuantity - quantityOrdered) / supplierRow.PlannedQuantity * supplierRow.SupplierRatio / inHouse;
+                    priceSum += price.Key * (supplierRow.PlannedQuantity - quantityOrdered) / supplierRow.PlannedQuantity * supplierRow.SupplierRatio / outsourcedRatio;
                     quantitySum += supplierRow.PlannedQuantity * lineRow.ProductionOrdersOperation.ItemsPerOutsourcingUnit;
                   }
                   break;
@@ -628,7 +628,7 @@ namespace TorveRex.MaCC
                       {
                         // Actual calculations use delivered quantities and delivery note prices
                         // only.
-                        priceSum += deliveryNoteLine.PriceSBO * deliveryNoteLine.QuantitySBO / supplierRow.PlannedQuantity * supplierRow.SupplierRatio / inHouse;
+                        priceSum += deliveryNoteLine.PriceSBO * deliveryNoteLine.QuantitySBO / supplierRow.PlannedQuantity * supplierRow.SupplierRatio / outsourcedRatio;
                         quantitySum += deliveryNoteLine.QuantitySBO;
                       }
                     }
@@ -1095,9 +1095,9 @@ namespace TorveRex.MaCC
       // in-house ratio of the nearest operation listed after it. Deeper levels are skipped by the
       // hierarchy check.
       inHouse = 1.0m;
-      for (int tmpI = calculatedObject.Lines.Count - 1; tmpI >= oldLinesCount; tmpI--)
+      for (int i = calculatedObject.Lines.Count - 1; i >= oldLinesCount; i--)
       {
-        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow calculatedLine = (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow)calculatedObject.Lines[tmpI];
+        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow calculatedLine = (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow)calculatedObject.Lines[i];
         if (calculatedLine.HierarchyTrans == hierarchy)
         {
           if (calculatedLine.RowTypeTrans == BxPPSDataSets.BxPPSDataSet.VVBOMRowTypeEnum.Operation)

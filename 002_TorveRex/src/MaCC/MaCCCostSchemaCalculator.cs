@@ -78,7 +78,7 @@ namespace TorveRex.MaCC
 			}
 			else
 			{
-				ThrowExceptionIfNotCostTypeBySourceFieldIfMust2(sourceField);
+				ThrowExceptionIfNotCostTypeBySourceFieldIfMust(sourceField);
 				
 				bool codeExists;
 				
@@ -265,7 +265,7 @@ namespace TorveRex.MaCC
 		}
 		
 		// 2013-01-05 MaCC3
-		private static void ThrowExceptionIfNotCostTypeBySourceFieldIfMust2(BxPPSDataSet.VVMaCCSourceFieldEnum sourceField)
+		private static void ThrowExceptionIfNotCostTypeBySourceFieldIfMust(BxPPSDataSet.VVMaCCSourceFieldEnum sourceField)
 		{
 			// Rejects source fields that describe the whole line and therefore have no value per
 			// cost type; every other field passes.

@@ -114,33 +114,33 @@ namespace TorveRex.MaCC
 				{
 					BxPPSDataSet.PriceListDataTable dependantPriceLists = BLL.PriceListQueryByBasePriceList(Session, ((BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow)Schema.Lines[i]).PriceList);
 					
-					foreach (BxPPSDataSet.PriceListRow dependantPricePrice in dependantPriceLists)
+					foreach (BxPPSDataSet.PriceListRow dependantPriceList in dependantPriceLists)
 					{
-						if (PriceListDictionary.ContainsKey(dependantPricePrice.PriceListNoSBO) == false)
+						if (PriceListDictionary.ContainsKey(dependantPriceList.PriceListNoSBO) == false)
 						{
 							// The new line's index is the current line count, taken before the Add
 							// further down.
-							if (PriceListDictionary.ContainsKey(dependantPricePrice.PriceListNoSBO) == false) PriceListDictionary.Add(dependantPricePrice.PriceListNoSBO, Schema.Lines.Count);
-							if (PriceListRows.ContainsKey(dependantPricePrice.PriceListNoSBO) == false) PriceListRows.Add(dependantPricePrice.PriceListNoSBO, dependantPricePrice);
+							if (PriceListDictionary.ContainsKey(dependantPriceList.PriceListNoSBO) == false) PriceListDictionary.Add(dependantPriceList.PriceListNoSBO, Schema.Lines.Count);
+							if (PriceListRows.ContainsKey(dependantPriceList.PriceListNoSBO) == false) PriceListRows.Add(dependantPriceList.PriceListNoSBO, dependantPriceList);
 							
 							BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow newLine = new BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow();
 							
 							newLine.DoInitializationToWorkAroundTheADONETInsanity(BLL.TempCode);
 							
-							newLine.PriceList = dependantPricePrice.PriceListNoSBO;
+							newLine.PriceList = dependantPriceList.PriceListNoSBO;
 							
 							// The base price list may belong to no line yet, so it is loaded here
 							// for its name; a lookup that returns null would fail on
 							// PriceListNoSBO.
-							if (PriceListRows.ContainsKey(dependantPricePrice.BasePriceListSBO) == false)
+							if (PriceListRows.ContainsKey(dependantPriceList.BasePriceListSBO) == false)
 							{
-								BxPPSDataSet.PriceListRow baseDependantPrice = BLL.PriceListGetByNumber(Session, dependantPricePrice.BasePriceListSBO);
+								BxPPSDataSet.PriceListRow baseDependantPrice = BLL.PriceListGetByNumber(Session, dependantPriceList.BasePriceListSBO);
 								
 								PriceListRows.Add(baseDependantPrice.PriceListNoSBO, baseDependantPrice);
 							}
 							
-							newLine.Description = L.MaCCBasedOnPriceListFormat(PriceListRows[dependantPricePrice.BasePriceListSBO].PriceListNameSBO);
-							newLine.Value = dependantPricePrice.FactorSBO;
+							newLine.Description = L.MaCCBasedOnPriceListFormat(PriceListRows[dependantPriceList.BasePriceListSBO].PriceListNameSBO);
+							newLine.Value = dependantPriceList.FactorSBO;
 							// Line references in formulas are one-based: for base line index 2 the
 							// formula is "[3] * $", so with a base result of 100 and factor 0.9
 							// the new line yields 90.

@@ -137,8 +137,8 @@ namespace TorveRex.MaCC {
             }
             string result = BuildExpressionResolveLineNoReference(lineIndex, myLineIDDictionary[tmpLineID], calculatedLine, exprDebug);
             if (exprDebug != null) {
-                string tmpLineIDLocalized = BxPPSBLLModule.GetTranslatedFieldByKey("LineID", myTranslatedFields);
-                exprDebug.Add(tmpLineIDLocalized + "=" + tmpLineID, 0, "???");
+                string lineIDLabel = BxPPSBLLModule.GetTranslatedFieldByKey("LineID", myTranslatedFields);
+                exprDebug.Add(lineIDLabel + "=" + tmpLineID, 0, "???");
             }
             return result;
         }
@@ -184,8 +184,8 @@ namespace TorveRex.MaCC {
             // and checked for errors that way.
             decimal result = calculatedLine == null ? 0.0m : BuildExpressionGetResultOfLine(lineNo, calculatedLine);
             if (exprDebug != null) {
-                string tmpLineNo = BxPPSBLLModule.GetTranslatedFieldByKey("LineNo", myTranslatedFields);
-                exprDebug.Add(tmpLineNo + " " + lineIndex.ToString() + "," + lineNo.ToString(), result, "???");
+                string lineNoLabel = BxPPSBLLModule.GetTranslatedFieldByKey("LineNo", myTranslatedFields);
+                exprDebug.Add(lineNoLabel + " " + lineIndex.ToString() + "," + lineNo.ToString(), result, "???");
             }
             return GetBuildExpressionResolveLineNoReferenceResults(result);
         }
