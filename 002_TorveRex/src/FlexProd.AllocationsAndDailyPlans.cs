@@ -604,8 +604,7 @@ namespace TorveRex
 		}
 
 		public BxISequenceService GetSequenceService() {
-			BxISequenceService service = BxPPS_DALModulesManager.Get(this.Session).GetSequenceService();
-			return service;
+			return BxPPS_DALModulesManager.Get(this.Session).GetSequenceService();
 		}
 
 		protected string FPDailyPlans_DayGetChanges_ChangeText(BxPPSDataSet.FPDailyPlansRow lastRow, BxPPSDataSet.FPDailyPlansRow currentRow) {

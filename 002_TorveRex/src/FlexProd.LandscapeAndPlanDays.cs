@@ -99,7 +99,7 @@ namespace TorveRex
                     // in posting-time order.
                     sqlPDC = string.Format(sqlPDC, BxCoreUtility.ToSQLString(landscape.ServerTime),
                         BxCoreUtility.ToSQLString(new BxTime(landscape.ServerTime.Hour, landscape.ServerTime.Minute)));
-                    using (var recSet = ((BxIDALTransaction)trans).GetRecordset(sqlPDC))
+                    using (var recSet = trans.GetRecordset(sqlPDC))
                     {
                         while (!recSet.EoF)
                         {
@@ -115,11 +115,11 @@ namespace TorveRex
                             recSet.MoveNext();
                         }
                     }
-                    ((BxIDALTransaction)trans).Commit();
+                    trans.Commit();
                 }
                 catch (Exception ex)
                 {
-                    ((BxIDALTransaction)trans).Rollback();
+                    trans.Rollback();
                     // Any failure rolls back the read transaction and is rethrown with the
                     // original as inner exception.
                     throw new Exception("Error", ex);

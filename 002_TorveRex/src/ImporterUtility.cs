@@ -410,7 +410,7 @@ namespace TorveRex
                 featureCodes.Add(opLine.Feature);
                 BxPPSDataSet.ResourceFeatureDataTable resFeatures =
                     dal.ResourceFeaturesQuery(tx,
-                    BxCoreUtility.ClauseIN<string>(BxPPSDataSet.Me.ResourceFeature.CodeColumn, featureCodes), (string)null, 0);
+                    BxCoreUtility.ClauseIN<string>(BxPPSDataSet.Me.ResourceFeature.CodeColumn, featureCodes), null, 0);
                 // A null table and an empty table both mean the feature is unknown.
                 if (resFeatures == null || resFeatures.Count == 0)
                 {

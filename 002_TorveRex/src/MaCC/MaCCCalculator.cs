@@ -157,9 +157,9 @@ namespace TorveRex.MaCC
       CalculatedObjects.Dictionary.Clear();
       for (int i = 0; i < myCalculatedObjects.Count; i++)
       {
-        if (!BxCoreUtility.IsEmpty(((BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow)myCalculatedObjects[i]).ProductionOrderTrans))
+        if (!BxCoreUtility.IsEmpty(myCalculatedObjects[i].ProductionOrderTrans))
           continue;
-        CalculatedObjects.Dictionary.Add(((BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow)myCalculatedObjects[i]).ItemCodeTrans, i);
+        CalculatedObjects.Dictionary.Add(myCalculatedObjects[i].ItemCodeTrans, i);
       }
     }
 
@@ -172,7 +172,7 @@ namespace TorveRex.MaCC
     {
       for (int i = myCalculatedObjects.Count - 1; i >= 0; i--)
       {
-        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow calculatedObject = (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow)myCalculatedObjects[i];
+        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow calculatedObject = myCalculatedObjects[i];
         if (keepGood == BxCoreUtility.IsEmpty(calculatedObject.ErrorTrans))
           continue;
         if (calculatedObject.IsReadyTrans)
@@ -450,7 +450,7 @@ namespace TorveRex.MaCC
       // the next operation line that follows them.
       for (int i = calculatedObject.Lines.Count - 1; i >= oldLinesCount; i--)
       {
-        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow calculatedLine = (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow)calculatedObject.Lines[i];
+        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow calculatedLine = calculatedObject.Lines[i];
         if (calculatedLine.HierarchyTrans == hierarchy)
         {
           if (calculatedLine.RowTypeTrans == BxPPSDataSets.BxPPSDataSet.VVBOMRowTypeEnum.Operation)
@@ -1097,7 +1097,7 @@ namespace TorveRex.MaCC
       inHouse = 1.0m;
       for (int i = calculatedObject.Lines.Count - 1; i >= oldLinesCount; i--)
       {
-        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow calculatedLine = (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow)calculatedObject.Lines[i];
+        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow calculatedLine = calculatedObject.Lines[i];
         if (calculatedLine.HierarchyTrans == hierarchy)
         {
           if (calculatedLine.RowTypeTrans == BxPPSDataSets.BxPPSDataSet.VVBOMRowTypeEnum.Operation)
@@ -1140,7 +1140,7 @@ namespace TorveRex.MaCC
     {
       for (int i = 0; i < calculatedObject.Lines.Count; i++)
       {
-        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow headerCalculatedLine = (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow)calculatedObject.Lines[i];
+        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow headerCalculatedLine = calculatedObject.Lines[i];
         if (headerCalculatedLine.HasSubTreeTrans)
         {
           int subHierarchy = headerCalculatedLine.HierarchyTrans + 1;
@@ -1151,7 +1151,7 @@ namespace TorveRex.MaCC
           headerCalculatedLine.InHouseRatioTrans = 0.0m;
           for (int j = i + 1; j < calculatedObject.Lines.Count; j++)
           {
-            BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow subCalculatedLine = (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow)calculatedObject.Lines[j];
+            BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow subCalculatedLine = calculatedObject.Lines[j];
             // Lines of a sub-tree follow their header directly. The first line at a lower
             // hierarchy ends that sub-tree.
             if (subCalculatedLine.HierarchyTrans < subHierarchy)
@@ -1346,7 +1346,7 @@ namespace TorveRex.MaCC
       if (!myCollectDetails)
       {
         if(myLastCalculated >= 0 && myLastCalculated < myCalculatedObjects.Count)
-          ((BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow)myCalculatedObjects[myLastCalculated]).Lines.Clear();
+          myCalculatedObjects[myLastCalculated].Lines.Clear();
       }
     }
 
@@ -1358,7 +1358,7 @@ namespace TorveRex.MaCC
     {
       if (IsAllReady)
         return false;
-      while (((BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow)myCalculatedObjects[myLastCalculated]).IsReadyTrans)
+      while (myCalculatedObjects[myLastCalculated].IsReadyTrans)
       {
         if (++myLastCalculated >= myCalculatedObjects.Count)
           myLastCalculated = 0;
@@ -1373,7 +1373,7 @@ namespace TorveRex.MaCC
     /// </summary>
     protected void CalculateObject(int objectIndex)
     {
-      BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow calculatedObject = (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow)myCalculatedObjects[objectIndex];
+      BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow calculatedObject = myCalculatedObjects[objectIndex];
       if (!calculatedObject.IsReadyTrans)
       {
         try
@@ -1394,9 +1394,9 @@ namespace TorveRex.MaCC
 
     protected void CopyCalculatedIntermediateCostsToFirstHeaderLineAsDebug(BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow calculatedObject)
     {
-      if (calculatedObject.Lines != null && calculatedObject.Lines.Count > 0 && ((BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow)calculatedObject.Lines[0]).IsHeaderTrans)
+      if (calculatedObject.Lines != null && calculatedObject.Lines.Count > 0 && calculatedObject.Lines[0].IsHeaderTrans)
       {
-        foreach (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedCostSchemaLineObjectRow lineRow in ((BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow)calculatedObject.Lines[0]).CostSchemaLines)
+        foreach (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedCostSchemaLineObjectRow lineRow in calculatedObject.Lines[0].CostSchemaLines)
         {
           decimal calculatedIntermediateCosts;
           if (!BxCoreUtility.IsEmpty(lineRow.IntermediateCostTrans) && 
@@ -1538,7 +1538,7 @@ namespace TorveRex.MaCC
           int noOfCostSchemaLines = costSchemaCalculator.Schema.Lines.Count;
           for (int i = 0; i < noOfCostSchemaLines; i++)
           {
-            BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCostSchemaLineObjectRow schemaLine = (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCostSchemaLineObjectRow)costSchemaCalculator.Schema.Lines[i];
+            BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCostSchemaLineObjectRow schemaLine = costSchemaCalculator.Schema.Lines[i];
             BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedCostSchemaLineObjectRow calcSchemaLine = new BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedCostSchemaLineObjectRow();
             calcSchemaLine.Code = calcSchemaLine.Name = BLL.TempCode;
             calcSchemaLine.LineNoTrans = i + 1;
@@ -1702,7 +1702,7 @@ namespace TorveRex.MaCC
       MaCCPriceSchemaCalculator priceSchemaCalculator = GetPriceSchemaCalculator(calculatedObject.PriceSchemaTrans);
       for (int i = 0; i < priceSchemaCalculator.Schema.Lines.Count; i++)
       {
-        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow schemaLine = (BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow)priceSchemaCalculator.Schema.Lines[i];
+        BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow schemaLine = priceSchemaCalculator.Schema.Lines[i];
         BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedPriceSchemaLineObjectRow calcSchemaLine = new BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedPriceSchemaLineObjectRow();
         calcSchemaLine.Code = calcSchemaLine.Name = BLL.TempCode;
         calcSchemaLine.LineNoTrans = i + 1;

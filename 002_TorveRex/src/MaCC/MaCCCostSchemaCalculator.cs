@@ -37,7 +37,7 @@ namespace TorveRex.MaCC
 		{
 			// Returns the already evaluated result of an earlier schema line, so a line may only
 			// reference lines whose result has been stored on the same calculated line.
-			return ((BxPPSDataObjectSet.MaCCCalculatedCostSchemaLineObjectRow)calculatedLine.CostSchemaLines[lineIndex]).ResultTrans;
+			return calculatedLine.CostSchemaLines[lineIndex].ResultTrans;
 		}
 		
 		// 2013-01-05 MaCC3
@@ -45,7 +45,7 @@ namespace TorveRex.MaCC
 		{
 			BxPPSDataSet.VVMaCCSourceFieldEnum sourceField = BxPPSDataSet.VVMaCCSourceFieldEnum.kNull;
 			string costType = null;
-			BxPPSDataObjectSet.MaCCCostSchemaLineObjectRow sourceLine = ((BxPPSDataObjectSet.MaCCCostSchemaLineObjectRow)Schema.Lines[lineIndex]);
+			BxPPSDataObjectSet.MaCCCostSchemaLineObjectRow sourceLine = Schema.Lines[lineIndex];
 			
 			// Any field index outside '0'..'9' leaves sourceField at kNull and costType null,
 			// which the kNull check below turns into an undefined source field error.
@@ -118,7 +118,7 @@ namespace TorveRex.MaCC
 					}
 					else
 					{
-						BxPPSDataObjectSet.MaCCCalculatedCostTypeOfObjectLineObjectRow calculatedCostType = (BxPPSDataObjectSet.MaCCCalculatedCostTypeOfObjectLineObjectRow)calculatedLine.CostTypes[costTypeIndex];
+						BxPPSDataObjectSet.MaCCCalculatedCostTypeOfObjectLineObjectRow calculatedCostType = calculatedLine.CostTypes[costTypeIndex];
 						
 						return GetCalculatedCostTypePropertyBySourceField(sourceField, calculatedCostType);
 					}

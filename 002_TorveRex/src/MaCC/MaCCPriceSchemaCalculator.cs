@@ -60,15 +60,15 @@ namespace TorveRex.MaCC
 				// Each price list may appear on one line only and must be a base price list;
 				// violations are recorded in myPriceListError instead of throwing so construction
 				// still completes.
-				if (((BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow)Schema.Lines[i]).PriceList.IsEmpty() == false)
+				if (Schema.Lines[i].PriceList.IsEmpty() == false)
 				{
-					BxPPSDataSet.PriceListRow priceList = BLL.PriceListGetByNumber(Session, ((BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow)Schema.Lines[i]).PriceList);
+					BxPPSDataSet.PriceListRow priceList = BLL.PriceListGetByNumber(Session, Schema.Lines[i].PriceList);
 					
 					// An unknown price list number is cleared on the schema line, so the later
 					// dependent price list search skips that line.
 					if (priceList == null)
 					{
-						((BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow)Schema.Lines[i]).PriceList = 0;
+						Schema.Lines[i].PriceList = 0;
 					}
 					else if(PriceListDictionary.ContainsKey(priceList.PriceListNoSBO))
 					{
@@ -110,9 +110,9 @@ namespace TorveRex.MaCC
 			// list.
 			for (int i = 0; i < Schema.Lines.Count; i++)
 			{
-				if (((BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow)Schema.Lines[i]).PriceList.IsEmpty() == false)
+				if (Schema.Lines[i].PriceList.IsEmpty() == false)
 				{
-					BxPPSDataSet.PriceListDataTable dependantPriceLists = BLL.PriceListQueryByBasePriceList(Session, ((BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow)Schema.Lines[i]).PriceList);
+					BxPPSDataSet.PriceListDataTable dependantPriceLists = BLL.PriceListQueryByBasePriceList(Session, Schema.Lines[i].PriceList);
 					
 					foreach (BxPPSDataSet.PriceListRow dependantPriceList in dependantPriceLists)
 					{
@@ -158,7 +158,7 @@ namespace TorveRex.MaCC
 		// 2013-01-05 MaCC3
 		protected override decimal BuildExpressionGetResultOfLine(int lineIndex, BxPPSDataObjectSet.MaCCCalculatedObjectObjectRow calculatedObject)
 		{
-			return ((BxPPSDataObjectSet.MaCCCalculatedPriceSchemaLineObjectRow)calculatedObject.PriceSchemaLines[lineIndex]).ResultTrans;
+			return calculatedObject.PriceSchemaLines[lineIndex].ResultTrans;
 		}
 		
 		// 2013-01-05 MaCC3
@@ -166,7 +166,7 @@ namespace TorveRex.MaCC
 		{
 			if (calculatedObject != null)
 			{
-				string intermediateCost = ((BxPPSDataObjectSet.MaCCPriceSchemaLineObjectRow)Schema.Lines[lineIndex]).IntermediateCost;
+				string intermediateCost = Schema.Lines[lineIndex].IntermediateCost;
 				
 				// A line naming an intermediate cost takes that cost when the calculated object
 				// has it; otherwise, or when there is no calculated object, the base value is
