@@ -822,7 +822,7 @@ namespace TorveRex
                 case 'H':
                     // A header defines columns 0 to 15, so any data from index 16 (0x10) onward is
                     // surplus.
-                    if ((fields.Length > 0x10) && !ImporterUtility.isAllFieldsEmpty(0x10, fields))
+                    if ((fields.Length > ImporterUtility.CSV_MAX_FIELDS_IN_HEADER) && !ImporterUtility.isAllFieldsEmpty(ImporterUtility.CSV_MAX_FIELDS_IN_HEADER, fields))
                     {
                         isSurplus = true;
                     }
@@ -836,17 +836,17 @@ namespace TorveRex
                     {
                         if (lineType == BxPPSDataSet.VVBOMRowType.ToInt(BxPPSDataSet.VVBOMRowTypeEnum.Resource))
                         {
-                            if ((fields.Length > 15) && !ImporterUtility.isAllFieldsEmpty(15, fields))
+                            if ((fields.Length > ImporterUtility.CSV_MAX_FIELDS_IN_OTHERS) && !ImporterUtility.isAllFieldsEmpty(ImporterUtility.CSV_MAX_FIELDS_IN_OTHERS, fields))
                             {
                                 isSurplus = true;
                             }
                         }
-                        else if ((fields.Length > 15) && !ImporterUtility.isAllFieldsEmpty(15, fields))
+                        else if ((fields.Length > ImporterUtility.CSV_MAX_FIELDS_IN_MATERIAL) && !ImporterUtility.isAllFieldsEmpty(ImporterUtility.CSV_MAX_FIELDS_IN_MATERIAL, fields))
                         {
                             isSurplus = true;
                         }
                     }
-                    else if ((fields.Length > 0x27) && !ImporterUtility.isAllFieldsEmpty(0x27, fields))
+                    else if ((fields.Length > ImporterUtility.CSV_MAX_FIELDS_IN_OPERATION) && !ImporterUtility.isAllFieldsEmpty(ImporterUtility.CSV_MAX_FIELDS_IN_OPERATION, fields))
                     {
                         isSurplus = true;
                     }
@@ -854,7 +854,7 @@ namespace TorveRex
 
                 case 'S':
                     // A supplier row has three columns: type, code and planned quantity.
-                    if ((fields.Length > 3) && !ImporterUtility.isAllFieldsEmpty(3, fields))
+                    if ((fields.Length > ImporterUtility.CSV_MAX_FIELDS_IN_SUPPLIER) && !ImporterUtility.isAllFieldsEmpty(ImporterUtility.CSV_MAX_FIELDS_IN_SUPPLIER, fields))
                     {
                         isSurplus = true;
                     }
@@ -862,7 +862,7 @@ namespace TorveRex
 
                 case 'T':
                     // A text row has two columns: type and text.
-                    if ((fields.Length > 2) && !ImporterUtility.isAllFieldsEmpty(2, fields))
+                    if ((fields.Length > ImporterUtility.CSV_MAX_FIELDS_IN_TEXTLINE) && !ImporterUtility.isAllFieldsEmpty(ImporterUtility.CSV_MAX_FIELDS_IN_TEXTLINE, fields))
                     {
                         isSurplus = true;
                     }
@@ -870,7 +870,7 @@ namespace TorveRex
 
                 case 'R':
                     // A resource row defines columns 0 to 8.
-                    if ((fields.Length > 9) && !ImporterUtility.isAllFieldsEmpty(9, fields))
+                    if ((fields.Length > ImporterUtility.CSV_MAX_FIELDS_IN_RESOURCELINE) && !ImporterUtility.isAllFieldsEmpty(ImporterUtility.CSV_MAX_FIELDS_IN_RESOURCELINE, fields))
                     {
                         isSurplus = true;
                     }
@@ -1005,7 +1005,7 @@ namespace TorveRex
                             string headerProdNoForRowError = !BxLibCore.BxCoreUtility.IsEmpty(currentBom.BomHeader) ? currentBom.BomHeader.ProdNo : BxPPSLocalization.L.ImporterObjectHeaderEmptyFormat(BxPPSLocalization.L.BoM);
                             // A row with fewer than two fields cannot hold a type plus any data.
                             // It fails the current bill but does not end it.
-                            if (values.Length < 2)
+                            if (values.Length < ImporterUtility.CSV_MIN_FIELDS)
                             {
                                 isBomCorrect = false;
                                 // After ReadFields, TextFieldParser.LineNumber already points to

@@ -582,8 +582,8 @@ namespace TorveRex
 				    ImporterUtility.AddResultToList(formatErrorList, 'F', csvLineNumber, prodNo, L.BoMImporterPlannedQtyEmpty);
 			    }
 		    }
-		    if (fields.Length > 3) {
-			    if (!ImporterUtility.isAllFieldsEmpty(3, fields)) {
+		    if (fields.Length > ImporterUtility.CSV_MAX_FIELDS_IN_SUPPLIER) {
+			    if (!ImporterUtility.isAllFieldsEmpty(ImporterUtility.CSV_MAX_FIELDS_IN_SUPPLIER, fields)) {
 				    IsCorrect = false;
 				    ImporterUtility.AddResultToList(formatErrorList, 'F', csvLineNumber, prodNo, L.ImporterSurplusValues);
 			    }
@@ -611,8 +611,8 @@ namespace TorveRex
 				    ImporterUtility.AddResultToList(formatErrorList, 'F', csvLineNumber, prodNo, L.BoMImporterTextEmpty);
 			    }
 		    }
-		    if (fields.Length > 2) {
-			    if (!ImporterUtility.isAllFieldsEmpty(2, fields)) {
+		    if (fields.Length > ImporterUtility.CSV_MAX_FIELDS_IN_TEXTLINE) {
+			    if (!ImporterUtility.isAllFieldsEmpty(ImporterUtility.CSV_MAX_FIELDS_IN_TEXTLINE, fields)) {
 				    IsCorrect = false;
 				    ImporterUtility.AddResultToList(formatErrorList, 'F', csvLineNumber, prodNo, L.ImporterSurplusValues);
 			    }
@@ -796,7 +796,7 @@ namespace TorveRex
 							    currentRow = parser.ReadFields();
 						    }
 
-						    if (currentRow.Length >= 2) {
+						    if (currentRow.Length >= ImporterUtility.CSV_MIN_FIELDS) {
 							    if (!BxCoreUtility.IsEmpty(currentRow[0])) {
 								    // Only the first character of column 0 decides the record
 								    // type, so "Hdr" is treated exactly like "H".

@@ -526,7 +526,7 @@ namespace TorveRex
 					DateTime planDay = dateFrom;
 					// The loop covers seven calendar days starting from dateFrom's date, whatever
 					// the time of day in dateFrom.
-					DateTime dayEnd = dateFrom.AddDays(7).Date;
+					DateTime dayEnd = dateFrom.AddDays(DAYSOFWEEK).Date;
 					while (planDay.Date < dayEnd) {
 						bool dayMajorChange = false;
 						changes.Append(this.FPDailyPlans_DayGetChanges(transaction, dailyPlans, planDay, out dayMajorChange, addRowWithDeletedAssemblyWorkCenterAndZeroQty));
@@ -589,7 +589,7 @@ namespace TorveRex
 
 					transaction.InsertDataRow(dailyPlansChangeLogRow);
 
-					for (DateTime planDay = dateFrom; planDay.Date < dateFrom.AddDays(7).Date; planDay = planDay.AddDays(1)) {
+					for (DateTime planDay = dateFrom; planDay.Date < dateFrom.AddDays(DAYSOFWEEK).Date; planDay = planDay.AddDays(1)) {
 						this.FPDailyPlans_SaveDay(transaction, table, customFieldsForCodes, planDay, dbNow, dailyPlansChangeLogRow.Code);
 					}
 

@@ -462,7 +462,7 @@ namespace TorveRex
             // assembly work center and consignation size all match; TE and group 100 items must
             // also share the main product.
             string[] partMergeKey = { BxCoreUtility.DateToString(part.AllocatedDay), part.ItemCode, part.Shift, rpart.ItemCode, rpart.Shift,
-                                         (BxCoreUtility.StringCompareCaseInsensitive(GetItem(part.ItemCode).ItemSubGroup, "TE") == 0 || GetItem(part.ItemCode).ItemsGroupCodeSBO == 100 ? part.MainProductItemCode : null),
+                                         (BxCoreUtility.StringCompareCaseInsensitive(GetItem(part.ItemCode).ItemSubGroup, "TE") == 0 || GetItem(part.ItemCode).ItemsGroupCodeSBO == FPItemGroups.TheMainProductItemGroup ? part.MainProductItemCode : null),
                                          BxCoreUtility.DateToString(rpart.PlanDay), rpart.AssemblyWorkCenter, part.ConsignationSize.ToString()
             };
 
@@ -738,8 +738,8 @@ namespace TorveRex
                     // consignation size only.
                     IterItemReqsKey iterKey = new IterItemReqsKey(
                         part.PlanDay,
-                        BxCoreUtility.StringCompareCaseInsensitive(pitem.ItemSubGroup, "TE") == 0 || pitem.ItemGroup == 100 ? part.AssemblyWorkCenter : null,
-                        BxCoreUtility.StringCompareCaseInsensitive(pitem.ItemSubGroup, "TE") == 0 || pitem.ItemGroup == 100 ? part.MainProductItemCode : null,
+                        BxCoreUtility.StringCompareCaseInsensitive(pitem.ItemSubGroup, "TE") == 0 || pitem.ItemGroup == FPItemGroups.TheMainProductItemGroup ? part.AssemblyWorkCenter : null,
+                        BxCoreUtility.StringCompareCaseInsensitive(pitem.ItemSubGroup, "TE") == 0 || pitem.ItemGroup == FPItemGroups.TheMainProductItemGroup ? part.MainProductItemCode : null,
                         part.ConsignationSize);
 
                     // When the key is new, TryGetValue leaves qty at 0, so the first part starts

@@ -314,7 +314,7 @@ namespace TorveRex {
 				// Only the CS sub-group moves; unlike FO, this comparison is case-sensitive.
 				if (prodItem.ItemSubGroup == "CS") {
 					foreach (FPProducedPart prodPart in prodItem.Parts) {
-						PlanDays_ComputeAndChangePreviousDayShift(ref prodPart.AllocatedDay, ref prodPart.Shift, 5, shiftPlan, workingHours, workingDaysCache);
+						PlanDays_ComputeAndChangePreviousDayShift(ref prodPart.AllocatedDay, ref prodPart.Shift, PREVSHIFT_MAXDAYS, shiftPlan, workingHours, workingDaysCache);
 						// Children follow their parent's new day but keep their own shift.
 						ShiftChildPartsAllocationDay(prodPart);
 					}

@@ -60,7 +60,7 @@ namespace TorveRex
 								decimal deltaQuantity = enumeratedPart.Quantity - enumeratedPart.ProductionOrderPlannedQuantity;
 								// Differences up to 0.1 count as none, so rounding noise does not
 								// create orders. Example: 10.05 against 10 gives 0.
-								if (Math.Abs(deltaQuantity) <= 0.1M) deltaQuantity = 0M;
+								if (Math.Abs(deltaQuantity) <= QUANTITYTOLERANCE) deltaQuantity = 0M;
 								// A negative delta here adds nothing; only a shortfall creates new
 								// order data.
 								if (deltaQuantity > 0)
@@ -262,7 +262,7 @@ namespace TorveRex
 									// the update works on the remaining chains.
 									RemoveUnneededChainsAndReturnProdOrderDictionaryByDocEntries(prodPart, productionOrderChains);
 									decimal deltaQuantity = prodPart.Quantity - prodPart.ProductionOrderPlannedQuantity;
-									if (Math.Abs(deltaQuantity) <= 0.1M) deltaQuantity = 0M;
+									if (Math.Abs(deltaQuantity) <= QUANTITYTOLERANCE) deltaQuantity = 0M;
 									if (deltaQuantity > 0)
 									{
 										// Added quantity goes only to orders that still have
@@ -286,7 +286,7 @@ namespace TorveRex
 								// A napi terv alapján új felvitelek létrehozása.
 								decimal deltaQuantity = prodPart.Quantity - prodPart.ProductionOrderPlannedQuantity;
 								// Same 0.1 tolerance as for main products.
-								if (Math.Abs(deltaQuantity) <= 0.1M) deltaQuantity = 0M;
+								if (Math.Abs(deltaQuantity) <= QUANTITYTOLERANCE) deltaQuantity = 0M;
 								if (deltaQuantity > 0)
 								{
 									CollectProdOrderDataWithChainLines(
