@@ -40,7 +40,8 @@ namespace TorveRex {
         public int PriceList = 0;                        // Q  C
 
         /// <summary>
-        /// Pull is the default whenever the CSV line gives no issue method.
+        /// Pull stays only when the CSV line is too short to have the issue method column; an empty
+        /// column gives Backflush (see CSVBoMParser.ProcessItemRow).
         /// </summary>
         public BxPPSDataSets.BxPPSDataSet.VVIssueMethodEnum IssueMethod = BxPPSDataSets.BxPPSDataSet.VVIssueMethodEnum.Pull;  // Q  C    // optional 0 = M, 1 = B
         public string Comment = "";                      // Q  C    // optional

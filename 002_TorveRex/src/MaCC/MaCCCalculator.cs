@@ -944,7 +944,7 @@ namespace TorveRex.MaCC
             calculatedLine.QuantityProducedTrans = calculatedLine.QuantityProducedTrans * ratio;
         }
         // BOM quantities for co-products may be negative. Here the produced quantity is kept
-        // positive, and the sign is applied later at line 1186.
+        // positive, and the sign is applied later in AddProductTreeSetQuantitiesAndTimes.
         calculatedLine.QuantityProducedTrans = System.Math.Abs(calculatedLine.QuantityProducedTrans);
         calculatedLine.CalculationBaseQuantityTrans = calculationBaseQuantity;
         calculatedLine.CalculatedObject = calculatedObject;
@@ -961,7 +961,7 @@ namespace TorveRex.MaCC
           BxPPSDataSet.VVProcurementMethodEnum procurementMethod = BxPPSDataSet.VVProcurementMethodEnum.Buy;
           // The procurement method cache is filled in batches where possible. A single
           // transactional lookup runs only for a code not yet seen. An unknown item keeps the
-          // default Make from line 876.
+          // default Make set above.
           if (myProcurementMethodsByItemCode.TryGetValue(calculatedLine.ItemCodeTrans, out procurementMethod)) {
             calculatedLine.ProcurementMethodTrans = procurementMethod;
           } else {
@@ -1144,8 +1144,8 @@ namespace TorveRex.MaCC
         if (headerCalculatedLine.HasSubTreeTrans)
         {
           int subHierarchy = headerCalculatedLine.HierarchyTrans + 1;
-          // Make lines that become headers keep an in-house ratio of 1.0 from line 927. In that
-          // case the whole quantity is inherited and the header quantity drops to 0.
+          // Make lines that become headers keep an in-house ratio of 1.0 from AddProductTreeLines.
+          // In that case the whole quantity is inherited and the header quantity drops to 0.
           decimal inheritQuantity = headerCalculatedLine.QuantityTrans * headerCalculatedLine.InHouseRatioTrans;
           headerCalculatedLine.QuantityTrans = headerCalculatedLine.QuantityTrans - inheritQuantity;
           headerCalculatedLine.InHouseRatioTrans = 0.0m;
@@ -1178,8 +1178,7 @@ namespace TorveRex.MaCC
       {
         if (!calculatedLine.IsHeaderTrans && !BxCoreUtility.IsEmpty(calculatedLine.PriceListTrans))
         {
-          // decimal.MinValue with a null currency marks "no price found", which throws at line
-          // 1113.
+          // decimal.MinValue with a null currency marks "no price found", which throws below.
           decimal price = decimal.MinValue;
           string currency = null;
           int priceListNo = calculatedLine.PriceListTrans;
@@ -1793,9 +1792,9 @@ namespace TorveRex.MaCC
     /// <summary>
     /// Collects cost types from the most specific source to the most general: order, order
     /// operation, tree, tree operation, operation, work center, feature, profit center. The first
-    /// source that has a cost type wins, because later duplicates are skipped at line 1726. Empty
-    /// work center, feature and profit center values are filled from the operation and work center
-    /// along the way, so the order matters.
+    /// source that has a cost type wins, because later duplicates are skipped in
+    /// CalculateLineCostCollateCostAmounts. Empty work center, feature and profit center values are
+    /// filled from the operation and work center along the way, so the order matters.
     /// </summary>
     protected void CalculateLineCostSetCostAmounts(BxPPSDataSets.DataObjects.BxPPSDataObjectSet.MaCCCalculatedObjectLineObjectRow calculatedLine)
     {
