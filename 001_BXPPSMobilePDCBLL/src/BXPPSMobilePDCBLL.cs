@@ -289,11 +289,11 @@ namespace BXPPSMobilePDCBLL
             // An unregistered context throws KeyNotFoundException from the dictionary indexer.
             BxDBConnectionParams session = this.Sessions[request.AuthenticationContext];
             BxPPSBLLModule pps_bll = this.PPSBusinessLayers[request.AuthenticationContext];
-            String AttendanceType = null;
-            // EmployeeGetByPinCode fills AttendanceType through the out argument, and the
+            String employeeId = null;
+            // EmployeeGetByPinCode fills employeeId through the out argument, and the
             // converter uses it.
-            BxPPSDataSet.EmployeesRow employee = pps_bll.EmployeeGetByPinCode(session, idString, out AttendanceType);
-            return DataConverter.GetEmployeeData(session, pps_bll, employee, AttendanceType);
+            BxPPSDataSet.EmployeesRow employee = pps_bll.EmployeeGetByPinCode(session, idString, out employeeId);
+            return DataConverter.GetEmployeeData(session, pps_bll, employee, employeeId);
         }
 
         /// <summary>
@@ -1085,13 +1085,13 @@ namespace BXPPSMobilePDCBLL
 
             // True if at least one manual setup booking exists for the operation on this work
             // center, whether or not it is still open.
-            BxPPSDataSet.PDCBookingDataTable posting = pps_bll.PDCBookingsQuery(session,
+            BxPPSDataSet.PDCBookingDataTable bookings = pps_bll.PDCBookingsQuery(session,
                 BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.ProductionOrderOperationIDColumn, operationCodeToCheckHasSetup) + " AND " +
                 BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.WorkCenterColumn, workCenterCode) + " AND " +
                 BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.PostingCodeColumn, BxPPSDataSet.VVPDCPostingCode.ToInt(BxPPSDataSet.VVPDCPostingCodeEnum.ManualSetup)),
                 null);
 
-            return new Variant<bool>(posting.Count != 0);
+            return new Variant<bool>(bookings.Count != 0);
         }
 
         public Variant<bool> PDCBookingHasSetupOpen(BLRequestContext request, string operationCodeToCheckHasSetupOpen, string workCenterCode)
@@ -1101,20 +1101,20 @@ namespace BXPPSMobilePDCBLL
 
             // Sorted by posting date and then time, so the loop below replays the bookings in
             // order and the last relevant one wins.
-            BxPPSDataSet.PDCBookingDataTable posting = pps_bll.PDCBookingsQuery(session,
+            BxPPSDataSet.PDCBookingDataTable bookings = pps_bll.PDCBookingsQuery(session,
                 BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.ProductionOrderOperationIDColumn, operationCodeToCheckHasSetupOpen) + " AND " +
                 BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.WorkCenterColumn, workCenterCode),
                 BxCoreUtility.DBColumnName(BxPPSDataSet.Me.PDCBooking.PostingDateColumn) + @", " + BxCoreUtility.DBColumnName(BxPPSDataSet.Me.PDCBooking.PostingTimeColumn));
 
             // loop will end with latest job start or completion...
             bool jobOpen = false;
-            foreach (BxPPSDataSet.PDCBookingRow pdsb in posting.Rows)
+            foreach (BxPPSDataSet.PDCBookingRow booking in bookings.Rows)
             {
                 // Any setup posting opens the state and a later job start closes it. Other codes
                 // leave it unchanged; with no bookings the result is false.
-                if (pdsb.PostingCode == BxPPSDataSet.VVPDCPostingCodeEnum.ManualSetup || pdsb.PostingCode == BxPPSDataSet.VVPDCPostingCodeEnum.ManualSetupCompleted || pdsb.PostingCode == BxPPSDataSet.VVPDCPostingCodeEnum.ManualSetupDuration)
+                if (booking.PostingCode == BxPPSDataSet.VVPDCPostingCodeEnum.ManualSetup || booking.PostingCode == BxPPSDataSet.VVPDCPostingCodeEnum.ManualSetupCompleted || booking.PostingCode == BxPPSDataSet.VVPDCPostingCodeEnum.ManualSetupDuration)
                     jobOpen = true;
-                else if (pdsb.PostingCode == BxPPSDataSet.VVPDCPostingCodeEnum.JobStart)
+                else if (booking.PostingCode == BxPPSDataSet.VVPDCPostingCodeEnum.JobStart)
                     jobOpen = false;
             }
             return new Variant<bool>(jobOpen);
@@ -1320,9 +1320,9 @@ namespace BXPPSMobilePDCBLL
             BxPPSBLLModule pps_bll = this.PPSBusinessLayers[request.AuthenticationContext];
             List<Dictionary<string, object>> result = pps_bll.MobilePDC_QueryAllDeliveriesForOperationAndSupplier(session, operationID, supplierCode);
             List<Delivery> deliveries = new List<Delivery>();
-            foreach (Dictionary<string, object> resu in result)
+            foreach (Dictionary<string, object> deliveryRow in result)
             {
-                deliveries.Add(DataConverter.GetDeliveryData(resu));
+                deliveries.Add(DataConverter.GetDeliveryData(deliveryRow));
             }
             return deliveries;
         }
@@ -1390,15 +1390,15 @@ namespace BXPPSMobilePDCBLL
             string[] names_split = tableAndFieldnames.Split(',');
 
 			// Retrieve the valid values, descriptions and edit size for the fields received
-			foreach (string original in names_split)
+			foreach (string tableAndField in names_split)
 			{
-                string[] concat = original.Split(new char[] { '.' });
+                string[] parts = tableAndField.Split(new char[] { '.' });
 				// Validating they come in pairs
-				if (concat.Length != 2)
+				if (parts.Length != 2)
 					continue;
 
-				string table = concat[0];
-				string column = concat[1];
+				string table = parts[0];
+				string column = parts[1];
 				
 				BxPPSBLLModule.SAPFieldMetaData sapFieldMetadata =
                     this.GetBLL(context).GetSAPFieldDefinition(this.GetSession(context),
@@ -2042,9 +2042,9 @@ namespace BXPPSMobilePDCBLL
             List<KeyValuePair<int, string>> sscc_data_list = pps_bll.PMX_GetSSCCByStorageLocationCode(session, storeLocationCode);
 
             List<SerialShippingContainer> sscc_list = new List<SerialShippingContainer>();
-            foreach (KeyValuePair<int, string> psc in sscc_data_list)
+            foreach (KeyValuePair<int, string> ssccLine in sscc_data_list)
             {
-                sscc_list.Add(DataConverter.GetSerialShippingContainer(psc));
+                sscc_list.Add(DataConverter.GetSerialShippingContainer(ssccLine));
             }
 
             return sscc_list;

@@ -1598,7 +1598,7 @@ namespace BXPPSMobilePDCBLL {
         /// The head table must have at least one row. Each parameter row copies its date, time and
         /// quality code from the head, so all rows match it.
         /// </summary>
-        public BxPPSDataSet.QualityAssuranceJournalDataTable CreateQAJournalTable(QCJournalHead journalHead, BxPPSDataSet.QualityAssuranceJournalHeadDataTable jht)
+        public BxPPSDataSet.QualityAssuranceJournalDataTable CreateQAJournalTable(QCJournalHead journalHead, BxPPSDataSet.QualityAssuranceJournalHeadDataTable headTable)
         {
             var table = BxPPSDataSet.Me.NewQualityAssuranceJournalDataTable();
 
@@ -1612,8 +1612,8 @@ namespace BXPPSMobilePDCBLL {
                 row.Code = row.Name = table.Count.ToString();
 
                 row.AllocationCode = "";
-                row.Date = jht[0].Date;
-                row.Time = jht[0].Time;
+                row.Date = headTable[0].Date;
+                row.Time = headTable[0].Time;
 
                 if(journalHead.IsInhouse)
                 {
@@ -1634,7 +1634,7 @@ namespace BXPPSMobilePDCBLL {
                 row.PDCState = VVPDCPostingCodeEnum.NONE;
                 row.ProdOrderOperParameterCode = parameter.Code;
                 row.ProductionOrderOperationID = journalHead.OperationID;
-                row.QualityCode = jht[0].QualityCode;
+                row.QualityCode = headTable[0].QualityCode;
 
                 table.AddQualityAssuranceJournalRow(row);
             }
