@@ -237,7 +237,6 @@ namespace BXPPSMobilePDCBLL
                 throw new Exception("User is required for this request");
             }
 
-            BxDBConnectionParams session = sess;
             // The employee/terminal licence check comes first. When it fails, the terminal may be
             // registered automatically below.
             if (this.LicenseCheckers[company].LicensingCheckModuleTagForEmployeeTerminalServer(moduleToken, moduleTokenServer, BxCoreUtility.IntParse(employeeStr), clientAddress) == true)
@@ -1419,7 +1418,7 @@ namespace BXPPSMobilePDCBLL
 				{
 					foreach (string k in sapFieldMetadata.ValidValues.Keys)
 					{
-						string v = (string)sapFieldMetadata.ValidValues[k];
+						string v = sapFieldMetadata.ValidValues[k];
 						fieldDef.ValidValues.Add(new CustomValidValue { Key = k, Value = v});
 					}
 				}

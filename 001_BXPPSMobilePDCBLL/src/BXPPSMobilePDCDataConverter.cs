@@ -1006,10 +1006,8 @@ namespace BXPPSMobilePDCBLL {
 
             BxPPSDataObjectSet.ProductionOrders_LinesObjectList prodOrderLines = ppsBLL.ProdOrderLinesQueryByBxIDs(session, matBxIDs);
             BxDictionary<string, BxPPSDataObjectSet.ProductionOrders_LinesObjectRow> materialProdOrderLinesByBxID = new BxDictionary<string, BxPPSDataObjectSet.ProductionOrders_LinesObjectRow>();
-            foreach (var curProdOrderLineRow_BOR in prodOrderLines)
+            foreach (BxPPSDataObjectSet.ProductionOrders_LinesObjectRow curProdOrderLine in prodOrderLines)
             {
-                BxPPSDataObjectSet.ProductionOrders_LinesObjectRow curProdOrderLine = (BxPPSDataObjectSet.ProductionOrders_LinesObjectRow)curProdOrderLineRow_BOR;
-
                 // If two lines share a BxID, the first one wins. The Add would fail on a duplicate
                 // key without this check.
                 if (!materialProdOrderLinesByBxID.ContainsKey(curProdOrderLine.BxID))
@@ -1044,10 +1042,8 @@ namespace BXPPSMobilePDCBLL {
 
             BxPPSDataObjectSet.ProductionOrders_LinesObjectList prodLines = ppsBLL.ProdOrderLinesQueryByBxIDs(session, prodLineBxIDs);
             BxDictionary<string, BxPPSDataObjectSet.ProductionOrders_LinesObjectRow> productProdOrderLinesByBxID = new BxDictionary<string, BxPPSDataObjectSet.ProductionOrders_LinesObjectRow>();
-            foreach (var curProdLineRow_BOR in prodLines)
+            foreach (BxPPSDataObjectSet.ProductionOrders_LinesObjectRow curProdLine in prodLines)
             {
-                BxPPSDataObjectSet.ProductionOrders_LinesObjectRow curProdLine = (BxPPSDataObjectSet.ProductionOrders_LinesObjectRow)curProdLineRow_BOR;
-
                 if (!productProdOrderLinesByBxID.ContainsKey(curProdLine.BxID))
                     productProdOrderLinesByBxID.Add(curProdLine.BxID, curProdLine);
             }
@@ -1056,10 +1052,8 @@ namespace BXPPSMobilePDCBLL {
             // rows, whose ID is an order key, can be resolved in FillPDCBookingProductData.
             BxPPSDataObjectSet.ProductionOrdersObjectList mainProductProdOrders = ppsBLL.ProdOrdersQueryByBxIDs(session, prodLineBxIDs);
             BxDictionary<string, BxPPSDataObjectSet.ProductionOrdersObjectRow> mainProductProdOrdersByBxID = new BxDictionary<string, BxPPSDataObjectSet.ProductionOrdersObjectRow>();
-            foreach (var curMainProductProdOrderRow_BOR in mainProductProdOrders)
+            foreach (BxPPSDataObjectSet.ProductionOrdersObjectRow curMainProductProdOrder in mainProductProdOrders)
             {
-                BxPPSDataObjectSet.ProductionOrdersObjectRow curMainProductProdOrder = (BxPPSDataObjectSet.ProductionOrdersObjectRow)curMainProductProdOrderRow_BOR;
-
                 if (!mainProductProdOrdersByBxID.ContainsKey(curMainProductProdOrder.BxID))
                     mainProductProdOrdersByBxID.Add(curMainProductProdOrder.BxID, curMainProductProdOrder);
             }
@@ -1214,9 +1208,8 @@ namespace BXPPSMobilePDCBLL {
 
             if (resourceRequirementsNeeded)
             {
-                foreach (var currRow in operationRow.ResourceRequirements)
+                foreach (BxPPSDataObjectSet.ProductionOrderOperationResourceRequirementsObjectRow resReqrow in operationRow.ResourceRequirements)
                 {
-                    var resReqrow = (BxPPSDataObjectSet.ProductionOrderOperationResourceRequirementsObjectRow)currRow;
                     if(resReqrow.ResourceType == VVOperationResourceTypeEnum.Feature)
                     {
                         resourceReqRow = resReqrow;
@@ -1770,10 +1763,10 @@ namespace BXPPSMobilePDCBLL {
 
             // The reason column must hold a string. The description is set only when the reasons
             // map contains that code.
-            item.ReasonCode = (string)((DataRow)row)[BxPPSDataSet.Me.WorkCenterJournal.ReasonColumn.ColumnName];
+            item.ReasonCode = (string)row[BxPPSDataSet.Me.WorkCenterJournal.ReasonColumn.ColumnName];
 
-            if(reasons.ContainsKey((string)((DataRow)row)[BxPPSDataSet.Me.WorkCenterJournal.ReasonColumn.ColumnName]))
-                item.ReasonDescription = reasons[(string)((DataRow)row)[BxPPSDataSet.Me.WorkCenterJournal.ReasonColumn.ColumnName]];
+            if(reasons.ContainsKey((string)row[BxPPSDataSet.Me.WorkCenterJournal.ReasonColumn.ColumnName]))
+                item.ReasonDescription = reasons[(string)row[BxPPSDataSet.Me.WorkCenterJournal.ReasonColumn.ColumnName]];
 
             item.WorkCenterCode = row.WorkCenterCode;
 
@@ -1843,7 +1836,7 @@ namespace BXPPSMobilePDCBLL {
             // The entry type code must be one that ToEnum accepts. It is the reverse of the
             // ToString used in ToWCJItem.
             row.EntryType = BxPPSDataSet.VVWCJournalEntryType.ToEnum(item.EntryTypeCode);
-            ((DataRow)row)[BxPPSDataSet.Me.WorkCenterJournal.ReasonColumn.ColumnName] = item.ReasonCode;
+            row[BxPPSDataSet.Me.WorkCenterJournal.ReasonColumn.ColumnName] = item.ReasonCode;
             row.WorkCenterCode = item.WorkCenterCode;
             row.State = item.IsClosed ? VVWCJournalEntryStateEnum.Closed : VVWCJournalEntryStateEnum.Open;
 
