@@ -95,7 +95,8 @@ namespace BXPPSMobilePDCBLL {
         /// Builds a new data set holding the bookings and their child rows (materials, by-products,
         /// main product, serial/batch and bin location rows). One counter, i, numbers the codes of
         /// every row across all tables, so codes stay unique within the returned data set. For
-        /// example, two bookings, each with one material, give codes 1, 2, 3, 4 in visiting order.
+        /// example, two new bookings, each with one material, give the temporary codes "-1", "-2",
+        /// "-3", "-4" in visiting order.
         /// </summary>
         public BxPPSDataSet GetPDCBookingDataToPPS(List<PDCBooking> createdPDCBookings, bool isForUpdate, DateTime now)
         {

@@ -95,7 +95,7 @@ namespace BxDALforADONET
 			return value is DBNull ? 0d : Convert.ToDouble(value, CultureInfo.InvariantCulture);
 		}
 
-		/// <summary>'Y' (or a non-zero number) is true, NULL false.</summary>
+		/// <summary>A bool reads as is; otherwise 'Y', '1' or 'true' (any case, trimmed) is true, NULL and anything else false.</summary>
 		public bool GetFieldBool(string name)
 		{
 			object value = GetFieldValue(name);

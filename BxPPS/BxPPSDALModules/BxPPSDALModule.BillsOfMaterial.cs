@@ -224,7 +224,7 @@ namespace BxPPSDALModules
 			tx.UpdateUserTable(reqs);
 		}
 
-		/// <summary>The tree operations with the name of their main product.</summary>
+		/// <summary>The tree operations of the filter.</summary>
 		private BxPPSDataObjectSet.ProductTreeOperationObjectList ProductTreeOperationsQuery(BxIDALTransaction tx, string filter)
 		{
 			return ProductionObjects<BxPPSDataObjectSet.ProductTreeOperationObjectList>(tx.QueryDataTable<BxPPSDataSet.ProductTreeOperationDataTable>(filter, null));
