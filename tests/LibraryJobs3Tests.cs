@@ -202,8 +202,11 @@ namespace Tests
 			recipe.TechnologyLoss = 10;
 			myBll.Recipes_Update(recipes, null);
 			Assert.Equal("10", myDb.Text("SELECT ROUND(\"U_BXPTechnologyLoss\") FROM \"@BXPRECIPE\" WHERE \"Code\" = 'R1'"));
+			// the cleanup after the release removes a parameter row whose operation is gone
+			myDb.Execute("INSERT INTO \"@BXPPRODTREEOPERPAR\" (\"Code\", \"Name\", \"U_BXPPTOOI\") VALUES ('ORPHAN', 'ORPHAN', 'GONE')");
 			myBll.Recipe_ReleaseToBoM(recipe, false);
 			Assert.Equal("Y", myDb.Text("SELECT \"U_BXPReleased\" FROM \"@BXPRECIPE\" WHERE \"Code\" = 'R1'"));
+			Assert.Equal("0", myDb.Text("SELECT COUNT(*) FROM \"@BXPPRODTREEOPERPAR\" WHERE \"Code\" = 'ORPHAN'"));
 			Assert.Equal("9|RM,ROP", myDb.Text("SELECT CONCAT(ROUND(t.\"Quantity\"), '|', GROUP_CONCAT(l.\"Code\" ORDER BY l.\"LineNum\")) FROM \"OITT\" t JOIN \"ITT1\" l ON l.\"Father\" = t.\"Code\" WHERE t.\"Code\" = 'RP' GROUP BY t.\"Quantity\""));
 		}
 

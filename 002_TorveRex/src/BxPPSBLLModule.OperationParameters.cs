@@ -201,14 +201,13 @@ namespace TorveRex {
 						// Parameters are handled before requirements, because a parameter can
 						// refer to a requirement through a start-to-start link.
 						using (TxADONETRecordset pars = new TxADONETRecordset(tx, "select Code, U_BXPPTOOI from [@BXPPRODTREEOPERPAR] where U_BXPPTOOI not in (select Code from [@BXPPRODTREEOPER])")) {
-							// The loop does not advance the recordset itself; it relies on EoF
-							// changing as the fields are read.
 							while (!pars.EoF) {
 								string s = pars.GetFieldString("Code");
 								if (!codesToRemove.Contains(s)) codesToRemove.Add(s);
 
 								s = pars.GetFieldString("U_BXPPTOOI");
 								if (!codesToCheck.Contains(s)) codesToCheck.Add(s);
+								pars.MoveNext();
 							}
 						}
 
@@ -230,6 +229,7 @@ namespace TorveRex {
 
 								s = sups.GetFieldString("U_BXPBoMOI");
 								if (!codesToCheck.Contains(s)) codesToCheck.Add(s);
+								sups.MoveNext();
 							}
 						}
 
@@ -248,6 +248,7 @@ namespace TorveRex {
 
 								s = reqs.GetFieldString("U_BXPBoMOI");
 								if (!codesToCheck.Contains(s)) codesToCheck.Add(s);
+								reqs.MoveNext();
 							}
 						}
 
@@ -266,6 +267,7 @@ namespace TorveRex {
 
 								s = opCosts.GetFieldString("U_BXPPrdTO");
 								if (!codesToCheck.Contains(s)) codesToCheck.Add(s);
+								opCosts.MoveNext();
 							}
 						}
 
