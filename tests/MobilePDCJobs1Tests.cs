@@ -34,6 +34,7 @@ namespace Tests
             Configuration config = common.GetConfiguration(null);
             Assert.Equal(45, config.GlobalIdleTimeout);
             Assert.True(config.PDCLogoutAfterBooking);
+            Assert.Equal(new[] { true, false }, new[] { config.WorkerCanModifyBookings, config.ApproverCanModifyBookings });
 
             // employee 7 at terminal T1 (work center WC1): the employee's row at WC1 wins over the general one
             ExtendedTerminalConfiguration terminal = common.GetExtendedTerminalConfiguration(7, "T1");

@@ -538,7 +538,7 @@ namespace BXPPSMobilePDCBLL
             result.GlobalIdleTimeout = pps_bll.GetBXConfigValueInt(session, "BXPTCITM", 30);
             result.GlobalScreenTimeout = pps_bll.GetBXConfigValueInt(session, "BXPTCSTM", 0);
             result.WorkerCanModifyBookings = pps_bll.GetBXConfigValueBool(session, "BXPTCWMB", false);
-            result.ApproverCanModifyBookings = pps_bll.GetBXConfigValueBool(session, "BXPTCWMB", false);
+            result.ApproverCanModifyBookings = pps_bll.GetBXConfigValueBool(session, "BXPTCAMB", false);
             result.PTMEnabled = pps_bll.GetBXConfigValueBool (session, "BXPTCEPT", true);
             result.PDCEnabled = pps_bll.GetBXConfigValueBool (session, "BXPTCEPD", true);
             result.QCEnabled = pps_bll.GetBXConfigValueBool(session, "BXPTCEQC", true);

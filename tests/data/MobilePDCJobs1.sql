@@ -2,6 +2,7 @@
 -- bins, a production order with its line and operation, reasons, items with batches and serial numbers, the user
 -- queries of the terminal (category BxTCPDC), the screen customization.
 UPDATE "@BXPCONFIGURATION" SET "U_BXPValue" = '45' WHERE "Code" = 'BXPTCITM';
+UPDATE "@BXPCONFIGURATION" SET "U_BXPValue" = 'Y' WHERE "Code" = 'BXPTCWMB';
 UPDATE "@BXPCONFIGURATION" SET "U_BXPValue" = 'de' WHERE "Code" = 'BXTCDL';
 INSERT IGNORE INTO "OBIN" ("AbsEntry", "BinLocationCode", "BarCode", "WarehouseCode", "IsInactive", "IsSystemBin", "Deleted") VALUES
   (1, '01-A1', 'BC-A1', '01', 'N', 'N', 'N'), (2, '01-A2', 'BC-A2', '01', 'N', 'N', 'N'), (3, '02-B1', 'BC-B1', '02', 'N', 'N', 'N');
