@@ -182,14 +182,18 @@ namespace TorveRex
 
 						List<string> workCenterCodes = new List<string>();
 
-						string strQry = "SELECT DISTINCT " + BxCoreUtility.DBColumnName(BxPPSDataSet.Me.PDCBooking.WorkCenterColumn) + " FROM " + BxCoreUtility.QDBTableName(BxPPSDataSet.Me.PDCBooking)
+						string strQry = "SELECT " + BxCoreUtility.DBColumnName(BxPPSDataSet.Me.PDCBooking.WorkCenterColumn) + " FROM " + BxCoreUtility.QDBTableName(BxPPSDataSet.Me.PDCBooking)
 							+ " WHERE " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.ProductionOrderOperationIDColumn, operationID)
-							+ " AND " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.InventoryProcessStateColumn, BxPPSDataSet.VVPDCProcessState.ToInt(BxPPSDataSet.VVPDCProcessStateEnum.Transferred));
+							+ " AND " + BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.PDCBooking.InventoryProcessStateColumn, BxPPSDataSet.VVPDCProcessState.ToInt(BxPPSDataSet.VVPDCProcessStateEnum.Transferred))
+							+ " ORDER BY " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.PDCBooking.PostingDateColumn) + ", " + BxCoreUtility.QDBColumnName(BxPPSDataSet.Me.PDCBooking.PostingTimeColumn);
 
+						// Each work center is listed once, in the order of its latest booking, so the
+						// work center with the latest booking is replayed last and sets the state.
 						using (TxISQLRecordset rs = tx.GetRecordset(strQry))
 						{
 							while (!rs.EoF)
 							{
+								workCenterCodes.Remove(rs.GetFieldString(BxCoreUtility.DBColumnName(BxPPSDataSet.Me.PDCBooking.WorkCenterColumn)));
 								workCenterCodes.Add(rs.GetFieldString(BxCoreUtility.DBColumnName(BxPPSDataSet.Me.PDCBooking.WorkCenterColumn)));
 								rs.MoveNext();
 							}

@@ -22,7 +22,7 @@ INSERT INTO "@BXPPRODTREEREQU" ("Code", "Name", "U_BXPBoMOI", "U_BXPOperationCod
 INSERT INTO "@BXPOPERATIONRESOURCEREQUIREMENTS" ("Code", "Name", "U_BXPOperationCode", "U_BXPResourceType", "U_BXPFeature", "U_BXPPreferredWorkCenter", "U_BXPIsMandatoryResource") VALUES
   ('OR1', 'OR1', 'OP1', 33, 'F1', 'WC1', 'Y');
 -- L26: tree P8 = 1 M1, operation OP1 (tree operation T81 with a work-center requirement); planned order 51 of P8 whose
--- operation line has no operation yet; released order 52 with operation O52 and its transferred bookings at WC1
+-- operation line has no operation yet; released order 52 with operation O52 and its transferred bookings at WC1 (and an earlier close at WC2)
 INSERT INTO "OITM" ("ItemCode", "ItemName", "ItemsGroupCode", "InventoryItem", "InvntryUom", "U_BXPItemRole", "ProcurementMethod") VALUES
   ('P8', 'Product 8', 101, 'Y', 'pc', 0, 'M');
 INSERT INTO "OITT" ("Code", "Quantity", "TreeType") VALUES ('P8', 1, 'P');
@@ -44,7 +44,8 @@ INSERT INTO "@BXPPDCBOOKING" ("Code", "U_BXPEmpID", "U_BXPWCent", "U_BXPPrOOI", 
   ('521', 7, 'WC1', 'O52', 52, 'A52', 32, 'N', '2026-03-02', 800, 0, 0, 0, 11),
   ('522', 7, 'WC1', 'O52', 52, 'A52', 31, 'N', '2026-03-02', 900, 40, 4, 1, 11),
   ('523', 7, 'WC1', 'O52', 52, 'A52', 31, 'Y', '2026-03-02', 930, 20, 2, 0, 11),
-  ('524', 7, 'WC1', 'O52', 52, 'A52', 158, 'N', '2026-03-02', 1000, 0, 0, 0, 11);
+  ('524', 7, 'WC1', 'O52', 52, 'A52', 158, 'N', '2026-03-02', 1000, 0, 0, 0, 11),
+  ('525', 7, 'WC2', 'O52', 52, NULL, 34, 'N', '2026-03-01', 1600, 0, 0, 0, 11);
 INSERT INTO "@BXPRESOURCEFEATURE" ("Code", "Name") VALUES ('F1', 'Milling');
 -- L27: order 53 of P8 without base quantity, rejected warehouse and BxID; its material line has a tree row type and its
 -- operation line (OP3, an operation item with a work-center requirement) has no operation
