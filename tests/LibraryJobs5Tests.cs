@@ -364,6 +364,10 @@ namespace Tests
 			Assert.Equal("M1:4.000000:0", myDb.Text("SELECT CONCAT(\"ItemCode\", ':', \"Quantity\", ':', \"BaseRow\") FROM \"IGN1\" WHERE \"BaseDocumentKey\" = 60"));
 			Assert.Equal(3m, myBll.ProdOrderOperationGetByCode(mySession, "O60").CompletedQuantity);
 			Assert.Equal("Y", myDb.Text("SELECT \"U_BXPIsUnd\" FROM \"@BXPPDCBOOKING\" WHERE \"Code\" = '602'"));
+			// 3 of batch B1 of booking 603 move to a new under-delivery booking, and issue 831 is reversed
+			Assert.True(myBll.PDCUndoForItemAndBatchNumbers(mySession, new BxDictionary<string, decimal> { { "B1", 3m } }, new List<string> { "603" }, "M1", out error, "wrong batch"), error);
+			Assert.Equal("Y", myDb.Text("SELECT \"U_BXPHasBeenUndone\" FROM \"OIGE\" WHERE \"DocEntry\" = 831"));
+			Assert.Equal("1.000000", myDb.Text("SELECT \"U_BXPQuantity\" FROM \"@BXPPDCSERBATCH\" WHERE \"Code\" = '6031'"));
 		}
 
 		#endregion

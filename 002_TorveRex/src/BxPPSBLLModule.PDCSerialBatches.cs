@@ -304,11 +304,11 @@ namespace TorveRex
 											whereClause = BxCoreUtility.ClauseEQ(global::BxPPSDataSets.BxPPSDataSet.Me.ProductionOrders_Lines.DocEntryColumn, goodIssueLine.BaseDocumentKeySBO)
 																						+ " AND " +
 																						BxCoreUtility.ClauseEQ(global::BxPPSDataSets.BxPPSDataSet.Me.ProductionOrders_Lines.LineNumberSBOColumn, goodIssueLine.BaseRowSBO);
-                                            // Only the operation-type line of the production order
+                                            // Only the item-type line of the production order
                                             // is looked up, and its first row is used.
                                             whereClause = whereClause 
                                                         + " AND "
-                                                        + BxCoreUtility.ClauseEQ(global::BxPPSDataSets.BxPPSDataSet.Me.ProductionOrders_Lines.ItemTypeSBOColumn, BxPPSDataSet.VVBOMItemType.ToInt(BxPPSDataSet.VVBOMItemTypeEnum.Operation)); // operation
+                                                        + BxCoreUtility.ClauseEQ(global::BxPPSDataSets.BxPPSDataSet.Me.ProductionOrders_Lines.ItemTypeSBOColumn, BxPPSDataSet.VVBOMItemType.ToInt(BxPPSDataSet.VVBOMItemTypeEnum.Item)); // item
                                         BxPPSDataSets.BxPPSDataSet.ProductionOrders_LinesRow proOrLine = (BxPPSDataSets.BxPPSDataSet.ProductionOrders_LinesRow)readOnlyTx.QueryDataTable<BxPPSDataSets.BxPPSDataSet.ProductionOrders_LinesDataTable>(whereClause, null).Rows[0];
                                         // Leads from the production-order line through the new
                                         // material quantity to the new serial/batch rows of that

@@ -118,16 +118,23 @@ INSERT INTO "@BXPPDCMATERIALQUANTITIES" ("Code", "Name", "U_BXPBookingCode", "U_
 -- (a completion by production, 39, of 2 pieces, its issue 830 of 4 M1 posted with Ref2 BXP602)
 INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "Type", "PlannedQty", "U_BXPBaseQuantity", "Warehouse") VALUES
   (60, 60, 'P8', 'R', 'S', 10, 1, '01');
-INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "BaseQuantity", "IssuedQty", "Warehouse") VALUES
-  (60, 0, 0, 'M1', 40, 'L600', 20, 2, 4, '01'), (60, 1, 1, 'OP1', 2, 'O60', 10, 1, 0, '01');
+INSERT INTO "WOR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "ItemType", "U_BXPRowTy", "U_BXPBxID", "PlannedQty", "BaseQuantity", "IssuedQty", "Warehouse") VALUES
+  (60, 0, 0, 'M1', 4, 40, 'L600', 20, 2, 4, '01'), (60, 1, 1, 'OP1', 290, 2, 'O60', 10, 1, 0, '01');
 INSERT INTO "@BXPPRODUCTIONORDEROPERATION" ("Code", "Name", "U_BXPProductionOrderDocEntry", "U_BXPProductionOrderDocNum", "U_BXPMainProductCode", "U_BXPOperationCode", "U_BXPPlannedQuantity", "U_BXPCompletedQuantity", "U_BXPBookedCompletedQuantity", "U_BXPState") VALUES
   ('O60', 'O60', 60, 60, 'P8', 'OP1', 10, 5, 5, 5);
 INSERT INTO "@BXPPDCBOOKING" ("Code", "Name", "U_BXPEmpID", "U_BXPWCent", "U_BXPPrOOI", "U_BXPPrODE", "U_BXPPstCd", "U_BXPIsUnd", "U_BXPPstDt", "U_BXPPstTm", "U_BXPCompletedQuantity", "U_BXPRejectedQuantity", "U_BXPMachineDuration", "U_BXPInventoryProcessState") VALUES
   ('601', '601', 7, 'WC1', 'O60', 60, 76, 'N', '2026-03-05', 800, 0, 0, 0, 9),
   ('602', '602', 7, 'WC1', 'O60', 60, 39, 'N', '2026-03-05', 900, 2, 0, 0, 9);
-INSERT INTO "OIGE" ("DocEntry", "DocumentNumber", "U_BXPHasBeenUndone", "Ref2") VALUES (830, 830, 'N', 'BXP602');
+INSERT INTO "OIGE" ("DocEntry", "DocumentNumber", "U_BXPHasBeenUndone", "Ref2") VALUES (830, 830, 'N', 'BXP602'), (831, 831, 'N', 'BXP603');
 INSERT INTO "IGE1" ("DocEntry", "LineNum", "ItemCode", "Quantity", "WarehouseCode", "BaseDocumentType", "BaseDocumentKey", "BaseRow") VALUES
-  (830, 0, 'M1', 4, '01', 202, 60, 0);
+  (830, 0, 'M1', 4, '01', 202, 60, 0), (831, 0, 'M1', 4, '01', 202, 60, 0);
+-- booking 603 issued 4 M1 of batch B1 for order line L600 with issue 831
+INSERT INTO "@BXPPDCBOOKING" ("Code", "Name", "U_BXPEmpID", "U_BXPWCent", "U_BXPPrOOI", "U_BXPPrODE", "U_BXPPstCd", "U_BXPIsUnd", "U_BXPPstDt", "U_BXPPstTm", "U_BXPInventoryProcessState") VALUES
+  ('603', '603', 7, 'WC1', 'O60', 60, 76, 'N', '2026-03-05', 1000, 9);
+INSERT INTO "@BXPPDCMATERIALQUANTITIES" ("Code", "Name", "U_BXPBookingCode", "U_BXPMaterialCode", "U_BXPProdOrderDocEntry", "U_BXPProdOrderDocLine", "U_BXPProductionOrderMaterialLineID", "U_BXPProductionOrderOperationID", "U_BXPUsedQuantity") VALUES
+  ('6031', '6031', '603', 'M1', 60, 0, 'L600', 'O60', 4);
+INSERT INTO "@BXPPDCSERBATCH" ("Code", "Name", "U_BXPBCod", "U_BXPItmCd", "U_BXPProductionOrderOperationID", "U_BXPSrBNo", "U_BXPQuantity") VALUES
+  ('6031', '6031', '603', 'M1', 'O60', 'B1', 4);
 -- L30: order 61 of P8 with two lines of M1; one journal row took 3 M1 out for it at 2
 INSERT INTO "OWOR" ("DocEntry", "DocNum", "ItemCode", "Status", "Type", "PlannedQty", "U_BXPBaseQuantity", "Warehouse") VALUES
   (61, 61, 'P8', 'R', 'S', 2, 1, '01');
