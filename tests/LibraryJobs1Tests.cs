@@ -425,6 +425,23 @@ namespace Tests
 			proposal.TimeFrom = new BxTime(900);
 			proposal.TimeTo = new BxTime(1100);
 			Assert.Empty(myBLL.ResourceAllocationQueryAllocationConflictForProposedAllocation(mySession, proposal, false));
+			// a temporary allocation of May 2 to 4 overlaps a wanted slot of May 1 to 3 at L1WC3, so that slot is not free
+			BxPPSDataSet.ResourceAllocationRow temporary = BxPPSDataSet.Me.NewResourceAllocationDataTable().NewResourceAllocationRow();
+			temporary.ResourceType = BxPPSDataSet.VVOperationResourceTypeEnum.WorkCenter;
+			temporary.WorkCenterCode = "L1WC3";
+			temporary.AllocationType = BxPPSDataSet.VVAllocationTypeEnum.Temporary;
+			temporary.DateFrom = new DateTime(2024, 5, 2);
+			temporary.DateTo = new DateTime(2024, 5, 4);
+			temporary.TimeFrom = temporary.TimeTo = new BxTime(800);
+			myBLL.ResourceAllocationCreate(mySession, temporary);
+			BxPPSDataSet.ResourceAllocationDataTable wanted = BxPPSDataSet.Me.NewResourceAllocationDataTable();
+			BxPPSDataSet.ResourceAllocationRow wantedSlot = wanted.NewResourceAllocationRow();
+			wantedSlot.ResourceType = BxPPSDataSet.VVOperationResourceTypeEnum.WorkCenter;
+			wantedSlot.WorkCenterCode = "L1WC3";
+			wantedSlot.DateFrom = new DateTime(2024, 5, 1);
+			wantedSlot.DateTo = new DateTime(2024, 5, 3);
+			wanted.AddResourceAllocationRow(wantedSlot);
+			Assert.Equal(new[] { temporary.Code }, myBLL.ResourceAllocationsQueryUnavailableForAllocations(mySession, wanted).Select(r => r.Code));
 		}
 		#endregion
 

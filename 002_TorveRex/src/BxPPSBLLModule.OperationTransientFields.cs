@@ -14,7 +14,7 @@ namespace TorveRex
 	public partial class BxPPSBLLModule : BxBLLModule
     {
         /// <summary>
-        /// Returns temporary allocations that fall inside the overall date span of the given
+        /// Returns temporary allocations that overlap the overall date span of the given
         /// allocations and use any of their resources, so callers can see which slots are already
         /// taken. The span is a single window from the earliest DateFrom to the latest DateTo, so
         /// rows between two far-apart allocations are returned too. An empty input yields an empty
@@ -47,13 +47,13 @@ namespace TorveRex
             // always passes and an empty one falls through to the empty result.
             if (firstAllocDate != DateTime.MaxValue && lastAllocDate != DateTime.MinValue && resCodes.Count > 0)
             {
-                // Only temporary allocations are matched, and an allocation must lie wholly inside
-                // the window: it must start on or after the first date and end on or before the
-                // last. The clause is left open with "AND (" so that the per-type groups below can
+                // Only temporary allocations are matched, and an allocation must overlap the
+                // window: it must start on or before the last date and end on or after the
+                // first. The clause is left open with "AND (" so that the per-type groups below can
                 // be joined with OR.
                 string where = BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.ResourceAllocation.AllocationTypeColumn, BxPPSDataSet.VVAllocationType.ToInt(BxPPSDataSet.VVAllocationTypeEnum.Temporary)) + " AND " +
-                        BxCoreUtility.ClauseGE(BxPPSDataSet.Me.ResourceAllocation.DateFromColumn, firstAllocDate) + " AND " +
-                        BxCoreUtility.ClauseLE(BxPPSDataSet.Me.ResourceAllocation.DateToColumn, lastAllocDate) + " AND (";
+                        BxCoreUtility.ClauseLE(BxPPSDataSet.Me.ResourceAllocation.DateFromColumn, lastAllocDate) + " AND " +
+                        BxCoreUtility.ClauseGE(BxPPSDataSet.Me.ResourceAllocation.DateToColumn, firstAllocDate) + " AND (";
 
                 int i = 0;
 
