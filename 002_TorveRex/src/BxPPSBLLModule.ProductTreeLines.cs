@@ -611,10 +611,10 @@ namespace TorveRex
                         tx.UpdateUserTable(ptoDt);
                     }
 
-                    // The requirement is looked up by the operation's BxID. When it is missing, a
-                    // new one gets a fresh sequence code and links back through
+                    // The requirement is looked up by its link to the operation's BxID. When it is
+                    // missing, a new one gets a fresh sequence code and links back through
                     // ProductTreeOperationID.
-                    BxPPSDataSet.ProductTreeOperationResourceRequirementsRow rrRow = dal.GetUserTableRow<BxPPSDataSet.ProductTreeOperationResourceRequirementsRow>(adoTx, boRow.BxID);
+                    BxPPSDataSet.ProductTreeOperationResourceRequirementsRow rrRow = adoTx.QueryDataTable<BxPPSDataSet.ProductTreeOperationResourceRequirementsDataTable>(BxCoreUtility.ClauseEQ(BxPPSDataSet.Me.ProductTreeOperationResourceRequirements.ProductTreeOperationIDColumn, boRow.BxID)).FirstOrDefault();
 
                     if (rrRow == null)
                     {
